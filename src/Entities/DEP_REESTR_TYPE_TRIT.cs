@@ -1,0 +1,14 @@
+using Briraria.Delo.Api;
+using Briraria.Delo.Common;
+using static Briraria.Delo.Common.DbExecutor;
+
+namespace Briraria.Delo96.Api.Entities;
+
+/// <summary>
+/// Adds no rules of its own beyond the base class.
+/// </summary>
+class DEP_REESTR_TYPE_TRIT : Delo96ApiTRIT {
+	public DEP_REESTR_TYPE_TRIT(DEP_REESTR_TYPE_Entity entity, DEP_REESTR_TYPE_Entity original) : base(entity, original) {
+	}
+
+}

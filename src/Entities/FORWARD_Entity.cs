@@ -1,0 +1,180 @@
+using Briraria.Delo.Common;
+using System;
+
+namespace Briraria.Delo96.Api.Entities
+{
+    /// <summary>
+    /// Record of a document forwarded to a user, correspondent, cabinet or addressee. Each stored
+    /// field lives in a slot of the base value array, starting at slot 2.
+    /// </summary>
+    [Serializable]
+    public class FORWARD_Entity : EntityBase
+    {
+        /// <summary>
+        /// Identity comes only from ISN_FORWARD; a record whose key is unset still yields a
+        /// reference built from the value in slot 2.
+        /// </summary>
+        public override EntityBaseRef Ref
+        {
+            get
+            {
+                return new FORWARD_Ref(this.ISN_FORWARD);
+            }
+        }
+
+        /// <summary>
+        /// Null when ISN_DOC has no value, so callers must check before following the link.
+        /// </summary>
+        public DOC_RC_Ref DOC_Ref
+        {
+            get
+            {
+                if (this.ISN_DOC.HasValue)
+                {
+                    return new DOC_RC_Ref(this.ISN_DOC.Value);
+                }
+                return null;
+            }
+        }
+
+        public USER_CL_Ref USER_Ref
+        {
+            get
+            {
+                if (this.ISN_USER.HasValue)
+                {
+                    return new USER_CL_Ref(this.ISN_USER.Value);
+                }
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Any non-null string, including an empty one, produces a reference; only null gives none.
+        /// </summary>
+        public DEPARTMENT_Ref CORRESP_Ref
+        {
+            get
+            {
+                if (this.DUE_CORRESP != null)
+                {
+                    return new DEPARTMENT_Ref(this.DUE_CORRESP);
+                }
+                return null;
+            }
+        }
+
+        public CABINET_Ref CABINET_Ref
+        {
+            get
+            {
+                if (this.ISN_CABINET.HasValue)
+                {
+                    return new CABINET_Ref(this.ISN_CABINET.Value);
+                }
+                return null;
+            }
+        }
+
+        public DEPARTMENT_Ref ADRESAT_Ref
+        {
+            get
+            {
+                if (this.DUE_ADRESAT != null)
+                {
+                    return new DEPARTMENT_Ref(this.DUE_ADRESAT);
+                }
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The owner is the document, so a forward with no ISN_DOC has a null owner.
+        /// </summary>
+        public override EntityBaseRef OwnerRef
+        {
+            get
+            {
+                return (EntityBaseRef)this.DOC_Ref;
+            }
+        }
+
+        /// <summary>
+        /// The getter casts the slot straight to long, so reading it before the slot holds a boxed
+        /// long throws.
+        /// </summary>
+        public long ISN_FORWARD
+        {
+            get => (long)((object[])this._values)[2];
+            set => this.SetVal(2, (object)value);
+        }
+
+        public long? ISN_DOC
+        {
+            get => (long?)((object[])this._values)[3];
+            set => this.SetVal(3, (object)value);
+        }
+
+        public KIND_DOC KIND_DOC
+        {
+            get => (KIND_DOC)((object[])this._values)[4];
+            set => this.SetVal(4, (object)value);
+        }
+
+        public long? ISN_USER
+        {
+            get => (long?)((object[])this._values)[5];
+            set => this.SetVal(5, (object)value);
+        }
+
+        public string DUE_CORRESP
+        {
+            get => (string)((object[])this._values)[6];
+            set => this.SetVal(6, (object)value);
+        }
+
+        public long? ISN_CABINET
+        {
+            get => (long?)((object[])this._values)[7];
+            set => this.SetVal(7, (object)value);
+        }
+
+        public string DUE_ADRESAT
+        {
+            get => (string)((object[])this._values)[8];
+            set => this.SetVal(8, (object)value);
+        }
+
+        public DateTime? SEND_DATE
+        {
+            get => (DateTime?)((object[])this._values)[9];
+            set => this.SetVal(9, (object)value);
+        }
+
+        /// <summary>
+        /// Stored as int, not bool; the cast fails unless the slot holds a boxed int.
+        /// </summary>
+        public int SEND_CARD_ONLY
+        {
+            get => (int)((object[])this._values)[10];
+            set => this.SetVal(10, (object)value);
+        }
+
+        /// <summary>
+        /// Slot numbers here must match the indexes used by the properties above; changing one
+        /// without the other reads the wrong field.
+        /// </summary>
+        private enum Fld
+        {
+            ISN_FORWARD = 2,
+            ISN_DOC = 3,
+            KIND_DOC = 4,
+            ISN_USER = 5,
+            DUE_CORRESP = 6,
+            ISN_CABINET = 7,
+            DUE_ADRESAT = 8,
+            SEND_DATE = 9,
+            SEND_CARD_ONLY = 10,
+        }
+    }
+}

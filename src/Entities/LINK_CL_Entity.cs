@@ -1,0 +1,103 @@
+using Briraria.Delo.Common;
+using System;
+
+namespace Briraria.Delo96.Api.Entities
+{
+    /// <summary>
+    /// Typed key for a link type classifier entry, keyed by ISN_LCLASSIF.
+    /// </summary>
+    [Serializable]
+    public class LINK_CL_Ref : EntityLongRef<LINK_CL_Entity>
+    {
+        public LINK_CL_Ref(long ISN_LCLASSIF) : base(ISN_LCLASSIF)
+        {
+        }
+
+        public long ISN_LCLASSIF => this.Value;
+    }
+
+    /// <summary>
+    /// Link type entry. Slots below 8 belong to ClassifEntity, so its own fields start at 8.
+    /// </summary>
+    [Serializable]
+    public class LINK_CL_Entity : ClassifEntity
+    {
+        public override EntityBaseRef Ref
+        {
+            get
+            {
+                return new LINK_CL_Ref(this.ISN_LCLASSIF);
+            }
+        }
+
+        /// <summary>
+        /// Always returns a reference, even when ISN_PARE_LINK is 0, since the field is
+        /// non-nullable.
+        /// </summary>
+        public LINK_CL_Ref PARE_LINK_Ref
+        {
+            get
+            {
+                return new LINK_CL_Ref(this.ISN_PARE_LINK);
+            }
+        }
+
+        public override EntityBaseRef OwnerRef
+        {
+            get
+            {
+                return null;
+            }
+        }
+
+        public int? LINK_TYPE
+        {
+            get => (int?)((object[])this._values)[8];
+            set => this.SetVal(8, (object)value);
+        }
+
+        public int? LINK_DIR
+        {
+            get => (int?)((object[])this._values)[9];
+            set => this.SetVal(9, (object)value);
+        }
+
+        public string LINK_INDEX
+        {
+            get => (string)((object[])this._values)[10];
+            set => this.SetVal(10, (object)value);
+        }
+
+        public long ISN_PARE_LINK
+        {
+            get => (long)((object[])this._values)[11];
+            set => this.SetVal(11, (object)value);
+        }
+
+        public int TRANSPARENT
+        {
+            get => (int)((object[])this._values)[12];
+            set => this.SetVal(12, (object)value);
+        }
+
+        public string MEDO_ID
+        {
+            get => (string)((object[])this._values)[13];
+            set => this.SetVal(13, (object)value);
+        }
+
+        /// <summary>
+        /// Starts at 8 to leave the ClassifEntity slots untouched; overlapping them would overwrite
+        /// base fields.
+        /// </summary>
+        private enum Fld
+        {
+            LINK_TYPE = 8,
+            LINK_DIR = 9,
+            LINK_INDEX = 10,
+            ISN_PARE_LINK = 11,
+            TRANSPARENT = 12,
+            MEDO_ID = 13,
+        }
+    }
+}

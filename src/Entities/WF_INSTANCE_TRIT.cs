@@ -1,0 +1,21 @@
+using Briraria.Delo.Common;
+using Briraria.Delo96.Api.Entities;
+
+namespace Briraria.Delo96.Api.Entities
+{
+	/// <summary>
+	/// Процедура обработки структуры и дополнительных действий с данными при сохранении
+	/// объектов типа WF_INSTANCE
+	/// </summary>
+	class WF_INSTANCE_TRIT : EntityTRIT
+	{
+		/// <summary>
+		/// Инициализация TRIT
+		/// </summary>
+		/// <param name="entity">Объект сохраняемых данных</param>
+		/// <param name="original">Исходный объект данных</param>
+		public WF_INSTANCE_TRIT(WF_INSTANCE_Entity entity, WF_INSTANCE_Entity original) : base(entity, original)
+		{
+		}
+	}
+}

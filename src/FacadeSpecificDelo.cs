@@ -1,7 +1,7 @@
 using Briraria.Delo.App;
 using Briraria.Delo.Common;
 using Briraria.Delo.Wapi;
-using Briraria.Delo.Wapi.EvtFeedReader;
+using static Briraria.Delo.Wapi.EvtFeedReader;
 using Microsoft.Extensions.Configuration;
 using Briraria.Delo.Abstractions.DI;
 using Briraria.Platform.Identity;

@@ -7,7 +7,6 @@ using Briraria.Delo96.Api.Entities;
 using Briraria.Delo.SearchEngine.Dictionary;
 using Briraria.Delo.Abstractions.DI;
 using Briraria.Platform.AppCache;
-using Briraria.Platform.AppCache.Model;
 using Briraria.Platform.Search.Indexer.Services.Components;
 using Briraria.Delo.Platform.Storage.Model;
 using Microsoft.Extensions.DependencyInjection;

@@ -22,7 +22,21 @@ public enum KIND_DOC
 	/// Far outside the range of the other kinds, so code that expects small kind values must not
 	/// assume a dense range.
 	/// </summary>
-	DOSSIER = 1082 //KIND_DOC_dossier
+	DOSSIER = 1082, //KIND_DOC_dossier
+
+	// The same stored codes under the names other callers give them.
+	Incoming = INP, RC = INP, DocRC = INP,
+	DOC = LET, INT = LET, File = LET, EMail = LET,
+	Outgoing = OUT, BufEIO = OUT,
+	RESOLUTION = RES, DIARY = RES, Personal = RES,
+	PROJECT = PRJ, DOC_FROM_OWN = PRJ,
+	// Codes of the other owners of files and links.
+	DOG = 9,
+	USERAUDIT = 587,
+	TEMP_RC = 701, TEMP = TEMP_RC, DOC_TEMP_RC = TEMP_RC,
+	BUF_EMAIL = 702,
+	MEETING = 1101,
+	REF_FILE_VERSION = 1102,
 }
 
 /// <summary>

@@ -4,7 +4,6 @@ namespace Briraria.Delo96.Api.Entities
     using System.Collections.Generic;
     using System.Linq;
     using Briraria.Delo.Common;
-    using Briraria.Delo.Common.Base.Entities;
     
     /// <summary>
     /// Ключ записи в ORGANIZ_CL

@@ -1,6 +1,5 @@
 using System;
 using Briraria.Delo.Common;
-using Briraria.Delo.Common.Base.Entities;
 
 namespace Briraria.Delo96.Api.Entities
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Briraria.Delo.Common;
-using Briraria.Delo.Common.Base.Entities;
 
 namespace Briraria.Delo96.Api.Entities
 {

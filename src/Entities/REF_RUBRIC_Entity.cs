@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Briraria.Utils;
 using Briraria.Delo.Common;
-using Briraria.Delo.Crypto;
 using Briraria.Delo.Platform.Storage.Model;
 
 namespace Briraria.Delo96.Api.Entities

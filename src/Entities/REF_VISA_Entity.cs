@@ -1,7 +1,5 @@
 using System;
-using Briraria.Utils;
 using Briraria.Delo.Common;
-using Briraria.Delo.Crypto;
 using Briraria.Delo.Platform.Storage.Model;
 
 namespace Briraria.Delo96.Api.Entities

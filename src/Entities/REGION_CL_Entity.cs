@@ -1,8 +1,6 @@
 using System;
 using Briraria.Delo.Common;
 
-using Briraria.Utils;
-using Briraria.Delo.Crypto;
 using Briraria.Delo.Platform.Storage.Model;
 
 namespace Briraria.Delo96.Api.Entities

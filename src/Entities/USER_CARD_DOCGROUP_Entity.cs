@@ -101,40 +101,4 @@ namespace Briraria.Delo96.Api.Entities
         }
 	} //USER_CARD_DOCGROUP_Entity
 
-	#region References to the Entity
-
-	/// <summary>
-	/// Access level of documents of different groups for the specified cabinet
-	/// </summary>
-    [Serializable]
-	public class USER_CARD_DOCGROUP_Ref : Briraria.Delo.Common.CompositePKEntityBaseRef
-	{
-		/// <summary>
-		/// The key names given to the indexer must match the getters below, since these read the
-		/// values back by the same strings.
-		/// </summary>
-		public USER_CARD_DOCGROUP_Ref(Int64 ISN_LCLASSIF, String DUE_CARD, String DUE, Int32 FUNC_NUM) 
-		{
-			this["ISN_LCLASSIF"] = ISN_LCLASSIF;
-			this["DUE_CARD"] = DUE_CARD;
-			this["DUE"] = DUE;
-			this["FUNC_NUM"] = FUNC_NUM;
-		}
-		
-		public Int64 ISN_LCLASSIF {get { return ((Int64)this["ISN_LCLASSIF"]); }}
-		public String DUE_CARD {get { return ((String)this["DUE_CARD"]); }}
-		public String DUE {get { return ((String)this["DUE"]); }}
-		public Int32 FUNC_NUM {get { return ((Int32)this["FUNC_NUM"]); }}
-
-		#region Predefined Methods
-
-		/// <summary>
-		/// Rebuilds the reference from its composite key string, for loading through Entity.
-		/// </summary>
-		public USER_CARD_DOCGROUP_Ref(String compositePrimaryKey) : base(compositePrimaryKey) {}
-		public USER_CARD_DOCGROUP_Entity Entity { get { return this.LoadEntity<USER_CARD_DOCGROUP_Entity>(); } }
-		#endregion Predefined Methods
-	}
-
-	#endregion References to the Entity
 }

@@ -1,4 +1,3 @@
-using Briraria.Delo.Common.Persistence;
 
 namespace Briraria.Delo96.Api.Entities
 {

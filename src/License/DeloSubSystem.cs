@@ -47,6 +47,16 @@ namespace Briraria.Delo96.Api.License
         /// <summary>
         /// Sits apart from the consecutive codes 2 to 42 at its own fixed value.
         /// </summary>
-        DeloEnterprise = 58 //Корпоративная версия
+        DeloEnterprise = 58, //Корпоративная версия
+
+        // The same codes under the names the subsystem list gives them.
+        DELOWEB_LGO = DeloWeb, SCAN = Scan, BATCHSCAN = FlowScan, EDS = Eds, BARCODE = BarCodePrint,
+        MAIL_NOTIFY = Notification, BARCODE_SRH = BarCodeSearch, MAIL_INTEGR = PartialPost,
+        DESKTOP = BrirariaDesktopService, SEV = Sev, MOB_CABINET = Mobile, DOCLAND = ARM,
+        INFORMER = Informer, DELOWEB_BRIRARIA = Competitive, INET_RECEPTION = IReception,
+        SEP_OG = CitRequest, PROCS = WorkFlow, WEB_SRV = DeloWebSrv, SIGN_SRV = RemoutEds,
+        PUBLISH_OG = KremlinRu, MEDO_EXT = MEDOEXT, OLAP_DIAGRAMS = MRCHART, MEETINGS = MTG,
+        VACANCY = DepRepl, POS = POSINTEGRATION, EDO = DIADOK, FILE_EDITOR = EDITORMO,
+        ENTERPRISE = DeloEnterprise,
     }
 }

@@ -5,7 +5,6 @@ using System.Linq;
 using Briraria.Delo.Abstractions.DI;
 using Briraria.Delo.Abstractions.License;
 using Briraria.Delo.Common;
-using Briraria.Delo96.Api.UserCl;
 
 
 
@@ -169,6 +168,11 @@ namespace Briraria.Delo96.Api.License
     /// Дата окончания действия тримальной подсистемы
     /// </summary>
     public DateTime? Expired { get; internal set; }
+
+    /// <summary>
+    /// Дата, с которой подсистема доступна
+    /// </summary>
+    public DateTime? Enabled { get; internal set; }
 
     /// <summary>
     /// Число пользователей, которые использовали подсистему

@@ -1,8 +1,5 @@
-using Briraria.Platform.Fdulz.Abstractions.Model;
 using Briraria.Delo.Common;
 using Briraria.Delo96.Api.Entities;
-using Briraria.Drawing.Imaging;
-using Briraria.Svg.Draw;
 
 namespace Briraria.Delo96.Api.Entities.Helpers;
 /// <summary>

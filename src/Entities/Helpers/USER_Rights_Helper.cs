@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Briraria.Delo.Common.Extensions;
 using Briraria.Delo96.Api.License;
 using Briraria.Delo.Common;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using Briraria.Delo.Common.Util;
 using Briraria.Delo96.Api;
 using Briraria.Delo96.Api.Update;
 using Briraria.Delo96.Api.Entities;

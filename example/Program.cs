@@ -1,0 +1,67 @@
+using System;
+using System.Linq;
+using Briraria.Delo.Common;
+using Briraria.Delo.DB;
+using Briraria.Delo96.Api;
+
+namespace Briraria.Delo96.Example
+{
+    /// <summary>
+    /// Starts the application as its host would and runs what the command line asks:
+    ///   (nothing)               what the start registered
+    ///   cmd NAME key=value...   a named command, then its arguments with the outputs
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            try
+            {
+                using var context = Host.Start(Host.LoadConfiguration());
+                if (args.Length == 0)
+                    return Describe();
+                switch (args[0])
+                {
+                    case "cmd":
+                        return RunCommand(args[1], args.Skip(2).ToArray());
+                    default:
+                        Console.Error.WriteLine($"Неизвестная команда: {args[0]}");
+                        return 2;
+                }
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine(e.Message);
+                return 1;
+            }
+        }
+
+        private static int Describe()
+        {
+            var asm = typeof(Startup).Assembly;
+            Console.WriteLine($"Сущностей: {EntitiesFactory.EntityTypes.Count()}");
+            Console.WriteLine($"Правил сохранения (TRIT): {EntitiesFactory.EntityTypes.Count(t => EntitiesFactory.GetTritType(t) != null)}");
+            Console.WriteLine($"Сортировка JOURNAL по умолчанию: {EntitiesFactory.GetDefaultOrderBy(typeof(Briraria.Delo96.Api.Entities.JOURNAL_Entity))}");
+            Console.WriteLine($"Команд в словаре: {CmdDescManager.Names("default").Count()}");
+            Console.WriteLine($"Действие после изменений: {(PostChangeActions.IsRegistered(asm.FullName) ? "зарегистрировано" : "нет")}");
+            Console.WriteLine($"Распознаватели родителей: DAPI {PapiHeadResover.DapiCount}, PAPI {PapiHeadResover.PapiCount}");
+            Console.WriteLine($"Пользователь: {WorkContext.Current.User()?.SURNAME_PATRON}");
+            return 0;
+        }
+
+        private static int RunCommand(string name, string[] pairs)
+        {
+            var arguments = new CmdArguments();
+            foreach (var p in pairs)
+            {
+                int eq = p.IndexOf('=');
+                arguments[p.Substring(0, eq)] = eq < p.Length - 1 ? p.Substring(eq + 1) : null;
+            }
+            int result = WorkContext.Current.Head.Execute(name, arguments);
+            Console.WriteLine($"{name}: {result}");
+            foreach (var kv in arguments)
+                Console.WriteLine($"  {kv.Key} = {kv.Value}");
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,40 @@
+// Stand-in for the file-exchange gateway, a server this build cannot reach: a folder on this
+// machine, named by the setting Briraria:FdulzFolder. A file's id is its name in the folder.
+using System;
+using System.IO;
+using System.Threading.Tasks;
+
+namespace Briraria.Platform.Fdulz.Abstractions
+{
+    public sealed class FolderFdulzClient : IFdulzClient
+    {
+        public FolderFdulzClient(string folder)
+        {
+            Folder = Path.GetFullPath(folder);
+            Directory.CreateDirectory(Folder);
+        }
+
+        public string Folder { get; }
+
+        public async Task<string> UploadFileAsync(Stream content, string name)
+        {
+            string id = Guid.NewGuid().ToString("N") + Path.GetExtension(name);
+            using var file = File.Create(Path.Combine(Folder, id));
+            await content.CopyToAsync(file);
+            return id;
+        }
+
+        public Task<Stream> DownloadFileAsync(string fileId, bool noDelete)
+        {
+            string path = Path.Combine(Folder, Path.GetFileName(fileId));
+            if (!File.Exists(path))
+                throw new FileNotFoundException("Файл не найден на шлюзе обмена: " + fileId);
+            var data = new MemoryStream(File.ReadAllBytes(path));
+            if (!noDelete)
+                File.Delete(path);
+            return Task.FromResult<Stream>(data);
+        }
+
+        public Task<string> GetGateAsync() => Task.FromResult(new Uri(Folder + Path.DirectorySeparatorChar).AbsoluteUri);
+    }
+}

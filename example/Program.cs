@@ -10,6 +10,7 @@ namespace Briraria.Delo96.Example
     /// Starts the application as its host would and runs what the command line asks:
     ///   (nothing)               what the start registered
     ///   cmd NAME key=value...   a named command, then its arguments with the outputs
+    ///   save FILE.json          the save of a change set (see ChangeSetFile), then what it saved
     /// </summary>
     public static class Program
     {
@@ -24,6 +25,8 @@ namespace Briraria.Delo96.Example
                 {
                     case "cmd":
                         return RunCommand(args[1], args.Skip(2).ToArray());
+                    case "save":
+                        return Save(args[1]);
                     default:
                         Console.Error.WriteLine($"Неизвестная команда: {args[0]}");
                         return 2;
@@ -46,6 +49,15 @@ namespace Briraria.Delo96.Example
             Console.WriteLine($"Действие после изменений: {(PostChangeActions.IsRegistered(asm.FullName) ? "зарегистрировано" : "нет")}");
             Console.WriteLine($"Распознаватели родителей: DAPI {PapiHeadResover.DapiCount}, PAPI {PapiHeadResover.PapiCount}");
             Console.WriteLine($"Пользователь: {WorkContext.Current.User()?.SURNAME_PATRON}");
+            return 0;
+        }
+
+        private static int Save(string path)
+        {
+            var changes = ChangeSetFile.Read(path);
+            changes.Save();
+            foreach (var e in changes.Entities)
+                Console.WriteLine(ChangeSetFile.Describe(EntityHelper.Load<EntityBase>(e.Ref, LoadOptions.Reload) ?? e));
             return 0;
         }
 

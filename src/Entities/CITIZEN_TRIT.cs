@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Briraria.Delo.Common;
-using Briraria.Delo.Common.Localization;
 using Briraria.Delo96.Api.Entities.Helpers;
 using Briraria.Delo96.Api.Entities.TRules;
 

@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using Briraria.Delo;
 using Briraria.Delo.Common;
-using Briraria.Delo.Security;
 using Briraria.Delo.Utils;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using Briraria.Delo.Common;
 
-namespace Briraria.Delo96.Api.Entities;
+namespace Briraria.Delo96.Api.Entities.TRules;
 
 /// <summary>
 /// Rights check for editing a registry from a document card.

@@ -24,7 +24,7 @@ namespace Briraria.Delo.Common
             _state = EntityStateEnum.New;
         }
 
-        internal EntityMetadata Meta => EntityMetadata.Of(GetType());
+        public EntityMetadata Meta => EntityMetadata.Of(GetType());
 
         internal void InitProbe(object[] values)
         {
@@ -165,6 +165,8 @@ namespace Briraria.Delo.Common
 
         /// <summary>Child entities of type T: the loaded ones, or every level when <paramref name="deep"/>.</summary>
         public IEnumerable<T> Children<T>(bool deep) where T : EntityBase => Children<T>(deep, false);
+
+        public IEnumerable<EntityBase> Children(bool deep) => Children<EntityBase>(deep, false);
 
         public IEnumerable<T> Children<T>(bool deep, bool load) where T : EntityBase
         {

@@ -14,6 +14,9 @@ namespace Briraria.Delo.Common
     {
         public static List<T> Search<T>(Query<T> query) where T : EntityBase => Search<T>(query.SA);
 
+        internal static List<T> SearchAs<T>(SearchArguments sa, Type type) =>
+            Run(typeof(EntityBase).IsAssignableFrom(type) && !type.IsAbstract ? type : ResultType<EntityBase>(sa), sa).Cast<T>().ToList();
+
         public static List<EntityBase> Search(SearchArguments sa) => Search<EntityBase>(sa);
 
         public static List<T> Search<T>(SearchArguments sa) where T : EntityBase

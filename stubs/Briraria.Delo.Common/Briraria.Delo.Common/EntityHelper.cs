@@ -22,6 +22,22 @@ namespace Briraria.Delo.Common
 
     public static partial class EntityHelper
     {
+        /// <summary>Entities are equal when their references are.</summary>
+        public class EntityByRefEqualityComparer<T> : IEqualityComparer<T> where T : EntityBase
+        {
+            public bool Equals(T x, T y) => ReferenceEquals(x, y) || (x != null && y != null && x.Ref == y.Ref);
+
+            public int GetHashCode(T obj) => obj?.Ref?.GetHashCode() ?? 0;
+        }
+
+        /// <summary>References are equal when they point at the same entity.</summary>
+        public class EntityRefEqualityComparer<T> : IEqualityComparer<T> where T : EntityBaseRef
+        {
+            public bool Equals(T x, T y) => x == y;
+
+            public int GetHashCode(T obj) => obj?.GetHashCode() ?? 0;
+        }
+
         private static readonly ConcurrentDictionary<string, HashSet<string>> _tableColumns = new(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>The columns of a table, read once from the database catalog.</summary>

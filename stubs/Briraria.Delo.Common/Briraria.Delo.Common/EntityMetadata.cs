@@ -261,7 +261,7 @@ namespace Briraria.Delo.Common
             return null;
         }
 
-        internal static string KeyText(object v) => v switch
+        public static string KeyText(object v) => v switch
         {
             null => null,
             string s => s,

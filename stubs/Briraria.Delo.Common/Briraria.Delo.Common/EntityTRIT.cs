@@ -1,6 +1,14 @@
 // Replacement for the framework library Briraria.Delo.Common (not served by any registry):
-// the save rules of an entity (its TRIT): a change set runs BeforeSave, Save, AfterSave and,
-// after the commit, AfterCommit on the TRIT of each changed entity.
+// the save rules of an entity (its TRIT). The default save writes the entity and its changed
+// children: through the dictionary command X_Entity$Added|Modified|Deleted when one is declared,
+// else with a parameterised INSERT, UPDATE or DELETE of the entity's stored columns.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Briraria.Delo.DB;
+
 namespace Briraria.Delo.Common
 {
     public interface IEntityTRIT
@@ -9,7 +17,7 @@ namespace Briraria.Delo.Common
         EntityBase Original { get; }
     }
 
-    public partial class EntityTRIT : IEntityTRIT
+    public partial class EntityTRIT : TransactionItem, IEntityTRIT
     {
         public EntityTRIT(EntityBase entity, EntityBase original)
         {
@@ -17,11 +25,328 @@ namespace Briraria.Delo.Common
             Original = original;
         }
 
+        /// <summary>The TRIT of an entity: its X_TRIT found by name, else this default one.</summary>
+        public static EntityTRIT Create(EntityBase entity, EntityBase original)
+        {
+            var type = EntitiesFactory.GetTritType(entity.GetType());
+            if (type == null)
+                return new EntityTRIT(entity, original);
+            return (EntityTRIT)Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { entity, original }, null);
+        }
+
         public EntityBase Entity { get; }
 
         public EntityBase Original { get; }
 
-        /// <summary>The context of the request that saves.</summary>
-        public RequestContextBase Context => WorkContext.Current;
+        /// <summary>Every item of the save (TIL): the TRITs and the rules.</summary>
+        public TransactionItemList TIL => List;
+
+        public override string OrderKey => GetType().Name + ":" + Changes.SafeRef(Entity);
+
+        public SequenceMap GetSequenceMap() => TIL.SequenceMap;
+
+        /// <summary>Registers a value as a temporary key.</summary>
+        protected void RegisterTempId(object value) => GetSequenceMap().RegisterTemp(value);
+
+        /// <summary>The rule of type T given for an entity, or a new one with no settings.</summary>
+        public T GetRule<T>(EntityBase entity) where T : SaveRule, new()
+        {
+            var r = Changes.SafeRef(entity);
+            var rule = TIL?.OfType<T>().FirstOrDefault(x => x.ObjectRef != null && x.ObjectRef == r);
+            return rule ?? new T { ObjectRef = r };
+        }
+
+        /// <summary>An answer worked out before in this save under this key.</summary>
+        public bool Known<T>(string key, out T value)
+        {
+            if (TIL != null && TIL.Answers.TryGetValue(key, out var v))
+            {
+                value = (T)v;
+                return true;
+            }
+            value = default;
+            return false;
+        }
+
+        /// <summary>Keeps an answer for the rest of this save and gives it back.</summary>
+        public T RegisterAnswer<T>(string key, T value)
+        {
+            if (TIL != null)
+                TIL.Answers[key] = value;
+            return value;
+        }
+
+        /// <summary>The original state of an entity of this save (or the stored one).</summary>
+        public T GetOriginal<T>(EntityBaseRef reference) where T : EntityBase => TIL.Changes.Original<T>(reference);
+
+        /// <summary>The sequence that gives keys to new entities of this TRIT.</summary>
+        protected virtual string SequenceName => "SEQ_CLASSIF";
+
+        /// <summary>The next value of this TRIT's sequence.</summary>
+        public virtual long GetSeq() => WorkContext.Current.Head.GetSeq(SequenceName);
+
+        /// <summary>The entities this TRIT writes: its entity and every changed child, children of a
+        /// deleted entity first, children of an added one after it.</summary>
+        public virtual IEnumerable<EntityBase> EntitiesForSave
+        {
+            get
+            {
+                var result = new List<EntityBase>();
+                Collect(Entity, false, result);
+                return result;
+            }
+        }
+
+        private static void Collect(EntityBase e, bool parentDeleted, List<EntityBase> result)
+        {
+            if (parentDeleted && e._State != EntityStateEnum.New)
+                e._State = EntityStateEnum.Deleted;
+            bool deleted = e._State == EntityStateEnum.Deleted;
+            if (!deleted && e._State != EntityStateEnum.Unmodified)
+                result.Add(e);
+            foreach (IList list in e.ChildLists(deleted).ToList())
+                foreach (EntityBase child in list.Cast<EntityBase>().ToList())
+                    Collect(child, deleted, result);
+            if (deleted && !(parentDeleted && e._State == EntityStateEnum.New))
+                result.Add(e);
+        }
+
+        /// <summary>Gives the entity's temporary key columns their sequence values.</summary>
+        public virtual void FixPrimaryKey(EntityBase entity, SequenceMap map)
+        {
+            if (entity._State != EntityStateEnum.New)
+                return;
+            foreach (var col in entity.Meta.KeyColumns)
+            {
+                var v = entity[col];
+                if (map.IsTemp(v) && !(v is string))
+                    entity.SetVal(col, map.GetOrFix(v, () => GetSeq()));
+            }
+        }
+
+        /// <summary>Replaces the temporary keys the entity holds in its other columns.</summary>
+        public virtual void FixForeignKeys(EntityBase entity, SequenceMap map)
+        {
+            foreach (var name in entity.FieldNames.ToList())
+            {
+                var v = entity[name];
+                if (v != null && !(v is IList) && map.TryGetFixed(v, out var f))
+                    entity.SetVal(name, f);
+            }
+        }
+
+        public override void Save()
+        {
+            foreach (var e in EntitiesForSave)
+                ExecuteSaveCommand(e);
+        }
+
+        /// <summary>Writes one entity: the dictionary's X_Entity$State command, else the default SQL.</summary>
+        protected virtual void ExecuteSaveCommand(EntityBase ent)
+        {
+            string state = ent._State == EntityStateEnum.New ? "Added" : ent._State == EntityStateEnum.Deleted ? "Deleted" : "Modified";
+            string name = ent.GetType().Name + "$" + state;
+            StampAudit(ent);
+            if (CmdDescManager.Find(name) != null)
+                WorkContext.Current.Head.Execute(name, CommandArgsFromEntity(ent));
+            else
+                EntityHelper.DefaultSave(ent);
+            EntityHelper.RegisterChanged(Changes.SafeRef(ent));
+        }
+
+        /// <summary>Sets who and when created or changed the entity, where it has those columns.</summary>
+        private void StampAudit(EntityBase ent)
+        {
+            var user = WorkContext.Current?.UserID;
+            var columns = EntityHelper.TableColumns(ent.Meta.Table);
+            var now = DbDateTime.Now;
+            if (ent._State == EntityStateEnum.New)
+            {
+                if (columns.Contains("INS_DATE") && ent["INS_DATE"] == null) ent.SetVal("INS_DATE", now);
+                if (columns.Contains("INS_WHO") && ent["INS_WHO"] == null && user != null) ent.SetVal("INS_WHO", user);
+            }
+            if (ent._State != EntityStateEnum.Deleted)
+            {
+                if (columns.Contains("UPD_DATE")) ent.SetVal("UPD_DATE", now);
+                if (columns.Contains("UPD_WHO") && user != null) ent.SetVal("UPD_WHO", user);
+            }
+        }
+
+        /// <summary>The arguments of a save command: every value of the entity by its name.</summary>
+        public static CmdArguments CommandArgsFromEntity(EntityBase entity)
+        {
+            var args = new CmdArguments();
+            foreach (var name in entity.FieldNames)
+            {
+                var v = entity[name];
+                if (!(v is IList))
+                    args[name] = v;
+            }
+            return args;
+        }
+
+        #region Changes
+
+        /// <summary>Whether any of the fields changed: added entities count as changed.</summary>
+        public bool IsFieldModified(EntityBase entity, params string[] fields)
+        {
+            if (entity == null)
+                return false;
+            if (entity._State == EntityStateEnum.New)
+                return true;
+            return fields.Any(entity.IsDirty);
+        }
+
+        /// <summary>Whether any of the fields differs from the original (no original: changed).</summary>
+        public bool IsFieldModified(EntityBase entity, EntityBase original, params string[] fields)
+        {
+            if (entity == null)
+                return false;
+            if (original == null)
+                return true;
+            return fields.Any(f => !ValuesEqual(entity[f], original[f]));
+        }
+
+        /// <summary>Whether a field other than the given ones changed.</summary>
+        public bool IsModifiedExceptFields(EntityBase entity, params string[] except)
+        {
+            if (entity == null)
+                return false;
+            if (entity._State == EntityStateEnum.New)
+                return true;
+            return entity._DirtyFields.Any(f => !except.Contains(f, StringComparer.OrdinalIgnoreCase));
+        }
+
+        /// <summary>Whether a field other than the given ones differs from the original.</summary>
+        public bool IsModifiedExceptFields(EntityBase entity, EntityBase original, params string[] except)
+        {
+            if (entity == null)
+                return false;
+            if (original == null)
+                return true;
+            return entity.FieldNames.Where(f => !except.Contains(f, StringComparer.OrdinalIgnoreCase))
+                .Any(f => !ValuesEqual(entity[f], original[f]));
+        }
+
+        /// <summary>Whether the entity or one of its loaded children was added, changed or deleted.</summary>
+        public bool HasChanges =>
+            Entity._State != EntityStateEnum.Unmodified || Entity.Children(true).Any(c => c._State != EntityStateEnum.Unmodified);
+
+        /// <summary>Whether an entity of the list was added, changed or deleted.</summary>
+        public bool HasChanged<T>(IEnumerable<T> list) where T : EntityBase =>
+            list != null && list.Any(e => e._State != EntityStateEnum.Unmodified);
+
+        internal static bool ValuesEqual(object a, object b)
+        {
+            if (a is IList || b is IList)
+                return true;
+            if (a == null || b == null)
+                return a == null && b == null;
+            return EntityMetadata.KeyText(a) == EntityMetadata.KeyText(b);
+        }
+
+        #endregion
+
+        #region Checks
+
+        /// <summary>The words that name the section (реквизит) of a field in a message.</summary>
+        public static string VRekvizite(string section) =>
+            string.IsNullOrEmpty(section) ? string.Empty : $" в реквизите \"{section}\"";
+
+        /// <summary>Refuses an empty value: null, an empty text, or one of <paramref name="emptyValues"/>.</summary>
+        public static void ValidateValueRequired(object value, string name, string section = null, params object[] emptyValues)
+        {
+            bool empty = value == null || (value is string s && s.Length == 0)
+                || (emptyValues != null && emptyValues.Any(e => ValuesEqual(e, value)));
+            if (empty)
+                throw LogicTrace.Err("Не заполнено поле \"" + name + "\"" + VRekvizite(section) + ".");
+        }
+
+        /// <summary>Refuses a value that is not one of <paramref name="allowed"/> (null passes).</summary>
+        public static void ValidateValueEnum(object value, string name, string section, params object[] allowed)
+        {
+            if (value == null)
+                return;
+            if (allowed == null || !allowed.Any(a => ValuesEqual(a, value)))
+                throw LogicTrace.Err("Неверное значение поля \"" + name + "\"" + VRekvizite(section) + ".");
+        }
+
+        /// <summary>Refuses a value that is set.</summary>
+        public static void ValidateValueIsEmpty(object value, string name, string section = null)
+        {
+            if (value != null && !(value is string s && s.Length == 0))
+                throw LogicTrace.Err("Поле \"" + name + "\"" + VRekvizite(section) + " должно быть пустым.");
+        }
+
+        /// <summary>Refuses a change of the field of an existing entity.</summary>
+        public void ValidateValueNotChanged(EntityBase entity, string field, string name, string section = null)
+        {
+            if (entity == null || entity._State != EntityStateEnum.Modified)
+                return;
+            var original = entity == Entity ? Original : null;
+            bool changed = original != null ? !ValuesEqual(entity[field], original[field]) : entity.IsDirty(field);
+            if (changed)
+                throw LogicTrace.Err("Нельзя изменять значение поля \"" + name + "\"" + VRekvizite(section) + ".");
+        }
+
+        /// <summary>Checks a child's key (set) and its reference to the parent (equal to the parent's key).</summary>
+        public void ValidateChildKeys(EntityBase parent, EntityBase child, string section, string keyField, string parentField = null)
+        {
+            if (child == null || child._State == EntityStateEnum.Deleted)
+                return;
+            if (keyField != null)
+                ValidateValueRequired(child[keyField], "Внутренний код", section);
+            if (parent != null && parentField != null)
+            {
+                var parentKey = Changes.SafeRef(parent)?.KeyValues.FirstOrDefault();
+                if (!ValuesEqual(child[parentField], parentKey))
+                    throw LogicTrace.Err("Неверное значение поля \"" + parentField + "\"" + VRekvizite(section) + ": запись принадлежит другому объекту.");
+            }
+        }
+
+        #endregion
+
+        #region Defaults and order numbers
+
+        /// <summary>Sets a field that has no value.</summary>
+        public static void SetDefaultVal(EntityBase entity, string field, object value)
+        {
+            if (entity != null && entity[field] == null)
+                entity.SetVal(field, value);
+        }
+
+        /// <summary>Runs <paramref name="set"/> on an entity whose field has no value.</summary>
+        public static void SetDefaultVal<T>(T entity, string field, Action<T> set) where T : EntityBase
+        {
+            if (entity != null && entity[field] == null)
+                set(entity);
+        }
+
+        /// <summary>Gives the entities of the list without an order number the number 1.</summary>
+        public static void AdjustOrdernumNull<T>(IEnumerable<T> list, string field) where T : EntityBase
+        {
+            foreach (var e in list.Where(e => e._State != EntityStateEnum.Deleted && e[field] == null))
+                e.SetVal(field, 1);
+        }
+
+        /// <summary>Numbers the entities of the list 1, 2, … in the order of their numbers.</summary>
+        public static void AdjustOrdernum1<T>(IEnumerable<T> list, string field) where T : EntityBase => AdjustOrdernum(list, field, 1);
+
+        /// <summary>Numbers the entities of the list from <paramref name="first"/> in the order of their numbers.</summary>
+        public static void AdjustOrdernum<T>(IEnumerable<T> list, string field, int first = 1) where T : EntityBase
+        {
+            int n = first;
+            foreach (var e in list.Where(e => e._State != EntityStateEnum.Deleted)
+                         .Select((e, i) => (e, i)).OrderBy(p => Convert.ToInt64(p.e[field] ?? long.MaxValue)).ThenBy(p => p.i).Select(p => p.e).ToList())
+            {
+                if (Convert.ToInt64(e[field] ?? 0L) != n)
+                    e.SetVal(field, n);
+                n++;
+            }
+        }
+
+        public static DateTime? TruncateTimeToSeconds(DateTime? value) => DbDateTime.TruncateToSec(value);
+
+        #endregion
     }
 }

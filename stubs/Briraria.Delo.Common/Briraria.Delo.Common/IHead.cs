@@ -17,6 +17,13 @@ namespace Briraria.Delo.Common
         public CmdArguments() : base(StringComparer.OrdinalIgnoreCase) { }
 
         public CmdArguments(IDictionary<string, object> values) : base(values, StringComparer.OrdinalIgnoreCase) { }
+
+        /// <summary>Arguments from pairs: name, value, name, value, …</summary>
+        public CmdArguments(params object[] namesAndValues) : base(StringComparer.OrdinalIgnoreCase)
+        {
+            for (int i = 0; i + 1 < namesAndValues.Length; i += 2)
+                this[(string)namesAndValues[i]] = namesAndValues[i + 1];
+        }
     }
 
     /// <summary>A command written in .NET and bound by name in a command dictionary.</summary>

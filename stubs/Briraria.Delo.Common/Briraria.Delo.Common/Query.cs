@@ -9,7 +9,7 @@ using System.Text;
 
 namespace Briraria.Delo.Common
 {
-    public class Query<T> where T : EntityBase
+    public class Query<T>
     {
         public Query() : this(LoadMode.Full) { }
 
@@ -43,7 +43,10 @@ namespace Briraria.Delo.Common
             return this;
         }
 
-        public List<T> Search() => EntityHelper.Search(this);
+        public List<T> Search() => EntityHelper.SearchAs<T>(SA, typeof(T));
+
+        /// <summary>A text criterion in the criterion syntax: the whole text, or any text holding it.</summary>
+        public static string TextQuery(string s, bool equal) => equal ? s : "%" + s + "%";
 
         internal static string FormatValue(object value) => value switch
         {

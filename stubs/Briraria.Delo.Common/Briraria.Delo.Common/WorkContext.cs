@@ -26,6 +26,9 @@ namespace Briraria.Delo.Common
         /// <summary>Whether save rules check the user's rights.</summary>
         public bool VerifyRights { get; set; } = true;
 
+        /// <summary>The change set being saved in this context, if any.</summary>
+        public Changes Changes { get; set; }
+
         /// <summary>The references of what changed in this context since its last save was reported.</summary>
         public HashSet<EntityBaseRef> ChangedRefs { get; } = new();
 
@@ -90,6 +93,16 @@ namespace Briraria.Delo.Common
         public static void DropCurrent() => Current?.Dispose();
 
         public object GetCached(object key) => Cache[key];
+
+        private readonly Dictionary<string, object> _cached = new();
+
+        /// <summary>A value kept for the life of this context, made on first use.</summary>
+        public T GetCached<T>(string key, Func<T> create)
+        {
+            if (!_cached.TryGetValue(key, out var v))
+                _cached[key] = v = create();
+            return (T)v;
+        }
 
         public void ClearCache()
         {

@@ -1,0 +1,223 @@
+// Replacement for the framework library Briraria.Delo.Common (not served by any registry):
+// a change set and its save. Changes keeps the entities put into it (with their changed
+// children) and the save rules that go with them; Save runs, in one transaction, the save rule
+// (TRIT) of each entity: BeforeSave, keys (temporary ISNs become sequence values), Save,
+// AfterSave; then commits and runs AfterCommit and the post-change actions. Any failure rolls
+// the whole set back.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Briraria.Delo.Common
+{
+    /// <summary>A step of a save: a TRIT or a save rule.</summary>
+    public abstract class TransactionItem
+    {
+        internal TransactionItemList List { get; set; }
+
+        /// <summary>The context of the request that saves.</summary>
+        public RequestContextBase Context => WorkContext.Current;
+
+        /// <summary>Items run in the order of this key.</summary>
+        public virtual string OrderKey => GetType().Name;
+
+        public virtual void BeforeSave() { }
+
+        public virtual void Save() { }
+
+        public virtual void AfterSave() { }
+
+        public virtual void AfterCommit() { }
+    }
+
+    /// <summary>A rule given with a change set for one object (ObjectRef): how its save goes.</summary>
+    [Serializable]
+    public class SaveRule : TransactionItem
+    {
+        public EntityBaseRef ObjectRef { get; set; }
+    }
+
+    /// <summary>The items of a save (TIL): the TRITs, the rules and the key map.</summary>
+    public class TransactionItemList : IEnumerable<TransactionItem>
+    {
+        private readonly List<TransactionItem> _items = new();
+
+        public TransactionItemList(Changes changes) { Changes = changes; }
+
+        public Changes Changes { get; }
+
+        public SequenceMap SequenceMap => Changes.SequenceMap;
+
+        /// <summary>Answers the items worked out, shared by every item of the save.</summary>
+        internal Dictionary<string, object> Answers { get; } = new();
+
+        internal void Add(TransactionItem item)
+        {
+            item.List = this;
+            _items.Add(item);
+        }
+
+        /// <summary>The entity of the save with this reference (at any level), or null.</summary>
+        public T GetEntity<T>(EntityBaseRef reference) where T : EntityBase =>
+            reference == null ? null : Changes.GetMerged<T>(reference);
+
+        public IEnumerator<TransactionItem> GetEnumerator() => _items.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class Changes
+    {
+        private readonly List<EntityBase> _entities = new();
+        private readonly List<SaveRule> _rules = new();
+        private readonly Dictionary<EntityBaseRef, EntityBase> _originals = new();
+        private long _lastTemp;
+
+        public SequenceMap SequenceMap { get; } = new SequenceMap();
+
+        /// <summary>The entities put for saving.</summary>
+        public IReadOnlyList<EntityBase> Entities => _entities;
+
+        public IReadOnlyList<SaveRule> Rules => _rules;
+
+        /// <summary>Puts an entity (with its changed children) into the set; an entity of the
+        /// same reference already in the set is replaced.</summary>
+        public void Put(EntityBase entity)
+        {
+            if (entity == null)
+                return;
+            int i = _entities.FindIndex(e => ReferenceEquals(e, entity) || (e.GetType() == entity.GetType() && SafeRef(e) != null && SafeRef(e) == SafeRef(entity)));
+            if (i >= 0)
+                _entities[i] = entity;
+            else
+                _entities.Add(entity);
+        }
+
+        public void Put(SaveRule rule)
+        {
+            if (rule != null)
+                _rules.Add(rule);
+        }
+
+        public void Remove(EntityBase entity) => _entities.RemoveAll(e => ReferenceEquals(e, entity));
+
+        /// <summary>Keeps the state of an entity before the caller changes it, as its original.</summary>
+        public void StartEdit(EntityBase entity)
+        {
+            var r = SafeRef(entity);
+            if (r != null && !_originals.ContainsKey(r))
+                _originals[r] = (EntityBase)entity.Clone();
+        }
+
+        /// <summary>The original (stored) state of an entity of the set: the one kept by
+        /// StartEdit, else the one in the database.</summary>
+        public T Original<T>(EntityBaseRef reference) where T : EntityBase
+        {
+            if (reference == null)
+                return null;
+            if (_originals.TryGetValue(reference, out var o))
+                return o as T;
+            if (SequenceMap.IsTemp(reference.KeyValues.FirstOrDefault()))
+                return null;
+            var loaded = EntityHelper.LoadForEdit<EntityBase>(reference);
+            _originals[reference] = loaded;
+            return loaded as T;
+        }
+
+        public EntityBase Original(EntityBaseRef reference) => Original<EntityBase>(reference);
+
+        /// <summary>The entity of the set with this reference, at any level, or null.</summary>
+        public T GetMerged<T>(EntityBaseRef reference) where T : EntityBase
+        {
+            foreach (var e in _entities)
+            {
+                if (SafeRef(e) == reference && e is T t)
+                    return t;
+                foreach (var c in e.Children<EntityBase>(true))
+                    if (SafeRef(c) == reference && c is T tc)
+                        return tc;
+            }
+            return null;
+        }
+
+        /// <summary>A new temporary (negative) ISN; the save replaces it with a sequence value.</summary>
+        public long CreateTempISN() => --_lastTemp;
+
+        /// <summary>A new ISN from a database sequence.</summary>
+        public long CreateISN(string sequence) => WorkContext.Current.Head.GetSeq(sequence);
+
+        internal static EntityBaseRef SafeRef(EntityBase e)
+        {
+            try
+            {
+                return e.Ref;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>Saves the set in one transaction.</summary>
+        public void Save()
+        {
+            var context = WorkContext.Current ?? throw AppTrace.Err("Нет рабочего контекста для сохранения.");
+            var head = context.Head;
+            var til = new TransactionItemList(this);
+            var trits = new List<EntityTRIT>();
+            foreach (var e in _entities)
+            {
+                var trit = EntityTRIT.Create(e, e._State == EntityStateEnum.New ? null : Original<EntityBase>(SafeRef(e)));
+                trits.Add(trit);
+            }
+            foreach (var item in trits.Cast<TransactionItem>().Concat(_rules).OrderBy(i => i is SaveRule ? 0 : 1).ThenBy(i => i.OrderKey, StringComparer.Ordinal))
+                til.Add(item);
+
+            var previous = context.Changes;
+            context.Changes = this;
+            context.ChangedRefs.Clear();
+            bool own = !head.InDbTran;
+            head.BeginDbTran();
+            List<EntityBase> saved;
+            try
+            {
+                foreach (var item in til.ToList())
+                    item.BeforeSave();
+                var all = trits.SelectMany(t => t.EntitiesForSave.Select(e => (t, e))).ToList();
+                foreach (var (t, e) in all)
+                    t.FixPrimaryKey(e, SequenceMap);
+                foreach (var (t, e) in all)
+                    t.FixForeignKeys(e, SequenceMap);
+                foreach (var item in til.ToList())
+                    item.Save();
+                foreach (var item in til.ToList())
+                    item.AfterSave();
+                saved = all.Select(p => p.e).ToList();
+                head.Commit();
+            }
+            catch
+            {
+                if (own)
+                    head.Rollback();
+                else
+                    head.Commit();
+                context.Changes = previous;
+                throw;
+            }
+            foreach (var e in saved)
+            {
+                if (e._State == EntityStateEnum.Deleted)
+                    EntityHelper.Detach(e, _entities);
+                e.AcceptChanges();
+            }
+            _originals.Clear();
+            foreach (var item in til.ToList())
+                item.AfterCommit();
+            context.Changes = previous;
+            var changed = context.ChangedRefs.ToList();
+            context.ChangedRefs.Clear();
+            PostChangeActions.Run(context, changed);
+        }
+    }
+}

@@ -1,0 +1,77 @@
+// Replacement for the framework library Briraria.Delo.Common (not served by any registry):
+// building and changing entities before a save: new entities, new children in their owner's
+// list (with the owner's key), deleted children and the next order number of a list.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Briraria.Delo.Common
+{
+    public static class EntityUpdateHelper
+    {
+        /// <summary>A new, empty entity (state New).</summary>
+        public static T CreateEmpty<T>() where T : EntityBase => (T)Activator.CreateInstance(typeof(T), true);
+
+        /// <summary>A new child of type T added to its owner's list, with its owner's key set.</summary>
+        public static T AppendChild<T>(EntityBase owner) where T : EntityBase
+        {
+            var child = CreateEmpty<T>();
+            var cols = EntityMetadata.Of(typeof(T)).OwnerColumns(owner.GetType());
+            var key = owner.Ref?.KeyValues;
+            if (cols != null && key != null && key.Length == cols.Length)
+                for (int i = 0; i < cols.Length; i++)
+                    child.SetVal(cols[i], key[i]);
+            ListOf(owner, typeof(T)).Add(child);
+            return child;
+        }
+
+        /// <summary>Marks the children with the given references deleted (added ones are dropped).</summary>
+        public static void DeleteChildren<TRef>(EntityBase owner, IEnumerable<TRef> refs) where TRef : EntityBaseRef
+        {
+            var set = refs.Cast<EntityBaseRef>().ToList();
+            foreach (var list in owner.ChildLists(true).ToList())
+            {
+                foreach (EntityBase child in list.Cast<EntityBase>().ToList())
+                {
+                    if (!set.Any(r => r == child.Ref))
+                        continue;
+                    if (child._State == EntityStateEnum.New)
+                        list.Remove(child);
+                    else
+                        child._State = EntityStateEnum.Deleted;
+                }
+            }
+        }
+
+        public static void DeleteChildren<TRef>(EntityBase owner, params TRef[] refs) where TRef : EntityBaseRef =>
+            DeleteChildren(owner, (IEnumerable<TRef>)refs);
+
+        /// <summary>The next order number of a list: one more than its largest (1 for none).</summary>
+        public static TVal GetOrdernum<T, TVal>(IEnumerable<T> list, Func<T, TVal> number) where T : EntityBase
+        {
+            long max = 0;
+            foreach (var e in list.Where(e => e._State != EntityStateEnum.Deleted))
+            {
+                var v = number(e);
+                if (v != null)
+                    max = Math.Max(max, Convert.ToInt64(v));
+            }
+            return (TVal)EntityMetadata.ConvertTo(max + 1, typeof(TVal));
+        }
+
+        private static IList ListOf(EntityBase owner, Type childType)
+        {
+            foreach (var kv in owner.Meta.ListSlots)
+                if (kv.Value == childType)
+                    return (IList)owner[owner.Meta.Names[kv.Key]];
+            throw AppTrace.Err("У {0} нет списка {1}.", owner.GetType().Name, childType.Name);
+        }
+    }
+
+    public static class StringExtensions
+    {
+        /// <summary>Whether the text is neither null nor empty.</summary>
+        public static bool HasValue(this string s) => !string.IsNullOrEmpty(s);
+    }
+}

@@ -67,7 +67,7 @@ namespace Briraria.Delo.Common
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class Changes
+    public partial class Changes
     {
         private readonly List<EntityBase> _entities = new();
         private readonly List<SaveRule> _rules = new();

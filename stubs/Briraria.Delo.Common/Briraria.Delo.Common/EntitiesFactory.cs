@@ -11,7 +11,7 @@ using System.Xml.Linq;
 
 namespace Briraria.Delo.Common
 {
-    public static class EntitiesFactory
+    public static partial class EntitiesFactory
     {
         private static readonly ConcurrentDictionary<string, Type> _entities = new(StringComparer.OrdinalIgnoreCase);
         private static readonly ConcurrentDictionary<Type, Type> _refs = new();

@@ -10,7 +10,7 @@ using System.Linq;
 namespace Briraria.Delo.Common
 {
     [Serializable]
-    public abstract class EntityBase : ICloneable
+    public abstract partial class EntityBase : ICloneable
     {
         protected object[] _values;
         private Dictionary<string, object> _extra;

@@ -12,7 +12,7 @@ using System.Runtime.CompilerServices;
 
 namespace Briraria.Delo.Common
 {
-    public sealed class EntityMetadata
+    public sealed partial class EntityMetadata
     {
         private static readonly ConcurrentDictionary<Type, EntityMetadata> _all = new();
 

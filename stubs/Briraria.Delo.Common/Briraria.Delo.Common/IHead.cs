@@ -32,7 +32,7 @@ namespace Briraria.Delo.Common
         int Execute(IHead head, IDictionary<string, object> args);
     }
 
-    public interface IHead
+    public partial interface IHead
     {
         /// <summary>Runs a named command. The arguments are either positional, in the order the
         /// dictionary declares, or one dictionary of named values that receives the outputs.</summary>

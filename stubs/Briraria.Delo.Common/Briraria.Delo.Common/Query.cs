@@ -9,7 +9,7 @@ using System.Text;
 
 namespace Briraria.Delo.Common
 {
-    public class Query<T>
+    public partial class Query<T>
     {
         public Query() : this(LoadMode.Full) { }
 

@@ -37,7 +37,7 @@ namespace Briraria.Delo.Common
         Ref = RefOnly, IdOnly = RefOnly, IdsOnly = RefOnly, AllIdentifiers = RefOnly, ReferencesOnly = RefOnly,
     }
 
-    public class SearchArguments : IEnumerable<KeyValuePair<string, string>>
+    public partial class SearchArguments : IEnumerable<KeyValuePair<string, string>>
     {
         private readonly List<KeyValuePair<string, string>> _more = new();
 

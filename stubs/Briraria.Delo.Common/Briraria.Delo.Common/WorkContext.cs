@@ -12,7 +12,7 @@ using Microsoft.Extensions.Configuration;
 
 namespace Briraria.Delo.Common
 {
-    public class RequestContextBase
+    public partial class RequestContextBase
     {
         private readonly ConcurrentDictionary<string, object> _params = new(StringComparer.Ordinal);
         private readonly ConcurrentDictionary<Type, object> _objects = new();
@@ -54,7 +54,7 @@ namespace Briraria.Delo.Common
         protected void DropObjects() => _objects.Clear();
     }
 
-    public class WorkContext : RequestContextBase, IDisposable
+    public partial class WorkContext : RequestContextBase, IDisposable
     {
         private static readonly AsyncLocal<WorkContext> _current = new();
         private DbHead _head;

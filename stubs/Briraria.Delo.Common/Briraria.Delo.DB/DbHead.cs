@@ -12,7 +12,7 @@ using NpgsqlTypes;
 
 namespace Briraria.Delo.DB
 {
-    public sealed class DbHead : IHead, IDisposable
+    public sealed partial class DbHead : IHead, IDisposable
     {
         private readonly NpgsqlConnection _connection;
         private NpgsqlTransaction _transaction;

@@ -1,6 +1,4 @@
-using Briraria.Delo.Api;
 using Briraria.Delo.Common;
-using static Briraria.Delo.Common.DbExecutor;
 
 namespace Briraria.Delo96.Api.Entities;
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using Briraria.Delo;
 using Briraria.Delo.Common;
-using Briraria.Delo.Dictionary;
 
 namespace Briraria.Delo96.Api.Entities.Helpers
 {

@@ -1,5 +1,4 @@
 using Briraria.Delo.Common;
-using Briraria.Delo.DocCommon;
 using Briraria.Platform.Identity;
 using Briraria.Delo96.Api.Entities.Helpers;
 

@@ -1045,6 +1045,7 @@ CREATE TABLE EKI_FILE (
     ISN_FILE bigint NOT NULL,
     FILE_KIND integer,
     FILE_NAME varchar,
+    CONTENTS bytea,
     PRIMARY KEY (ISN_FILE)
 );
 
@@ -3108,3 +3109,83 @@ INSERT INTO DELO_OWNER (ISN_DELO_OWNER) VALUES (1);
 INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE,
         DELO_RIGHTS, TECH_RIGHTS, AV_SYSTEMS, IS_SECUR_ADM)
     VALUES (0, 'ADMIN', 'Администратор', 1, 0, 0, repeat('1', 52), repeat('1', 61), repeat('1', 58), 1);
+
+-- misc: dossier numbers, system object kinds
+
+-- Dossier numbers of a numbering department (BASE_ID is its ISN_NODE) and year: the row with
+-- FLAG_MAX = 1 holds the last number given; rows with FLAG_MAX = 0 are numbers given back, used
+-- again first.
+CREATE FUNCTION reserve_dos_num(a_due_dep varchar, a_year integer, a_session varchar) RETURNS integer AS $$
+DECLARE
+    v_base varchar;
+    v_num integer;
+BEGIN
+    SELECT CAST(ISN_NODE AS varchar) INTO v_base FROM DEPARTMENT WHERE DUE = a_due_dep;
+    IF v_base IS NULL THEN
+        RAISE EXCEPTION 'Не найдено подразделение %.', a_due_dep;
+    END IF;
+    PERFORM pg_advisory_xact_lock(hashtext('DOS_NUMCREATION:' || v_base || ':' || a_year));
+    SELECT MIN(CURRENT_NUMBER) INTO v_num FROM DOS_NUMCREATION
+        WHERE BASE_ID = v_base AND YEAR_NUMBER = a_year AND COALESCE(FLAG_MAX, 0) = 0;
+    IF v_num IS NOT NULL THEN
+        DELETE FROM DOS_NUMCREATION
+            WHERE BASE_ID = v_base AND YEAR_NUMBER = a_year AND CURRENT_NUMBER = v_num AND COALESCE(FLAG_MAX, 0) = 0;
+        RETURN v_num;
+    END IF;
+    UPDATE DOS_NUMCREATION SET CURRENT_NUMBER = CURRENT_NUMBER + 1, USER_ID = a_session, LOCK_TIME = now()
+        WHERE BASE_ID = v_base AND YEAR_NUMBER = a_year AND FLAG_MAX = 1
+        RETURNING CURRENT_NUMBER INTO v_num;
+    IF v_num IS NULL THEN
+        v_num := 1;
+        INSERT INTO DOS_NUMCREATION (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER, FLAG_MAX, USER_ID, LOCK_TIME)
+            VALUES (v_base, a_year, 1, 1, a_session, now());
+    END IF;
+    RETURN v_num;
+END $$ LANGUAGE plpgsql;
+
+-- Gives a dossier number back: the last number lowers the counter (and takes back the numbers
+-- given back just below it), an earlier one is kept for the next reservation.
+CREATE FUNCTION return_dos_num(a_due_dep varchar, a_year integer, a_num integer) RETURNS void AS $$
+DECLARE
+    v_base varchar;
+    v_max integer;
+BEGIN
+    SELECT CAST(ISN_NODE AS varchar) INTO v_base FROM DEPARTMENT WHERE DUE = a_due_dep;
+    IF v_base IS NULL OR a_num IS NULL OR a_num <= 0 THEN
+        RETURN;
+    END IF;
+    PERFORM pg_advisory_xact_lock(hashtext('DOS_NUMCREATION:' || v_base || ':' || a_year));
+    SELECT CURRENT_NUMBER INTO v_max FROM DOS_NUMCREATION
+        WHERE BASE_ID = v_base AND YEAR_NUMBER = a_year AND FLAG_MAX = 1;
+    IF v_max IS NULL OR a_num > v_max THEN
+        RETURN;
+    END IF;
+    IF a_num < v_max THEN
+        INSERT INTO DOS_NUMCREATION (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER, FLAG_MAX)
+            VALUES (v_base, a_year, a_num, 0) ON CONFLICT DO NOTHING;
+        RETURN;
+    END IF;
+    DELETE FROM DOS_NUMCREATION WHERE BASE_ID = v_base AND YEAR_NUMBER = a_year AND FLAG_MAX = 1;
+    v_max := v_max - 1;
+    WHILE v_max > 0 AND EXISTS (SELECT 1 FROM DOS_NUMCREATION
+            WHERE BASE_ID = v_base AND YEAR_NUMBER = a_year AND CURRENT_NUMBER = v_max) LOOP
+        DELETE FROM DOS_NUMCREATION WHERE BASE_ID = v_base AND YEAR_NUMBER = a_year AND CURRENT_NUMBER = v_max;
+        v_max := v_max - 1;
+    END LOOP;
+    IF v_max > 0 THEN
+        INSERT INTO DOS_NUMCREATION (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER, FLAG_MAX) VALUES (v_base, a_year, v_max, 1);
+    END IF;
+END $$ LANGUAGE plpgsql;
+
+-- Kinds of system objects (codes of t_BrirariaObjects); Case, CaseGroup and Preview share rows.
+CREATE TABLE IF NOT EXISTS BRIRARIA_OBJECT (
+    ISN_BRIRARIA_OBJECTS integer NOT NULL,
+    OBJECT_NAME varchar NOT NULL,
+    PRIMARY KEY (ISN_BRIRARIA_OBJECTS)
+);
+INSERT INTO BRIRARIA_OBJECT (ISN_BRIRARIA_OBJECTS, OBJECT_NAME) VALUES (1, 'doc'), (4, 'PersonEmployee')
+    ON CONFLICT DO NOTHING;
+
+-- Rows of a dossier's contents get their key from the database when the save gives none.
+CREATE SEQUENCE SEQ_DOS_DOC START 1000;
+ALTER TABLE DOS_DOC ALTER COLUMN ISN_DOS_DOC SET DEFAULT nextval('seq_dos_doc');

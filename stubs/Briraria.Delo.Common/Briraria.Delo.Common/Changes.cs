@@ -118,7 +118,7 @@ namespace Briraria.Delo.Common
                 return null;
             if (_originals.TryGetValue(reference, out var o))
                 return o as T;
-            if (SequenceMap.IsTemp(reference.KeyValues.FirstOrDefault()))
+            if (SequenceMap.IsTemp(reference.KeyValues.FirstOrDefault()) && GetMerged<EntityBase>(reference)?._State is null or EntityStateEnum.New)
                 return null;
             var loaded = EntityHelper.LoadForEdit<EntityBase>(reference);
             _originals[reference] = loaded;

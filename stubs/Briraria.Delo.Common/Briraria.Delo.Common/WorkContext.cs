@@ -47,9 +47,11 @@ namespace Briraria.Delo.Common
         /// <summary>The per-context instance of T, created on first use.</summary>
         public T Get<T>() where T : new() => (T)_objects.GetOrAdd(typeof(T), _ => new T());
 
-        /// <summary>A helper of type T over an entity, created with the helper's (entity) constructor.</summary>
+        /// <summary>A helper of type T over an entity in this context, made by the helper's static
+        /// CreateHelper(entity, context), else by its (entity) constructor.</summary>
         public T GetHelper<T>(EntityBase entity) where T : class =>
-            entity == null ? null : (T)Activator.CreateInstance(typeof(T), entity);
+            entity == null ? null : (T)(typeof(T).GetMethod("CreateHelper", new[] { entity.GetType(), typeof(RequestContextBase) })?.Invoke(null, new object[] { entity, this })
+                ?? Activator.CreateInstance(typeof(T), entity));
 
         protected void DropObjects() => _objects.Clear();
     }

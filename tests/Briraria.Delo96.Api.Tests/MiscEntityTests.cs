@@ -1,0 +1,271 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Briraria.Delo.Common;
+using Briraria.Delo96.Api.Entities;
+using Briraria.Delo96.Api.Entities.Helpers;
+using Xunit;
+
+namespace Briraria.Delo96.Api.Tests
+{
+    /// <summary>The remaining entities and helpers: dossiers and their numbers, SEV subscriptions,
+    /// buffer folders, typed settings, unsent documents, forum themes, named procedures.</summary>
+    [Collection("db")]
+    public class MiscEntityTests
+    {
+        private readonly DeloFixture _fixture;
+
+        public MiscEntityTests(DeloFixture fixture) { _fixture = fixture; }
+
+        private static void Sql(string sql, params object[] args)
+        {
+            var p = new Dictionary<string, object>();
+            for (int i = 0; i < args.Length; i++)
+                p["p" + i] = args[i];
+            WorkContext.Current.Head.NonQuery(sql, p);
+        }
+
+        /// <summary>A numbering department (prefix = index) with one person under it, and the
+        /// dossier rights of user 0 on the whole tree.</summary>
+        private static string Department(long isn, string index)
+        {
+            string due = "0." + isn + ".";
+            Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED, NUMCREATION_FLAG, DEPARTMENT_INDEX) VALUES (@p0, @p1, 0, '0.', @p2, 0, 1, @p2)",
+                due, isn, index);
+            Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED) VALUES (@p0, @p1, 1, @p2, 'ДЛ', 0)",
+                due + (isn + 1) + ".", isn + 1, due);
+            Sql("INSERT INTO USERDEP (ISN_LCLASSIF, DUE, FUNC_NUM, DEEP, ALLOWED) VALUES (0, '0.', 13, 1, 1), (0, '0.', 14, 1, 1) ON CONFLICT DO NOTHING");
+            EntityHelper.RegisterChanged(new USER_CL_Ref(0));
+            return due + (isn + 1) + ".";
+        }
+
+        private static void Doc(long isn, string freeNum) =>
+            Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, FREE_NUM, ANNOTAT) VALUES (@p0, 1, @p1, 'о деле')", isn, freeNum);
+
+        [Fact]
+        public void Dossier_with_two_documents_is_numbered_and_saved()
+        {
+            using var ctx = _fixture.Open();
+            ctx.Changes = new Changes();
+            string person = Department(7100, "Д1");
+            Doc(7110, "1/1");
+            Doc(7111, "1/2");
+
+            var dossier = DOSSIER_Builder.Create(ctx, new DOSSIER_Builder.DossierRegParams { due_owner = person, parentDOC_RC = "7110" });
+            var second = EntityUpdateHelper.AppendChild<DOS_DOC_Entity>(dossier);
+            second.ISN_DOS_DOC = ctx.Changes.CreateTempISN();
+            second.ISN_DOC = 7111;
+            second.KIND_DOC = (KIND_DOC)1;
+            second.MAIN_FLAG = 0;
+            ctx.Changes.Put(dossier);
+            ctx.Changes.Save();
+
+            Assert.True(dossier.ISN_DOSSIER > 0);
+            var loaded = EntityHelper.Load<DOSSIER_Entity>(new DOSSIER_Ref(dossier.ISN_DOSSIER), LoadOptions.Reload);
+            Assert.Equal("Д1-1-" + DateTime.Now.Year, loaded.FREE_NUM);
+            Assert.Equal(new long[] { 7110, 7111 }, loaded.DOS_DOC_List.OrderBy(d => d.WEIGHT).Select(d => d.ISN_DOC));
+            Assert.Equal(1, loaded.DOS_DOC_List.Single(d => d.MAIN_FLAG == 1).WEIGHT);
+            var owner = Assert.Single(loaded.DOS_ACL_List);
+            Assert.Equal(person, owner.DUE_DEP);
+            Assert.Equal(1, owner.OWNER_FLAG);
+        }
+
+        [Fact]
+        public void Dossier_with_two_main_documents_is_refused_and_nothing_saved()
+        {
+            using var ctx = _fixture.Open();
+            ctx.Changes = new Changes();
+            string person = Department(7200, "Д2");
+            Doc(7210, "2/1");
+            Doc(7211, "2/2");
+
+            var dossier = DOSSIER_Builder.Create(ctx, new DOSSIER_Builder.DossierRegParams { due_owner = person, parentDOC_RC = "7210" });
+            var second = EntityUpdateHelper.AppendChild<DOS_DOC_Entity>(dossier);
+            second.ISN_DOS_DOC = ctx.Changes.CreateTempISN();
+            second.ISN_DOC = 7211;
+            second.KIND_DOC = (KIND_DOC)1;
+            second.MAIN_FLAG = 1;
+            ctx.Changes.Put(dossier);
+
+            var e = Assert.ThrowsAny<LogicException>(() => ctx.Changes.Save());
+            Assert.Contains("более одной главной РК", e.Message);
+            var q = new Query<DOS_DOC_Entity>();
+            q.SetCriterion(d => d.ISN_DOC, 7211L);
+            Assert.Empty(EntityHelper.Search(q));
+        }
+
+        [Fact]
+        public void Dossier_number_given_back_is_reserved_again_and_moving_owner_renumbers()
+        {
+            using var ctx = _fixture.Open();
+            string personA = Department(7300, "НА");
+            string personB = Department(7400, "НБ");
+            int year = DateTime.Now.Year;
+
+            Assert.Equal("НА-1-" + year, DOSSIER_Helper.changeDosFreeNum(ctx, personA, personB, 0));
+            Assert.Equal("НА-2-" + year, DOSSIER_Helper.changeDosFreeNum(ctx, personA, personB, 0));
+            Assert.Equal("НА-3-" + year, DOSSIER_Helper.changeDosFreeNum(ctx, personA, personB, 0));
+            // Same numbering department: nothing changes.
+            Assert.Equal("", DOSSIER_Helper.changeDosFreeNum(ctx, personA, personA, 1));
+            // Number 2 of A goes back and is taken again first; the last number lowers the counter.
+            Assert.Equal("НБ-1-" + year, DOSSIER_Helper.changeDosFreeNum(ctx, personB, personA, 2));
+            Assert.Equal("НБ-2-" + year, DOSSIER_Helper.changeDosFreeNum(ctx, personB, personA, 3));
+            Assert.Equal("НА-2-" + year, DOSSIER_Helper.changeDosFreeNum(ctx, personA, personB, 0));
+            Assert.Equal("НА-3-" + year, DOSSIER_Helper.changeDosFreeNum(ctx, personA, personB, 0));
+        }
+
+        [Fact]
+        public void Sev_subscription_is_saved_and_read_from_the_documents_list()
+        {
+            using var ctx = _fixture.Open();
+            Doc(7510, "5/1");
+            var changes = new Changes();
+            var sub = EntityUpdateHelper.CreateEmpty<SEV_SUBSCRIBE_Entity>();
+            sub.ISN_SUBSCRIBE = changes.CreateTempISN();
+            sub.ISN_DOC = 7510;
+            sub.DOC_NUMBER = "5/1";
+            var helper = new SEV_SUBSCRIBE_Helper(sub);
+            helper.SetSubscription(SEV_SUBSCRIPTION.REPORT, true);
+            helper.SetSubscription(SEV_SUBSCRIPTION.ANSWER, true);
+            helper.SetSubscription(SEV_SUBSCRIPTION.ANSWER, false);
+            helper.SetSubscription(SEV_SUBSCRIPTION.ADDRESSEREGISTRATION, true);
+            changes.Put(sub);
+            changes.Save();
+
+            var q = new Query<SEV_SUBSCRIBE_Entity>();
+            q.SetCriterion(s => s.ISN_DOC, 7510L);
+            var loaded = Assert.Single(EntityHelper.Search(q));
+            Assert.True(loaded.ISN_SUBSCRIBE > 0);
+            Assert.Equal("0000100000001", loaded.SUBSCRIPTIONS);
+            var read = new SEV_SUBSCRIBE_Helper(loaded);
+            Assert.True(read.HasSubscription(SEV_SUBSCRIPTION.REPORT));
+            Assert.False(read.HasSubscription(SEV_SUBSCRIPTION.ANSWER));
+            Assert.True(read.HasSubscription(SEV_SUBSCRIPTION.ADDRESSEREGISTRATION));
+        }
+
+        [Fact]
+        public void Buffer_folder_is_saved_with_its_rule_and_user_and_guarded_by_its_rules()
+        {
+            using var ctx = _fixture.Open();
+            ctx.Changes = new Changes();
+            var folder = EntityUpdateHelper.CreateEmpty<BUF_FOLDER_Entity>();
+            folder.ISN_FOLDER = ctx.Changes.CreateTempISN();
+            folder.NAME = "Входящие тест";
+            folder.KIND_FOLDER = 1;
+            var helper = new BUF_FOLDER_Helper(ctx, folder);
+            var rule = helper.AddChild(EntityUpdateHelper.CreateEmpty<BUF_RULE_Entity>());
+            rule.SUBJECT = "Запрос";
+            var link = EntityUpdateHelper.CreateEmpty<BUF_USER_FOLDER_Entity>();
+            link.ISN_USER = 0;
+            helper.AddChild(link);
+            ctx.Changes.Put(folder);
+            ctx.Changes.Save();
+
+            var loaded = EntityHelper.Load<BUF_FOLDER_Entity>(new BUF_FOLDER_Ref(folder.ISN_FOLDER), LoadOptions.Reload);
+            Assert.True(loaded.ISN_FOLDER > 0);
+            Assert.Equal("Запрос", Assert.Single(loaded.BUF_RULE_List).SUBJECT);
+            Assert.Equal(0, Assert.Single(loaded.BUF_USER_FOLDER_List).ISN_USER);
+
+            // A folder of another kind cannot be read, so it cannot be changed either.
+            Sql("INSERT INTO BUF_FOLDER (ISN_FOLDER, NAME, KIND_FOLDER) VALUES (7601, 'Скрытая', 3), (-7602, 'Системная', 1)");
+            var hidden = EntityHelper.LoadForEdit<BUF_FOLDER_Entity>(new BUF_FOLDER_Ref(7601));
+            hidden.NAME = "Переименована";
+            var changes = new Changes();
+            changes.Put(hidden);
+            Assert.Contains("не доступна пользователю", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
+
+            var system = EntityHelper.LoadForEdit<BUF_FOLDER_Entity>(new BUF_FOLDER_Ref(-7602));
+            changes = new Changes();
+            system._State = EntityStateEnum.Deleted;
+            changes.Put(system);
+            Assert.Contains("системные папки", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
+            Assert.NotNull(EntityHelper.Load<BUF_FOLDER_Entity>(new BUF_FOLDER_Ref(-7602), LoadOptions.Reload));
+        }
+
+        [Fact]
+        public void Typed_settings_are_read_and_written_through_the_parms_helpers()
+        {
+            using var ctx = _fixture.Open();
+            Sql("INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES " +
+                "(-99, 'VS_SELF', -99, 'N'), (-99, 'PASS_MINLEN', -99, '8'), (0, 'GPD_FLAG', 1, 'NO'), (0, 'VOL_FLAG', -99, 'YES') ON CONFLICT DO NOTHING");
+
+            var sys = EntityHelper.LoadForEdit<SYS_PARMS_Entity>(new SYS_PARMS_Ref());
+            Assert.False(sys.SystemParms.SelfVisaSign);
+            Assert.Equal(8, sys.SystemParms.PASS_MINLEN);
+            sys.SystemParms.SelfVisaSign = true;
+            var user = EntityHelper.LoadForEdit<USER_CL_Entity>(new USER_CL_Ref(0));
+            Assert.False(user.Parms.SaveToJournal);
+            user.Parms.SaveToJournal = true;
+            // A system parameter cannot be written as a user's one.
+            Assert.Contains("не является пользовательским", Assert.ThrowsAny<AppException>(() => user.Parms.VOL_FLAG = false).Message);
+
+            var changes = new Changes();
+            changes.Put(sys.USER_PARMS_List.Single(p => p.PARM_NAME == "VS_SELF"));
+            changes.Put(user.USER_PARMS_List.Single(p => p.PARM_NAME == "GPD_FLAG"));
+            changes.Save();
+
+            var sys2 = EntityHelper.Load<SYS_PARMS_Entity>(new SYS_PARMS_Ref(), LoadOptions.Reload);
+            Assert.True(sys2.SystemParms.SelfVisaSign);
+            Assert.Equal("Y", sys2.USER_PARMS_List.Single(p => p.PARM_NAME == "VS_SELF").PARM_VALUE);
+            var user2 = EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(0), LoadOptions.Reload);
+            Assert.True(user2.Parms.SaveToJournal);
+            Assert.Contains("неизвестный системный параметр", Assert.ThrowsAny<AppException>(() => sys2.SystemParms.PASS_NUM).Message);
+        }
+
+        [Fact]
+        public void Unsent_documents_of_the_users_expedition_departments_are_listed()
+        {
+            using var ctx = _fixture.Open();
+            Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED, EXPEDITION_FLAG) VALUES " +
+                "('0.7700.', 7700, 0, '0.', 'Экспедиция', 0, 1), ('0.7800.', 7800, 0, '0.', 'Чужая экспедиция', 0, 1)");
+            Sql("INSERT INTO USERDEP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0, '0.7700.', 3, 1), (0, '0.7800.', 3, 0)");
+            EntityHelper.RegisterChanged(new USER_CL_Ref(0));
+            Doc(7710, "7/1");
+            Sql("INSERT INTO REF_SEND (ISN_REF_SEND, ISN_REF_DOC, ISN_REESTR, SENDING_TYPE, DUE_SENDING_DEP) VALUES " +
+                "(7711, 7710, 0, 1, '0.7700.'), (7712, 7710, 5, 1, '0.7700.'), (7713, 7710, 0, 1, '0.7800.'), (7714, 7710, 0, 2, '0.7700.')");
+            Sql("INSERT INTO REF_SEND (ISN_REF_SEND, ISN_REF_DOC, ISN_REESTR, SENDING_TYPE, DUE_SENDING_DEP, DUE_DEP) VALUES (7715, 7710, 0, 3, '0.7700.', '0.7700.')");
+
+            Assert.Equal(new[] { "0.7700." }, SendDocs_Helper.ExpDepListC.Select(d => d.DUE));
+            var unsent = SendDocs_Helper.GetNotSendedSndC();
+            Assert.Equal(new long[] { 7711 }, unsent.Select(s => s.ISN_REF_SEND));
+        }
+
+        [Fact]
+        public void Forum_theme_with_a_message_is_saved()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var theme = EntityUpdateHelper.CreateEmpty<FORUM_THEME_Entity>();
+            theme.ISN_FORUM_THEME = changes.CreateTempISN();
+            theme.THEME_NAME = "Обсуждение";
+            changes.Put(theme);
+            var msg = EntityUpdateHelper.CreateEmpty<FORUM_MSG_Entity>();
+            msg.ISN_FORUM_MSG = changes.CreateTempISN();
+            msg.ISN_FORUM_THEME = theme.ISN_FORUM_THEME;
+            msg.MSG_TEXT = "Первое сообщение";
+            changes.Put(msg);
+            changes.Save();
+
+            Assert.True(theme.ISN_FORUM_THEME > 0);
+            var q = new Query<FORUM_MSG_Entity>();
+            q.SetCriterion(m => m.ISN_FORUM_THEME, theme.ISN_FORUM_THEME);
+            var saved = Assert.Single(EntityHelper.Search(q));
+            Assert.Equal("Первое сообщение", saved.MSG_TEXT);
+            Assert.Equal("Обсуждение", saved.FORUM_THEME_Ref.Entity.THEME_NAME);
+            Assert.True(new FORUM_THEME_Helper { Entity = saved.FORUM_THEME_Ref.Entity }.CanView());
+        }
+
+        [Fact]
+        public void ProcHelper_runs_a_named_procedure_and_lets_a_database_error_through()
+        {
+            using var ctx = _fixture.Open();
+            string person = Department(7900, "П");
+            var args = new CmdArguments("aOper", "N", "aDueDep", "0.7900.", "aYear", 2001, "aOrderNum", 0, "aSessionId", "s");
+            ProcHelper.Execute("Reserve_Dos_Num", args);
+            Assert.Equal(1, Convert.ToInt32(args["aOrderNum"]));
+
+            var bad = new CmdArguments("aOper", "N", "aDueDep", "0.НЕТ.", "aYear", 2001, "aOrderNum", 0, "aSessionId", "s");
+            Assert.Contains("Не найдено подразделение", Assert.ThrowsAny<Exception>(() => ProcHelper.Execute("Reserve_Dos_Num", bad)).Message);
+        }
+    }
+}

@@ -5,6 +5,7 @@ using Briraria.Delo.Abstractions.License;
 using Briraria.Delo.App;
 using Briraria.Delo.Common;
 using Briraria.Delo.Platform.Storage.Model;
+using Briraria.Delo.Platform.Storage.Services;
 using Briraria.Delo96.Api;
 using Briraria.Platform.AppCache;
 using Briraria.Platform.Fdulz.Abstractions;
@@ -47,6 +48,7 @@ namespace Briraria.Delo96.Example
             services.AddSingleton<IFdulzClient>(new FolderFdulzClient(configuration["Briraria:FdulzFolder"] ?? "fdulz"));
             services.AddSingleton<IOSIdentityChecker, LocalAccountChecker>();
             services.AddSingleton<ILogContext, LogContext>();
+            services.AddSingleton<IVisitStoreCache, VisitStoreCache>();
             StaticServiceProvider.ServiceProvider = services.BuildServiceProvider();
 
             EnsureSchema(configuration.GetConnectionString("Delo"));

@@ -3041,35 +3041,99 @@ CREATE TABLE WAPI_SESSION_STORE (
 );
 
 CREATE TABLE WF_INSTANCE (
-
+    ISN_INSTANCE integer NOT NULL,
+    ISN_SERVICE integer,
+    INSTANCE_ID bytea,
+    ISN_PROCESS_TYPE integer,
+    KIND_OBJECT integer,
+    OBJECT_ID varchar,
+    STATE integer,
+    MESSAGE varchar,
+    REQUESTED_ACTION integer,
+    DELETE_COMPLETED integer,
+    PARAMS varchar,
+    INS_WHO integer,
+    PRIMARY KEY (ISN_INSTANCE)
 );
 
 CREATE TABLE WF_INSTANCE_STATE (
-
+    STATE_ID bytea NOT NULL,
+    ISN_INSTANCE integer,
+    IS_SCOPE_STATE integer,
+    STATUS integer,
+    ERR_MESSAGE varchar,
+    IS_BLOCKED integer,
+    NEXT_TIMER timestamp,
+    STATE_DATA bytea,
+    PRIMARY KEY (STATE_ID)
 );
 
 CREATE TABLE WF_LIBRARY (
-
+    ISN_LIBRARY integer NOT NULL,
+    STRONG_NAME varchar,
+    LIBRARY_CONTENTS bytea,
+    STATE integer,
+    PRIMARY KEY (ISN_LIBRARY)
 );
 
 CREATE TABLE WF_PROCESS_CONFIG (
-
+    ISN_PROCESS_CONFIG integer NOT NULL,
+    ISN_SERVICE integer,
+    ISN_PROCESS_TYPE integer,
+    KIND_OBJECT integer,
+    CONTENTS varchar,
+    MANUAL_START integer,
+    PRIMARY KEY (ISN_PROCESS_CONFIG)
 );
 
 CREATE TABLE WF_PROCESS_TYPE (
-
+    ISN_PROCESS_TYPE integer NOT NULL,
+    ISN_LIBRARY integer,
+    PROCESS_TYPE_NAME varchar,
+    PROCESS_TYPE_DESCRIPTION varchar,
+    DELETE_COMPLETED integer,
+    INSTANCE_LIMIT_TYPE integer,
+    KIND_OBJECT varchar,
+    DELETED integer,
+    NOTE varchar,
+    META varchar,
+    START_FORM varchar,
+    PRIMARY KEY (ISN_PROCESS_TYPE)
 );
 
 CREATE TABLE WF_SERVICE (
-
+    ISN_SERVICE integer NOT NULL,
+    DISPLAY_NAME varchar,
+    STATE integer,
+    ENABLED integer,
+    SERVICE_HOST varchar,
+    SERVICE_PORT integer,
+    PRIMARY KEY (ISN_SERVICE)
 );
 
 CREATE TABLE WF_SUBSCRIPTION (
-
+    ISN_INSTANCE integer NOT NULL,
+    SUBSCRIPTION_ID varchar NOT NULL,
+    KIND_EVENT integer,
+    KIND_OBJECT integer,
+    OBJECT_ID varchar,
+    DUE_DOCGROUP varchar,
+    FLAG varchar,
+    STATE integer,
+    ISN_LAST_SENT_EVENT integer,
+    PRIMARY KEY (ISN_INSTANCE, SUBSCRIPTION_ID)
 );
 
 CREATE TABLE WF_SUBSCRIPTION_EVENT (
-
+    ISN_INSTANCE integer NOT NULL,
+    SUBSCRIPTION_ID varchar NOT NULL,
+    ISN_EVENT integer NOT NULL,
+    KIND_EVENT integer,
+    KIND_OBJECT integer,
+    OBJECT_ID varchar,
+    DUE_DOCGROUP varchar,
+    FLAGS varchar,
+    PRIMARY KEY (ISN_INSTANCE, SUBSCRIPTION_ID, ISN_EVENT)
 );
 
 -- Sequences of keys (ISN) named by the code.
@@ -3108,3 +3172,12 @@ INSERT INTO DELO_OWNER (ISN_DELO_OWNER) VALUES (1);
 INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE,
         DELO_RIGHTS, TECH_RIGHTS, AV_SYSTEMS, IS_SECUR_ADM)
     VALUES (0, 'ADMIN', 'Администратор', 1, 0, 0, repeat('1', 52), repeat('1', 61), repeat('1', 58), 1);
+
+-- workflow libraries
+-- The kinds of database objects (the number an event or a subscription names, and the object's
+-- name that workflow metadata lists in KindObject).
+CREATE TABLE IF NOT EXISTS BRIRARIA_OBJECT (
+    ISN_BRIRARIA_OBJECTS integer NOT NULL,
+    OBJECT_NAME varchar,
+    PRIMARY KEY (ISN_BRIRARIA_OBJECTS)
+);

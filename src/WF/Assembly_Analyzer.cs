@@ -12,7 +12,6 @@ using Briraria.Delo.App;
 using Briraria.Delo.Common;
 using Briraria.Delo.Common.Config;
 using Briraria.Delo.WF;
-using Briraria.Delo.Xsd;
 using Briraria.Delo96.Api.Entities;
 
 

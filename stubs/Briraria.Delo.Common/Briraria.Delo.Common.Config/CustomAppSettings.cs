@@ -2,7 +2,6 @@
 // settings section "CustomAppSettings", key/value pairs read from the application's settings
 // (keys such as "DeloWF.Alias").
 using System;
-using Briraria.Delo.Common;
 using Microsoft.Extensions.Configuration;
 
 namespace Briraria.Delo.Common.Config
@@ -16,13 +15,10 @@ namespace Briraria.Delo.Common.Config
             _section = section;
         }
 
-        /// <summary>The value of a key the application needs: an error when the section lacks it.</summary>
+        /// <summary>The value of a key, or null when the section lacks it (as appSettings gives).</summary>
         public string GetConfigValue(string key)
         {
-            string value = _section[key];
-            if (value == null)
-                throw AppTrace.Err("В разделе настроек \"{0}\" не задан параметр \"{1}\".", _section.Path, key);
-            return value;
+            return _section[key];
         }
 
         /// <summary>The value of a key, or defaultValue when the section lacks it.</summary>

@@ -24,7 +24,7 @@ namespace Briraria.Delo.Common
             {
                 case EntityStateEnum.New:
                 {
-                    var set = names.Where(n => entity[n] != null && !(entity[n] is IList)).ToList();
+                    var set = names.Where(n => entity[n] != null && !(entity[n] is IList and not byte[])).ToList();
                     string sql = $"INSERT INTO {Ident(meta.Table)} ({string.Join(", ", set.Select(Ident))}) VALUES ({string.Join(", ", set.Select(n => Param(entity[n])))})";
                     WorkContext.Current.Head.NonQuery(sql, p);
                     break;

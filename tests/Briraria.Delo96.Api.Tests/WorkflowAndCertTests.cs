@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Workflow.Activities;
+using Briraria.Delo.Common;
+using Briraria.Delo96.Api.Entities;
+using Briraria.Delo96.Api.WF;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.CSharp;
+using Npgsql;
+using Xunit;
+#if CERT_INFO_HELPER
+using System.Security.Cryptography;
+using System.Security.Cryptography.Pkcs;
+using System.Security.Cryptography.X509Certificates;
+using Briraria.Delo96.Api.Eds;
+#endif
+
+namespace Briraria.Delo96.Api.Tests
+{
+    /// <summary>Workflow libraries stored in the database and analysed (F2); certificate details of
+    /// signatures (F3).</summary>
+    [Collection("db")]
+    public class WorkflowAndCertTests
+    {
+        private readonly DeloFixture _fixture;
+
+        public WorkflowAndCertTests(DeloFixture fixture) { _fixture = fixture; }
+
+        /// <summary>The analyzer loads the stored libraries once per process (its resolver's table
+        /// is static), so the tests share one.</summary>
+        private static AssemblyAnalyzer _analyzer;
+
+        private static readonly object _lock = new object();
+
+        private static byte[] _baseLibrary;
+
+        /// <summary>A library built for the test, with resources given as name and text.</summary>
+        private static byte[] Compile(string name, string code, Dictionary<string, string> resources, params MetadataReference[] refs)
+        {
+            string coreDir = Path.GetDirectoryName(typeof(object).Assembly.Location);
+            var references = new List<MetadataReference>
+            {
+                MetadataReference.CreateFromFile(typeof(object).Assembly.Location),
+                MetadataReference.CreateFromFile(Path.Combine(coreDir, "System.Runtime.dll")),
+                MetadataReference.CreateFromFile(typeof(SequentialWorkflowActivity).Assembly.Location),
+            };
+            references.AddRange(refs);
+            var compilation = CSharpCompilation.Create(name, new[] { CSharpSyntaxTree.ParseText(code) }, references,
+                new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
+            using var ms = new MemoryStream();
+            var result = compilation.Emit(ms, manifestResources: (resources ?? new Dictionary<string, string>())
+                .Select(r => new ResourceDescription(r.Key, () => new MemoryStream(Encoding.UTF8.GetBytes(r.Value)), true)));
+            Assert.True(result.Success, string.Join(Environment.NewLine, result.Diagnostics));
+            return ms.ToArray();
+        }
+
+        /// <summary>Stores the library of a base workflow activity (through the save of WF_LIBRARY),
+        /// two kinds of database objects, and starts the analyzer, which loads the stored library.</summary>
+        private AssemblyAnalyzer Analyzer()
+        {
+            lock (_lock)
+            {
+                if (_analyzer != null)
+                    return _analyzer;
+                if (_baseLibrary != null)
+                    throw new InvalidOperationException("The analyzer failed to start before.");
+                _baseLibrary = Compile("WfCheck.Base",
+                    "namespace WfCheck { public class BaseFlow : System.Workflow.Activities.SequentialWorkflowActivity { } }", null);
+                using (var ctx = _fixture.Open())
+                {
+                    var changes = new Changes();
+                    var lib = EntityUpdateHelper.CreateEmpty<WF_LIBRARY_Entity>();
+                    lib.ISN_LIBRARY = 1;
+                    lib.STRONG_NAME = "WfCheck.Base";
+                    lib.LIBRARY_CONTENTS = _baseLibrary;
+                    lib.STATE = (WF_LIBRARY_STATE)1;
+                    changes.Put(lib);
+                    changes.Save();
+                }
+                using (var c = new NpgsqlConnection(_fixture.ConnectionString))
+                {
+                    c.Open();
+                    using var cmd = new NpgsqlCommand("INSERT INTO BRIRARIA_OBJECT (ISN_BRIRARIA_OBJECTS, OBJECT_NAME) VALUES (1, 'DOC_RC'), (2, 'PRJ_RC')", c);
+                    cmd.ExecuteNonQuery();
+                }
+                using (var ctx = _fixture.Open())
+                    _analyzer = new AssemblyAnalyzer();
+                return _analyzer;
+            }
+        }
+
+        [Fact]
+        public void Stored_workflow_library_is_listed_with_its_metadata()
+        {
+            var analyzer = Analyzer();
+            const string meta = "<Meta><Description>Согласование</Description><DeleteCompleted>1</DeleteCompleted>"
+                + "<InstanceLimitType>2</InstanceLimitType><KindObject> DOC_RC ; PRJ_RC;</KindObject><StartForm>WfCheck.Start.xml</StartForm></Meta>";
+            // ApprovalFlow derives from the stored library's BaseFlow, which loads from the database.
+            byte[] flows = Compile("WfCheck.Flows",
+                "namespace WfCheck { public class ApprovalFlow : BaseFlow { } "
+                + "public class Routing : System.Workflow.Activities.StateMachineWorkflowActivity { } public class Helper { } }",
+                new Dictionary<string, string> { ["WfCheck.ApprovalFlow.Meta.xml"] = meta, ["WfCheck.Start.xml"] = "<Form/>" },
+                MetadataReference.CreateFromImage(_baseLibrary));
+
+            AssemblyResult result = analyzer.GetLibraryInfo(flows);
+
+            Assert.Equal("WfCheck.Flows", result.AssemblyName);
+            var rows = result.WorkflowTypes.Rows.Cast<DataRow>().OrderBy(r => (string)r["process_type_name"]).ToArray();
+            Assert.Equal(new[] { "WfCheck.ApprovalFlow", "WfCheck.Routing" }, rows.Select(r => (string)r["process_type_name"]));
+            Assert.Equal("Согласование", rows[0]["process_type_description"]);
+            Assert.Equal("1", rows[0]["delete_completed"]);
+            Assert.Equal("2", rows[0]["instance_limit_type"]);
+            Assert.Equal("DOC_RC;PRJ_RC", rows[0]["kind_object"]);
+            Assert.Equal(meta, rows[0]["meta_data"]);
+            Assert.Equal("<Form/>", rows[0]["start_form"]);
+            // A workflow type without metadata is listed under its own name.
+            Assert.Equal("WfCheck.Routing", rows[1]["process_type_description"]);
+            Assert.Equal(DBNull.Value, rows[1]["meta_data"]);
+        }
+
+        [Fact]
+        public void Library_without_workflow_types_lists_nothing()
+        {
+            byte[] plain = Compile("WfCheck.Plain", "namespace WfCheck { public class Plain { } }",
+                new Dictionary<string, string> { ["WfCheck.Plain.Meta.xml"] = "<Meta><Description>x</Description></Meta>" });
+
+            AssemblyResult result = Analyzer().GetLibraryInfo(plain);
+
+            Assert.Equal("WfCheck.Plain", result.AssemblyName);
+            Assert.Empty(result.WorkflowTypes.Rows);
+        }
+
+        [Fact]
+        public void Metadata_naming_an_unknown_object_kind_refuses_the_library()
+        {
+            byte[] bad = Compile("WfCheck.BadKind",
+                "namespace WfCheck { public class BadFlow : System.Workflow.Activities.SequentialWorkflowActivity { } }",
+                new Dictionary<string, string> { ["WfCheck.BadFlow.Meta.xml"] = "<Meta><KindObject>DOC_RC;NO_SUCH</KindObject></Meta>" });
+
+            var ex = Assert.Throws<AppException>(() => Analyzer().GetLibraryInfo(bad));
+            Assert.Contains("WfCheck.BadFlow", ex.Message);
+        }
+
+#if CERT_INFO_HELPER
+        // Built when Eds/CertInfoHelper.cs is brought in (it needs RefFileHelper): define
+        // CERT_INFO_HELPER or drop this condition then.
+        [Fact]
+        public void Signature_gives_its_signer_and_signing_time_and_a_stored_certificate_its_subject()
+        {
+            using var key = RSA.Create(2048);
+            var request = new CertificateRequest("CN=Иванов Иван, O=Проверка", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            using var cert = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(30));
+            byte[] data = Encoding.UTF8.GetBytes("Текст документа");
+            var signedAt = new DateTime(2026, 12, 1, 10, 30, 0, DateTimeKind.Utc);
+            var cms = new SignedCms(new ContentInfo(data), true);
+            var signer = new CmsSigner(cert);
+            signer.SignedAttributes.Add(new Pkcs9SigningTime(signedAt));
+            cms.ComputeSignature(signer);
+
+            var stamp = CertInfoHelper.LoadCertInfo(data, cms.Encode());
+
+            Assert.Equal(cert.Subject, stamp.Subject);
+            Assert.Equal(signedAt, stamp.SignTime.Value.ToUniversalTime());
+
+            string folder = Path.Combine(Path.GetTempPath(), _fixture.Database + "_certs");
+            Directory.CreateDirectory(folder);
+            File.WriteAllBytes(Path.Combine(folder, "signer.cer"), cert.Export(X509ContentType.Cert));
+            _fixture.Configuration["Briraria:CertFolder"] = folder;
+
+            Assert.Equal(cert.Subject, CertInfoHelper.GetCertInfo(cert.Thumbprint).Subject);
+            Assert.Null(CertInfoHelper.GetCertInfo("00112233445566778899AABBCCDDEEFF00112233"));
+            // Not a signature: the error is reported and null given.
+            Assert.Null(CertInfoHelper.LoadCertInfo(data, data));
+        }
+#endif
+    }
+}

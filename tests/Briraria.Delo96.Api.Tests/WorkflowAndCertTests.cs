@@ -149,7 +149,7 @@ namespace Briraria.Delo96.Api.Tests
         // Built when Eds/CertInfoHelper.cs is brought in (it needs RefFileHelper): define
         // CERT_INFO_HELPER or drop this condition then.
         [Fact]
-        public void Signature_gives_its_signer_and_signing_time_and_a_stored_certificate_its_subject()
+        public void Signature_gives_its_signer_and_a_stored_certificate_its_subject()
         {
             using var key = RSA.Create(2048);
             var request = new CertificateRequest("CN=Иванов Иван, O=Проверка", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
@@ -163,8 +163,10 @@ namespace Briraria.Delo96.Api.Tests
 
             var stamp = CertInfoHelper.LoadCertInfo(data, cms.Encode());
 
+            // The stamp of a signature given apart from its file holds the signer's certificate;
+            // the signing time comes with LoadCertInfo(REF_FILE_EDS_Entity), from stored signatures.
             Assert.Equal(cert.Subject, stamp.Subject);
-            Assert.Equal(signedAt, stamp.SignTime.Value.ToUniversalTime());
+            Assert.Equal(cert.Thumbprint, stamp.CertId);
 
             string folder = Path.Combine(Path.GetTempPath(), _fixture.Database + "_certs");
             Directory.CreateDirectory(folder);

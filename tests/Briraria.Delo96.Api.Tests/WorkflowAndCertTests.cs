@@ -84,7 +84,7 @@ namespace Briraria.Delo96.Api.Tests
                 using (var c = new NpgsqlConnection(_fixture.ConnectionString))
                 {
                     c.Open();
-                    using var cmd = new NpgsqlCommand("INSERT INTO BRIRARIA_OBJECT (ISN_BRIRARIA_OBJECTS, OBJECT_NAME) VALUES (1, 'DOC_RC'), (2, 'PRJ_RC')", c);
+                    using var cmd = new NpgsqlCommand("INSERT INTO BRIRARIA_OBJECT (ISN_BRIRARIA_OBJECTS, OBJECT_NAME) VALUES (9001, 'DOC_RC'), (9002, 'PRJ_RC')", c);
                     cmd.ExecuteNonQuery();
                 }
                 using (var ctx = _fixture.Open())

@@ -1,5 +1,4 @@
 using Briraria.Delo.Common;
-using Briraria.Delo96.Api.CodeGenerationData;
 using Briraria.Delo96.Api.Entities;
 using Briraria.Delo96.Api.Entities.Helpers;
 using System;
@@ -169,7 +168,7 @@ namespace Briraria.Delo96.Api
         /// <summary>
         /// Выдать категорию файлов для РК/РКПД
         /// </summary>
-        public static string GetCategory(int kindDoc, string category)
+        public static string GetCategory(int kindDoc, string category = null)
         {
             switch (kindDoc)
             {

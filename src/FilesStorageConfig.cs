@@ -5,7 +5,6 @@ using System.IO;
 using Briraria.Delo.Settings.Common;
 using Briraria.Platform.AppSettings;
 using Briraria.Delo96.Api.ContentStorage;
-using Briraria.Platform.Settings.Abstractions;
 using Briraria.Delo.Abstractions.DI;
 
 namespace Briraria.Delo96.Api

@@ -181,7 +181,7 @@ internal abstract class Lib : ILib
 	/// Looks up a link by content hash within this library and returns true in the flag when a new
 	/// link had to be created.
 	/// </summary>
-	protected (LIB_FILELINK_Entity, bool) GetLibFileLink(string name, Stream source, string path = null)
+	protected (LIB_FILELINK_Entity newLIB_FILELINKEntity, bool isSaveSource) GetLibFileLink(string name, Stream source, string path = null)
 	{
 		var ext = RefFileHelper.GetExtension(name);
 		var ID = GetLnkID(name, source);

@@ -3108,3 +3108,11 @@ INSERT INTO DELO_OWNER (ISN_DELO_OWNER) VALUES (1);
 INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE,
         DELO_RIGHTS, TECH_RIGHTS, AV_SYSTEMS, IS_SECUR_ADM)
     VALUES (0, 'ADMIN', 'Администратор', 1, 0, 0, repeat('1', 52), repeat('1', 61), repeat('1', 58), 1);
+
+-- documents (registration cards, numbering, file storage)
+-- Contents of files kept in the database (storage group 0).
+CREATE TABLE FILE_CONTENTS (
+    ID varchar NOT NULL,
+    CONTENTS bytea,
+    PRIMARY KEY (ID)
+);

@@ -7,7 +7,7 @@ namespace Briraria.Delo96.Api.Entities {
     [Serializable]
     public class DEPARTMENT_Entity : ClassifTree {
         /// <summary>Ссылка на экземпляр сущности</summary>
-        public override EntityBaseRef Ref {
+        public override DEPARTMENT_Ref Ref {
             // Departments are identified by the hierarchical DUE string, not by a numeric key.
             get { return new DEPARTMENT_Ref(DUE); }
         }

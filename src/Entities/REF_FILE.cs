@@ -17,7 +17,7 @@ namespace Briraria.Delo96.Api.Entities
 		/// Identity is ISN_REF_FILE alone. A new reference object is built on each call, so callers
 		/// should compare the key value rather than the reference.
 		/// </summary>
-		public override EntityBaseRef Ref { get { return new REF_FILE_Ref(ISN_REF_FILE); } }
+		public override REF_FILE_Ref Ref { get { return new REF_FILE_Ref(ISN_REF_FILE); } }
 		// Принятые константы
 		/// <summary> Картотечный или простой </summary> //@31
 		public const int ACCESS_MODE_КартотечныйИлиПростой = 1;

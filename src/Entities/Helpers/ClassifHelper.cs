@@ -227,7 +227,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
             return ret;
         }
 
-        public static List<T> UsedOrNonDeleted<T>(object usedIsn) where T : ClassifEntity
+        public static List<T> UsedOrNonDeleted<T>(object usedIsn = null) where T : ClassifEntity
         {
             //классификаторы у которых deleted не 1
             EntityBaseRef usedRef = usedIsn == null ? null : EntityHelper.RefFromPK(typeof(T), (long)usedIsn);
@@ -247,7 +247,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
         /// <param name="skipDeleted">Нужно ли при формировании списка ЭП пропускать элементы классификатора, у которых поле DELETED установлено в 1.</param>
         /// <param name="includeNodes">Нужно ли в список ЭП включать элементы узлы.</param>
         /// <param name="includeLeafs">Нужно ли в список ЭП включать элементы-листья.</param>
-        public static List<T> GetClassifRefsFromUserList<T>(USER_LISTS_Ref userListRef, bool skipDeleted, bool includeNodes, bool includeLeafs) where T : EntityBaseRef
+        public static List<T> GetClassifRefsFromUserList<T>(USER_LISTS_Ref userListRef, bool skipDeleted = true, bool includeNodes = true, bool includeLeafs = true) where T : EntityBaseRef
         {
             // Получим пользовательский список.
             USER_LISTS_Entity userList = EntityHelper.Load<USER_LISTS_Entity>(userListRef);

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 
 using Briraria.Delo.Common;
-using Briraria.Delo.Common.Attachments;
 
 namespace Briraria.Delo96.Api.Entities.Helpers
 {

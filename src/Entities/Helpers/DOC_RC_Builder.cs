@@ -1,7 +1,5 @@
-using Briraria.Carma.Cryptography;
 using Briraria.Delo;
 using Briraria.Delo.Common;
-using Briraria.Delo.Exceptions;
 using Briraria.Delo96.Api.Security;
 using System;
 using System.Collections.Generic;

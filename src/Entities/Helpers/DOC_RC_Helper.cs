@@ -6,7 +6,6 @@ using System.Collections;
 using System.Text.RegularExpressions;
 using Briraria.Delo.Common;
 using Briraria.Delo.WebControls;
-using Briraria.Extensions;
 using Briraria.Delo.Utils;
 using Briraria.Delo.Model;
 
@@ -1038,8 +1037,8 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 		#region Обязательные правила
 		private static bool TestMandatoryRule(DocMandatoryRules rules, DocMandatoryRules rule)
 		{
-			// None means check everything: an empty flag set passes every rule test.
-			return rules == DocMandatoryRules.None
+			// ALL means check everything: an empty flag set passes every rule test.
+			return rules == DocMandatoryRules.ALL
 				|| (rules & rule) == rule;
 		}
 

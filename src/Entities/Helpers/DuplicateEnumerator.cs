@@ -43,7 +43,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
         public Boolean IsEOriginal { get; set; }
     }
 
-    public class DuplicateEnumerator
+    public partial class DuplicateEnumerator
     {
         private readonly DOC_RC_Helper _Helper;
         public MarkKind MarkKind { get; set; }

@@ -1,10 +1,6 @@
 using Briraria.Delo.Common;
-using Briraria.Svg.Draw;
-using Briraria.Delo.DocCommon.Helpers;
 using System;
 using System.Runtime.Serialization.Formatters.Binary;
-using Briraria.Delo.DocCommon;
-using Briraria.Delo.DocCommon.ImageGeneration.Marks;
 
 namespace Briraria.Delo96.Api.Entities.Helpers;
 

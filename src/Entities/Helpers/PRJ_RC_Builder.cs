@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Briraria.Delo.Common;
-using Briraria.Delo.API.Common;
 
 namespace Briraria.Delo96.Api.Entities.Helpers
 {

@@ -7,17 +7,10 @@ using System.Linq;
 using System.Linq.Expressions;
 using Briraria.Delo.Common;
 using Briraria.Delo.Entities;
-using Briraria.Delo.FileServices;
 using Briraria.Delo.Model;
-using Briraria.Delo.ModuleApi.WorkContextExt;
-using Briraria.Delo.ModuleApi.WorkHandlers.Docprj;
-using Briraria.Delo.Services.Files;
-using Briraria.Delo.Services.Numcreation;
 using Briraria.Delo.Utils;
 using Briraria.Delo.WebControls;
-using Briraria.Delo96.Api.FileServices;
 using Briraria.Delo96.Api.Security;
-using Briraria.Platform.Logging.Extensions;
 
 namespace Briraria.Delo96.Api.Entities.Helpers
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Briraria.Delo.Common;
-using Briraria.Delo.CryptographyNew;
-using Briraria.Delo.Exceptions;
 using Briraria.Delo.Platform.Storage;
 using Briraria.Platform.Identity;
 using Briraria.Delo.Model;

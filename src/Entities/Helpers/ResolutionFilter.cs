@@ -1,6 +1,5 @@
 using System;
 using Briraria.Delo.Common;
-using Briraria.Delo96.Api.Entities.QueryExtensions;
 
 namespace Briraria.Delo96.Api.Entities.Helpers;
 

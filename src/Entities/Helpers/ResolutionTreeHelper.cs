@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Briraria.Delo.Common;
-using Briraria.Delo.Exceptions;
 
 
 namespace Briraria.Delo96.Api.Entities.Helpers
@@ -141,7 +140,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 		/// <param name="filter">Фильтр</param>
 		/// <param name="parentRef">Ссылка на родительское поручение объектов списка</param>
 		/// <returns>Список поручений по документу</returns>		
-		public IEnumerable<RESOLUTION_Entity> GetItems(ResolutionKind resolutionKind, ResolutionFilter filter, RESOLUTION_Ref parentRef)
+		public IEnumerable<RESOLUTION_Entity> GetItems(ResolutionKind resolutionKind, ResolutionFilter filter, RESOLUTION_Ref parentRef = null)
 		{
 			// Access marks are recomputed when the cache does not cover every resolution, such as
 			// on the first call or after the list changes.

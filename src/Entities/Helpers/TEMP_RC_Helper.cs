@@ -4,7 +4,6 @@ using System.IO;
 using Briraria.Delo.Common;
 using Briraria.Delo.Model;
 using Briraria.Delo96.Api.Update;
-using Briraria.Delo96.Api.Tool.Managers;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 

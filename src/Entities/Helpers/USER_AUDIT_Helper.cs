@@ -4,8 +4,6 @@ using System.Linq;
 using Briraria.Delo.Common;
 using Briraria.Delo.Model;
 using Briraria.Delo96.Api.Update;
-using Briraria.Delo96.Api.Tool.Managers;
-using Briraria.Delo96.Api.Tool.Enums;
 
 namespace Briraria.Delo96.Api.Entities.Helpers
 {

@@ -10,14 +10,28 @@ using System.Linq;
 
 namespace Briraria.Delo.Common
 {
-    [Flags]
-    public enum LoadOptions
+    /// <summary>How a load goes: flags combined with |, or set one by one (new LoadOptions { ForceReload = true }).</summary>
+    public sealed class LoadOptions
     {
-        None = 0,
+        public static readonly LoadOptions None = new();
         /// <summary>Read again from the database.</summary>
-        Reload = 1,
+        public static readonly LoadOptions Reload = new() { ForceReload = true };
         /// <summary>A private copy that the caller will change.</summary>
-        ForEdit = 2,
+        public static readonly LoadOptions ForEdit = new() { Editable = true };
+
+        /// <summary>Read again from the database.</summary>
+        public bool ForceReload { get; init; }
+        /// <summary>A private copy that the caller will change.</summary>
+        public bool Editable { get; init; }
+        /// <summary>The loaded entity is not kept in a cache.</summary>
+        public bool NonCachable { get; init; }
+
+        public static LoadOptions operator |(LoadOptions a, LoadOptions b) => new()
+        {
+            ForceReload = (a?.ForceReload ?? false) || (b?.ForceReload ?? false),
+            Editable = (a?.Editable ?? false) || (b?.Editable ?? false),
+            NonCachable = (a?.NonCachable ?? false) || (b?.NonCachable ?? false),
+        };
     }
 
     public static partial class EntityHelper
@@ -107,10 +121,10 @@ namespace Briraria.Delo.Common
 
         public static EntityBase LoadForEdit(EntityBaseRef reference) => LoadForEdit<EntityBase>(reference);
 
-        public static T Reload<T>(T entity, LoadOptions options = LoadOptions.Reload) where T : EntityBase =>
+        public static T Reload<T>(T entity, LoadOptions options = null) where T : EntityBase =>
             entity == null ? null : (T)Load<EntityBase>(entity.Ref, options | LoadOptions.Reload);
 
-        public static EntityBase Reload(EntityBaseRef reference, LoadOptions options = LoadOptions.Reload) =>
+        public static EntityBase Reload(EntityBaseRef reference, LoadOptions options = null) =>
             Load<EntityBase>(reference, options | LoadOptions.Reload);
 
         /// <summary>The reference of an entity type built from its one key value.</summary>

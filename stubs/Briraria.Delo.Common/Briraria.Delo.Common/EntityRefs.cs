@@ -44,7 +44,10 @@ namespace Briraria.Delo.Common
         /// <summary>The entity type this reference points at.</summary>
         public virtual Type EntityType => EntitiesFactory.GetEntityTypeByRef(GetType());
 
-        protected T LoadEntity<T>() where T : EntityBase => EntityHelper.Load<T>(this);
+        /// <summary>How <c>Entity</c> loads the object.</summary>
+        public LoadOptions LoadOptions { get; set; }
+
+        protected T LoadEntity<T>() where T : EntityBase => EntityHelper.Load<T>(this, LoadOptions);
 
         public bool SameAs(EntityBaseRef other) => Equals(other);
 

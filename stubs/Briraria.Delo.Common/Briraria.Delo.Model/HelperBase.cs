@@ -14,7 +14,7 @@ namespace Briraria.Delo.Model
         bool BeforeSave();
     }
 
-    public class HelperBase : IEntityHelper
+    public partial class HelperBase : IEntityHelper
     {
         private readonly Dictionary<string, object> _answers = new();
         private Changes _changes;

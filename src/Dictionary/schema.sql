@@ -3253,3 +3253,11 @@ INSERT INTO BRIRARIA_OBJECT (ISN_BRIRARIA_OBJECTS, OBJECT_NAME) VALUES (1, 'doc'
 -- Rows of a dossier's contents get their key from the database when the save gives none.
 CREATE SEQUENCE SEQ_DOS_DOC START 1000;
 ALTER TABLE DOS_DOC ALTER COLUMN ISN_DOS_DOC SET DEFAULT nextval('seq_dos_doc');
+
+-- documents (registration cards, numbering, file storage)
+-- Contents of files kept in the database (storage group 0).
+CREATE TABLE FILE_CONTENTS (
+    ID varchar NOT NULL,
+    CONTENTS bytea,
+    PRIMARY KEY (ID)
+);

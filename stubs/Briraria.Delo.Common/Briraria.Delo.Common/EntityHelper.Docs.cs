@@ -16,10 +16,10 @@ namespace Briraria.Delo.Common
             LoadForEdit<T>((EntityBaseRef)reference);
 
         /// <summary>The entities of the references, in their order; references with no row give nothing.</summary>
-        public static IEnumerable<T> Load<T>(IEnumerable<EntityBaseRef> references) where T : EntityBase =>
+        public static List<T> Load<T>(IEnumerable<EntityBaseRef> references) where T : EntityBase =>
             Load<T>(references, LoadOptions.None);
 
-        public static IEnumerable<T> Load<T>(IEnumerable<EntityBaseRef> references, LoadOptions options) where T : EntityBase =>
+        public static List<T> Load<T>(IEnumerable<EntityBaseRef> references, LoadOptions options) where T : EntityBase =>
             (references ?? Enumerable.Empty<EntityBaseRef>())
                 .Where(r => r != null)
                 .Select(r => Load<T>(r, options))

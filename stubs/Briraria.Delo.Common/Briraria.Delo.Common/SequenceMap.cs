@@ -72,10 +72,6 @@ namespace Briraria.Delo.Common
             return temp;
         }
 
-        /// <summary>The ISN a temporary ISN was fixed to; an ISN that is no temporary key is given
-        /// back as it is.</summary>
-        public long GetFixed(long temp) => Convert.ToInt64(GetFixed((object)temp));
-
         /// <summary>The fixed value of a temporary key, fixing it with <paramref name="create"/>
         /// the first time; a value that is no temporary key is given back as it is.</summary>
         public object GetOrFix(object temp, Func<object> create)

@@ -75,9 +75,6 @@ namespace Briraria.Delo.Model
         }
 
         public virtual bool BeforeSave() => true;
-
-        /// <summary>Whether the user may see the helper's object; a helper with no rule of its own allows it.</summary>
-        public virtual bool CanView() => true;
     }
 
     /// <summary>A helper over one entity of type T.</summary>

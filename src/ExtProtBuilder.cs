@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-using Briraria.Carma.Cryptography;
 using Briraria.Delo.Abstractions.ExtProt;
 using Briraria.Delo.Common;
 using Briraria.Delo.ExtProt;
@@ -279,7 +278,7 @@ namespace Briraria.Delo96.Api
                     // DELETED did not change gets no mark.
                     if (buffer.Changes != null && user._State == EntityStateEnum.Proposed)
                     {
-                        var orig = buffer.Changes.Original(user.Ref);
+                        var orig = buffer.Changes.Original<USER_CL_Entity>(user.Ref);
                         if (orig != null)
                         {
                             if (String.IsNullOrWhiteSpace(user.CLASSIF_NAME))

@@ -22,7 +22,10 @@ namespace Briraria.Delo.Diagnostics
 
         public static DeloTraceContext Current => _current.Value;
 
-        public static DeloTraceContext Enter() => new DeloTraceContext();
+        /// <summary>The operation the scope traces (for example the trace key of a feed filter).</summary>
+        public string Operation { get; private set; }
+
+        public static DeloTraceContext Enter(string operation = null) => new DeloTraceContext { Operation = operation };
 
         public void Dispose() => _current.Value = _outer;
     }

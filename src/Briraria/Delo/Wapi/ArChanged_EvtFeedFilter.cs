@@ -1,7 +1,4 @@
 using Briraria.Delo.Common;
-using Briraria.Delo.Common.Cleaner;
-using Briraria.Delo.Common.Events;
-using Briraria.Delo.Common.NProcessEnv;
 using Briraria.Delo.Eus;
 using Briraria.Delo96.Api.Entities;
 using System.Linq;

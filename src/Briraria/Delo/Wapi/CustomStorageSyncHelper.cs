@@ -3,7 +3,6 @@ using Briraria.Delo96.Api;
 using Briraria.Delo96.Api.Entities;
 using Briraria.Delo96.Api.Entities.Helpers;
 using Briraria.Delo96.Api.Update;
-using Briraria.Delo96.Biz.Rights.Core;
 using System;
 
 namespace Briraria.Delo.Wapi

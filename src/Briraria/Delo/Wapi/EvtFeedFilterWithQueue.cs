@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Threading;
 using Briraria.Delo96.Api.Entities;
 using Briraria.Delo.Common;
 using Briraria.Delo.Diagnostics;

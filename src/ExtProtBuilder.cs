@@ -355,7 +355,7 @@ namespace Briraria.Delo96.Api
                     break;
                 case REF_FILE_EDS_Entity eds:
                     info = new ExtProtInfo(
-                        128,
+                        obj_kind.Value,
                         FixIsn(eds.ISN_REF_FILE_EDS, buffer),
                         128,
                         FixIsn(eds.ISN_REF_FILE, buffer),

@@ -43,6 +43,7 @@ namespace Briraria.Delo96.Api
             if (IsEvntFeedReaderRun)
             {
               EvtFeedReaderConfigure();
+              MainReader.Start();
             }
         }
 

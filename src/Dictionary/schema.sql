@@ -577,7 +577,7 @@ CREATE TABLE CUSTOM_STORAGE (
     OWNER_KIND integer,
     OWNER_ID varchar,
     ORDERNUM integer,
-    PRIMARY KEY (VALUE_ID)
+    PRIMARY KEY (VALUE_ID, ORDERNUM)
 );
 
 CREATE TABLE CUSTOM_STORAGE_ID (
@@ -1077,6 +1077,7 @@ CREATE TABLE EKI_RESULT_DESC (
 
 CREATE TABLE EVNT_FEED (
     ISL_EVENT bigint NOT NULL,
+    KIND_EVENT integer NOT NULL DEFAULT 2,
     KIND_OBJECT integer,
     OBJECT_ID varchar,
     DUE_DOCGROUP varchar,
@@ -3108,3 +3109,85 @@ INSERT INTO DELO_OWNER (ISN_DELO_OWNER) VALUES (1);
 INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE,
         DELO_RIGHTS, TECH_RIGHTS, AV_SYSTEMS, IS_SECUR_ADM)
     VALUES (0, 'ADMIN', 'Администратор', 1, 0, 0, repeat('1', 52), repeat('1', 61), repeat('1', 58), 1);
+
+-- Event feed, audit protocol and custom storage (wapi)
+-- The kinds of objects (EVNT_FEED.KIND_OBJECT) and the entities they are; KEY_COLUMN names the
+-- key the feed reports as OBJECT_ID ("ISN#<n>" for a number, the text otherwise). A table of an
+-- object with a key column gets a trigger that writes its changes into the feed.
+CREATE TABLE BRIRARIA_OBJECTS (
+    ISN_BRIRARIA_OBJECTS integer NOT NULL,
+    NAME varchar NOT NULL,
+    KEY_COLUMN varchar,
+    PRIMARY KEY (ISN_BRIRARIA_OBJECTS)
+);
+INSERT INTO BRIRARIA_OBJECTS (ISN_BRIRARIA_OBJECTS, NAME, KEY_COLUMN) VALUES
+    (1, 'DOC_RC', 'ISN_DOC'), (7, 'PRJ_RC', 'ISN_PRJ'), (104, 'DEPARTMENT', 'DUE'),
+    (105, 'DOCGROUP_CL', 'DUE'), (106, 'ORGANIZ_CL', 'DUE'), (107, 'RUBRIC_CL', 'DUE'),
+    (109, 'CITIZEN', 'ISN_CITIZEN'), (111, 'SECURITY_CL', 'SECURLEVEL'),
+    (112, 'DELIVERY_CL', 'ISN_LCLASSIF'), (114, 'RESOLUTION', 'ISN_RESOLUTION'),
+    (117, 'REPLY', 'ISN_REPLY'), (119, 'NOMENKL_CL', 'ISN_LCLASSIF'), (123, 'LINK_CL', 'ISN_LCLASSIF'),
+    (124, 'REESTRTYPE_CL', 'ISN_LCLASSIF'), (125, 'USER_CL', 'ISN_LCLASSIF'),
+    (128, 'REF_FILE', 'ISN_REF_FILE'), (333, 'REGION_CL', 'DUE'), (349, 'ADDR_CATEGORY_CL', 'ISN_LCLASSIF'),
+    (486, 'ORG_TYPE_CL', 'ISN_LCLASSIF'), (487, 'CITSTATUS_CL', 'DUE'), (520, 'DELO_OWNER', 'ISN_DELO_OWNER'),
+    (583, 'REF_FILE_EDS', 'ISN_REF_FILE_EDS'), (595, 'PRJ_VISA_SIGN', 'ISN_PRJ_VISA_SIGN'),
+    (598, 'VISA_TYPE_CL', 'ISN_LCLASSIF'), (616, 'RESOLUTION_CATEGORY_CL', 'ISN_LCLASSIF'),
+    (622, 'SIGN_KIND_CL', 'ISN_LCLASSIF'), (623, 'STATUS_EXEC_CL', 'ISN_LCLASSIF'),
+    (624, 'STATUS_REPLY_CL', 'ISN_LCLASSIF'), (643, 'CALENDAR_CL', 'ISN_CALENDAR'),
+    (668, 'FORMAT_CL', 'ISN_LCLASSIF'), (682, 'SEV_ASSOCIATION', NULL), (702, 'BUF_MESSAGE', 'ISN_MESSAGE'),
+    (704, 'BUF_FOLDER', 'ISN_FOLDER'), (710, 'RESPRJ_PRIORITY_CL', 'ISN_LCLASSIF'),
+    (711, 'RESPRJ_STATUS_CL', 'ISN_LCLASSIF'), (722, 'EDS_CATEGORY_CL', 'ISN_LCLASSIF'),
+    (746, 'SYSTEM_EVNT', NULL), (763, 'FILE_TYPE_CL', 'ISN_LCLASSIF'), (774, 'DOCVID_CL', 'ISN_LCLASSIF'),
+    (786, 'FILE_CATEGORY_CL', 'ISN_LCLASSIF'), (796, 'ADDRESS_VID_CL', 'ISN_LCLASSIF'),
+    (797, 'PRJ_STAGE_CL', 'ISN_LCLASSIF'), (799, 'MEDO_NODE_CL', 'ISN_LCLASSIF'),
+    (900, 'AC_DOCAPTYPE_USLOVIE_OPS', NULL);
+
+CREATE SEQUENCE SEQ_EVNT_FEED START 1;
+
+-- A change of a row of an object's table: Create for an insert, Change for an update or a delete.
+CREATE FUNCTION evnt_feed_row_changed() RETURNS trigger LANGUAGE plpgsql AS $$
+DECLARE
+    r jsonb;
+    k text;
+BEGIN
+    IF TG_OP = 'DELETE' THEN r := to_jsonb(OLD); ELSE r := to_jsonb(NEW); END IF;
+    k := lower(TG_ARGV[1]);
+    INSERT INTO EVNT_FEED (ISL_EVENT, KIND_EVENT, KIND_OBJECT, OBJECT_ID, DUE_DOCGROUP, TIME_STAMP)
+    VALUES (nextval('seq_evnt_feed'), CASE WHEN TG_OP = 'INSERT' THEN 1 ELSE 2 END,
+        CAST(TG_ARGV[0] AS integer),
+        CASE WHEN jsonb_typeof(r -> k) = 'number' THEN 'ISN#' || (r ->> k) ELSE r ->> k END,
+        r ->> 'due_docgroup', localtimestamp);
+    RETURN NULL;
+END $$;
+
+DO $$
+DECLARE
+    o record;
+BEGIN
+    FOR o IN SELECT ISN_BRIRARIA_OBJECTS, NAME, KEY_COLUMN FROM BRIRARIA_OBJECTS
+             WHERE KEY_COLUMN IS NOT NULL AND to_regclass(lower(NAME)) IS NOT NULL LOOP
+        EXECUTE format('CREATE TRIGGER %I AFTER INSERT OR UPDATE OR DELETE ON %I FOR EACH ROW EXECUTE FUNCTION evnt_feed_row_changed(%L, %L)',
+            'evnt_feed_' || lower(o.NAME), lower(o.NAME), o.ISN_BRIRARIA_OBJECTS, o.KEY_COLUMN);
+    END LOOP;
+END $$;
+
+-- An event added by the application (add_evnt_queue_item): the object is named by its entity.
+CREATE FUNCTION add_evnt_queue_item(aKindEvent integer, aObjectName varchar, aObjectId varchar,
+        aDueDocgroup varchar, aFlags varchar) RETURNS bigint LANGUAGE plpgsql AS $$
+DECLARE
+    kind integer;
+    isl bigint;
+BEGIN
+    SELECT ISN_BRIRARIA_OBJECTS INTO kind FROM BRIRARIA_OBJECTS WHERE upper(NAME) = upper(aObjectName);
+    IF kind IS NULL THEN
+        RAISE EXCEPTION 'Неизвестный вид объекта события: %', aObjectName;
+    END IF;
+    isl := nextval('seq_evnt_feed');
+    INSERT INTO EVNT_FEED (ISL_EVENT, KIND_EVENT, KIND_OBJECT, OBJECT_ID, DUE_DOCGROUP, FLAGS, TIME_STAMP)
+    VALUES (isl, aKindEvent, kind, aObjectId, NULLIF(aDueDocgroup, ''), aFlags, localtimestamp);
+    RETURN isl;
+END $$;
+
+-- The records of the protocol (PROT), written by WRITE_PROT.
+ALTER TABLE PROT ADD COLUMN TABLE_ID varchar, ADD COLUMN OPER_ID varchar, ADD COLUMN SUBOPER_ID varchar,
+    ADD COLUMN OPER_DESCRIBE varchar, ADD COLUMN REF_ISN bigint, ADD COLUMN TIME_STAMP timestamp,
+    ADD COLUMN USER_ISN bigint, ADD COLUMN OPER_COMMENT varchar, ADD COLUMN ISN_PROT_INFO bigint;

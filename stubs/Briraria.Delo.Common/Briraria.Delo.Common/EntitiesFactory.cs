@@ -114,9 +114,6 @@ namespace Briraria.Delo.Common
             });
         }
 
-        /// <summary>Which entity kinds the application cache keeps, separated by ';'.</summary>
-        public static string GetCacheRules() => string.Join(";", _entities.Keys.OrderBy(k => k));
-
         public static IEnumerable<Type> EntityTypes => _entities.Values;
     }
 

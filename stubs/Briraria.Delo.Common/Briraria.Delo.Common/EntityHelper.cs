@@ -92,6 +92,9 @@ namespace Briraria.Delo.Common
             var type = typeof(T) == typeof(EntityBase) || typeof(T).IsAbstract ? reference.EntityType : typeof(T);
             if (type == null)
                 throw AppTrace.Err("Неизвестен тип объекта для ссылки {0}.", reference.GetType().Name);
+            var cached = FromCache(reference, type, options);
+            if (cached != null)
+                return (T)cached;
             var meta = EntityMetadata.Of(type);
             var names = reference.Keys;
             var values = reference.KeyValues;
@@ -100,7 +103,7 @@ namespace Briraria.Delo.Common
             var where = new Dictionary<string, object>();
             for (int i = 0; i < names.Length; i++)
                 where[names[i]] = values[i];
-            return (T)Select(type, where, null).FirstOrDefault();
+            return (T)ToCache(type, options, Select(type, where, null).FirstOrDefault());
         }
 
         public static T LoadForEdit<T>(EntityBaseRef reference) where T : EntityBase => Load<T>(reference, LoadOptions.ForEdit | LoadOptions.Reload);

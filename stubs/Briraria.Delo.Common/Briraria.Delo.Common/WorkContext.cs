@@ -145,7 +145,14 @@ namespace Briraria.Delo.Common
             }
         }
 
-        public void Insert(object key, object value, TimeSpan lifetime) => _items[key] = (value, DateTime.Now + lifetime);
+        /// <summary>Keeps a value for a time; the key "$ALL" asks to clear the whole cache.</summary>
+        public void Insert(object key, object value, TimeSpan lifetime)
+        {
+            if (key is string s && s == "$ALL")
+                Clear();
+            else
+                _items[key] = (value, DateTime.Now + lifetime);
+        }
 
         public void Remove(object key) => _items.TryRemove(key, out _);
 

@@ -32,14 +32,19 @@ namespace Briraria.Delo.Platform.Storage.Services
         public Task<T> GetEntityFromReferenceAsync<T>(string reference, IKeyedEntity entity) where T : class, IKeyedEntity
         {
             string refColumn = DataContext.ColumnName(reference);
-            foreach (var prefix in new[] { "ISN_", "DUE_" })
+            // A reference to a classifier X_CL is also kept as ISN_X / DUE_X (OrganizCl: ISN_ORGANIZ).
+            var names = refColumn.EndsWith("_CL") ? new[] { refColumn, refColumn.Substring(0, refColumn.Length - 3) } : new[] { refColumn };
+            foreach (var (prefix, name) in names.SelectMany(n => new[] { ("ISN_", n), ("DUE_", n) }))
             {
-                var value = KeyedRow.Column(entity, prefix + refColumn);
+                var value = KeyedRow.Column(entity, prefix + name);
                 if (value == null)
                     continue;
                 string table = DataContext.TableName(typeof(T));
                 var type = EntitiesFactory.GetEntityType(table);
                 var key = type == null ? null : EntityMetadata.Of(type).KeyColumns.FirstOrDefault();
+                // A number points at the node key of a tree classifier, whose key is its DUE.
+                if (prefix == "ISN_" && key != null && !key.StartsWith("ISN_") && EntityHelper.TableColumns(table).Contains("ISN_NODE"))
+                    key = "ISN_NODE";
                 if (key == null)
                     key = prefix == "DUE_" ? "DUE" : prefix + table;
                 return Task.FromResult((T)LoadRow(typeof(T), key, value));

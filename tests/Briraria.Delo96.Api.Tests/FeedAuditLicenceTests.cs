@@ -64,9 +64,10 @@ namespace Briraria.Delo96.Api.Tests
                 ("id", "ISN#" + cit.ISN_CITIZEN));
             Assert.Equal(new object[] { 1, 109 }, created);
 
-            var reader = new EvtFeedReader("Test");
-            reader.Reg(new EntityCache_EvtFeedFilter());
-            reader.Start();
+            // The host starts the application with the event-feed reader on.
+            _fixture.Configuration["Briraria:EvntFeedReaderRun"] = "true";
+            Facade.Specific = new Briraria.Delo96.Example.ExampleFacade();
+            Assert.Contains("EntityCache_EvtFeedFilter", EvtFeedReader.MainReader.GetFiltersTraceKeys());
             // The reader has fixed its starting point once it reads batches.
             Assert.True(WaitFor(() => Pulse.State().Any(s => s.Item1 == "ReadEvntBatch" && s.Item2.ToString().StartsWith("ISL_EVNT>=")), 20));
 
@@ -159,7 +160,11 @@ namespace Briraria.Delo96.Api.Tests
             Assert.False(parms.IsSystemAvailable("Sev"));
             Assert.False(parms.LicensedSev || parms.LicensedMobileCabinet || parms.LicensedMobileChief);
             Assert.Empty(parms.Licensed());
+            Assert.Empty(Statistic.GetSystems());
+            Assert.True(Statistic.Calculate()[1] >= 1);
+            Assert.True(Statistic.GetUserCount().NotBlocked >= 1);
             // Open decided the read-only mode by the Enterprise licence, which is refused.
+            Facade.Open(string.Empty);
             Assert.True(Facade.Specific.ReadOnly);
         }
 

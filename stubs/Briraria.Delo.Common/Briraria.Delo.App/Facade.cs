@@ -20,7 +20,19 @@ namespace Briraria.Delo.App
             {
                 _specific = value;
                 _opened.Clear();
-                value?.Start();
+                // The application starts in a work context of the system user, as its requests run.
+                bool own = WorkContext.Current == null;
+                if (own)
+                    WorkContext.Open(SystemUserId);
+                try
+                {
+                    value?.Start();
+                }
+                finally
+                {
+                    if (own)
+                        WorkContext.DropCurrent();
+                }
             }
         }
 

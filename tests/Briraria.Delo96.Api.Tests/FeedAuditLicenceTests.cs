@@ -200,8 +200,11 @@ namespace Briraria.Delo96.Api.Tests
             var buffer = new ExtProtBuffer();
             buffer.Add(EntityHelper.Load<REF_FILE_EDS_Entity>(new REF_FILE_EDS_Ref(90002)), ExtProtOperation.Create);
             buffer.Add(EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(0)), ExtProtOperation.Update, "(смена пароля)");
+            // A link is recorded through its card (access to the linked one), not by itself.
+            Assert.Null(buffer.Add(EntityUpdateHelper.CreateEmpty<REF_LINK_Entity>(), ExtProtOperation.Create));
             buffer.Write(ctx.ExtProt, new Exception("подпись не прошла проверку"));
 
+            Assert.Equal(2, journal.Records.Count);
             var eds = journal.Records[0];
             Assert.Equal((583, 90002L, 128, 90001L), (eds.Info.kind, eds.Info.isn, eds.Info.parentKind, eds.Info.parentIsn));
             Assert.Equal(ExtProtOperation.Create, eds.Info.Oper);

@@ -3242,14 +3242,6 @@ BEGIN
     END IF;
 END $$ LANGUAGE plpgsql;
 
--- Kinds of system objects (codes of t_BrirariaObjects); Case, CaseGroup and Preview share rows.
-CREATE TABLE IF NOT EXISTS BRIRARIA_OBJECT (
-    ISN_BRIRARIA_OBJECTS integer NOT NULL,
-    OBJECT_NAME varchar NOT NULL,
-    PRIMARY KEY (ISN_BRIRARIA_OBJECTS)
-);
-INSERT INTO BRIRARIA_OBJECT (ISN_BRIRARIA_OBJECTS, OBJECT_NAME) VALUES (1, 'doc'), (4, 'PersonEmployee')
-    ON CONFLICT DO NOTHING;
 
 -- Rows of a dossier's contents get their key from the database when the save gives none.
 CREATE SEQUENCE SEQ_DOS_DOC START 1000;
@@ -3273,6 +3265,8 @@ CREATE TABLE BRIRARIA_OBJECTS (
     KEY_COLUMN varchar,
     PRIMARY KEY (ISN_BRIRARIA_OBJECTS)
 );
+-- Kinds that are no table: the codes of t_BrirariaObjects (Case, CaseGroup and Preview share rows).
+INSERT INTO BRIRARIA_OBJECTS (ISN_BRIRARIA_OBJECTS, NAME, KEY_COLUMN) VALUES (4, 'PersonEmployee', NULL);
 INSERT INTO BRIRARIA_OBJECTS (ISN_BRIRARIA_OBJECTS, NAME, KEY_COLUMN) VALUES
     (1, 'DOC_RC', 'ISN_DOC'), (7, 'PRJ_RC', 'ISN_PRJ'), (104, 'DEPARTMENT', 'DUE'),
     (105, 'DOCGROUP_CL', 'DUE'), (106, 'ORGANIZ_CL', 'DUE'), (107, 'RUBRIC_CL', 'DUE'),

@@ -81,12 +81,6 @@ namespace Briraria.Delo96.Api.Tests
                     changes.Put(lib);
                     changes.Save();
                 }
-                using (var c = new NpgsqlConnection(_fixture.ConnectionString))
-                {
-                    c.Open();
-                    using var cmd = new NpgsqlCommand("INSERT INTO BRIRARIA_OBJECT (ISN_BRIRARIA_OBJECTS, OBJECT_NAME) VALUES (9001, 'DOC_RC'), (9002, 'PRJ_RC')", c);
-                    cmd.ExecuteNonQuery();
-                }
                 using (var ctx = _fixture.Open())
                     _analyzer = new AssemblyAnalyzer();
                 return _analyzer;

@@ -19,7 +19,7 @@ namespace Briraria.Delo.Common
         /// <summary>A copy of the kept entity of the reference, or null when the load must read the database.</summary>
         internal static EntityBase FromCache(EntityBaseRef reference, Type type, LoadOptions options)
         {
-            if ((options & (LoadOptions.Reload | LoadOptions.ForEdit)) != 0 || !IsCached(type, out _))
+            if (options != null && (options.ForceReload || options.Editable || options.NonCachable) || !IsCached(type, out _))
                 return null;
             return WorkCache.Shared[reference] is EntityBase kept && kept.GetType() == type ? (EntityBase)kept.Clone() : null;
         }
@@ -27,7 +27,7 @@ namespace Briraria.Delo.Common
         /// <summary>Keeps a copy of a loaded entity when its kind is cached; gives the loaded entity back.</summary>
         internal static EntityBase ToCache(Type type, LoadOptions options, EntityBase loaded)
         {
-            if (loaded == null || (options & LoadOptions.ForEdit) != 0 || !IsCached(type, out var lifetime))
+            if (loaded == null || (options != null && (options.Editable || options.NonCachable)) || !IsCached(type, out var lifetime))
                 return loaded;
             var kept = (EntityBase)loaded.Clone();
             if (lifetime == null)

@@ -2,13 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Briraria.Delo.Common;
-using Briraria.Delo.Common.Helpers.Marks;
-using Briraria.Delo.Common.Helpers.Queries;
-using Briraria.Delo.Common.ProcessSupport;
-using Briraria.Delo.Common.Security;
 using Briraria.Delo96.Api.Entities;
 using Briraria.Delo96.Api.Entities.Helpers;
-using Briraria.Delo96.Api.Read;
 using Briraria.Delo96.Api.Update;
 
 namespace Briraria.Delo96.Api

@@ -3261,3 +3261,20 @@ CREATE TABLE FILE_CONTENTS (
     CONTENTS bytea,
     PRIMARY KEY (ID)
 );
+
+-- named commands (SEV reports, buffer messages)
+-- A SEV report keeps the text of its event; its row gets its key from the database when the
+-- save gives none (ADD_SEV_REPORT adds it so).
+ALTER TABLE SEV_REPORT ADD COLUMN INFO varchar;
+CREATE SEQUENCE SEQ_SEV_REPORT START 1000;
+ALTER TABLE SEV_REPORT ALTER COLUMN ISN_REPORT SET DEFAULT nextval('seq_sev_report');
+-- The address part of a buffer message's extra fields (VP_*), written by
+-- BUF_MESSAGE_FIELDS_Entity_for_SF_Part beside its BUF_MESSAGE_FIELDS row.
+CREATE TABLE BUF_MESSAGE_FIELDS_SF (
+    ISN_MESSAGE bigint NOT NULL REFERENCES BUF_MESSAGE_FIELDS (ISN_MESSAGE) ON DELETE CASCADE,
+    VP_CABINET varchar,
+    VP_KIND varchar,
+    VP_CITY varchar,
+    VP_ADDRESS varchar,
+    PRIMARY KEY (ISN_MESSAGE)
+);

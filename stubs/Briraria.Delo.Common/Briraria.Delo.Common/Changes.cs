@@ -28,7 +28,8 @@ namespace Briraria.Delo.Common
 
         public virtual void AfterSave() { }
 
-        public virtual void AfterCommit() { }
+        /// <summary>What to do once the transaction has committed (null: nothing).</summary>
+        public virtual EventHandler AfterCommit => null;
     }
 
     /// <summary>A rule given with a change set for one object (ObjectRef): how its save goes.</summary>
@@ -205,6 +206,7 @@ namespace Briraria.Delo.Common
                 context.Changes = previous;
                 throw;
             }
+            var afterCommit = til.Select(i => (i, i.AfterCommit)).ToList(); // read while the states still tell what was saved
             foreach (var e in saved)
             {
                 if (e._State == EntityStateEnum.Deleted)
@@ -212,8 +214,8 @@ namespace Briraria.Delo.Common
                 e.AcceptChanges();
             }
             _originals.Clear();
-            foreach (var item in til.ToList())
-                item.AfterCommit();
+            foreach (var (item, handler) in afterCommit)
+                handler?.Invoke(item, EventArgs.Empty);
             context.Changes = previous;
             var changed = context.ChangedRefs.ToList();
             context.ChangedRefs.Clear();

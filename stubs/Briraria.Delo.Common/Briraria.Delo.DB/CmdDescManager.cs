@@ -4,6 +4,9 @@
 //     <Command Name="NAME" Params="a,b"><![CDATA[ SQL with @a and @b ]]></Command>
 //     <Command Name="NAME" Clr="Namespace.Class" Params="a,b"/>
 //   </Commands>
+// A parameter may carry its type as a procedure declares it ("a:int", "b:datetime", see
+// CmdDesc.TypeOf): a value given as text (the host's "key=value") is converted to it.
+// Without a type, the value goes on as given.
 // Each command is registered under a set ("default", "defsimple", ...).
 using System;
 using System.Collections.Concurrent;
@@ -16,7 +19,7 @@ using Briraria.Delo.Common;
 namespace Briraria.Delo.DB
 {
     /// <summary>One named command: SQL text or a CLR command class, with its parameter names.</summary>
-    public sealed class CmdDesc
+    public sealed partial class CmdDesc
     {
         public string Name { get; init; }
         public string Sql { get; init; }
@@ -56,7 +59,7 @@ namespace Briraria.Delo.DB
                     Name = (string)e.Attribute("Name"),
                     Sql = clr == null ? e.Value.Trim() : null,
                     ClrType = clrType,
-                    Params = ((string)e.Attribute("Params") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries),
+                    Declared = ((string)e.Attribute("Params") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries),
                 };
                 foreach (var s in sets)
                     _sets.GetOrAdd(s, _ => new ConcurrentDictionary<string, CmdDesc>(StringComparer.OrdinalIgnoreCase))[desc.Name] = desc;

@@ -159,6 +159,7 @@ namespace Briraria.Delo.DB
             foreach (var p in desc.Params)
                 if (!named.ContainsKey(p))
                     named[p] = null;
+            desc.ConvertArguments(named);
             return (desc, named);
         }
 

@@ -63,7 +63,7 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
-        public void ADD_SEV_REPORT_refuses_an_unknown_addressee_and_adds_nothing()
+        public void ADD_SEV_REPORT_refuses_an_unknown_addressee_or_card_and_adds_nothing()
         {
             using var ctx = _fixture.Open();
             Doc(8010);
@@ -71,6 +71,9 @@ namespace Briraria.Delo96.Api.Tests
             var e = Assert.ThrowsAny<AppException>(() => WorkContext.Current.Head.Execute("ADD_SEV_REPORT",
                 Host("ISN_DOC=8010", "DUE_ORGANIZ=0.НЕТ.", "ISN_REPORT_EVENT=1", "RETURN_ID=R")));
             Assert.Contains("Организация не найдена (DUE_ORGANIZ = 0.НЕТ.)", e.Message);
+            e = Assert.ThrowsAny<AppException>(() => WorkContext.Current.Head.Execute("ADD_SEV_REPORT",
+                Host("ISN_DOC=8019", "DUE_ORGANIZ=0.", "ISN_REPORT_EVENT=1", "RETURN_ID=R")));
+            Assert.Contains("Документ не найден (ISN_DOC = 8019)", e.Message);
             Assert.Equal("0", Scalar("SELECT count(*) FROM SEV_REPORT WHERE ISN_DOC = 8010"));
             Assert.False(WorkContext.Current.Head.InDbTran);
         }

@@ -3338,3 +3338,20 @@ END $$;
 ALTER TABLE PROT ADD COLUMN TABLE_ID varchar, ADD COLUMN OPER_ID varchar, ADD COLUMN SUBOPER_ID varchar,
     ADD COLUMN OPER_DESCRIBE varchar, ADD COLUMN REF_ISN bigint, ADD COLUMN TIME_STAMP timestamp,
     ADD COLUMN USER_ISN bigint, ADD COLUMN OPER_COMMENT varchar, ADD COLUMN ISN_PROT_INFO bigint;
+
+-- named commands (SEV reports, buffer messages)
+-- A SEV report keeps the text of its event; its row gets its key from the database when the
+-- save gives none (ADD_SEV_REPORT adds it so).
+ALTER TABLE SEV_REPORT ADD COLUMN INFO varchar;
+CREATE SEQUENCE SEQ_SEV_REPORT START 1000;
+ALTER TABLE SEV_REPORT ALTER COLUMN ISN_REPORT SET DEFAULT nextval('seq_sev_report');
+-- The address part of a buffer message's extra fields (VP_*), written by
+-- BUF_MESSAGE_FIELDS_Entity_for_SF_Part beside its BUF_MESSAGE_FIELDS row.
+CREATE TABLE BUF_MESSAGE_FIELDS_SF (
+    ISN_MESSAGE bigint NOT NULL REFERENCES BUF_MESSAGE_FIELDS (ISN_MESSAGE) ON DELETE CASCADE,
+    VP_CABINET varchar,
+    VP_KIND varchar,
+    VP_CITY varchar,
+    VP_ADDRESS varchar,
+    PRIMARY KEY (ISN_MESSAGE)
+);

@@ -42,7 +42,6 @@ namespace Briraria.Delo.Common
 
         private static List<EntityBase> Run(Type type, SearchArguments sa)
         {
-            SearchArguments.SetContextCriteria?.Invoke(sa);
             var meta = EntityMetadata.Of(type);
             var columns = TableColumns(meta.Table);
             if (columns.Count == 0)

@@ -41,7 +41,8 @@ namespace Briraria.Delo.Common
     {
         private readonly List<KeyValuePair<string, string>> _more = new();
 
-        /// <summary>Adds the search-context criteria of the application (set by the application at start).</summary>
+        /// <summary>Adds the criteria of the request context (what the user may see) to a search that
+        /// comes from outside, through the service; set by the application at start.</summary>
         public static Action<SearchArguments> SetContextCriteria { get; set; }
 
         public SearchArguments() { }

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Briraria.Delo.Common;
 using Briraria.Delo96.Api.Entities;
-using Briraria.Delo96.Api.Extenders;
-using Briraria.Delo96.Api.Interfaces;
 
 namespace Briraria.Delo96.Api
 {

@@ -1,10 +1,8 @@
 using System.Linq.Expressions;
-using Briraria.Delo.Abstractions.Classifiers;
 using Briraria.Delo.Common;
 using Briraria.Delo.Utils;
 using Briraria.Delo96.Api.Entities;
 using Briraria.Delo96.Api.Entities.Helpers;
-using Briraria.Delo96.Api.Helpers;
 
 namespace Briraria.Delo96.Api;
 

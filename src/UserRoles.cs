@@ -623,7 +623,21 @@ public enum CardRight
 	/// <summary>
 	/// 9 4 From 12 До 16 - Запуск "Отправка электронных сообщений через Diadoc"
 	/// </summary>
-	DIADOCSEND = 28
+	DIADOCSEND = 28,
+
+	/// <summary>
+	/// Права картотеки, которые копируются вместе с картотекой (UserRightsCopy)
+	/// </summary>
+	ChangeCard = 29,
+	RemoveCard = 30,
+	ChangeLayout = 31,
+	SendTask = 32,
+	SendDocument = 33,
+	SendDossier = 34,
+	EditDocGroup = 35,
+	RemoveDocGroup = 36,
+	EditFolder = 37,
+	RemoveFolder = 38
 }
 
 /// <summary>

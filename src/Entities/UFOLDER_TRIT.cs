@@ -1,6 +1,4 @@
 using Briraria.Delo.Common;
-using Briraria.Delo.Common.Cryptography.Portable;
-using Briraria.Delo.Common.Ddl;
 
 #pragma warning disable 612
 namespace Briraria.Delo96.Api.Entities

@@ -19,6 +19,21 @@ namespace Briraria.Delo96.Api.Entities
 
 		#endregion Internal fields
 
+		/// <summary>
+		/// Имя таблицы для поиска.
+		/// </summary>
+		public const string CLS_NAME = "USER_HISTORY";
+
+		/// <summary>
+		/// Имена колонок для критериев поиска.
+		/// </summary>
+		public static class Columns
+		{
+			public const string ISN_LCLASSIF = "ISN_LCLASSIF";
+			public const string OPERATION = "OPERATION";
+			public const string LAST_ACCESS_TIME = "LAST_ACCESS_TIME";
+		}
+
         public override Briraria.Delo.Common.EntityBaseRef Ref
         {
             get

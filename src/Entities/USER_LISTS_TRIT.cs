@@ -4,7 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Briraria.Delo;
 using Briraria.Delo.Common;
-using Briraria.Delo.Dictionary;
 
 namespace Briraria.Delo96.Api.Entities
 {

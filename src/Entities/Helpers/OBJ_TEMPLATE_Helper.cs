@@ -1,3 +1,4 @@
+using Briraria.Delo.Common;
 using Briraria.Delo.Model;
 
 namespace Briraria.Delo96.Api.Entities.Helpers;

@@ -1,7 +1,6 @@
 using System;
 using Briraria.Delo.Model;
 using Briraria.Delo.Common;
-using Briraria.Delo96.Api.Tool.Managers;
 
 namespace Briraria.Delo96.Api.Entities.Helpers
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using Briraria.Delo.Common;
 using Briraria.Delo.Model;
 using Briraria.Delo96.Api.Update;
-using Briraria.Delo96.Api.Tool.Managers;
 
 namespace Briraria.Delo96.Api.Entities.Helpers
 {

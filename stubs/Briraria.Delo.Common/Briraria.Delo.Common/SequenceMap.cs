@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace Briraria.Delo.Common
 {
-    public class SequenceMap
+    public partial class SequenceMap
     {
         private readonly Dictionary<string, (object Temp, object Fixed)> _fixed = new();
         private readonly HashSet<string> _temps = new();

@@ -75,6 +75,9 @@ namespace Briraria.Delo.Model
         }
 
         public virtual bool BeforeSave() => true;
+
+        /// <summary>Whether the user may see the helper's object; the default lets every user see it.</summary>
+        public virtual bool CanView() => true;
     }
 
     /// <summary>A helper over one entity of type T.</summary>

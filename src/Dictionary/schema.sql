@@ -3108,3 +3108,57 @@ INSERT INTO DELO_OWNER (ISN_DELO_OWNER) VALUES (1);
 INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE,
         DELO_RIGHTS, TECH_RIGHTS, AV_SYSTEMS, IS_SECUR_ADM)
     VALUES (0, 'ADMIN', 'Администратор', 1, 0, 0, repeat('1', 52), repeat('1', 61), repeat('1', 58), 1);
+
+-- users
+-- The stored password hash of a user (PasswordHashHelper.NewDbHash through SetUserPwdHash).
+ALTER TABLE USER_CL ADD COLUMN PWD_HASH varchar;
+CREATE SEQUENCE IF NOT EXISTS SEQ_EVNT_FEED START 1000;
+
+-- An object changed: an event of the feed (EVNT_FEED), OBJECT_ID "ISN#<key>", the table in DATA_S1.
+CREATE OR REPLACE FUNCTION feed_object_changed(p_kind integer, p_isn bigint, p_table varchar) RETURNS bigint AS $$
+DECLARE
+    v_event bigint := nextval('SEQ_EVNT_FEED');
+BEGIN
+    INSERT INTO EVNT_FEED (ISL_EVENT, KIND_OBJECT, OBJECT_ID, FLAGS, TIME_STAMP, DATA_S1)
+    VALUES (v_event, p_kind, 'ISN#' || p_isn, 'U', now(), p_table);
+    RETURN v_event;
+END;
+$$ LANGUAGE plpgsql;
+
+-- Copies the parameters of a template user to a user: those of p_from, then those of
+-- p_default (-99, the system's) that p_from lacks. Mode 2 replaces the target's parameters;
+-- another mode adds only the missing ones.
+CREATE OR REPLACE FUNCTION copyuserparm(p_from bigint, p_default bigint, p_to bigint, p_mode integer) RETURNS integer AS $$
+DECLARE
+    v_count integer;
+BEGIN
+    IF p_mode = 2 THEN
+        DELETE FROM USER_PARMS WHERE ISN_USER_OWNER = p_to;
+    END IF;
+    INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE)
+    SELECT p_to, s.PARM_NAME, s.PARM_GROUP, s.PARM_VALUE
+    FROM (SELECT DISTINCT ON (PARM_NAME) PARM_NAME, PARM_GROUP, PARM_VALUE
+          FROM USER_PARMS
+          WHERE ISN_USER_OWNER IN (p_from, p_default)
+          ORDER BY PARM_NAME, CASE WHEN ISN_USER_OWNER = p_from THEN 0 ELSE 1 END) s
+    WHERE NOT EXISTS (SELECT 1 FROM USER_PARMS t WHERE t.ISN_USER_OWNER = p_to AND t.PARM_NAME = s.PARM_NAME);
+    GET DIAGNOSTICS v_count = ROW_COUNT;
+    RETURN v_count;
+END;
+$$ LANGUAGE plpgsql;
+
+-- Hands the visas (p_kind 2) or signatures (p_kind 1) of a project from one official to another;
+-- when the other one is in the list already (p_type_visa 1), the first one's rows are dropped.
+CREATE OR REPLACE FUNCTION change_dl_prj_vs(p_isn_prj bigint, p_from varchar, p_to varchar, p_type_visa integer, p_kind integer) RETURNS integer AS $$
+DECLARE
+    v_count integer;
+BEGIN
+    IF p_type_visa = 1 THEN
+        DELETE FROM PRJ_VISA_SIGN WHERE ISN_PRJ = p_isn_prj AND DUE_PERSON = p_from AND KIND = p_kind;
+    ELSE
+        UPDATE PRJ_VISA_SIGN SET DUE_PERSON = p_to WHERE ISN_PRJ = p_isn_prj AND DUE_PERSON = p_from AND KIND = p_kind;
+    END IF;
+    GET DIAGNOSTICS v_count = ROW_COUNT;
+    RETURN v_count;
+END;
+$$ LANGUAGE plpgsql;

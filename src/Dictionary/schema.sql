@@ -3162,3 +3162,10 @@ BEGIN
     RETURN v_count;
 END;
 $$ LANGUAGE plpgsql;
+
+-- System parameters the users' rules read (owner and group -99).
+INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES
+    (-99, 'SUPPORTED_USER_TYPES', -99, '3,4'),
+    (-99, 'CHANGE_PASS', -99, 'NO'),
+    (-99, 'TECH_ADMIN_TYPE', -99, '0')
+ON CONFLICT DO NOTHING;

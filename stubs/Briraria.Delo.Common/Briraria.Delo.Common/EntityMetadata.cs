@@ -191,6 +191,11 @@ namespace Briraria.Delo.Common
                     if (cols != null)
                         return cols;
                 }
+                // An owner whose reference the child builds from a constant (SYS_PARMS, key -99):
+                // the child's columns named as the owner's key columns.
+                var ownerKeys = typeof(EntityBase).IsAssignableFrom(ot) ? Of(ot).KeyColumns : null;
+                if (ownerKeys != null && ownerKeys.Length > 0 && ownerKeys.All(k => Names.Contains(k)))
+                    return ownerKeys;
                 return null;
             });
         }

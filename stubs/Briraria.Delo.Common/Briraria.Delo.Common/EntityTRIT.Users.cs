@@ -15,7 +15,7 @@ namespace Briraria.Delo.Common
 
         /// <summary>Checks a child's key and its reference to the parent, for a child of type T.</summary>
         public void ValidateChildKeys<T>(EntityBase parent, T child, string section, string keyField, string parentField = null) where T : EntityBase =>
-            ValidateChildKeys(parent, child, section, keyField, parentField);
+            ValidateChildKeys(parent, (EntityBase)child, section, keyField, parentField);
 
         /// <summary>Checks a child's key and its two references to a parent of a two-part key: the
         /// child's fields must equal the parent's key values in order.</summary>

@@ -39,6 +39,18 @@ namespace Briraria.Delo96.Api.Tests
             return value == null || value is DBNull ? default : (T)Convert.ChangeType(value, typeof(T));
         }
 
+
+        private static void Sql(string sql, params (string, object)[] args) =>
+            WorkContext.Current.Head.NonQuery(sql, args.ToDictionary(a => a.Item1, a => a.Item2));
+
+        /// <summary>A card (an official's department with a cabinet) made with SQL.</summary>
+        private static void NewCard(string due, long isnCabinet, string name)
+        {
+            Sql("INSERT INTO CABINET (ISN_CABINET, DUE, CABINET_NAME) VALUES (@c, @d, @n)", ("c", isnCabinet), ("d", due), ("n", name));
+            Sql("INSERT INTO DEPARTMENT (DUE, CLASSIF_NAME, PROTECTED, DELETED, IS_NODE, PARENT_DUE, CARD_FLAG, ISN_CABINET, DEPARTMENT_DUE, SURNAME, WEIGHT) " +
+                "VALUES (@d, @n, 0, 0, 1, '0.', 1, @c, @d, @n, 1)", ("d", due), ("n", name), ("c", isnCabinet));
+        }
+
         [Fact]
         public void New_user_gets_password_hash_rights_and_lists()
         {
@@ -49,6 +61,65 @@ namespace Briraria.Delo96.Api.Tests
             string hash = Scalar<string>("SELECT PWD_HASH FROM USER_CL WHERE ISN_LCLASSIF = @isn", ("isn", isn));
             Assert.StartsWith("PBKDF2$SHA256$", hash);
             Assert.DoesNotContain("Секрет-1", hash);
+        }
+    
+        [Fact]
+        public void RunCopy_copies_donor_rights_card_and_parameters_and_RunReset_clears_them()
+        {
+            using var ctx = _fixture.Open();
+            NewCard("0.77.", 7701, "Картотека копирования");
+            var changes = new Changes();
+            var donor = EntityUpdateHelper.CreateEmpty<USER_CL_Entity>();
+            donor.ISN_LCLASSIF = changes.CreateTempISN();
+            donor.CLASSIF_NAME = "donor";
+            donor.SURNAME_PATRON = "Донор";
+            donor.USERTYPE = 3;
+            donor.IS_PASSWORD = 0;
+            donor.DELO_RIGHTS = "0" + new string('1', 4) + new string('0', 23) + "1" + new string('0', 23); // 29: AddProject
+            var card = EntityUpdateHelper.AppendChild<USERCARD_Entity>(donor);
+            card.DUE = "0.77.";
+            card.HOME_CARD = 1;
+            card.FUNCLIST = "1010000000000000000000";
+            var cab = EntityUpdateHelper.AppendChild<USER_CABINET_Entity>(card);
+            cab.ISN_CABINET = 7701;
+            cab.HOME_CABINET = 1;
+            cab.FOLDERS_AVAILABLE = "1234";
+            cab.HIDE_INACCESSIBLE = 0;
+            cab.HIDE_INACCESSIBLE_PRJ = 0;
+            cab.IS_ASSISTANT = 0;
+            changes.Put(donor);
+            changes.Save();
+            changes = new Changes();
+            donor = EntityHelper.LoadForEdit<USER_CL_Entity>(donor.Ref);
+            var parm = EntityUpdateHelper.AppendChild<USER_PARMS_Entity>(donor);
+            parm.PARM_NAME = "USER_COPY_TEST";
+            parm.PARM_VALUE = "значение";
+            parm.PARM_GROUP = 1;
+            changes.Put(donor);
+            changes.Save();
+            long a = NewUser("copy_a", new string('0', 52)), b = NewUser("copy_b", new string('0', 52));
+
+            Assert.Equal("ok", new UserRightsCopy(ctx, a + "|" + b, donor.ISN_LCLASSIF, "10101000").RunCopy());
+
+            foreach (var isn in new[] { a, b })
+            {
+                var u = EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(isn), LoadOptions.Reload);
+                Assert.StartsWith("0101", u.DELO_RIGHTS);
+                var home = Assert.Single(u.USERCARD_List);
+                Assert.Equal(("0.77.", 1, "1010000000000000000000"), (home.DUE, home.HOME_CARD, home.FUNCLIST));
+                Assert.Equal(7701, Assert.Single(home.USER_CABINET_List).ISN_CABINET);
+                Assert.Contains(u.USER_PARMS_List, p => p.PARM_NAME == "USER_COPY_TEST" && p.PARM_VALUE == "значение");
+                Assert.Equal('1', u.DELO_RIGHTS[28]);
+                Assert.Equal(("0.", 29), (Assert.Single(u.USER_RIGHT_DOCGROUP_List).DUE, Assert.Single(u.USER_RIGHT_DOCGROUP_List).FUNC_NUM));
+            }
+
+            Assert.Equal("ok", new UserRightsCopy(ctx, a.ToString(), donor.ISN_LCLASSIF, "10").RunReset());
+            var reset = EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(a), LoadOptions.Reload);
+            Assert.DoesNotContain('1', reset.DELO_RIGHTS);
+            Assert.Empty(Assert.Single(reset.USERCARD_List).USER_CABINET_List);
+            Assert.Equal(0L, Scalar<long>("SELECT count(*) FROM USER_RIGHT_DOCGROUP WHERE ISN_LCLASSIF = @u", ("u", a)));
+            Assert.Equal(1L, Scalar<long>("SELECT count(*) FROM USER_RIGHT_DOCGROUP WHERE ISN_LCLASSIF = @u", ("u", b)));
+            Assert.StartsWith("0101", EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(b), LoadOptions.Reload).DELO_RIGHTS);
         }
     }
 }

@@ -18,7 +18,8 @@ namespace Briraria.Delo.Common
             ValidateChildKeys(parent, (EntityBase)child, section, keyField, parentField);
 
         /// <summary>Checks a child's key and its two references to a parent of a two-part key: the
-        /// child's fields must equal the parent's key values in order.</summary>
+        /// child's fields must equal the parent's key values in order (an empty one takes the
+        /// parent's value).</summary>
         public void ValidateChildKeys(EntityBase parent, EntityBase child, string section, string keyField, string parentField, string parentField2)
         {
             if (child == null || child._State == EntityStateEnum.Deleted)
@@ -33,6 +34,8 @@ namespace Briraria.Delo.Common
             {
                 if (fields[i] == null)
                     continue;
+                if (child[fields[i]] == null && i < keys.Length)
+                    child.SetVal(fields[i], keys[i]);
                 if (i >= keys.Length || !ValuesEqual(child[fields[i]], keys[i]))
                     throw LogicTrace.Err("Неверное значение поля \"" + fields[i] + "\"" + VRekvizite(section) + ": запись принадлежит другому объекту.");
             }

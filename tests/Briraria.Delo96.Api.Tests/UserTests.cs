@@ -121,5 +121,35 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Equal(1L, Scalar<long>("SELECT count(*) FROM USER_RIGHT_DOCGROUP WHERE ISN_LCLASSIF = @u", ("u", b)));
             Assert.StartsWith("0101", EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(b), LoadOptions.Reload).DELO_RIGHTS);
         }
+    
+        [Fact]
+        public void ChangeDl_moves_a_document_and_a_project_to_another_official()
+        {
+            using var ctx = _fixture.Open();
+            NewCard("0.81.", 8101, "ДЛ передающее");
+            NewCard("0.82.", 8102, "ДЛ принимающее");
+            Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, DUE_DOCGROUP, DOC_DATE, FREE_NUM, DELETED) VALUES (8101, 1, '0.', now(), '1-ПД', 0)");
+            Sql("INSERT INTO RESOLUTION (ISN_RESOLUTION, ISN_REF_DOC, KIND_DOC, DUE, DUE_CONTROLLER, NOTIFY_AUTHOR) VALUES (8102, 8101, 1, '0.81.', '0.81.', 1)");
+            Sql("INSERT INTO REPLY (ISN_REPLY, ISN_RESOLUTION, DUE) VALUES (8103, 8102, '0.81.')");
+            Sql("INSERT INTO JOURNAL (ISN_JOURNAL, ISN_DOC, KIND_DOC, REC_TYPE, DUE_ADRESAT, OWNER_FLAG) VALUES (8104, 8101, 1, 1, '0.81.', 1)");
+            Sql("INSERT INTO PRJ_RC (ISN_PRJ, DUE_DOCGROUP, PRJ_DATE, FREE_NUM) VALUES (8201, '0.', now(), 'П-1')");
+            Sql("INSERT INTO PRJ_EXEC (ISN_PRJ_EXEC, ISN_PRJ, DUE_PERSON) VALUES (8202, 8201, '0.81.')");
+            Sql("INSERT INTO PRJ_VISA_SIGN (ISN_PRJ_VISA_SIGN, ISN_PRJ, KIND, DUE_PERSON) VALUES (8203, 8201, 2, '0.81.')");
+
+            string Folders(string due) => string.Join(" ", ChangeDL.ChangeDlGetFolders(ctx, "*" + due + "*").Select(f => f.id + "=" + f.count));
+            Assert.Equal("1|2=1 2=1 3=1 4|5=1 5=1 7=1 8=1 9=0 all=2 0=1", Folders("0.81."));
+            var candidates = ChangeDL.ChangeDL_List("*0.81.*", "*0123456789*");
+            Assert.Equal(new[] { "8101:12345", "8201:078" }, candidates.Select(c => c.ISN + ":" + c.FOLDERS).OrderBy(x => x));
+
+            Assert.Equal("ok", ChangeDL.ChangeDl_RC(8101, "*12345*", "*0.81.*", "*0.82.*", 1));
+            Assert.Equal("ok", ChangeDL.ChangeDl_PRJ(8201, "*78*", "*0.81.*", "*0.82.*"));
+
+            Assert.Equal("0.82.|0.82.", Scalar<string>("SELECT DUE || '|' || DUE_CONTROLLER FROM RESOLUTION WHERE ISN_RESOLUTION = 8102"));
+            Assert.Equal("0.82.", Scalar<string>("SELECT DUE FROM REPLY WHERE ISN_REPLY = 8103"));
+            Assert.Equal("0.81.:0 0.82.:1", Scalar<string>("SELECT string_agg(DUE_ADRESAT || ':' || OWNER_FLAG, ' ' ORDER BY DUE_ADRESAT) FROM JOURNAL WHERE ISN_DOC = 8101"));
+            Assert.Equal("0.82.|0.82.", Scalar<string>("SELECT e.DUE_PERSON || '|' || v.DUE_PERSON FROM PRJ_EXEC e JOIN PRJ_VISA_SIGN v ON v.ISN_PRJ = e.ISN_PRJ WHERE e.ISN_PRJ = 8201"));
+            Assert.Equal("1|2=0 2=0 3=0 4|5=0 5=0 7=0 8=0 9=0 all=0 0=0", Folders("0.81."));
+            Assert.Equal("1|2=1 2=1 3=1 4|5=1 5=1 7=1 8=1 9=0 all=2 0=1", Folders("0.82."));
+        }
     }
 }

@@ -131,7 +131,7 @@ namespace Briraria.Delo96.Api.Tests
             Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, DUE_DOCGROUP, DOC_DATE, FREE_NUM, DELETED) VALUES (8101, 1, '0.', now(), '1-ПД', 0)");
             Sql("INSERT INTO RESOLUTION (ISN_RESOLUTION, ISN_REF_DOC, KIND_DOC, DUE, DUE_CONTROLLER, NOTIFY_AUTHOR) VALUES (8102, 8101, 1, '0.81.', '0.81.', 1)");
             Sql("INSERT INTO REPLY (ISN_REPLY, ISN_RESOLUTION, DUE) VALUES (8103, 8102, '0.81.')");
-            Sql("INSERT INTO JOURNAL (ISN_JOURNAL, ISN_DOC, KIND_DOC, REC_TYPE, DUE_ADRESAT, OWNER_FLAG) VALUES (8104, 8101, 1, 1, '0.81.', 1)");
+            Sql("INSERT INTO JOURNAL (ISN_JOURNAL, ISN_DOC, KIND_DOC, REC_TYPE, DUE_ADRESAT, OWNER_FLAG, REESTR_NUM, ISN_NOMENC, ORIG_FLAG) VALUES (8104, 8101, 1, 1, '0.81.', 1, 0, 0, 1)");
             Sql("INSERT INTO PRJ_RC (ISN_PRJ, DUE_DOCGROUP, PRJ_DATE, FREE_NUM) VALUES (8201, '0.', now(), 'П-1')");
             Sql("INSERT INTO PRJ_EXEC (ISN_PRJ_EXEC, ISN_PRJ, DUE_PERSON) VALUES (8202, 8201, '0.81.')");
             Sql("INSERT INTO PRJ_VISA_SIGN (ISN_PRJ_VISA_SIGN, ISN_PRJ, KIND, DUE_PERSON) VALUES (8203, 8201, 2, '0.81.')");
@@ -148,6 +148,9 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Equal("0.82.", Scalar<string>("SELECT DUE FROM REPLY WHERE ISN_REPLY = 8103"));
             Assert.Equal("0.81.:0 0.82.:1", Scalar<string>("SELECT string_agg(DUE_ADRESAT || ':' || OWNER_FLAG, ' ' ORDER BY DUE_ADRESAT) FROM JOURNAL WHERE ISN_DOC = 8101"));
             Assert.Equal("0.82.|0.82.", Scalar<string>("SELECT e.DUE_PERSON || '|' || v.DUE_PERSON FROM PRJ_EXEC e JOIN PRJ_VISA_SIGN v ON v.ISN_PRJ = e.ISN_PRJ WHERE e.ISN_PRJ = 8201"));
+            ChangeDL.MarkJou(8101, EntityHelper.Load<DEPARTMENT_Entity>(new DEPARTMENT_Ref("0.82.")), EntityHelper.Load<DEPARTMENT_Entity>(new DEPARTMENT_Ref("0.81.")));
+            Assert.Equal("0.81.:0 0.81.:1 0.82.:0", Scalar<string>("SELECT string_agg(DUE_ADRESAT || ':' || OWNER_FLAG, ' ' ORDER BY DUE_ADRESAT, OWNER_FLAG) FROM JOURNAL WHERE ISN_DOC = 8101"));
+            Sql("DELETE FROM JOURNAL WHERE ISN_DOC = 8101");
             Assert.Equal("1|2=0 2=0 3=0 4|5=0 5=0 7=0 8=0 9=0 all=0 0=0", Folders("0.81."));
             Assert.Equal("1|2=1 2=1 3=1 4|5=1 5=1 7=1 8=1 9=0 all=2 0=1", Folders("0.82."));
         }

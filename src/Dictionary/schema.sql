@@ -3125,9 +3125,9 @@ BEGIN
 END;
 $$ LANGUAGE plpgsql;
 
--- Copies the parameters of a template user to a user: those of p_from, then those of
--- p_default (-99, the system's) that p_from lacks. Mode 2 replaces the target's parameters;
--- another mode adds only the missing ones.
+-- Copies the parameters of a template user to a user: those of p_from, then the user
+-- parameters of p_default (-99; its system parameters, group -99, stay) that p_from lacks.
+-- Mode 2 replaces the target's parameters; another mode adds only the missing ones.
 CREATE OR REPLACE FUNCTION copyuserparm(p_from bigint, p_default bigint, p_to bigint, p_mode integer) RETURNS integer AS $$
 DECLARE
     v_count integer;
@@ -3139,7 +3139,7 @@ BEGIN
     SELECT p_to, s.PARM_NAME, s.PARM_GROUP, s.PARM_VALUE
     FROM (SELECT DISTINCT ON (PARM_NAME) PARM_NAME, PARM_GROUP, PARM_VALUE
           FROM USER_PARMS
-          WHERE ISN_USER_OWNER IN (p_from, p_default)
+          WHERE ISN_USER_OWNER = p_from OR (ISN_USER_OWNER = p_default AND COALESCE(PARM_GROUP, 0) <> -99)
           ORDER BY PARM_NAME, CASE WHEN ISN_USER_OWNER = p_from THEN 0 ELSE 1 END) s
     WHERE NOT EXISTS (SELECT 1 FROM USER_PARMS t WHERE t.ISN_USER_OWNER = p_to AND t.PARM_NAME = s.PARM_NAME);
     GET DIAGNOSTICS v_count = ROW_COUNT;

@@ -52,15 +52,26 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
-        public void New_user_gets_password_hash_rights_and_lists()
+        public void New_user_gets_password_hash_rights_and_parameters_and_changes_login()
         {
             using var ctx = _fixture.Open();
+            Sql("INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES (-99, 'USER_DEFAULT_TEST', 1, 'по умолчанию')");
             long isn = NewUser("web_user", "1" + new string('0', 30) + "1", "Секрет-1");
             var user = EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(isn), LoadOptions.Reload);
             Assert.True(user.Rights.HasDeloRight(AbsoluteRight.Admin));
+            Assert.False(user.Rights.HasDeloRight(AbsoluteRight.SearchInAllCards));
             string hash = Scalar<string>("SELECT PWD_HASH FROM USER_CL WHERE ISN_LCLASSIF = @isn", ("isn", isn));
             Assert.StartsWith("PBKDF2$SHA256$", hash);
             Assert.DoesNotContain("Секрет-1", hash);
+            Assert.Equal("USER_DEFAULT_TEST", Scalar<string>("SELECT string_agg(PARM_NAME, ',') FROM USER_PARMS WHERE ISN_USER_OWNER = @isn", ("isn", isn)));
+
+            var changes = new Changes();
+            user = EntityHelper.LoadForEdit<USER_CL_Entity>(user.Ref);
+            user.CLASSIF_NAME = "web_user_new";
+            changes.Put(user);
+            changes.Save();
+            Assert.Equal("web_user_new", EntityHelper.Load<USER_CL_Entity>(user.Ref, LoadOptions.Reload).CLASSIF_NAME);
+            Assert.Equal(hash, Scalar<string>("SELECT PWD_HASH FROM USER_CL WHERE ISN_LCLASSIF = @isn", ("isn", isn)));
         }
     
         [Fact]
@@ -153,6 +164,75 @@ namespace Briraria.Delo96.Api.Tests
             Sql("DELETE FROM JOURNAL WHERE ISN_DOC = 8101");
             Assert.Equal("1|2=0 2=0 3=0 4|5=0 5=0 7=0 8=0 9=0 all=0 0=0", Folders("0.81."));
             Assert.Equal("1|2=1 2=1 3=1 4|5=1 5=1 7=1 8=1 9=0 all=2 0=1", Folders("0.82."));
+        }
+    
+        [Fact]
+        public void Common_list_goes_to_every_user_and_its_new_name_with_it()
+        {
+            using var ctx = _fixture.Open();
+            long before = NewUser("list_before", new string('0', 52));
+            var changes = new Changes();
+            var list = EntityUpdateHelper.CreateEmpty<USER_LISTS_Entity>();
+            list.ISN_LIST = changes.CreateTempISN();
+            list.NAME = "Общий список";
+            list.ISN_LCLASSIF = -99;
+            list.CLASSIF_ID = 104;
+            list.ALL_FLAG = 1;
+            var item = EntityUpdateHelper.AppendChild<LIST_ITEMS_Entity>(list);
+            item.REF_ISN = 4242;
+            changes.Put(list);
+            changes.Save();
+            long after = NewUser("list_after", new string('0', 52));
+
+            string Copies() => Scalar<string>("SELECT string_agg(NAME, ',' ORDER BY ISN_LCLASSIF) FROM USER_LISTS WHERE REF_ISN_LIST = @l AND ISN_LIST <> @l AND ISN_LCLASSIF IN (@a, @b)",
+                ("l", list.ISN_LIST), ("a", before), ("b", after));
+            Assert.Equal("Общий список,Общий список", Copies());
+            Assert.Equal(1L, Scalar<long>("SELECT count(*) FROM LIST_ITEMS WHERE ISN_LIST = @l AND REF_ISN = 4242", ("l", list.ISN_LIST)));
+
+            changes = new Changes();
+            list = EntityHelper.LoadForEdit<USER_LISTS_Entity>(list.Ref);
+            list.NAME = "Переименованный";
+            changes.Put(list);
+            changes.Save();
+            Assert.Equal("Переименованный,Переименованный", Copies());
+        }
+
+        [Fact]
+        public void Without_the_rights_users_lists_and_folders_are_refused()
+        {
+            long plain;
+            using (var admin = _fixture.Open())
+                plain = NewUser("plain_user", new string('0', 52));
+            using (var ctx = _fixture.Open(plain))
+            {
+                var e = Assert.ThrowsAny<AppException>(() => NewUser("by_plain_user", new string('0', 52)));
+                Assert.Equal("Недостаточно прав для добавления пользователя.", e.Message);
+                Assert.Equal(0L, Scalar<long>("SELECT count(*) FROM USER_CL WHERE CLASSIF_NAME = 'by_plain_user'"));
+
+                var changes = new Changes();
+                var list = EntityUpdateHelper.CreateEmpty<USER_LISTS_Entity>();
+                list.ISN_LIST = changes.CreateTempISN();
+                list.NAME = "Чужой общий";
+                list.ISN_LCLASSIF = -99;
+                list.CLASSIF_ID = 104;
+                changes.Put(list);
+                e = Assert.ThrowsAny<AppException>(() => changes.Save());
+                Assert.Equal("Нет абсолютного права \"Системный технолог\" для редактирования общего списка.", e.Message);
+                Assert.Equal(0L, Scalar<long>("SELECT count(*) FROM USER_LISTS WHERE NAME = 'Чужой общий'"));
+
+                Assert.Null(ChangeDL.ChangeDlGetFolders(ctx, "*0.81.*"));
+            }
+            using (var admin = _fixture.Open())
+            {
+                var changes = new Changes();
+                var u = EntityHelper.LoadForEdit<USER_CL_Entity>(new USER_CL_Ref(plain));
+                u.USERTYPE = 4;
+                changes.Put(u);
+                changes.Put(new USER_CL_TRule { ObjectRef = u.Ref, SetPassword = true, NewPassword = "не для входа ОС" });
+                var e = Assert.ThrowsAny<AppException>(() => changes.Save());
+                Assert.Equal("Пароль можно задать только для пользователей с веб-авторизацией.", e.Message);
+                Assert.Null(Scalar<string>("SELECT PWD_HASH FROM USER_CL WHERE ISN_LCLASSIF = @u", ("u", plain)));
+            }
         }
     }
 }

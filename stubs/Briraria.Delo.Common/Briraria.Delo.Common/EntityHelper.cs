@@ -208,6 +208,10 @@ namespace Briraria.Delo.Common
             var e = (EntityBase)Activator.CreateInstance(type, true);
             for (int i = 0; i < names.Length; i++)
                 e.LoadValue(names[i].ToUpperInvariant(), r.IsDBNull(i) ? null : r.GetValue(i));
+            // A composite key keeps its stored values as REAL_<column> (the owner before a rename).
+            if (e is CompositePKEntityBase)
+                foreach (var col in e.Meta.KeyColumns)
+                    e.LoadValue("REAL_" + col, e[col]);
             e.AcceptChanges();
             return e;
         }

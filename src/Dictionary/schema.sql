@@ -2189,6 +2189,7 @@ CREATE TABLE REF_UFOLDER (
     ISN_REF_DOC bigint NOT NULL,
     CREATE_DATE timestamp,
     NOTE varchar,
+    KIND_DOC integer,
     PRIMARY KEY (ISN_REF_UFOLDER, ISN_REF_DOC)
 );
 

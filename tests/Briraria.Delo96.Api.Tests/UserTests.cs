@@ -234,5 +234,63 @@ namespace Briraria.Delo96.Api.Tests
                 Assert.Null(Scalar<string>("SELECT PWD_HASH FROM USER_CL WHERE ISN_LCLASSIF = @u", ("u", plain)));
             }
         }
+    
+        [Fact]
+        public void Folder_links_access_template_request_view_and_history_of_a_user_are_saved()
+        {
+            long isn;
+            var ctx = _fixture.Open();
+            isn = NewUser("folder_user", new string('0', 52));
+            Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, DUE_DOCGROUP, FREE_NUM, DELETED) VALUES (8301, 2, '0.', '2-П', 0)");
+
+            var changes = new Changes();
+            var folder = EntityUpdateHelper.CreateEmpty<UFOLDER_Entity>();
+            folder.ISN_REF_UFOLDER = changes.CreateTempISN();
+            folder.ISN_USER = isn;
+            folder.FOLDER_KIND = (int)UFOLDER_FOLDER_KIND.Doc;
+            folder.FOLDER_NAME = "Моя папка";
+            changes.Put(folder);
+            changes.Save();
+
+            var links = new Entities.Helpers.REF_UFOLDER_Helper { UFolder = folder };
+            links.Append(8301, 1);
+            links.Append(8301, 1);
+            links.Changes.Save();
+            Assert.Equal("8301:2", Scalar<string>("SELECT string_agg(ISN_REF_DOC || ':' || KIND_DOC, ',') FROM REF_UFOLDER WHERE ISN_REF_UFOLDER = @f", ("f", folder.ISN_REF_UFOLDER)));
+
+            var access = new Entities.Helpers.UFOLDER_ACCESS_Helper { Ufolder = (int)folder.ISN_REF_UFOLDER, Changes = new Changes() };
+            access.Append((int)isn);
+            access.Save();
+            Assert.Equal(1L, Scalar<long>("SELECT count(*) FROM UFOLDER_ACCESS WHERE ISN_UFOLDER = @f AND CAN_READ = 1", ("f", folder.ISN_REF_UFOLDER)));
+
+            var templates = new Entities.Helpers.OBJ_TEMPLATE_Helper { Context = ctx, Changes = new Changes() };
+            var template = templates.Create();
+            template.NAME = "Шаблон";
+            templates.Changes.Save();
+            Assert.Equal("0:w_item", Scalar<string>("SELECT ISN_USER || ':' || CATEGORY FROM OBJ_TEMPLATE WHERE NAME = 'Шаблон'"));
+
+            ctx.Dispose();
+
+            using var own = _fixture.Open(isn);
+            var user = EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(isn), LoadOptions.Reload);
+            var requests = new Entities.Helpers.SRCH_REQUEST_Helper { User = user, Changes = new Changes() };
+            var request = requests.Create("docs.search");
+            request.PERSONAL = 1;
+            request.REQUEST_NAME = "Мой запрос";
+            requests.Append_USER_REQUEST();
+            requests.Changes.Save();
+            var views = new Entities.Helpers.SRCH_VIEW_Helper { User = EntityHelper.LoadForEdit<USER_CL_Entity>(user.Ref), Changes = new Changes() };
+            views.Create("docs.search").VIEW_NAME = "Мой вид";
+            views.Append_SRCH_VIEW_DESC(0, "B1");
+            views.Append_USER_VIEW();
+            views.Changes.Put(views.User);
+            views.Changes.Save();
+            Assert.Equal("Мой запрос|Мой вид", Scalar<string>(
+                "SELECT r.REQUEST_NAME || '|' || v.VIEW_NAME FROM USER_REQUEST ur JOIN SRCH_REQUEST r ON r.ISN_REQUEST = ur.ISN_REQUEST, USER_VIEW uv JOIN SRCH_VIEW v ON v.ISN_VIEW = uv.ISN_VIEW WHERE ur.ISN_USER = @u AND uv.ISN_USER = @u", ("u", isn)));
+
+            Entities.Helpers.USER_HISTORY_Helper.AddRecent(8301, 2, "open");
+            Entities.Helpers.USER_HISTORY_Helper.AddRecent(8301, 2, "open");
+            Assert.Equal(8301L, Assert.Single(Entities.Helpers.USER_HISTORY_Helper.Recent("open", 2)).ISN_OBJ);
+        }
     }
 }

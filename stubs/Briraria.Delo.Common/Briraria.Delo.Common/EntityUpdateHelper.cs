@@ -53,7 +53,9 @@ namespace Briraria.Delo.Common
             long max = 0;
             foreach (var e in list.Where(e => e._State != EntityStateEnum.Deleted))
             {
-                var v = number(e);
+                TVal v;
+                try { v = number(e); }
+                catch (NullReferenceException) { continue; } // a number not set yet (a just appended child)
                 if (v != null)
                     max = Math.Max(max, Convert.ToInt64(v));
             }

@@ -198,7 +198,7 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
-        public void Without_the_rights_users_lists_and_folders_are_refused()
+        public void Without_the_rights_users_lists_folders_resets_and_templates_are_refused()
         {
             long plain;
             using (var admin = _fixture.Open())
@@ -221,6 +221,16 @@ namespace Briraria.Delo96.Api.Tests
                 Assert.Equal(0L, Scalar<long>("SELECT count(*) FROM USER_LISTS WHERE NAME = 'Чужой общий'"));
 
                 Assert.Null(ChangeDL.ChangeDlGetFolders(ctx, "*0.81.*"));
+                Assert.Equal("not tech", new UserRightsCopy(ctx, plain.ToString(), 0, "10").RunReset());
+
+                changes = new Changes();
+                var template = EntityUpdateHelper.CreateEmpty<OBJ_TEMPLATE_Entity>();
+                template.ISN_OBJ_TEMPLATE = changes.CreateTempISN();
+                template.ISN_USER = 0;
+                template.NAME = "Чужой шаблон";
+                changes.Put(template);
+                e = Assert.ThrowsAny<AppException>(() => changes.Save());
+                Assert.Equal("Нет прав на изменение шаблонов другого пользователя.", e.Message);
             }
             using (var admin = _fixture.Open())
             {

@@ -1111,7 +1111,7 @@ class USER_CL_TRIT : ClassifTRIT<USER_CL_Entity>
         var needDelLoginListType = false;
         foreach (USER_PARMS_Entity up in User.USER_PARMS_List.Where((up) => up._State != EntityStateEnum.None))
         {
-            USER_PARMS_Entity upo = System.Linq.Enumerable.FirstOrDefault<USER_PARMS_Entity>(UserOrig.USER_PARMS_List, (o) => o.ISN_USER_OWNER == up.ISN_USER_OWNER && o.PARM_NAME == up.PARM_NAME);
+            USER_PARMS_Entity upo = System.Linq.Enumerable.FirstOrDefault<USER_PARMS_Entity>(UserOrig?.USER_PARMS_List ?? new System.Collections.Generic.List<USER_PARMS_Entity>(), (o) => o.ISN_USER_OWNER == up.ISN_USER_OWNER && o.PARM_NAME == up.PARM_NAME);
             if (upo != null)
             {
                 // Parameters whose original owner is -99 are inherited defaults. Deleting such a

@@ -98,10 +98,6 @@ namespace Briraria.Delo96.Api.Tests
             cab.HIDE_INACCESSIBLE = 0;
             cab.HIDE_INACCESSIBLE_PRJ = 0;
             cab.IS_ASSISTANT = 0;
-            changes.Put(donor);
-            changes.Save();
-            changes = new Changes();
-            donor = EntityHelper.LoadForEdit<USER_CL_Entity>(donor.Ref);
             var parm = EntityUpdateHelper.AppendChild<USER_PARMS_Entity>(donor);
             parm.PARM_NAME = "USER_COPY_TEST";
             parm.PARM_VALUE = "значение";

@@ -87,14 +87,11 @@ namespace Briraria.Delo.Common
 
         /// <summary>The entities this TRIT writes: its entity and every changed child, children of a
         /// deleted entity first, children of an added one after it.</summary>
-        public virtual IEnumerable<EntityBase> EntitiesForSave
+        protected internal virtual IEnumerable<EntityBase> EntitiesForSave(EntityBase entity)
         {
-            get
-            {
                 var result = new List<EntityBase>();
-                Collect(Entity, false, result);
+                Collect(entity, false, result);
                 return result;
-            }
         }
 
         private static void Collect(EntityBase e, bool parentDeleted, List<EntityBase> result)
@@ -137,7 +134,7 @@ namespace Briraria.Delo.Common
 
         public override void Save()
         {
-            foreach (var e in EntitiesForSave)
+            foreach (var e in EntitiesForSave(Entity))
                 ExecuteSaveCommand(e);
         }
 
@@ -289,7 +286,8 @@ namespace Briraria.Delo.Common
                 throw LogicTrace.Err("Нельзя изменять значение поля \"" + name + "\"" + VRekvizite(section) + ".");
         }
 
-        /// <summary>Checks a child's key (set) and its reference to the parent (equal to the parent's key).</summary>
+        /// <summary>Checks a child's key (set) and its reference to the parent (equal to the parent's key;
+        /// an empty one takes it).</summary>
         public void ValidateChildKeys(EntityBase parent, EntityBase child, string section, string keyField, string parentField = null)
         {
             if (child == null || child._State == EntityStateEnum.Deleted)
@@ -299,6 +297,8 @@ namespace Briraria.Delo.Common
             if (parent != null && parentField != null)
             {
                 var parentKey = Changes.SafeRef(parent)?.KeyValues.FirstOrDefault();
+                if (child[parentField] == null)
+                    child.SetVal(parentField, parentKey);
                 if (!ValuesEqual(child[parentField], parentKey))
                     throw LogicTrace.Err("Неверное значение поля \"" + parentField + "\"" + VRekvizite(section) + ": запись принадлежит другому объекту.");
             }

@@ -205,7 +205,7 @@ namespace Briraria.Delo96.Api.Entities
 				if (!(hasAdmin & hasTechRight) && !flag1 && flag2)
 				{
 					string msgErr = "Для выполнения запрошенной операции необходимо право \"Редактирование граждан\" \"Всех реквизитов\" или \"Системный технолог\" с правом редактирования справочника \"Граждане\".";
-					CitOrgTRITHelper.TestNotEmptyChanging<CB_PRINT_INFO_Entity>(this.Info, this.InfoOrig, msgErr, (Action<CB_PRINT_INFO_Entity, CB_PRINT_INFO_Entity>)null);
+					CitOrgTRITHelper.TestNotEmptyChanging<CB_PRINT_INFO_Entity>(this.Info, this.InfoOrig, msgErr, (string[])null);
 				}
 			}
 			if (this.Info._State != EntityStateEnum.Unchanged && this.BaseOwnerEntity is ORGANIZ_CL_Entity)
@@ -296,7 +296,7 @@ namespace Briraria.Delo96.Api.Entities
 				if (!item1 && item2)
 				{
 					string msgErr = "Для выполнения запрошенной операции необходимо право \"Редактирование организаций\" \"Всех реквизитов\" или \"Системный технолог\" с правом редактирования справочника \"Список организаций\".";
-					CitOrgTRITHelper.TestNotEmptyChanging<CB_PRINT_INFO_Entity>(this.Info, this.InfoOrig, msgErr, (Action<CB_PRINT_INFO_Entity, CB_PRINT_INFO_Entity>)null);
+					CitOrgTRITHelper.TestNotEmptyChanging<CB_PRINT_INFO_Entity>(this.Info, this.InfoOrig, msgErr, (string[])null);
 				}
 			}
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Briraria.Delo.Common;
 using Briraria.Delo96.Api.Entities.Helpers;
-using Briraria.Delo96.Api.Entities.TRules;
 
 namespace Briraria.Delo96.Api.Entities
 {

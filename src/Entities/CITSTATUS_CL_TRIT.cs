@@ -1,6 +1,5 @@
 using Briraria.Delo.Common;
 using Briraria.Delo96.Api.Entities.Helpers;
-using Briraria.Delo.Common.Localization;
 
 namespace Briraria.Delo96.Api.Entities
 {

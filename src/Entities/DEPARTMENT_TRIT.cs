@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Briraria.Delo.Common;
-using DataTypes;
-using Briraria.Delo96.Api.Entities.Helpers.FieldCalculation;
 using Briraria.Delo96.Api.Entities.Helpers;
-using Briraria.Platform.Fdulz.OrganizationRange;
 using Briraria.Delo.Utils;
 
 namespace Briraria.Delo96.Api.Entities

@@ -11,7 +11,7 @@ using Briraria.Delo.Utils;
 /// </summary>
 public static class CitOrgTRITHelper
 {
-    public static void TestNotEmptyChanging<T>(T entity, T orig, string alert, string[] excludeFields = null)
+    public static void TestNotEmptyChanging<T>(T entity, T orig, string alert, params string[] excludeFields)
         where T : EntityBase
     {
         // A null entity has nothing to check.

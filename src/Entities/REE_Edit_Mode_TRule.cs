@@ -1,7 +1,7 @@
 using System;
 using Briraria.Delo.Common;
 
-namespace Briraria.Delo96.Api.Entities.TRules;
+namespace Briraria.Delo96.Api.Entities;
 
 /// <summary>
 /// Rights check for editing a registry from a document card.

@@ -1,4 +1,5 @@
 using Briraria.Delo.Common;
+using E = Briraria.Delo.Common.EntityStateEnum;
 using System.Linq;
 
 namespace Briraria.Delo96.Api.Entities

@@ -1,6 +1,5 @@
 using Briraria.Delo;
 using Briraria.Delo.Common;
-using Briraria.Delo.Dictionary;
 
 namespace Briraria.Delo96.Api.Entities
 {

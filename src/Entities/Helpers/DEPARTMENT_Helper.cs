@@ -4,8 +4,6 @@ using System.Security.Authentication;
 using System.Text;
 
 using Briraria.Delo.Common;
-using Briraria.Delo96.Common;
-using Briraria.Delo96.Extension;
 
 namespace Briraria.Delo96.Api.Entities.Helpers
 {

@@ -184,7 +184,7 @@ namespace Briraria.Delo.Common
             {
                 foreach (var item in til.ToList())
                     item.BeforeSave();
-                var all = trits.SelectMany(t => t.EntitiesForSave.Select(e => (t, e))).ToList();
+                var all = trits.SelectMany(t => t.EntitiesForSave(t.Entity).Select(e => (t, e))).ToList();
                 foreach (var (t, e) in all)
                     t.FixPrimaryKey(e, SequenceMap);
                 foreach (var (t, e) in all)

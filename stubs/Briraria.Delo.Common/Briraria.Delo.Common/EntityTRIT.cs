@@ -87,14 +87,11 @@ namespace Briraria.Delo.Common
 
         /// <summary>The entities this TRIT writes: its entity and every changed child, children of a
         /// deleted entity first, children of an added one after it.</summary>
-        public virtual IEnumerable<EntityBase> EntitiesForSave
+        protected internal virtual IEnumerable<EntityBase> EntitiesForSave(EntityBase entity)
         {
-            get
-            {
                 var result = new List<EntityBase>();
-                Collect(Entity, false, result);
+                Collect(entity, false, result);
                 return result;
-            }
         }
 
         private static void Collect(EntityBase e, bool parentDeleted, List<EntityBase> result)
@@ -137,7 +134,7 @@ namespace Briraria.Delo.Common
 
         public override void Save()
         {
-            foreach (var e in EntitiesForSave)
+            foreach (var e in EntitiesForSave(Entity))
                 ExecuteSaveCommand(e);
         }
 

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace Briraria.Delo.Common
 {
-    public class SequenceMap
+    public partial class SequenceMap
     {
         private readonly Dictionary<string, (object Temp, object Fixed)> _fixed = new();
         private readonly HashSet<string> _temps = new();
@@ -71,6 +71,10 @@ namespace Briraria.Delo.Common
                 throw AppTrace.Err("Временный ключ {0} не получил постоянного значения.", temp);
             return temp;
         }
+
+        /// <summary>The ISN a temporary ISN was fixed to; an ISN that is no temporary key is given
+        /// back as it is.</summary>
+        public long GetFixed(long temp) => Convert.ToInt64(GetFixed((object)temp));
 
         /// <summary>The fixed value of a temporary key, fixing it with <paramref name="create"/>
         /// the first time; a value that is no temporary key is given back as it is.</summary>

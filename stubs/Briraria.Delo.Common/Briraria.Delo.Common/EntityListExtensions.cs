@@ -1,0 +1,24 @@
+// Replacement for the framework library Briraria.Delo.Common (not served by any registry):
+// changes of an entity's child list.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Briraria.Delo.Common
+{
+    public static class EntityListExtensions
+    {
+        /// <summary>Discards the entries that match: added ones leave the list, stored ones are
+        /// marked deleted.</summary>
+        public static void DiscardFromList<T>(this List<T> list, Func<T, bool> match) where T : EntityBase
+        {
+            foreach (var e in list.Where(match).ToList())
+            {
+                if (e._State == EntityStateEnum.New)
+                    list.Remove(e);
+                else
+                    e._State = EntityStateEnum.Deleted;
+            }
+        }
+    }
+}

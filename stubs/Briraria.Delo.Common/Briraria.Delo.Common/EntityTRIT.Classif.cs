@@ -1,0 +1,77 @@
+// Replacement for the framework library Briraria.Delo.Common (not served by any registry):
+// the members of the save rules (TRIT) that the classifier rules call.
+using System;
+using System.Linq;
+
+namespace Briraria.Delo.Common
+{
+    public partial class EntityTRIT
+    {
+        /// <summary>Sets a field that has no value; with <paramref name="force"/> sets it in any case.</summary>
+        public static void SetDefaultVal(EntityBase entity, string field, object value, bool force)
+        {
+            if (entity != null && (force || entity[field] == null))
+                entity.SetVal(field, value);
+        }
+
+        /// <summary>Sets a field of an entity of type T that has no value (with <paramref name="force"/>: in any case).</summary>
+        public static void SetDefaultVal<T>(T entity, string field, object value, bool force = false) where T : EntityBase =>
+            SetDefaultVal((EntityBase)entity, field, value, force);
+
+        /// <summary>Runs <paramref name="set"/> on an entity whose field has no value; with
+        /// <paramref name="force"/> runs it in any case.</summary>
+        public static void SetDefaultVal<T>(T entity, string field, Action<T> set, bool force) where T : EntityBase
+        {
+            if (entity != null && (force || entity[field] == null))
+                set(entity);
+        }
+
+        /// <summary>Checks a child's key column <paramref name="isnCol"/> (set) and its columns
+        /// <paramref name="parentCols"/> that refer to the parent (equal to the parent's key, in order).</summary>
+        public void ValidateChildKeys<T>(EntityBase parent, T child, string section, string isnCol = null, string[] parentCols = null) where T : EntityBase
+        {
+            if (child == null || child._State == EntityStateEnum.Deleted)
+                return;
+            if (isnCol != null)
+                ValidateValueRequired(child[isnCol], "Внутренний код", section);
+            if (parent == null || parentCols == null)
+                return;
+            var parentKey = Changes.SafeRef(parent)?.KeyValues ?? Array.Empty<object>();
+            for (int i = 0; i < parentCols.Length; i++)
+            {
+                object expected = parent.FieldNames.Contains(parentCols[i], StringComparer.OrdinalIgnoreCase) ? parent[parentCols[i]]
+                    : i < parentKey.Length ? parentKey[i] : null;
+                if (!ValuesEqual(child[parentCols[i]], expected))
+                    throw LogicTrace.Err("Неверное значение поля \"" + parentCols[i] + "\"" + VRekvizite(section) + ": запись принадлежит другому объекту.");
+            }
+        }
+
+        /// <summary>Refuses a value for which <paramref name="isValid"/> is false.</summary>
+        public static void ValidateValue(object value, string name, string section, Func<object, bool> isValid)
+        {
+            if (isValid != null && !isValid(value))
+                throw LogicTrace.Err("Неверное значение поля \"" + name + "\"" + VRekvizite(section) + ".");
+        }
+
+        /// <summary>Refuses a date that holds a time of day.</summary>
+        public static void ValidateDateHasNoTimeInfo(DateTime? value, string name, string section = null)
+        {
+            if (value.HasValue && value.Value.TimeOfDay != TimeSpan.Zero)
+                throw LogicTrace.Err("Поле \"" + name + "\"" + VRekvizite(section) + " не должно содержать времени.");
+        }
+
+        /// <summary>Checks a value that depends on the kind of the entry: where <paramref name="kind"/>
+        /// equals <paramref name="kindValue"/> it is required when <paramref name="required"/>; where it
+        /// differs, it must be empty when <paramref name="onlyForKind"/>.</summary>
+        public static void ValidateValueRequiredAndExistsByKind(object value, string name, string section, bool required, bool onlyForKind, object kind, object kindValue)
+        {
+            if (ValuesEqual(kind, kindValue))
+            {
+                if (required)
+                    ValidateValueRequired(value, name, section);
+            }
+            else if (onlyForKind)
+                ValidateValueIsEmpty(value, name, section);
+        }
+    }
+}

@@ -3108,3 +3108,256 @@ INSERT INTO DELO_OWNER (ISN_DELO_OWNER) VALUES (1);
 INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE,
         DELO_RIGHTS, TECH_RIGHTS, AV_SYSTEMS, IS_SECUR_ADM)
     VALUES (0, 'ADMIN', 'Администратор', 1, 0, 0, repeat('1', 52), repeat('1', 61), repeat('1', 58), 1);
+
+-- classif: classifier saves (flat and tree), their named commands and the rows they start from.
+
+-- The key column of a classifier table: ISN_NODE for a tree, ISN_LCLASSIF for a flat one, else
+-- the table's primary key.
+CREATE FUNCTION classif_key_column(a_table text) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(
+        (SELECT c.column_name::text FROM information_schema.columns c
+          WHERE c.table_schema = current_schema() AND c.table_name = lower(a_table)
+            AND c.column_name IN ('isn_node', 'isn_lclassif')
+          ORDER BY c.column_name DESC LIMIT 1),
+        (SELECT a.attname::text FROM pg_index i
+           JOIN pg_attribute a ON a.attrelid = i.indrelid AND a.attnum = ANY (i.indkey)
+          WHERE i.indrelid = to_regclass(lower(a_table)) AND i.indisprimary LIMIT 1))
+$$;
+
+CREATE FUNCTION classif_has_column(a_table text, a_column text) RETURNS boolean LANGUAGE sql STABLE AS $$
+    SELECT EXISTS (SELECT 1 FROM information_schema.columns c
+                    WHERE c.table_schema = current_schema() AND c.table_name = lower(a_table)
+                      AND c.column_name = lower(a_column))
+$$;
+
+-- Deletes a classifier entry (a tree entry with its subtree, a cabinet with its folders, an
+-- organisation with its contacts). A contact still named by a department is only marked deleted
+-- ("del_logic"). DEPARTMENT_LIST with a DUE takes an official out of its cabinet.
+CREATE FUNCTION delete_classif(a_table text, a_isn text, a_direct text)
+    RETURNS TABLE (aanswer text, atext text) LANGUAGE plpgsql AS $$
+DECLARE
+    k text;
+    v_due text;
+    t text := lower(a_table);
+BEGIN
+    IF t = 'department_list' THEN
+        UPDATE department SET isn_cabinet = NULL, order_num = NULL WHERE due = a_isn;
+        RETURN QUERY SELECT 'del_pfysic'::text, NULL::text;
+        RETURN;
+    END IF;
+    k := classif_key_column(t);
+    IF k IS NULL THEN
+        RETURN QUERY SELECT 'del_abort'::text, ('Справочник ' || a_table || ' не найден.')::text;
+        RETURN;
+    END IF;
+    IF t = 'contact' AND EXISTS (SELECT 1 FROM department d WHERE d.isn_contact = a_isn::bigint) THEN
+        UPDATE contact SET deleted = 1 WHERE isn_contact = a_isn::bigint;
+        RETURN QUERY SELECT 'del_logic'::text, 'Контакт используется в справочнике подразделений.'::text;
+        RETURN;
+    END IF;
+    IF k = 'isn_node' THEN
+        EXECUTE format('SELECT due FROM %I WHERE isn_node = $1', t) INTO v_due USING a_isn::bigint;
+        IF v_due IS NULL THEN
+            RETURN QUERY SELECT 'del_abort'::text, 'Запись не найдена.'::text;
+            RETURN;
+        END IF;
+        IF t = 'organiz_cl' THEN
+            DELETE FROM contact WHERE isn_organiz IN (SELECT o.isn_node FROM organiz_cl o WHERE o.due LIKE v_due || '%');
+        END IF;
+        EXECUTE format('DELETE FROM %I WHERE due LIKE $1', t) USING v_due || '%';
+    ELSE
+        IF t = 'cabinet' THEN
+            DELETE FROM folder WHERE isn_cabinet = a_isn::bigint;
+        END IF;
+        EXECUTE format('DELETE FROM %I WHERE %I::text = $1', t, k) USING a_isn;
+    END IF;
+    RETURN QUERY SELECT 'del_pfysic'::text, NULL::text;
+END $$;
+
+-- Joins entry a_isn (tree: a_due) into a_new_isn (a_new_due): the references of other tables that
+-- name the entry by its key column move to the kept entry, then the joined entry is deleted.
+CREATE FUNCTION join_classif(a_table text, a_new_due text, a_due text, a_new_isn text, a_isn text)
+    RETURNS TABLE (lanswer text, atext text) LANGUAGE plpgsql AS $$
+DECLARE
+    k text;
+    t text := lower(a_table);
+    r record;
+BEGIN
+    k := classif_key_column(t);
+    IF k IS NULL THEN
+        RETURN QUERY SELECT 'join_abort'::text, ('Справочник ' || a_table || ' не найден.')::text;
+        RETURN;
+    END IF;
+    IF k = 'isn_node' THEN
+        IF COALESCE(a_due, '') = '' OR COALESCE(a_new_due, '') = '' THEN
+            RETURN QUERY SELECT 'join_abort'::text, 'Не задан DUE объединяемых записей.'::text;
+            RETURN;
+        END IF;
+        EXECUTE format('UPDATE %I SET due = $1 || substr(due, length($2) + 1), parent_due = $1 || substr(parent_due, length($2) + 1) WHERE due LIKE $2 || ''%%'' AND due <> $2', t)
+            USING a_new_due, a_due;
+        EXECUTE format('UPDATE %I SET isn_high_node = $1 WHERE isn_high_node = $2', t) USING a_new_isn::bigint, a_isn::bigint;
+        EXECUTE format('DELETE FROM %I WHERE due = $1', t) USING a_due;
+    ELSE
+        IF k <> 'isn_lclassif' THEN
+            FOR r IN SELECT c.table_name::text AS tn FROM information_schema.columns c
+                      WHERE c.table_schema = current_schema() AND c.column_name = k
+                        AND c.table_name <> t AND c.data_type = 'bigint' LOOP
+                EXECUTE format('UPDATE %I SET %I = $1 WHERE %I = $2', r.tn, k, k) USING a_new_isn::bigint, a_isn::bigint;
+            END LOOP;
+        END IF;
+        EXECUTE format('DELETE FROM %I WHERE %I::text = $1', t, k) USING a_isn;
+    END IF;
+    RETURN QUERY SELECT 'join_ok'::text, NULL::text;
+END $$;
+
+-- The weight of one entry (by its key column) and the shift of the weights from a_from on.
+CREATE FUNCTION classif_weight_modified(a_table text, a_key text, a_val text, a_weight bigint) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE n integer;
+BEGIN
+    EXECUTE format('UPDATE %I SET weight = $1 WHERE %I::text = $2', lower(a_table), lower(a_key)) USING a_weight, a_val;
+    GET DIAGNOSTICS n = ROW_COUNT;
+    RETURN n;
+END $$;
+
+CREATE FUNCTION classif_weight_shift(a_table text, a_from bigint, a_shift bigint, a_tree boolean, a_high bigint) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE n integer;
+BEGIN
+    IF a_tree THEN
+        EXECUTE format('UPDATE %I SET weight = weight + $1 WHERE weight >= $2 AND isn_high_node IS NOT DISTINCT FROM $3', lower(a_table)) USING a_shift, a_from, a_high;
+    ELSE
+        EXECUTE format('UPDATE %I SET weight = weight + $1 WHERE weight >= $2', lower(a_table)) USING a_shift, a_from;
+    END IF;
+    GET DIAGNOSTICS n = ROW_COUNT;
+    RETURN n;
+END $$;
+
+-- The entry with the least (a_max false) or greatest weight of a flat classifier, or of the
+-- children of a_high_due in a tree; deleted entries count only when a_deleted is 1.
+CREATE FUNCTION classif_edge_weight(a_table text, a_max boolean, a_deleted bigint)
+    RETURNS TABLE (isn_lclassif bigint, weight bigint) LANGUAGE plpgsql AS $$
+DECLARE
+    k text := classif_key_column(a_table);
+    cond text := CASE WHEN classif_has_column(a_table, 'deleted') THEN ' AND ($1 = 1 OR COALESCE(deleted, 0) = 0)' ELSE '' END;
+BEGIN
+    RETURN QUERY EXECUTE format('SELECT CAST(%I AS bigint), CAST(weight AS bigint) FROM %I WHERE weight IS NOT NULL' || cond
+        || ' ORDER BY weight ' || CASE WHEN a_max THEN 'DESC' ELSE 'ASC' END || ' LIMIT 1', k, lower(a_table)) USING a_deleted;
+END $$;
+
+CREATE FUNCTION classif_tree_edge_weight(a_table text, a_high_due text, a_max boolean, a_deleted bigint)
+    RETURNS TABLE (due varchar, isn_node bigint, weight bigint) LANGUAGE plpgsql AS $$
+BEGIN
+    RETURN QUERY EXECUTE format('SELECT CAST(due AS varchar), CAST(isn_node AS bigint), CAST(weight AS bigint) FROM %I'
+        || ' WHERE weight IS NOT NULL AND parent_due = $2 AND ($1 = 1 OR COALESCE(deleted, 0) = 0)'
+        || ' ORDER BY weight ' || CASE WHEN a_max THEN 'DESC' ELSE 'ASC' END || ' LIMIT 1', lower(a_table)) USING a_deleted, a_high_due;
+END $$;
+
+-- Passes the DELETED flag of a tree entry down to its subtree.
+CREATE FUNCTION classif_tree_update_children_deleted(a_table text, a_due text) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE n integer;
+BEGIN
+    EXECUTE format('UPDATE %I c SET deleted = p.deleted FROM %I p WHERE p.due = $1 AND c.due LIKE $1 || ''%%'' AND c.due <> $1', lower(a_table), lower(a_table)) USING a_due;
+    GET DIAGNOSTICS n = ROW_COUNT;
+    RETURN n;
+END $$;
+
+-- A tree entry takes its parent's DUE and ISN from its own DUE when they are not given.
+CREATE FUNCTION classif_tree_links() RETURNS trigger LANGUAGE plpgsql AS $$
+DECLARE p text := NULLIF(regexp_replace(NEW.due, '[^.]*\.$', ''), '');
+BEGIN
+    IF NEW.parent_due IS NULL THEN
+        NEW.parent_due := p;
+    END IF;
+    IF NEW.isn_high_node IS NULL AND p IS NOT NULL THEN
+        EXECUTE format('SELECT isn_node FROM %I WHERE due = $1', TG_TABLE_NAME) INTO NEW.isn_high_node USING p;
+    END IF;
+    RETURN NEW;
+END $$;
+
+CREATE TRIGGER rubric_cl_links BEFORE INSERT ON rubric_cl FOR EACH ROW EXECUTE FUNCTION classif_tree_links();
+CREATE TRIGGER region_cl_links BEFORE INSERT ON region_cl FOR EACH ROW EXECUTE FUNCTION classif_tree_links();
+CREATE TRIGGER citstatus_cl_links BEFORE INSERT ON citstatus_cl FOR EACH ROW EXECUTE FUNCTION classif_tree_links();
+CREATE TRIGGER docgroup_cl_links BEFORE INSERT ON docgroup_cl FOR EACH ROW EXECUTE FUNCTION classif_tree_links();
+CREATE TRIGGER department_links BEFORE INSERT ON department FOR EACH ROW EXECUTE FUNCTION classif_tree_links();
+CREATE TRIGGER organiz_cl_links BEFORE INSERT ON organiz_cl FOR EACH ROW EXECUTE FUNCTION classif_tree_links();
+
+-- Adds (cr_ar_field) or drops (drop_ar_field, with the description) the column of an extra
+-- attribute in the value tables of its kind: R documents and projects, O organisations,
+-- C citizens, T rubrics. Returns 0 when done.
+CREATE FUNCTION ar_value_tables(a_owner text) RETURNS text[] LANGUAGE sql IMMUTABLE AS $$
+    SELECT CASE a_owner WHEN 'R' THEN ARRAY['ar_rc_value', 'ar_prj_value'] WHEN 'O' THEN ARRAY['ar_organiz_value']
+                        WHEN 'C' THEN ARRAY['ar_citizen_value'] WHEN 'T' THEN ARRAY['ar_rubric_value'] ELSE ARRAY[]::text[] END
+$$;
+
+CREATE FUNCTION cr_ar_field(a_isn bigint) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE
+    d record;
+    t text;
+BEGIN
+    SELECT * INTO d FROM ar_descript WHERE isn_ar_descript = a_isn;
+    IF NOT FOUND OR COALESCE(d.api_name, '') = '' THEN
+        RETURN 1;
+    END IF;
+    FOREACH t IN ARRAY ar_value_tables(COALESCE(NULLIF(d.owner, '_'), d.status)) LOOP
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS %I %s', t, lower(d.api_name),
+            CASE lower(d.ar_type) WHEN 'date' THEN 'timestamp' WHEN 'datetime' THEN 'timestamp' WHEN 'decimal' THEN 'numeric'
+                                  WHEN 'int' THEN 'bigint' WHEN 'integer' THEN 'bigint' WHEN 'number' THEN 'bigint' ELSE 'varchar' END);
+    END LOOP;
+    RETURN 0;
+END $$;
+
+CREATE FUNCTION drop_ar_field(a_isn bigint) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE
+    d record;
+    t text;
+BEGIN
+    SELECT * INTO d FROM ar_descript WHERE isn_ar_descript = a_isn;
+    IF NOT FOUND THEN
+        RETURN 1;
+    END IF;
+    IF COALESCE(d.api_name, '') <> '' THEN
+        FOREACH t IN ARRAY ar_value_tables(COALESCE(NULLIF(d.owner, '_'), d.status)) LOOP
+            EXECUTE format('ALTER TABLE %I DROP COLUMN IF EXISTS %I', t, lower(d.api_name));
+        END LOOP;
+    END IF;
+    DELETE FROM ar_value_list WHERE isn_ar_descript = a_isn;
+    DELETE FROM ar_descript WHERE isn_ar_descript = a_isn;
+    RETURN 0;
+END $$;
+
+-- A date moved by a number of days: calendar days (type 1), or working days (type 2) where
+-- Saturday and Sunday rest unless CALENDAR_CL names the day a working one (2) and other days work
+-- unless it names them a day off or a holiday (1, 3).
+CREATE FUNCTION date_add_days(a_date timestamp, a_days integer, a_type integer) RETURNS timestamp LANGUAGE plpgsql STABLE AS $$
+DECLARE
+    d timestamp := a_date;
+    left_days integer := abs(a_days);
+    step interval := CASE WHEN a_days < 0 THEN interval '-1 day' ELSE interval '1 day' END;
+    kind integer;
+BEGIN
+    IF a_type IS DISTINCT FROM 2 THEN
+        RETURN a_date + a_days * interval '1 day';
+    END IF;
+    WHILE left_days > 0 LOOP
+        d := d + step;
+        SELECT c.date_type INTO kind FROM calendar_cl c WHERE c.date_calendar::date = d::date LIMIT 1;
+        IF (kind = 2) OR (kind IS NULL AND extract(isodow FROM d) < 6) OR (kind IS NOT NULL AND kind NOT IN (1, 2, 3) AND extract(isodow FROM d) < 6) THEN
+            left_days := left_days - 1;
+        END IF;
+        kind := NULL;
+    END LOOP;
+    RETURN d;
+END $$;
+
+-- The roots of the tree classifiers, and the built-in administrator's rights on their whole trees.
+INSERT INTO RUBRIC_CL (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, RUBRIC_CODE, PROTECTED, DELETED, WEIGHT) VALUES ('0.', 0, 0, 'Рубрикатор', '0', 1, 0, 0);
+INSERT INTO REGION_CL (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, PROTECTED, DELETED, WEIGHT) VALUES ('0.', 0, 0, 'Регионы', 1, 0, 0);
+INSERT INTO CITSTATUS_CL (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, PROTECTED, DELETED, WEIGHT) VALUES ('0.', 0, 0, 'Категории граждан', 1, 0, 0);
+INSERT INTO DOCGROUP_CL (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, PROTECTED, DELETED, WEIGHT, RC_TYPE, DOCNUMBER_FLAG, PRJ_NUM_FLAG, E_DOCUMENT) VALUES ('0.', 0, 0, 'Группы документов', 1, 0, 0, 0, 0, 0, 0);
+INSERT INTO DEPARTMENT (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, PROTECTED, DELETED, WEIGHT, DEPARTMENT_DUE, CARD_FLAG, POST_H) VALUES ('0.', 0, 0, 'Подразделения', 1, 0, 0, '0.', 0, 0);
+INSERT INTO ORGANIZ_CL (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, PROTECTED, DELETED, WEIGHT, NEW_RECORD) VALUES ('0.', 0, 0, 'Организации', 1, 0, 0, 0);
+INSERT INTO USER_TECH (ISN_LCLASSIF, FUNC_NUM, DUE, ALLOWED)
+    SELECT 0, f, '0.', 1 FROM unnest(ARRAY[8, 9, 10, 14, 18, 29]) AS f;
+-- System parameters the classifier rules read (unique rubric names off, stream scanning off).
+INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE)
+    VALUES (-99, 'UNIQ_RUBRIC_CL', -99, 'NO'), (-99, 'STREAMSCAN_FUNCTIONS', -99, 'NO')
+    ON CONFLICT DO NOTHING;

@@ -191,6 +191,11 @@ namespace Briraria.Delo.Common
                     if (cols != null)
                         return cols;
                 }
+                // No reference to the owner: the columns named as the owner's key (SYS_PARMS and
+                // its USER_PARMS by ISN_USER_OWNER).
+                var ownerKey = Of(ot).KeyColumns;
+                if (ownerKey != null && ownerKey.Length > 0 && ownerKey.All(k => Names.Contains(k)))
+                    return ownerKey;
                 return null;
             });
         }

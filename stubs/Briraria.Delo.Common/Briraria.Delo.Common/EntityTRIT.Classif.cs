@@ -7,6 +7,17 @@ namespace Briraria.Delo.Common
 {
     public partial class EntityTRIT
     {
+        /// <summary>Gives the temporary ISNs a DUE key is built on ("0.-5.") their sequence values,
+        /// so that the DUE can be rebuilt from them.</summary>
+        private void FixDueSegments(string due, SequenceMap map)
+        {
+            if (!due.EndsWith(".") || !map.IsTemp(due))
+                return;
+            foreach (var part in due.Split('.', StringSplitOptions.RemoveEmptyEntries))
+                if (part.StartsWith("-") && long.TryParse(part, out long temp))
+                    map.GetOrFix(temp, () => GetSeq());
+        }
+
         /// <summary>Sets a field that has no value; with <paramref name="force"/> sets it in any case.</summary>
         public static void SetDefaultVal(EntityBase entity, string field, object value, bool force)
         {

@@ -118,6 +118,8 @@ namespace Briraria.Delo.Common
                 var v = entity[col];
                 if (map.IsTemp(v) && !(v is string))
                     entity.SetVal(col, map.GetOrFix(v, () => GetSeq()));
+                else if (v is string due)
+                    FixDueSegments(due, map);
             }
         }
 

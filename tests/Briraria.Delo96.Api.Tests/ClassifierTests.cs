@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Briraria.Delo.Common;
 using Briraria.Delo96.Api.Entities;
@@ -48,6 +49,86 @@ namespace Briraria.Delo96.Api.Tests
             changes.Save();
             Assert.Equal(1, EntityHelper.Load<RUBRIC_CL_Entity>(new RUBRIC_CL_Ref(b.DUE), LoadOptions.Reload).DELETED);
             Assert.Equal(1, EntityHelper.Load<RUBRIC_CL_Entity>(new RUBRIC_CL_Ref(c.DUE), LoadOptions.Reload).DELETED);
+        }
+
+        private static DELIVERY_CL_Entity NewDelivery(Changes changes, string name)
+        {
+            var d = EntityUpdateHelper.CreateEmpty<DELIVERY_CL_Entity>();
+            d.ISN_LCLASSIF = changes.CreateTempISN();
+            d.CLASSIF_NAME = name;
+            changes.Put(d);
+            return d;
+        }
+
+        private static DELIVERY_CL_Entity LoadDelivery(long isn) =>
+            EntityHelper.Load<DELIVERY_CL_Entity>(new DELIVERY_CL_Ref(isn), LoadOptions.Reload);
+
+        [Fact]
+        public void Flat_entry_takes_its_isn_as_weight_and_is_refused_for_duplicate_or_missing_name_or_missing_right()
+        {
+            using (var ctx = _fixture.Open())
+            {
+                var changes = new Changes();
+                var d = NewDelivery(changes, "Курьер-уник");
+                changes.Save();
+                Assert.True(d.ISN_LCLASSIF > 0);
+                Assert.Equal(d.ISN_LCLASSIF, LoadDelivery(d.ISN_LCLASSIF).WEIGHT);
+
+                changes = new Changes();
+                NewDelivery(changes, "курьер-уник");
+                Assert.Equal("Запись с таким наименованием уже существует.", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
+
+                changes = new Changes();
+                NewDelivery(changes, null);
+                Assert.Equal("Не заполнено поле \"Наименование\".", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
+
+                ctx.Head.NonQuery("INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE, DELO_RIGHTS, TECH_RIGHTS) "
+                    + "VALUES (@isn, 'NORIGHTS', 'Без прав', 0, 0, 0, @d, @t) ON CONFLICT DO NOTHING",
+                    new Dictionary<string, object> { ["isn"] = 77001L, ["d"] = new string('0', 52), ["t"] = new string('0', 61) });
+            }
+            using (var ctx = _fixture.Open(77001))
+            {
+                var changes = new Changes();
+                NewDelivery(changes, "Без права");
+                Assert.Equal("Нет права \"Системный технолог\".", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
+            }
+        }
+
+        [Fact]
+        public void Department_card_with_cabinet_and_official_saves()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var dep = EntityUpdateHelper.CreateEmpty<DEPARTMENT_Entity>();
+            dep.DUE = ClassifTree.CreateDue(changes.CreateTempISN(), "0.");
+            dep.IS_NODE = 0;
+            dep.CLASSIF_NAME = "Отдел кадров";
+            dep.CARD_FLAG = 1;
+            dep.CARD_NAME = "Картотека кадров";
+            changes.Put(dep);
+            var cab = EntityUpdateHelper.CreateEmpty<CABINET_Entity>();
+            cab.ISN_CABINET = changes.CreateTempISN();
+            cab.DUE = dep.DUE;
+            cab.CABINET_NAME = "Кабинет кадров";
+            changes.Put(cab);
+            var man = EntityUpdateHelper.CreateEmpty<DEPARTMENT_Entity>();
+            man.DUE = ClassifTree.CreateDue(changes.CreateTempISN(), dep.DUE);
+            man.IS_NODE = 1;
+            man.SURNAME = "Иванов И.И.";
+            man.DUTY = "Начальник отдела";
+            man.ISN_CABINET = cab.ISN_CABINET;
+            changes.Put(man);
+            changes.Save();
+
+            var savedDep = EntityHelper.Load<DEPARTMENT_Entity>(new DEPARTMENT_Ref(dep.DUE), LoadOptions.Reload);
+            var savedMan = EntityHelper.Load<DEPARTMENT_Entity>(new DEPARTMENT_Ref(man.DUE), LoadOptions.Reload);
+            var savedCab = EntityHelper.Load<CABINET_Entity>(new CABINET_Ref(cab.ISN_CABINET), LoadOptions.Reload);
+            Assert.Equal(savedDep.DUE, savedDep.DEPARTMENT_DUE);
+            Assert.Equal(savedDep.DUE, savedMan.DEPARTMENT_DUE);
+            Assert.Equal(savedDep.DUE, savedCab.DUE);
+            Assert.Equal(savedCab.ISN_CABINET, savedMan.ISN_CABINET);
+            Assert.Equal(savedDep.ISN_NODE, savedMan.ISN_HIGH_NODE);
+            Assert.Equal(Enumerable.Range(1, 9), savedCab.FOLDER_List.Select(f => f.FOLDER_KIND).OrderBy(k => k));
         }
     }
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Briraria.Delo.Common;
 using Briraria.Delo96.Api.Entities;
+using Briraria.Delo96.Api.Entities.Helpers;
 using Xunit;
 
 namespace Briraria.Delo96.Api.Tests
@@ -129,6 +130,33 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Equal(savedCab.ISN_CABINET, savedMan.ISN_CABINET);
             Assert.Equal(savedDep.ISN_NODE, savedMan.ISN_HIGH_NODE);
             Assert.Equal(Enumerable.Range(1, 9), savedCab.FOLDER_List.Select(f => f.FOLDER_KIND).OrderBy(k => k));
+        }
+
+        [Fact]
+        public void Organization_with_two_contacts_saves_and_joining_them_leaves_one()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var org = ClassifHelper.CreateEmptyOrganization(EntityHelper.Load<ORGANIZ_CL_Entity>(new ORGANIZ_CL_Ref("0.")), changes);
+            org.IS_NODE = 1;
+            org.CLASSIF_NAME = "ООО Ромашка";
+            ClassifHelper.AppendContact(org, changes).SURNAME = "Петров П.П.";
+            ClassifHelper.AppendContact(org, changes).SURNAME = "Петров Пётр";
+            changes.Save();
+
+            var saved = EntityHelper.Load<ORGANIZ_CL_Entity>(new ORGANIZ_CL_Ref(org.DUE), LoadOptions.Reload);
+            var contacts = saved.CONTACT_List.Where(c => c.ORDERNUM > 0).OrderBy(c => c.ORDERNUM).ToList();
+            Assert.Equal(2, contacts.Count);
+            Assert.Contains(saved.CONTACT_List, c => c.ORDERNUM == 0 && c.ISN_CONTACT == saved.ISN_NODE);
+
+            var edit = EntityHelper.LoadForEdit<ORGANIZ_CL_Entity>(saved.Ref);
+            changes = new Changes();
+            changes.Put(edit);
+            changes.Put(new ContactJoin_TRule { ObjectRef = edit.Ref, Ids = contacts[0].ISN_CONTACT + " " + contacts[1].ISN_CONTACT });
+            changes.Save();
+
+            var joined = EntityHelper.Load<ORGANIZ_CL_Entity>(saved.Ref, LoadOptions.Reload).CONTACT_List.Where(c => c.ORDERNUM > 0).ToList();
+            Assert.Equal(contacts[0].ISN_CONTACT, Assert.Single(joined).ISN_CONTACT);
         }
     }
 }

@@ -16,12 +16,24 @@ namespace Briraria.Delo.Common
         private Dictionary<string, object> _extra;
         private HashSet<string> _dirty;
         private EntityStateEnum _state;
+        // Value-typed slots not set yet: their typed properties read the type's default, the
+        // indexer reads null.
+        private HashSet<int> _unset;
 
         protected EntityBase()
         {
             _values = new object[Meta.SlotCount];
             _dirty = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             _state = EntityStateEnum.New;
+            foreach (var i in Meta.ValueSlots)
+            {
+                var t = Meta.Types[i];
+                if (t != null && t.IsValueType && Nullable.GetUnderlyingType(t) == null)
+                {
+                    _values[i] = Activator.CreateInstance(t);
+                    (_unset ??= new HashSet<int>()).Add(i);
+                }
+            }
         }
 
         public EntityMetadata Meta => EntityMetadata.Of(GetType());
@@ -30,6 +42,7 @@ namespace Briraria.Delo.Common
         {
             _values = values;
             _dirty = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            _unset = null;
         }
 
         public abstract EntityBaseRef Ref { get; }
@@ -58,13 +71,14 @@ namespace Briraria.Delo.Common
             var meta = Meta;
             value = EntityMetadata.ConvertTo(value, meta.Types[slot]);
             var old = _values[slot];
+            bool wasUnset = Assign(slot);
             _values[slot] = value;
             foreach (var (a, b) in meta.Aliases)
             {
                 if (a == slot) _values[b] = value;
                 else if (b == slot) _values[a] = value;
             }
-            if (meta.IsList(slot) || Equals(old, value))
+            if (meta.IsList(slot) || (Equals(old, value) && !wasUnset))
                 return;
             MarkDirty(meta.Names[slot]);
         }
@@ -99,7 +113,7 @@ namespace Briraria.Delo.Common
                 {
                     if (Meta.IsList(slot) && _values[slot] == null)
                         _values[slot] = EntityHelper.LoadChildren(this, Meta.ListSlots[slot]);
-                    return _values[slot];
+                    return _unset != null && _unset.Contains(slot) ? null : _values[slot];
                 }
                 return _extra != null && _extra.TryGetValue(name, out var v) ? v : null;
             }
@@ -120,7 +134,7 @@ namespace Briraria.Delo.Common
 
         /// <summary>True when the entity has a value (slot or extra) under this name.</summary>
         public bool HasValue(string name) =>
-            Meta.TryGetSlot(name, out int slot) ? _values[slot] != null : _extra != null && _extra.ContainsKey(name);
+            Meta.TryGetSlot(name, out int slot) ? this[name] != null : _extra != null && _extra.ContainsKey(name);
 
         /// <summary>Puts a value read from the database, leaving the entity unchanged.</summary>
         internal void LoadValue(string name, object value)
@@ -130,6 +144,7 @@ namespace Briraria.Delo.Common
                 if (Meta.IsList(slot))
                     return;
                 value = EntityMetadata.ConvertTo(value, Meta.Types[slot]);
+                Assign(slot);
                 _values[slot] = value;
                 foreach (var (a, b) in Meta.Aliases)
                 {
@@ -142,6 +157,19 @@ namespace Briraria.Delo.Common
                 _extra ??= new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
                 _extra[name] = value is DBNull ? null : value;
             }
+        }
+
+        /// <summary>Marks a slot (and its aliases) set; true when it was not set before.</summary>
+        private bool Assign(int slot)
+        {
+            if (_unset == null || !_unset.Remove(slot))
+                return false;
+            foreach (var (a, b) in Meta.Aliases)
+            {
+                if (a == slot) _unset.Remove(b);
+                else if (b == slot) _unset.Remove(a);
+            }
+            return true;
         }
 
         /// <summary>Marks the entity as just loaded or just saved.</summary>
@@ -189,6 +217,7 @@ namespace Briraria.Delo.Common
             var copy = (EntityBase)MemberwiseClone();
             copy._values = (object[])_values.Clone();
             copy._dirty = new HashSet<string>(_dirty, StringComparer.OrdinalIgnoreCase);
+            copy._unset = _unset == null ? null : new HashSet<int>(_unset);
             copy._extra = _extra == null ? null : new Dictionary<string, object>(_extra, StringComparer.OrdinalIgnoreCase);
             foreach (var slot in Meta.ListSlots.Keys)
             {

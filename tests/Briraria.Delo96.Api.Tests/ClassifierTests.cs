@@ -158,5 +158,81 @@ namespace Briraria.Delo96.Api.Tests
             var joined = EntityHelper.Load<ORGANIZ_CL_Entity>(saved.Ref, LoadOptions.Reload).CONTACT_List.Where(c => c.ORDERNUM > 0).ToList();
             Assert.Equal(contacts[0].ISN_CONTACT, Assert.Single(joined).ISN_CONTACT);
         }
+
+        private static List<long> NewStatuses(params string[] names)
+        {
+            var changes = new Changes();
+            var list = names.Select(n =>
+            {
+                var e = EntityUpdateHelper.CreateEmpty<STATUS_REPLY_CL_Entity>();
+                e.ISN_LCLASSIF = changes.CreateTempISN();
+                e.CLASSIF_NAME = n;
+                changes.Put(e);
+                return e;
+            }).ToList();
+            changes.Save();
+            return list.Select(e => e.ISN_LCLASSIF).ToList();
+        }
+
+        private static List<string> StatusesByWeight(IEnumerable<long> isns)
+        {
+            var q = new Query<STATUS_REPLY_CL_Entity>();
+            q.SA.AppendCriterion("ISN_LCLASSIF", string.Join("|", isns));
+            return EntityHelper.Search(q).OrderBy(e => e.WEIGHT).Select(e => e.CLASSIF_NAME).ToList();
+        }
+
+        [Fact]
+        public void Changing_weights_reorders_entries()
+        {
+            using var ctx = _fixture.Open();
+            var isns = NewStatuses("Вес-А", "Вес-Б", "Вес-В");
+            Assert.Equal(new[] { "Вес-А", "Вес-Б", "Вес-В" }, StatusesByWeight(isns));
+
+            // Down to an anchor puts the moved entries before it, up to an anchor after it.
+            ClassifHelper.ChangeWeight("STATUS_REPLY_CL", isns[2].ToString(), false, isns[0].ToString());
+            Assert.Equal(new[] { "Вес-В", "Вес-А", "Вес-Б" }, StatusesByWeight(isns));
+
+            ClassifHelper.ChangeWeight("STATUS_REPLY_CL", isns[2].ToString(), true, isns[1].ToString());
+            Assert.Equal(new[] { "Вес-А", "Вес-Б", "Вес-В" }, StatusesByWeight(isns));
+        }
+
+        [Fact]
+        public void Joining_a_flat_entry_removes_the_joined_one_and_delete_removes_the_row()
+        {
+            using var ctx = _fixture.Open();
+            var isns = NewStatuses("Объед-1", "Объед-2");
+            var keep = EntityHelper.LoadForEdit<STATUS_REPLY_CL_Entity>(new STATUS_REPLY_CL_Ref(isns[0]));
+            var changes = new Changes();
+            changes.Put(keep);
+            changes.Put(new ClassifJoin_TRule { ObjectRef = keep.Ref, Ids = isns[1].ToString() });
+            changes.Save();
+            Assert.Equal(new[] { "Объед-1" }, StatusesByWeight(isns));
+
+            keep = EntityHelper.LoadForEdit<STATUS_REPLY_CL_Entity>(new STATUS_REPLY_CL_Ref(isns[0]));
+            keep._State = EntityStateEnum.Deleted;
+            changes = new Changes();
+            changes.Put(keep);
+            changes.Save();
+            Assert.Empty(StatusesByWeight(isns));
+        }
+
+        [Fact]
+        public void Library_with_a_missing_or_malformed_folder_is_refused()
+        {
+            using var ctx = _fixture.Open();
+            foreach (var (path, message) in new[] { (@"\\localhost\no_such_share\lib", "не существует"), ("/tmp", "Не правильный формат пути") })
+            {
+                var changes = new Changes();
+                var lib = EntityUpdateHelper.CreateEmpty<LIB_LIBRARY_Entity>();
+                lib.SetVal("ISN_LIBRARY", changes.CreateTempISN());
+                lib.SetVal("NAME", "Том 1");
+                var p = EntityUpdateHelper.AppendChild<LIB_PARAM_Entity>(lib);
+                p.SetVal("ISN_LIB_PARAM", 1003L);
+                p.SetVal("PARAM_NAME", "PATH");
+                p.SetVal("PARAM_VALUE", path);
+                changes.Put(lib);
+                Assert.Contains(message, Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
+            }
+        }
     }
 }

@@ -194,6 +194,16 @@ namespace Briraria.Delo96.Api.Tests
 
             ClassifHelper.ChangeWeight("STATUS_REPLY_CL", isns[2].ToString(), true, isns[1].ToString());
             Assert.Equal(new[] { "Вес-А", "Вес-Б", "Вес-В" }, StatusesByWeight(isns));
+
+            // Tree siblings, moved without an anchor: up goes after the heaviest sibling.
+            var changes = new Changes();
+            var top = NewRubric(changes, "0.", "Веса", "W0");
+            var kids = new[] { "W1", "W2", "W3" }.Select(c => NewRubric(changes, top.DUE, "Вес " + c, c, 1)).ToList();
+            changes.Save();
+            ClassifHelper.ChangeWeight("RUBRIC_CL", kids[0].DUE, true, null);
+            var q = new Query<RUBRIC_CL_Entity>();
+            q.SetCriterion(e => e.ISN_HIGH_NODE, top.ISN_NODE);
+            Assert.Equal(new[] { "W2", "W3", "W1" }, EntityHelper.Search(q).OrderBy(e => e.WEIGHT).Select(e => e.RUBRIC_CODE));
         }
 
         [Fact]
@@ -233,6 +243,33 @@ namespace Briraria.Delo96.Api.Tests
                 changes.Put(lib);
                 Assert.Contains(message, Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
             }
+        }
+
+        [Fact]
+        public void Extra_attribute_description_adds_and_drops_its_column()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var ar = EntityUpdateHelper.CreateEmpty<AR_DESCRIPT_Entity>();
+            ar.SetVal("ISN_AR_DESCRIPT", changes.CreateTempISN());
+            ar.SetVal("OWNER", "O");
+            ar.SetVal("STATUS", "O");
+            ar.SetVal("API_NAME", "test_okved");
+            ar.SetVal("UI_NAME", "ОКВЭД");
+            ar.SetVal("AR_TYPE", "string");
+            changes.Put(ar);
+            changes.Save();
+            OneForAll<ArDictionaryManager>.Current.Refresh(true);
+            Assert.Contains("TEST_OKVED", EntityHelper.TableColumns("AR_ORGANIZ_VALUE"));
+
+            var edit = EntityHelper.LoadForEdit<AR_DESCRIPT_Entity>(ar.Ref);
+            edit._State = EntityStateEnum.Deleted;
+            changes = new Changes();
+            changes.Put(edit);
+            changes.Save();
+            OneForAll<ArDictionaryManager>.Current.Refresh(true);
+            Assert.DoesNotContain("TEST_OKVED", EntityHelper.TableColumns("AR_ORGANIZ_VALUE"));
+            Assert.Null(EntityHelper.Load<AR_DESCRIPT_Entity>(ar.Ref, LoadOptions.Reload));
         }
     }
 }

@@ -271,5 +271,24 @@ namespace Briraria.Delo96.Api.Tests
             Assert.DoesNotContain("TEST_OKVED", EntityHelper.TableColumns("AR_ORGANIZ_VALUE"));
             Assert.Null(EntityHelper.Load<AR_DESCRIPT_Entity>(ar.Ref, LoadOptions.Reload));
         }
+
+        [Fact]
+        public void Medo_node_keeps_a_hash_of_its_password_and_needs_one()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var node = EntityUpdateHelper.CreateEmpty<MEDO_NODE_CL_Entity>();
+            node.ISN_LCLASSIF = changes.CreateTempISN();
+            node.CLASSIF_NAME = "Узел МЭДО";
+            node.DIRECTORY = "medo_exchange";
+            changes.Put(node);
+            Assert.Equal("Не заполнено поле \"Пароль\".", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
+
+            changes.Put(new MEDO_NODE_CL_TRule { ObjectRef = node.Ref, SetPassword = true, NewPassword = "секрет" });
+            changes.Save();
+            var stored = EntityHelper.Load<MEDO_NODE_CL_Entity>(node.Ref, LoadOptions.Reload).PASSWORD;
+            Assert.False(string.IsNullOrEmpty(stored));
+            Assert.DoesNotContain("секрет", stored);
+        }
     }
 }

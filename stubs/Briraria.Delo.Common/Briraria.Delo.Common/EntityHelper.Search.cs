@@ -109,6 +109,8 @@ namespace Briraria.Delo.Common
                 string name = parts[i];
                 if (i == parts.Length - 1)
                 {
+                    if (!TableColumns(meta.Table).Contains(name))
+                        name = meta.StoredName(name);
                     if (TableColumns(meta.Table).Contains(name))
                         return ColumnCond(type, alias, name, leaf);
                     var crit = CriteriesManager.Find(meta.Table, name);

@@ -118,6 +118,11 @@ namespace Briraria.Delo.Common
         public IEnumerable<int> ValueSlots => Enumerable.Range(0, SlotCount).Where(i => Names[i] != null && !_lists.ContainsKey(i) && !Displaced.Contains(i));
 
         private HashSet<int> _displaced;
+        private readonly Dictionary<string, string> _storedAs = new(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The stored field a property reads: NAME for MEDO_NODE_CL's CLASSIF_NAME,
+        /// ISN_CITIZEN for CITIZEN's ISN_LCLASSIF; the name itself for any other.</summary>
+        public string StoredName(string name) => Displaced != null && _storedAs.TryGetValue(name, out var stored) ? stored : name;
 
         /// <summary>Slots whose same-named property reads another slot (CITIZEN's ISN_LCLASSIF is
         /// ISN_CITIZEN), and the slots that a Substitute property names.</summary>
@@ -146,7 +151,10 @@ namespace Briraria.Delo.Common
                         {
                             var v = prop.GetValue(e);
                             if (v != null && KeyText(v) != KeyText(values[i]) && values.Any(o => o != null && KeyText(o) == KeyText(v)))
+                            {
                                 result.Add(i);
+                                _storedAs[Names[i]] = Names[Array.FindIndex(values, o => o != null && KeyText(o) == KeyText(v))];
+                            }
                         }
                         catch (Exception)
                         {

@@ -290,5 +290,31 @@ namespace Briraria.Delo96.Api.Tests
             Assert.False(string.IsNullOrEmpty(stored));
             Assert.DoesNotContain("секрет", stored);
         }
+
+        [Fact]
+        public void Holiday_saved_in_the_calendar_is_skipped_by_working_days_and_cannot_repeat()
+        {
+            using var ctx = _fixture.Open();
+            CALENDAR_CL_Entity Holiday(Changes ch)
+            {
+                var day = EntityUpdateHelper.CreateEmpty<CALENDAR_CL_Entity>();
+                day.SetVal("ISN_CALENDAR", ch.CreateTempISN());
+                day.SetVal("DATE_CALENDAR", new System.DateTime(2026, 3, 2));
+                day.SetVal("DATE_TYPE", 3);
+                ch.Put(day);
+                return day;
+            }
+            var changes = new Changes();
+            Holiday(changes);
+            changes.Save();
+
+            // Friday + 1 working day: Saturday, Sunday and the Monday holiday are skipped.
+            Assert.Equal(new System.DateTime(2026, 3, 3), ClassifHelper.AddWorkDays(new System.DateTime(2026, 2, 27), 1));
+            Assert.Equal(new System.DateTime(2026, 2, 28), ClassifHelper.DateAddDays(new System.DateTime(2026, 2, 27), 1, 1));
+
+            changes = new Changes();
+            Holiday(changes);
+            Assert.Equal("Запись с таким значением даты уже существует.", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
+        }
     }
 }

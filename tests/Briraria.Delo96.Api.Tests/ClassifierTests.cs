@@ -316,5 +316,41 @@ namespace Briraria.Delo96.Api.Tests
             Holiday(changes);
             Assert.Equal("Запись с таким значением даты уже существует.", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
         }
+
+        [Fact]
+        public void Document_group_saves_purges_empty_defaults_and_cascades_its_protection_down()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var folder = EntityUpdateHelper.CreateEmpty<DOCGROUP_CL_Entity>();
+            folder.DUE = ClassifTree.CreateDue(changes.CreateTempISN(), "0.");
+            folder.IS_NODE = 0;
+            folder.CLASSIF_NAME = "Входящие";
+            changes.Put(folder);
+            var group = EntityUpdateHelper.CreateEmpty<DOCGROUP_CL_Entity>();
+            group.DUE = ClassifTree.CreateDue(changes.CreateTempISN(), folder.DUE);
+            group.IS_NODE = 1;
+            group.CLASSIF_NAME = "Письма";
+            group.SetVal("RC_TYPE", 1);
+            group.SetVal("SHABLON", "{2}");
+            group.SetVal("DOCGROUP_INDEX", "П");
+            var empty = EntityUpdateHelper.AppendChild<DOC_DEFAULT_VALUE_Entity>(group);
+            empty.SetVal("DEFAULT_ID", "ANNOTAT");
+            empty.SetVal("VALUE", "");
+            changes.Put(group);
+            changes.Save();
+
+            var saved = EntityHelper.Load<DOCGROUP_CL_Entity>(new DOCGROUP_CL_Ref(group.DUE), LoadOptions.Reload);
+            Assert.Equal(0, saved.TEST_UNIQ_FLAG);
+            Assert.DoesNotContain(saved.DOC_DEFAULT_VALUE_List, v => v.DEFAULT_ID == "ANNOTAT");
+
+            var edit = EntityHelper.LoadForEdit<DOCGROUP_CL_Entity>(new DOCGROUP_CL_Ref(folder.DUE));
+            edit.SetVal("REG_DATE_PROTECTED", 1);
+            changes = new Changes();
+            changes.Put(edit);
+            changes.Put(new DocGroupCascade_TRule { ObjectRef = edit.Ref, CascadeUpdate_REG_DATE_PROTECTED = true });
+            changes.Save();
+            Assert.Equal(1, EntityHelper.Load<DOCGROUP_CL_Entity>(new DOCGROUP_CL_Ref(group.DUE), LoadOptions.Reload)["REG_DATE_PROTECTED"]);
+        }
     }
 }

@@ -144,6 +144,9 @@ namespace Briraria.Delo.Common
                 if (Meta.IsList(slot))
                     return;
                 value = EntityMetadata.ConvertTo(value, Meta.Types[slot]);
+                // A NULL of a value-typed field stays unset: its default through the property.
+                if (value == null && _unset != null && _unset.Contains(slot))
+                    return;
                 Assign(slot);
                 _values[slot] = value;
                 foreach (var (a, b) in Meta.Aliases)

@@ -38,7 +38,8 @@ namespace Briraria.Delo.Common
         }
 
         /// <summary>Checks a child's key column <paramref name="isnCol"/> (set) and its columns
-        /// <paramref name="parentCols"/> that refer to the parent (equal to the parent's key, in order).</summary>
+        /// <paramref name="parentCols"/> that refer to the parent (equal to the parent's key, in order;
+        /// an added child that has none takes the parent's).</summary>
         public void ValidateChildKeys<T>(EntityBase parent, T child, string section, string isnCol = null, string[] parentCols = null) where T : EntityBase
         {
             if (child == null || child._State == EntityStateEnum.Deleted)
@@ -52,6 +53,8 @@ namespace Briraria.Delo.Common
             {
                 object expected = parent.FieldNames.Contains(parentCols[i], StringComparer.OrdinalIgnoreCase) ? parent[parentCols[i]]
                     : i < parentKey.Length ? parentKey[i] : null;
+                if (child[parentCols[i]] == null && child._State == EntityStateEnum.New)
+                    child.SetVal(parentCols[i], expected);
                 if (!ValuesEqual(child[parentCols[i]], expected))
                     throw LogicTrace.Err("Неверное значение поля \"" + parentCols[i] + "\"" + VRekvizite(section) + ": запись принадлежит другому объекту.");
             }

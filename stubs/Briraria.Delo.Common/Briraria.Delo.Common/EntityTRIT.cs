@@ -288,7 +288,8 @@ namespace Briraria.Delo.Common
                 throw LogicTrace.Err("Нельзя изменять значение поля \"" + name + "\"" + VRekvizite(section) + ".");
         }
 
-        /// <summary>Checks a child's key (set) and its reference to the parent (equal to the parent's key).</summary>
+        /// <summary>Checks a child's key (set) and its reference to the parent (equal to the parent's key;
+        /// an added child that has none takes the parent's).</summary>
         public void ValidateChildKeys(EntityBase parent, EntityBase child, string section, string keyField, string parentField = null)
         {
             if (child == null || child._State == EntityStateEnum.Deleted)
@@ -298,6 +299,8 @@ namespace Briraria.Delo.Common
             if (parent != null && parentField != null)
             {
                 var parentKey = Changes.SafeRef(parent)?.KeyValues.FirstOrDefault();
+                if (child[parentField] == null && child._State == EntityStateEnum.New)
+                    child.SetVal(parentField, parentKey);
                 if (!ValuesEqual(child[parentField], parentKey))
                     throw LogicTrace.Err("Неверное значение поля \"" + parentField + "\"" + VRekvizite(section) + ": запись принадлежит другому объекту.");
             }

@@ -50,6 +50,14 @@ namespace Briraria.Delo96.Api.Tests
             changes.Save();
             Assert.Equal(1, EntityHelper.Load<RUBRIC_CL_Entity>(new RUBRIC_CL_Ref(b.DUE), LoadOptions.Reload).DELETED);
             Assert.Equal(1, EntityHelper.Load<RUBRIC_CL_Entity>(new RUBRIC_CL_Ref(c.DUE), LoadOptions.Reload).DELETED);
+
+            // No child under a leaf, nor a live child under a deleted entry.
+            changes = new Changes();
+            NewRubric(changes, c.DUE, "Под листом", "L1");
+            Assert.Contains("является \"листом\"", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
+            changes = new Changes();
+            NewRubric(changes, a.DUE, "Под удалённой", "D1");
+            Assert.Contains("логически удалена", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
         }
 
         private static DELIVERY_CL_Entity NewDelivery(Changes changes, string name)
@@ -130,6 +138,17 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Equal(savedCab.ISN_CABINET, savedMan.ISN_CABINET);
             Assert.Equal(savedDep.ISN_NODE, savedMan.ISN_HIGH_NODE);
             Assert.Equal(Enumerable.Range(1, 9), savedCab.FOLDER_List.Select(f => f.FOLDER_KIND).OrderBy(k => k));
+
+            // New dates of the department bound the official's period.
+            var edit = EntityHelper.LoadForEdit<DEPARTMENT_Entity>(savedDep.Ref);
+            edit.START_DATE = new System.DateTime(2026, 1, 1);
+            edit.END_DATE = new System.DateTime(2026, 12, 31);
+            changes = new Changes();
+            changes.Put(edit);
+            changes.Save();
+            savedMan = EntityHelper.Load<DEPARTMENT_Entity>(new DEPARTMENT_Ref(man.DUE), LoadOptions.Reload);
+            Assert.Equal(new System.DateTime(2026, 1, 1), savedMan.START_DATE);
+            Assert.Equal(new System.DateTime(2026, 12, 31), savedMan.END_DATE);
         }
 
         [Fact]

@@ -3280,6 +3280,17 @@ CREATE TRIGGER docgroup_cl_links BEFORE INSERT ON docgroup_cl FOR EACH ROW EXECU
 CREATE TRIGGER department_links BEFORE INSERT ON department FOR EACH ROW EXECUTE FUNCTION classif_tree_links();
 CREATE TRIGGER organiz_cl_links BEFORE INSERT ON organiz_cl FOR EACH ROW EXECUTE FUNCTION classif_tree_links();
 
+-- A contact takes the ISN of its organisation from the organisation's DUE when not given.
+CREATE FUNCTION contact_organiz() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    IF NEW.isn_organiz IS NULL AND NEW.due IS NOT NULL THEN
+        SELECT o.isn_node INTO NEW.isn_organiz FROM organiz_cl o WHERE o.due = NEW.due;
+    END IF;
+    RETURN NEW;
+END $$;
+
+CREATE TRIGGER contact_organiz BEFORE INSERT ON contact FOR EACH ROW EXECUTE FUNCTION contact_organiz();
+
 -- Adds (cr_ar_field) or drops (drop_ar_field, with the description) the column of an extra
 -- attribute in the value tables of its kind: R documents and projects, O organisations,
 -- C citizens, T rubrics. Returns 0 when done.

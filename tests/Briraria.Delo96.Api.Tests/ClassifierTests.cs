@@ -371,5 +371,35 @@ namespace Briraria.Delo96.Api.Tests
             changes.Save();
             Assert.Equal(1, EntityHelper.Load<DOCGROUP_CL_Entity>(new DOCGROUP_CL_Ref(group.DUE), LoadOptions.Reload)["REG_DATE_PROTECTED"]);
         }
+
+        [Fact]
+        public void Link_pair_saves_pointing_at_each_other_and_a_one_sided_pair_is_refused()
+        {
+            using var ctx = _fixture.Open();
+            LINK_CL_Entity Link(Changes ch, long isn, long pair, string name, int dir)
+            {
+                var l = EntityUpdateHelper.CreateEmpty<LINK_CL_Entity>();
+                l.ISN_LCLASSIF = isn;
+                l.ISN_PARE_LINK = pair;
+                l.CLASSIF_NAME = name;
+                l.LINK_TYPE = 1;
+                l.LINK_DIR = dir;
+                ch.Put(l);
+                return l;
+            }
+            var changes = new Changes();
+            long a = changes.CreateTempISN(), b = changes.CreateTempISN();
+            var la = Link(changes, a, b, "Во исполнение", 0);
+            var lb = Link(changes, b, a, "Исполнено в", 1);
+            changes.Save();
+            Assert.True(la.ISN_LCLASSIF > 0 && lb.ISN_LCLASSIF > 0);
+            Assert.Equal(lb.ISN_LCLASSIF, EntityHelper.Load<LINK_CL_Entity>(la.Ref, LoadOptions.Reload).ISN_PARE_LINK);
+            Assert.Equal(la.ISN_LCLASSIF, EntityHelper.Load<LINK_CL_Entity>(lb.Ref, LoadOptions.Reload).ISN_PARE_LINK);
+
+            changes = new Changes();
+            var lone = Link(changes, changes.CreateTempISN(), changes.CreateTempISN(), "Без пары", 0);
+            lone.LINK_TYPE = 2;
+            Assert.Equal("Парный элемент отсутствует или не ссылается на текущий.", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
+        }
     }
 }

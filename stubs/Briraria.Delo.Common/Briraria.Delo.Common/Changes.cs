@@ -151,6 +151,9 @@ namespace Briraria.Delo.Common
         {
             try
             {
+                // An added entity whose key is not set yet has no reference.
+                if (e._State == EntityStateEnum.New && e.Meta.KeyColumns.Any(k => e[k] == null))
+                    return null;
                 return e.Ref;
             }
             catch (Exception)

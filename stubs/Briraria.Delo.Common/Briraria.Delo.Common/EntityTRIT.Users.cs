@@ -14,7 +14,7 @@ namespace Briraria.Delo.Common
         }
 
         /// <summary>Checks a child's key and its reference to the parent, for a child of type T.</summary>
-        public void ValidateChildKeys<T>(EntityBase parent, T child, string section, string keyField, string parentField = null) where T : EntityBase =>
+        public void ValidateChildKeys<T>(EntityBase parent, T child, string section, string keyField, string parentField) where T : EntityBase =>
             ValidateChildKeys(parent, (EntityBase)child, section, keyField, parentField);
 
         /// <summary>Checks a child's key and its two references to a parent of a two-part key: the
@@ -48,17 +48,6 @@ namespace Briraria.Delo.Common
                 return;
             if (!ValuesEqual(entity[field], original[field]))
                 throw LogicTrace.Err("Нельзя изменять значение поля \"" + name + "\"" + VRekvizite(section) + ".");
-        }
-
-        /// <summary>Sets a field of an entity of type T that has no value.</summary>
-        public static void SetDefaultVal<T>(T entity, string field, object value) where T : EntityBase =>
-            SetDefaultVal((EntityBase)entity, field, value);
-
-        /// <summary>Sets a field that has no value, when the condition holds.</summary>
-        public static void SetDefaultVal(EntityBase entity, string field, object value, bool condition)
-        {
-            if (condition)
-                SetDefaultVal(entity, field, value);
         }
 
         /// <summary>Whether the entity or one of its loaded children was added, changed or deleted.</summary>

@@ -118,6 +118,8 @@ namespace Briraria.Delo.Common
                 var v = entity[col];
                 if (map.IsTemp(v) && !(v is string))
                     entity.SetVal(col, map.GetOrFix(v, () => GetSeq()));
+                else if (v is string due)
+                    FixDueSegments(due, map);
             }
         }
 
@@ -287,7 +289,7 @@ namespace Briraria.Delo.Common
         }
 
         /// <summary>Checks a child's key (set) and its reference to the parent (equal to the parent's key;
-        /// an empty one takes it).</summary>
+        /// an added child that has none takes the parent's).</summary>
         public void ValidateChildKeys(EntityBase parent, EntityBase child, string section, string keyField, string parentField = null)
         {
             if (child == null || child._State == EntityStateEnum.Deleted)
@@ -297,7 +299,7 @@ namespace Briraria.Delo.Common
             if (parent != null && parentField != null)
             {
                 var parentKey = Changes.SafeRef(parent)?.KeyValues.FirstOrDefault();
-                if (child[parentField] == null)
+                if (child[parentField] == null && child._State == EntityStateEnum.New)
                     child.SetVal(parentField, parentKey);
                 if (!ValuesEqual(child[parentField], parentKey))
                     throw LogicTrace.Err("Неверное значение поля \"" + parentField + "\"" + VRekvizite(section) + ": запись принадлежит другому объекту.");

@@ -40,7 +40,7 @@ namespace Briraria.Delo.Common
         /// <summary>Checks a child's key column <paramref name="isnCol"/> (set) and its columns
         /// <paramref name="parentCols"/> that refer to the parent (equal to the parent's key, in order;
         /// an added child that has none takes the parent's).</summary>
-        public void ValidateChildKeys<T>(EntityBase parent, T child, string section, string isnCol = null, string[] parentCols = null) where T : EntityBase
+        public void ValidateChildKeys<T>(EntityBase parent, T child, string section, string isnCol = null, params string[] parentCols) where T : EntityBase
         {
             if (child == null || child._State == EntityStateEnum.Deleted)
                 return;

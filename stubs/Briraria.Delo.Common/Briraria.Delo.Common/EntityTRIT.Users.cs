@@ -13,10 +13,6 @@ namespace Briraria.Delo.Common
         {
         }
 
-        /// <summary>Checks a child's key and its reference to the parent, for a child of type T.</summary>
-        public void ValidateChildKeys<T>(EntityBase parent, T child, string section, string keyField, string parentField) where T : EntityBase =>
-            ValidateChildKeys(parent, (EntityBase)child, section, keyField, parentField);
-
         /// <summary>Checks a child's key and its two references to a parent of a two-part key: the
         /// child's fields must equal the parent's key values in order (an empty one takes the
         /// parent's value).</summary>

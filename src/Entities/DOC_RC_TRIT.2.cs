@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Briraria.Delo;
 using Briraria.Delo.Common;
-using Briraria.Delo.CryptographyNew;
 using Briraria.Delo96.Api.Entities.Helpers;
 
 namespace Briraria.Delo96.Api.Entities

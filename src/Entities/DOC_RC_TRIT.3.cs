@@ -1,11 +1,7 @@
 using Briraria.Delo;
 using Briraria.Delo.Common;
 using Briraria.Delo.Model;
-using Briraria.Delo.Model.Helpers;
-using Briraria.Delo96.Api.Helper;
 using Briraria.Delo96.Api.Entities.Helpers;
-using Briraria.Delo96.Api.Guards;
-using Briraria.Delo96.Api.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

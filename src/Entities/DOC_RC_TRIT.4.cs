@@ -3,8 +3,6 @@ using System.Linq;
 using Briraria.Delo.Abstractions;
 using Briraria.Delo.Common;
 using Briraria.Delo96.Api.Entities.Helpers;
-using Briraria.Delo96.Api.Legacy.Entities;
-using static Briraria.Delo.Common.TI;
 
 namespace Briraria.Delo96.Api.Entities;
 

@@ -413,7 +413,7 @@ namespace Briraria.Delo96.Api.Entities
         } // Validate_DOC_RC
         
         
-        private void ValidateChildRequiredAndExistsByKind<TChild>(IEnumerable<TChild> children, string childName, bool isRequired, object[] allowedKinds) where TChild : EntityBase
+        private void ValidateChildRequiredAndExistsByKind<TChild>(IEnumerable<TChild> children, string childName, bool isRequired, params object[] allowedKinds) where TChild : EntityBase
         {
             base.ValidateChildRequiredAndExistsByKind(children, childName, isRequired, Doc.KIND_DOC, allowedKinds);
         }

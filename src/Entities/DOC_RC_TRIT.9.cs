@@ -4,9 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Briraria.Delo.Common;
-using Briraria.Delo.Common.Utils;
 using Briraria.Delo.Entities;
-using Briraria.Delo.Entities.Command;
 using Briraria.Delo96.Api.Entities.Helpers;
 
 namespace Briraria.Delo96.Api.Entities

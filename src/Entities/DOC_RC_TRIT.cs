@@ -2,13 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Briraria.Delo.Common;
-using Briraria.Delo.CryptographyNew;
-using Briraria.Delo96.Api.Entities.Data;
 using Briraria.Delo96.Api.Entities.Data.Model;
 using Briraria.Delo96.Api.Entities.Helpers;
-using Briraria.Delo96.Api.Entities.IO;
-using Briraria.Delo96.Api.Entities.Search;
-using Briraria.Delo96.Api.Entities.Search.Filters;
 using Briraria.Platform.Logging;
 using Briraria.Platform.Fdulz.Abstractions;
 namespace Briraria.Delo96.Api.Entities {

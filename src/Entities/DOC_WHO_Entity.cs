@@ -30,7 +30,7 @@ namespace Briraria.Delo96.Api.Entities {
     /// sign number and date.
     /// </summary>
     [System.Serializable()]
-    public class DOC_WHO_Entity : EntityBase
+    public partial class DOC_WHO_Entity : EntityBase
     {
         #region EntityBase
         

@@ -42,7 +42,7 @@ internal partial class DOC_RC_TRIT
 
             var addrType = GetAddressee(rs);
 
-            if (addrType == Addressee.Unknown)
+            if (addrType == Addressee.None)
             {
                 throw AppTrace.Err("Не заполнено поле \"Адресат\" в реквизите \"Адресаты\".");
             }

@@ -5,7 +5,7 @@ using Briraria.Delo.Common;
 namespace Briraria.Delo96.Api.Entities
 {
 	[System.Serializable]
-	public class REF_FILE_Entity: EntityBase
+	public partial class REF_FILE_Entity: EntityBase
 	{
 		/// <summary>
 		/// Field slots start at 2 and follow declaration order, so each property indexes _values by

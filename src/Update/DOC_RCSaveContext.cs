@@ -7,11 +7,13 @@ using Briraria.Delo96.Api.Entities;
 namespace Briraria.Delo96.Api.Update
 {
     [Serializable]
-    public class Context_Entity
+    public class Context_Entity : EntityBase
     {
         internal Context_Entity()
         {
         }
+
+        public override EntityBaseRef Ref { get { return new Context_Ref(); } }
 
         public DEPARTMENT_Ref CardRef { get { return new DEPARTMENT_Ref(this.CURRENT_CARD); } }
 

@@ -3116,3 +3116,398 @@ CREATE TABLE FILE_CONTENTS (
     CONTENTS bytea,
     PRIMARY KEY (ID)
 );
+-- System parameters the registration of cards reads (ON CONFLICT: other areas may seed the same).
+INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES
+    (-99, 'RC_CTRL', -99, '0'),
+    (-99, 'RC_CTRL_ABS', -99, '0')
+ON CONFLICT DO NOTHING;
+
+-- Numbering of cards. NUMCREATION keeps per counter (numbering group, year, base) the row of the
+-- greatest number given (FLAG_MAX = 1) and rows of single numbers (FLAG_MAX = 0): returned ones
+-- (USER_ID null, free to give again) and reserved ones (USER_ID = the session, LOCK_TIME). A
+-- reserved number stays locked until the card that took it is saved (FixNumCreation).
+
+-- The group whose counter numbers a group's documents: the nearest group up the tree (itself
+-- first) with DOCNUMBER_FLAG = 1, else the group itself.
+CREATE OR REPLACE FUNCTION delo_numbering_group(p_due varchar) RETURNS bigint AS $$
+DECLARE
+    g record;
+    cur varchar := p_due;
+    own bigint;
+BEGIN
+    LOOP
+        SELECT ISN_NODE, DOCNUMBER_FLAG, PARENT_DUE INTO g FROM DOCGROUP_CL WHERE DUE = cur;
+        EXIT WHEN NOT FOUND;
+        IF own IS NULL THEN own := g.ISN_NODE; END IF;
+        IF g.DOCNUMBER_FLAG = 1 THEN RETURN g.ISN_NODE; END IF;
+        EXIT WHEN g.PARENT_DUE IS NULL OR g.PARENT_DUE = cur;
+        cur := g.PARENT_DUE;
+    END LOOP;
+    RETURN own;
+END $$ LANGUAGE plpgsql;
+
+-- The organisation linked to a card (department): the nearest department up the tree with
+-- DUE_LINK_ORGANIZ, as the ISN of that organisation; -1 when there is none.
+CREATE OR REPLACE FUNCTION delo_card_org(p_due varchar) RETURNS bigint AS $$
+DECLARE
+    d record;
+    cur varchar := p_due;
+    org bigint;
+BEGIN
+    LOOP
+        SELECT DUE_LINK_ORGANIZ, PARENT_DUE INTO d FROM DEPARTMENT WHERE DUE = cur;
+        EXIT WHEN NOT FOUND;
+        IF d.DUE_LINK_ORGANIZ IS NOT NULL THEN
+            SELECT ISN_NODE INTO org FROM ORGANIZ_CL WHERE DUE = d.DUE_LINK_ORGANIZ;
+            RETURN COALESCE(org, -1);
+        END IF;
+        EXIT WHEN d.PARENT_DUE IS NULL OR d.PARENT_DUE = cur;
+        cur := d.PARENT_DUE;
+    END LOOP;
+    RETURN -1;
+END $$ LANGUAGE plpgsql;
+
+-- Gives the next number of a counter: the smallest returned number, else one past the greatest.
+-- With a session the number is reserved for it; without one it is taken for good.
+CREATE OR REPLACE FUNCTION delo_num_take(p_dg bigint, p_year integer, p_base bigint, p_session varchar) RETURNS integer AS $$
+DECLARE
+    n integer;
+    m record;
+BEGIN
+    PERFORM pg_advisory_xact_lock(hashtext('NUMCREATION:' || p_dg || ':' || p_year || ':' || p_base));
+    SELECT CURRENT_NUMBER INTO n FROM NUMCREATION
+        WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND USER_ID IS NULL AND FLAG_MAX = 0
+        ORDER BY CURRENT_NUMBER LIMIT 1;
+    IF FOUND THEN
+        IF p_session IS NULL THEN
+            DELETE FROM NUMCREATION WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = n;
+        ELSE
+            UPDATE NUMCREATION SET USER_ID = p_session, LOCK_TIME = now()
+                WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = n;
+        END IF;
+        RETURN n;
+    END IF;
+    SELECT * INTO m FROM NUMCREATION
+        WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND FLAG_MAX = 1
+        ORDER BY CURRENT_NUMBER DESC LIMIT 1;
+    IF FOUND THEN
+        n := m.CURRENT_NUMBER + 1;
+        IF m.USER_ID IS NULL THEN
+            DELETE FROM NUMCREATION WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = m.CURRENT_NUMBER;
+        ELSE
+            UPDATE NUMCREATION SET FLAG_MAX = 0
+                WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = m.CURRENT_NUMBER;
+        END IF;
+    ELSE
+        n := 1;
+    END IF;
+    INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX, USER_ID, LOCK_TIME)
+        VALUES (p_dg, p_year, n, p_base, 1, p_session, CASE WHEN p_session IS NULL THEN NULL ELSE now() END);
+    RETURN n;
+END $$ LANGUAGE plpgsql;
+
+-- Reserves a number for a session: 'N' the next one; any other operation the given number when it
+-- is free (returned) or above the greatest. Gives the number, or 0 when it cannot be reserved.
+CREATE OR REPLACE FUNCTION delo_num_reserve(p_oper varchar, p_due varchar, p_year integer, p_num integer, p_session varchar, p_base bigint) RETURNS integer AS $$
+DECLARE
+    dg bigint := delo_numbering_group(p_due);
+    mx integer;
+BEGIN
+    IF dg IS NULL THEN
+        RAISE EXCEPTION 'Группа документов % не найдена', p_due;
+    END IF;
+    IF p_oper = 'N' OR COALESCE(p_num, 0) <= 0 THEN
+        RETURN delo_num_take(dg, p_year, p_base, COALESCE(p_session, ''));
+    END IF;
+    PERFORM pg_advisory_xact_lock(hashtext('NUMCREATION:' || dg || ':' || p_year || ':' || p_base));
+    UPDATE NUMCREATION SET USER_ID = COALESCE(p_session, ''), LOCK_TIME = now()
+        WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = p_num AND USER_ID IS NULL;
+    IF FOUND THEN RETURN p_num; END IF;
+    SELECT max(CURRENT_NUMBER) INTO mx FROM NUMCREATION WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base;
+    IF mx IS NOT NULL AND p_num <= mx THEN RETURN 0; END IF;
+    UPDATE NUMCREATION SET FLAG_MAX = 0 WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND FLAG_MAX = 1 AND USER_ID IS NOT NULL;
+    DELETE FROM NUMCREATION WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND FLAG_MAX = 1;
+    INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX, USER_ID, LOCK_TIME)
+        VALUES (dg, p_year, p_num, p_base, 1, COALESCE(p_session, ''), now());
+    RETURN p_num;
+END $$ LANGUAGE plpgsql;
+
+-- A number taken by a saved card: its reservation ends; a number above the greatest becomes it.
+CREATE OR REPLACE FUNCTION delo_num_fix(p_num integer, p_due varchar, p_year integer, p_base bigint) RETURNS integer AS $$
+DECLARE
+    dg bigint := delo_numbering_group(p_due);
+    mx integer;
+BEGIN
+    DELETE FROM NUMCREATION WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = p_num AND FLAG_MAX = 0;
+    UPDATE NUMCREATION SET USER_ID = NULL, LOCK_TIME = NULL
+        WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = p_num AND FLAG_MAX = 1;
+    SELECT max(CURRENT_NUMBER) INTO mx FROM NUMCREATION WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND FLAG_MAX = 1;
+    IF mx IS NULL OR mx < p_num THEN
+        DELETE FROM NUMCREATION WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND FLAG_MAX = 1 AND USER_ID IS NULL;
+        UPDATE NUMCREATION SET FLAG_MAX = 0 WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND FLAG_MAX = 1;
+        INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX) VALUES (dg, p_year, p_num, p_base, 1);
+    END IF;
+    RETURN p_num;
+END $$ LANGUAGE plpgsql;
+
+-- A number given back (deleted card): it becomes free to be given again.
+CREATE OR REPLACE FUNCTION delo_num_return(p_due varchar, p_year integer, p_num integer, p_base bigint) RETURNS integer AS $$
+DECLARE
+    dg bigint := delo_numbering_group(p_due);
+BEGIN
+    IF dg IS NULL OR COALESCE(p_num, 0) <= 0 THEN RETURN 0; END IF;
+    UPDATE NUMCREATION SET USER_ID = NULL, LOCK_TIME = NULL
+        WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = p_num;
+    IF NOT FOUND THEN
+        INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX) VALUES (dg, p_year, p_num, p_base, 0);
+    END IF;
+    -- the greatest number itself is free now: the free row of a smaller one stays, the counter goes back
+    DELETE FROM NUMCREATION WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = p_num AND FLAG_MAX = 1;
+    IF FOUND THEN
+        INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX)
+            SELECT dg, p_year, p_num - 1, p_base, 1 WHERE p_num > 1
+            ON CONFLICT (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE) DO UPDATE SET FLAG_MAX = 1;
+        INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX) VALUES (dg, p_year, p_num, p_base, 0);
+    END IF;
+    RETURN p_num;
+END $$ LANGUAGE plpgsql;
+
+-- Editing a counter by hand: 0 sets the greatest number, 1 removes a single number, 2 makes a
+-- single number free.
+CREATE OR REPLACE FUNCTION delo_num_change(p_mode integer, p_base bigint, p_dg bigint, p_year integer, p_num integer) RETURNS integer AS $$
+BEGIN
+    IF p_mode = 0 THEN
+        DELETE FROM NUMCREATION WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND FLAG_MAX = 1 AND USER_ID IS NULL;
+        UPDATE NUMCREATION SET FLAG_MAX = 0 WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND FLAG_MAX = 1;
+        INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX) VALUES (p_dg, p_year, p_num, p_base, 1)
+            ON CONFLICT (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE) DO UPDATE SET FLAG_MAX = 1;
+    ELSIF p_mode = 1 THEN
+        DELETE FROM NUMCREATION WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = p_num AND FLAG_MAX = 0;
+    ELSE
+        INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX) VALUES (p_dg, p_year, p_num, p_base, 0)
+            ON CONFLICT (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE) DO UPDATE SET USER_ID = NULL, LOCK_TIME = NULL;
+    END IF;
+    RETURN p_num;
+END $$ LANGUAGE plpgsql;
+
+-- Owners of the copies of a document: the latest journal record (by send date) of each original
+-- or copy holds it (OWNER_FLAG = 1).
+CREATE OR REPLACE FUNCTION delo_upd_journal_owner(p_doc bigint) RETURNS integer AS $$
+DECLARE
+    n integer;
+BEGIN
+    UPDATE JOURNAL j SET OWNER_FLAG = CASE WHEN j.ISN_JOURNAL = (
+            SELECT k.ISN_JOURNAL FROM JOURNAL k
+             WHERE k.ISN_DOC = j.ISN_DOC AND k.ORIG_FLAG = j.ORIG_FLAG
+               AND k.ORIGINAL_NUM IS NOT DISTINCT FROM j.ORIGINAL_NUM AND k.COPY_NAME IS NOT DISTINCT FROM j.COPY_NAME
+             ORDER BY k.SEND_DATE DESC NULLS LAST, k.ISN_JOURNAL DESC LIMIT 1) THEN 1 ELSE 0 END
+     WHERE j.ISN_DOC = p_doc AND j.ORIG_FLAG IN (1, 2);
+    GET DIAGNOSTICS n = ROW_COUNT;
+    RETURN n;
+END $$ LANGUAGE plpgsql;
+
+-- Logical deletion of a card: the card is listed in DOC_DELETED (its number, date, group,
+-- content, files, who last changed it and when); its rows stay until the final deletion
+-- (delo_doc_real_delete).
+CREATE OR REPLACE FUNCTION delo_doc_deleted(p_doc bigint) RETURNS integer AS $$
+BEGIN
+    INSERT INTO DOC_DELETED (ISN_DOC, ORIGINAL_KIND_DOC, FREE_NUM, DOC_DATE, ANNOTAT, FILE_COUNT, DUE_DOCGROUP, DEL_WHO, DEL_DATE)
+    SELECT d.ISN_DOC, d.KIND_DOC, d.FREE_NUM, d.DOC_DATE, d.ANNOTAT,
+           (SELECT count(*) FROM REF_FILE f WHERE f.ISN_REF_DOC = d.ISN_DOC), d.DUE_DOCGROUP, d.UPD_WHO, now()
+      FROM DOC_RC d WHERE d.ISN_DOC = p_doc
+    ON CONFLICT (ISN_DOC) DO NOTHING;
+    RETURN 1;
+END $$ LANGUAGE plpgsql;
+
+-- Final deletion of a card: its rows and those of its parts, then its DOC_DELETED entry.
+CREATE OR REPLACE FUNCTION delo_doc_real_delete(p_doc bigint) RETURNS integer AS $$
+DECLARE
+    t record;
+BEGIN
+    DELETE FROM REF_FILE_EDS WHERE ISN_REF_FILE IN (SELECT ISN_REF_FILE FROM REF_FILE WHERE ISN_REF_DOC = p_doc);
+    DELETE FROM REF_FILE_ACCESS WHERE ISN_REF_FILE IN (SELECT ISN_REF_FILE FROM REF_FILE WHERE ISN_REF_DOC = p_doc);
+    DELETE FROM REF_FILE WHERE ISN_REF_DOC = p_doc;
+    FOR t IN SELECT c.table_name, c.column_name FROM information_schema.columns c
+              WHERE c.table_schema = current_schema()
+                AND c.table_name IN ('ref_send', 'ref_corresp', 'ref_letter', 'ref_rubric', 'ref_link', 'ref_visa', 'ref_soisp',
+                                     'journal', 'doc_who', 'doc_sign', 'doc_exe', 'acquaintance', 'ar_rc_value', 'doc_folder_item',
+                                     'ref_access_card', 'forward')
+                AND c.column_name IN ('isn_doc', 'isn_ref_doc', 'isn_doc_inp', 'isn_doc_out', 'isn_rc')
+    LOOP
+        EXECUTE format('DELETE FROM %I WHERE %I = $1', t.table_name, t.column_name) USING p_doc;
+    END LOOP;
+    DELETE FROM DOC_RC WHERE ISN_DOC = p_doc;
+    DELETE FROM DOC_DELETED WHERE ISN_DOC = p_doc;
+    RETURN 1;
+END $$ LANGUAGE plpgsql;
+
+-- Parameters of the administrator (user 0): every parameter USER_PARMS_Helper reads, at its
+-- empty value (NO, 0 or none).
+INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES
+    (0, 'INDEXKIND', 0, NULL),
+    (0, 'INDEXHOST', 0, NULL),
+    (0, 'INDEXCFG', 0, NULL),
+    (0, 'CRYPTO_ACTIVEX', 0, NULL),
+    (0, 'CRYPTO_INITSTR', 0, NULL),
+    (0, 'RESOLUTION_PRINT', 0, 'NO'),
+    (0, 'REESTR_DATE_INTERVAL', 0, NULL),
+    (0, 'CUR_CABINET', 0, 'NO'),
+    (0, 'ORIG_FLAG', 0, '0'),
+    (0, 'REESTR_NOT_INCLUDED', 0, 'NO'),
+    (0, 'REESTR_ONE_TO_ONE', 0, 'NO'),
+    (0, 'SELECT_ITEMS', 0, 'NO'),
+    (0, 'PARAM_WINDOW', 0, 'NO'),
+    (0, 'CORRECT_CTRL_DATE', 0, 'NO'),
+    (0, 'INFORM_DIFFERENCE_CTRL_DATE', 0, 'NO'),
+    (0, 'SHOW_RAC_DATE', 0, 'NO'),
+    (0, 'SHOW_ALL_RESLIST', 0, 'NO'),
+    (0, 'CLOSE_RC_AFTER_SAVE_RESOLUTION', 0, 'NO'),
+    (0, 'SHOW_REPLY_NOTE', 0, 'NO'),
+    (0, 'GPD_FLAG', 0, 'NO'),
+    (0, 'VOL_FLAG', 0, 'NO'),
+    (0, 'MARKDOC', 0, '0'),
+    (0, 'ADD_JOURNAL_RESOL_AUTHOR', 0, 'NO'),
+    (0, 'ADD_JOURNAL_CONTROLLER', 0, 'NO'),
+    (0, 'ADD_JOURNAL_RESOL_REPLY', 0, 'NO'),
+    (0, 'ADD_JOURNAL_4DOC', 0, 'NO'),
+    (0, 'MARKDOCKND', 0, '0'),
+    (0, 'ADD_ADRESS_REPORGANIZ', 0, 'NO'),
+    (0, 'MARKDOCKND1', 0, '0'),
+    (0, 'ORGGROUP', 0, NULL),
+    (0, 'PKI_ACTIVEX', 0, NULL),
+    (0, 'PKI_INITSTR', 0, NULL),
+    (0, 'CERT_STORE', 0, NULL),
+    (0, 'CERT_USER_STORES', 0, NULL),
+    (0, 'CERT_OTHER_STORES', 0, NULL),
+    (0, 'ANCUD', 0, NULL),
+    (0, 'DIFF_CHECK_EDS', 0, 'NO'),
+    (0, 'DIFF_CHECK_CRYPTO_INITSTR', 0, NULL),
+    (0, 'DIFF_CHECK_PKI_INITSTR', 0, NULL),
+    (0, 'CERT_DIFF_CHECK_STORES', 0, NULL),
+    (0, 'LINKED_SEARCHPARAM', 0, NULL),
+    (0, 'LINKED_SEARCHVALUE', 0, NULL),
+    (0, 'LINKED_SEARCHYEAR', 0, NULL),
+    (0, 'LINKED_LINKTYPE', 0, NULL),
+    (0, 'RESPRJ_PRIORITY_DEFAULT', 0, '0'),
+    (0, 'RS_OUTER_DEFAULT_DELIVERY', 0, NULL),
+    (0, 'RS_OUTER_DEFAULT_SENDING_TYPE', 0, '0'),
+    (0, 'RS_OUTER_FILL_SEND_DATE', 0, 'NO'),
+    (0, 'RS_INNER_DEFAULT_ORIG', 0, '0'),
+    (0, 'RS_INNER_FILL_SEND_DATE', 0, 'NO'),
+    (0, 'LINKS_SHOW_DG', 0, 'NO'),
+    (0, 'LINKS_SHOW_CONTENT', 0, 'NO'),
+    (0, 'LINKS_SHOW_FIRST', 0, 'NO'),
+    (0, 'LINKS_SHOW_FILES', 0, 'NO'),
+    (0, 'LINKS_SORT', 0, NULL),
+    (0, 'LINKS_SORT_ORDER', 0, '0'),
+    (0, 'CORRESPONDENCE_SORT_ORDER', 0, '0'),
+    (0, 'AUTOLOAD_TO_EXEC_CURR_CAB', 0, 'NO'),
+    (0, 'AUTOLOAD_TO_DELO_CURR_CAB', 0, 'NO'),
+    (0, 'FILELOCK', 0, 'NO'),
+    (0, 'FILE_DONTDEL', 0, 'NO'),
+    (0, 'CORR_SIGN', 0, 'NO'),
+    (0, 'ADDR_WHOUM', 0, 'NO'),
+    (0, 'SCRATCH_RC', 0, 'NO'),
+    (0, 'SCRATCH_RESOL', 0, 'NO'),
+    (0, 'OZN_RC_WITHOUT_RES_DELETE_FROM_CAB', 0, 'NO'),
+    (0, 'INPUT_REP_RC_WITHOUT_RES_DELETE_FROM_CAB', 0, 'NO'),
+    (0, 'OZN_FILL_REPLY', 0, 'NO'),
+    (0, 'OZN_FILL_REPLY_TEXT', 0, NULL),
+    (0, 'HILITE_RESOLUTION', 0, NULL),
+    (0, 'HILITE_PRJ_RC', 0, NULL),
+    (0, 'SEND_ORDER_TO', 0, '0'),
+    (0, 'SEND_TO_REPLY_IN_AUTHOR_CABINET', 0, '0'),
+    (0, 'DELFROMCAB', 0, 'NO'),
+    (0, 'PRJ2RC_DIALOG', 0, 'NO'),
+    (0, 'DELIVERY_TYPE', 0, '0'),
+    (0, 'SECURLEVEL', 0, '0'),
+    (0, 'PRJ2RC_COPY_REQUISITS', 0, NULL),
+    (0, 'PRJ2RC_EXECUTOR_ROLE', 0, NULL),
+    (0, 'FIRST_PRJEXEC_FROM_PREV', 0, 'NO'),
+    (0, 'PARENT_RESOLUTION_TEXT', 0, 'NO'),
+    (0, 'RESOLUTION_AUTHOR', 0, 'NO'),
+    (0, 'PLAN_DATE_PARENT', 0, 'NO'),
+    (0, 'INTERIM_DATE_PARENT', 0, 'NO'),
+    (0, 'STATUS_EXEC_PARENT', 0, 'NO'),
+    (0, 'RESOLUTION_PLAN_DATE_ASK', 0, 'NO'),
+    (0, 'RESOLUTION_CONTROL_STATE', 0, NULL),
+    (0, 'RESOLUTION_CONTROLLER', 0, NULL),
+    (0, 'WEB_EDS_VERIFY_ON_SERVER', 0, 'NO'),
+    (0, 'RESOLUTION_DATE', 0, NULL),
+    (0, 'RESOLUTION_CICLE', 0, 'NO'),
+    (0, 'USE_NEW_PRJ_RC', 0, 'NO'),
+    (0, 'MOBCAB_ENABLED', 0, 'NO'),
+    (0, 'MOBCAB_EMAIL_ADDRESS', 0, NULL),
+    (0, 'MOBCAB_EMAIL_FORMAT', 0, '0'),
+    (0, 'MOBCAB_ACTION_FORWARD', 0, 'NO'),
+    (0, 'MOBCAB_ACTION_RESOLUTION', 0, 'NO'),
+    (0, 'MOBCAB_ACTION_RES_PROJECT', 0, 'NO'),
+    (0, 'MOBCAB_ACTION_VISA', 0, 'NO'),
+    (0, 'MOBCAB_ACTION_SIGN', 0, 'NO'),
+    (0, 'MOBCAB_VISASIGN_ATTACH_FIGURANT_FILES', 0, 'NO'),
+    (0, 'MOBCAB_LIST_FORWARD', 0, '0'),
+    (0, 'MOBCAB_LIST_REPLY', 0, '0'),
+    (0, 'MOBCAB_LIST_CONTROLLER', 0, '0'),
+    (0, 'RESOLUTION_SELECT_AUTHOR', 0, 'NO'),
+    (0, 'RESOLUTION_SELECT_AUTHOR_PREV', 0, 'NO'),
+    (0, 'RESOLUTION_PLAN_DATE_CASCADE_EXTENSION', 0, 'NO'),
+    (0, 'RCSEND', 0, NULL),
+    (0, 'RCSEND_LK', 0, NULL),
+    (0, 'RCSEND_EPVV', 0, NULL),
+    (0, 'RCSEND_ASPSD', 0, NULL),
+    (0, 'RCSEND_SDS', 0, NULL),
+    (0, 'MAILRECEIVE', 0, NULL),
+    (0, 'MAILRECEIVE_LK', 0, NULL),
+    (0, 'MAILRECEIVE_ASPSD', 0, NULL),
+    (0, 'MAILRECEIVE_SDS', 0, NULL),
+    (0, 'RECEIP_EMAIL', 0, NULL),
+    (0, 'SEV_HIDE_SENDING', 0, 'NO'),
+    (0, 'ARM_SEV_DLG', 0, 'NO'),
+    (0, 'SEV_ALLOW_DELIVERY', 0, 'NO'),
+    (0, 'CLASSIF_WEB_SUGGESTION', 0, 'NO'),
+    (0, 'CATEGORY', 0, NULL),
+    (0, 'COLLAGE_SHOW_MODE', 0, NULL),
+    (0, 'DONT_SHOW_DOC_HIDDEN_FILES', 0, 'NO'),
+    (0, 'DONT_SHOW_PRJ_HIDDEN_FILES', 0, 'NO'),
+    (0, 'CLOSE_PRJ_AFTER_SAVE_VISA_SING_AND_ADD_SUBVISA', 0, 'NO'),
+    (0, 'CBR_AUTO_NEXT_CARD', 0, 'NO'),
+    (0, 'TYPE_PRINT_BARCODE', 0, '0'),
+    (0, 'COUNT_PAGES_FOR_PRINT_BARCODE', 0, '0'),
+    (0, 'CL_SHOW_DEP_REPLACE_BEFORE', 0, '0'),
+    (0, 'EXPLANATION_STRING_FOR_PRINT_BARCODE', 0, 'NO'),
+    (0, 'PAGE_ORIENTATION', 0, '0'),
+    (0, 'SHABLONBARCODE', 0, NULL),
+    (0, 'SHABLONBARCODEL', 0, NULL),
+    (0, 'FORM_BARCODE_FOR_SEARCH', 0, 'NO'),
+    (0, 'SAVEFORMAT', 0, NULL),
+    (0, 'LOCKFILE_SSCAN', 0, '0'),
+    (0, 'ARM_SND_ISN_DELIVERY', 0, '0'),
+    (0, 'ARM_SND_SENDING_TYPE', 0, '0'),
+    (0, 'CREATE_LINKED_DEFAULTS', 0, NULL),
+    (0, 'EPP_DELETE_MESSAGE_AFTER_REGISTRATION', 0, 'NO'),
+    (0, 'EPP_DELETE_MESSAGE_AFTER_REFUSAL_REGISTRATION', 0, 'NO'),
+    (0, 'EPP_NOTIFY_ON_REGISTRATION_OR_REFUSAL', 0, '0'),
+    (0, 'EPP_ATTACH_DOC_PASSPORT_TO_RC', 0, 'NO'),
+    (0, 'EPP_RECEIVE_RUBRIC_RC_AND_IDENTIFY_BY', 0, '0'),
+    (0, 'EPP_CORESP_ACCOMP', 0, 'NO'),
+    (0, 'EPP_ADD_CITIZEN_TO_ORGANIZ', 0, 'NO'),
+    (0, 'ADDR_EXPEDITION', 0, NULL),
+    (0, 'RVO_NUMBER_FORMATION', 0, '0'),
+    (0, 'RVO_URGENCY', 0, NULL),
+    (0, 'RVO_IMPORTANCE', 0, NULL),
+    (0, 'RVO_NOTE', 0, NULL),
+    (0, 'MEDO_DELETE_MESSAGE_AFTER_REGISTRATION', 0, 'NO'),
+    (0, 'MEDO_DELETE_MESSAGE_AFTER_REFUSAL_REGISTRATION', 0, 'NO'),
+    (0, 'MEDO_ATTACH_DOC_PASSPORT_TO_RC', 0, 'NO'),
+    (0, 'MEDO_RECEIVE_RUBRIC_RC_AND_IDENTIFY_BY', 0, '0'),
+    (0, 'MEDO_ADD_CITIZEN_TO_ORGANIZ', 0, 'NO'),
+    (0, 'MEDO_INDIVIDUAL_MESSAGES', 0, 'NO'),
+    (0, 'MEDO_ADDRESS_IN_FIELD_TO', 0, '0'),
+    (0, 'ARM_MEDO_HIDE', 0, 'NO'),
+    (0, 'ARM_MEDO_DLG', 0, 'NO'),
+    (0, 'TESTRAPID_ONSAVE', 0, 'NO'),
+    (0, 'CASCADE_CONTROL', 0, 'NO'),
+    (0, 'DOC_EXE_FROM_PREVIOUS_RC', 0, 'NO'),
+    (0, 'DOC_SIGN_FROM_PREVIOUS_RC', 0, 'NO'),
+    (0, 'TESTRAPID_USECORRESP', 0, 'NO')
+ON CONFLICT DO NOTHING;

@@ -191,6 +191,12 @@ namespace Briraria.Delo.Common
                     if (cols != null)
                         return cols;
                 }
+                // An owner reference that depends on the values (USER_PARMS of SYS_PARMS when
+                // ISN_USER_OWNER is -99) is not found by probing: the owner's key columns, when
+                // this entity has columns of the same names.
+                var ownerKeys = Of(ot).KeyColumns;
+                if (ownerKeys != null && ownerKeys.Length > 0 && ownerKeys.All(k => Names.Contains(k)))
+                    return ownerKeys;
                 return null;
             });
         }

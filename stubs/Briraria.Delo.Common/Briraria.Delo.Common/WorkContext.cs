@@ -26,8 +26,9 @@ namespace Briraria.Delo.Common
         /// <summary>Whether save rules check the user's rights.</summary>
         public bool VerifyRights { get; set; } = true;
 
-        /// <summary>The change set being saved in this context, if any.</summary>
-        public Changes Changes { get; set; }
+        /// <summary>The change set of this context: the one being saved, else the request's own (made on first use).</summary>
+        public Changes Changes { get => _changes ??= new Changes(); set => _changes = value; }
+        private Changes _changes;
 
         /// <summary>The references of what changed in this context since its last save was reported.</summary>
         public HashSet<EntityBaseRef> ChangedRefs { get; } = new();

@@ -3307,13 +3307,13 @@ BEGIN
 END $$ LANGUAGE plpgsql;
 
 -- Logical deletion of a card: the card is listed in DOC_DELETED (its number, date, group,
--- content, files, who last changed it and when); its rows stay until the final deletion
+-- content, files, who deleted it and when); its rows stay until the final deletion
 -- (delo_doc_real_delete).
-CREATE OR REPLACE FUNCTION delo_doc_deleted(p_doc bigint) RETURNS integer AS $$
+CREATE OR REPLACE FUNCTION delo_doc_deleted(p_doc bigint, p_who bigint) RETURNS integer AS $$
 BEGIN
     INSERT INTO DOC_DELETED (ISN_DOC, ORIGINAL_KIND_DOC, FREE_NUM, DOC_DATE, ANNOTAT, FILE_COUNT, DUE_DOCGROUP, DEL_WHO, DEL_DATE)
     SELECT d.ISN_DOC, d.KIND_DOC, d.FREE_NUM, d.DOC_DATE, d.ANNOTAT,
-           (SELECT count(*) FROM REF_FILE f WHERE f.ISN_REF_DOC = d.ISN_DOC), d.DUE_DOCGROUP, d.UPD_WHO, now()
+           (SELECT count(*) FROM REF_FILE f WHERE f.ISN_REF_DOC = d.ISN_DOC), d.DUE_DOCGROUP, p_who, now()
       FROM DOC_RC d WHERE d.ISN_DOC = p_doc
     ON CONFLICT (ISN_DOC) DO NOTHING;
     RETURN 1;
@@ -3511,3 +3511,105 @@ INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUE
     (0, 'DOC_SIGN_FROM_PREVIOUS_RC', 0, 'NO'),
     (0, 'TESTRAPID_USECORRESP', 0, 'NO')
 ON CONFLICT DO NOTHING;
+
+-- The other system parameters SYSTEM_PARMS_Helper reads, at their empty value; the period in which
+-- a registration may still be edited is one day (REG_UNIT 3 = days, REG_PERIOD 1).
+INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES
+    (-99, 'VS_SELF', -99, 'NO'),
+    (-99, 'CHANGE_PASS', -99, 'NO'),
+    (-99, 'PASS_MINLEN', -99, '0'),
+    (-99, 'PASS_ALF', -99, '0'),
+    (-99, 'PASS_CASE', -99, 'NO'),
+    (-99, 'PASS_NUM', -99, '0'),
+    (-99, 'PASS_SPEC', -99, '0'),
+    (-99, 'PASS_LIST', -99, 'NO'),
+    (-99, 'PASS_LIST_SUBSTR', -99, 'NO'),
+    (-99, 'PASS_OLD', -99, '0'),
+    (-99, 'PASS_DATE', -99, '0'),
+    (-99, 'EDMSNAME', -99, NULL),
+    (-99, 'EDMSPARM', -99, NULL),
+    (-99, 'CONSTRAIN_DELO_LIST', -99, 'NO'),
+    (-99, 'DB_CLOSED', -99, '0'),
+    (-99, 'DIADOC_ISN_DELIVERY', -99, '0'),
+    (-99, 'EMAIL_ISN_DELIVERY', -99, '0'),
+    (-99, 'GATEPATH', -99, NULL),
+    (-99, 'STORAGEPATH', -99, NULL),
+    (-99, 'DIRECTSTORAGE', -99, NULL),
+    (-99, 'MAX_FILESIZE', -99, '0'),
+    (-99, 'RESOLUTION_REPLY_PROTECTED', -99, 'NO'),
+    (-99, 'REPLY_CTRL_RESOLUTION_PROTECTED', -99, 'NO'),
+    (-99, 'RESOLUTION_REPLY_DELETE_PROTECTED', -99, 'NO'),
+    (-99, 'RES_PLAN_MORE_PARENT', -99, 'NO'),
+    (-99, 'RES_DATE_LESS_PARENT', -99, 'NO'),
+    (-99, 'PRJ_STAGE_FILE_PROTECTED', -99, NULL),
+    (-99, 'PRJ_GROUP_FILE_PROTECTED', -99, NULL),
+    (-99, 'PRJ_STAGE_VISA_PROTECTED', -99, NULL),
+    (-99, 'PRJ_VERSION_PROTECTED', -99, 'NO'),
+    (-99, 'PRJ_STAGE_SIGN_PROTECTED', -99, NULL),
+    (-99, 'PRJ_REGTODAY_LIMIT', -99, NULL),
+    (-99, 'PRJ_VISA_PROTECTED', -99, 'NO'),
+    (-99, 'PRJ_BLOCK_DELETED_NUMBERS', -99, 'NO'),
+    (-99, 'REG_UNIT', -99, '3'),
+    (-99, 'REG_PERIOD', -99, '1'),
+    (-99, 'SEV_ISN_DELIVERY', -99, '0'),
+    (-99, 'SEV_ROOT_DIR', -99, NULL),
+    (-99, 'EPVV_ISN_DELIVERY', -99, NULL),
+    (-99, 'ASPSD_ISN_DELIVERY', -99, NULL),
+    (-99, 'SDS_ISN_DELIVERY', -99, NULL),
+    (-99, 'LK_ISN_DELIVERY', -99, NULL),
+    (-99, 'REP_SELF', -99, 'NO'),
+    (-99, 'MEDO_ISN_DELIVERY', -99, '0'),
+    (-99, 'VIPNET_ISN_DELIVERY', -99, '0'),
+    (-99, 'INDEXKIND', -99, NULL),
+    (-99, 'INDEXTIMEOUT', -99, NULL),
+    (-99, 'INDEX_URL', -99, NULL),
+    (-99, 'ES_SETTINGS', -99, NULL),
+    (-99, 'APPSRV_CRYPTO_ACTIVEX', -99, NULL),
+    (-99, 'APPSRV_CRYPTO_INITSTR', -99, NULL),
+    (-99, 'APPSRV_PKI_ACTIVEX', -99, NULL),
+    (-99, 'APPSRV_PKI_INITSTR', -99, NULL),
+    (-99, 'CERT_APPSRV_STORES', -99, NULL),
+    (-99, 'MAIL_INPUTS', -99, NULL),
+    (-99, 'MAIL_OUTPUTS', -99, NULL),
+    (-99, 'CONVERTER_USE', -99, 'NO'),
+    (-99, 'APP_SHEDULER', -99, 'NO'),
+    (-99, 'CONVERTER_INPUT_DIR', -99, NULL),
+    (-99, 'CONVERTER_OUTPUT_DIR', -99, NULL),
+    (-99, 'CONVERTER_TEMP_DIR', -99, NULL),
+    (-99, 'CONVERTER_OUTPUT_SIZE', -99, '0'),
+    (-99, 'MEDO_DATADIRSTORAGE', -99, NULL),
+    (-99, 'CONTEXT_SECTIONS_ENABLED', -99, NULL),
+    (-99, 'EDS_DELETE_DENIED', -99, 'NO'),
+    (-99, 'FILE_WITH_EDS_PROTECTED', -99, 'NO'),
+    (-99, 'VIEWPROT', -99, NULL),
+    (-99, 'STRONG_USING_EDS_SIGN', -99, 'NO'),
+    (-99, 'TECH_ADMIN_TYPE', -99, '0'),
+    (-99, 'UNIQ_RUBRIC_CL', -99, 'NO'),
+    (-99, 'EPP_ISN_DELIVERY', -99, NULL),
+    (-99, 'STREAM_SCAN_URL', -99, NULL),
+    (-99, 'REG_CHECK_EDIT', -99, 'NO'),
+    (-99, 'PRJ_RC_SECURLEVEL_CONSIDER', -99, 'NO'),
+    (-99, 'ALLOWED_EXTERNAL_AUTH', -99, NULL),
+    (-99, 'SUPPORTED_USER_TYPES', -99, NULL),
+    (-99, 'STREAMSCAN_FUNCTIONS', -99, 'NO'),
+    (-99, 'EDS_HTTPS', -99, 'NO'),
+    (-99, 'CB_FUNCTIONS', -99, 'NO')
+ON CONFLICT DO NOTHING;
+
+-- After a card is saved: the card indexes that hold it (REF_ACCESS_CARD) are its registration card
+-- and the cards its journal records were made in; with clear_ctrl_res the control of its
+-- resolutions is lifted.
+CREATE OR REPLACE FUNCTION delo_rc_save(p_doc bigint, p_kind integer, p_card varchar, p_cab bigint, p_acl varchar) RETURNS integer AS $$
+BEGIN
+    INSERT INTO REF_ACCESS_CARD (ISN_REF_DOC, DUE, KIND_DOC, DATE_CARD)
+    SELECT d.ISN_DOC, c.DUE, d.KIND_DOC, now()
+      FROM DOC_RC d
+      CROSS JOIN LATERAL (SELECT d.DUE_CARD_REG AS DUE
+                          UNION SELECT j.DUE_CORRESP FROM JOURNAL j WHERE j.ISN_DOC = d.ISN_DOC) c
+     WHERE d.ISN_DOC = p_doc AND c.DUE IS NOT NULL
+    ON CONFLICT (ISN_REF_DOC, DUE) DO NOTHING;
+    IF ',' || COALESCE(p_acl, '') || ',' LIKE '%,clear_ctrl_res,%' THEN
+        UPDATE RESOLUTION SET CONTROL_STATE = NULL WHERE ISN_REF_DOC = p_doc AND CONTROL_STATE IS NOT NULL;
+    END IF;
+    RETURN 1;
+END $$ LANGUAGE plpgsql;

@@ -3,6 +3,7 @@
 // objects (Get<T>), a cache and the database connection (Head). WorkContext.Current is the
 // context of the calling flow; the host opens one with WorkContext.Open.
 using System;
+using System.Linq;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
@@ -49,8 +50,15 @@ namespace Briraria.Delo.Common
         public T Get<T>() where T : new() => (T)_objects.GetOrAdd(typeof(T), _ => new T());
 
         /// <summary>A helper of type T over an entity, created with the helper's (entity) constructor.</summary>
-        public T GetHelper<T>(EntityBase entity) where T : class =>
-            entity == null ? null : (T)Activator.CreateInstance(typeof(T), entity);
+        public T GetHelper<T>(EntityBase entity) where T : class
+        {
+            if (entity == null)
+                return null;
+            // a helper made in a context: (context, entity), else (entity)
+            var withContext = typeof(T).GetConstructors().FirstOrDefault(c => c.GetParameters() is var p && p.Length == 2
+                && p[0].ParameterType.IsInstanceOfType(this) && p[1].ParameterType.IsInstanceOfType(entity));
+            return withContext != null ? (T)withContext.Invoke(new object[] { this, entity }) : (T)Activator.CreateInstance(typeof(T), entity);
+        }
 
         protected void DropObjects() => _objects.Clear();
     }

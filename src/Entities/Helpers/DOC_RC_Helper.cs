@@ -2110,7 +2110,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			{
 				result.ISN_REESTR = (long)SendingState.ReadyWithCardInReestrCabinet;
 				//уже установлен DbValues.ConfigParamName.CB_FUNCTIONS, если выполнение кода идёт на клиенте
-				if (!result.IsDirty("SENDING_TYPE") && SysContext.Current.SYS_PARMS.IsOptionAvailable("CB_FUNCTION"))
+				if (!result.IsDirty("SENDING_TYPE") && SysContext.Current.SYS_PARMS.IsOptionAvailable("CB_FUNCTIONS"))
 					result.SENDING_TYPE = (int)SendingKind.Fragment;
 				else
 					result.SENDING_TYPE = null;
@@ -2252,7 +2252,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			result.ISN_CONTACT = rs.ISN_CONTACT;
 			result.ISN_DELIVERY = rs.ISN_DELIVERY;
 			result.CONSISTS = rs.CONSISTS;
-			if (SysContext.Current.SYS_PARMS.IsOptionAvailable("CB_FUNCTION"))
+			if (SysContext.Current.SYS_PARMS.IsOptionAvailable("CB_FUNCTIONS"))
 				result.SENDING_TYPE = rs.SENDING_TYPE;
 
 			return AddChild(result, true);

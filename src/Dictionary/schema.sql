@@ -3613,3 +3613,91 @@ BEGIN
     END IF;
     RETURN 1;
 END $$ LANGUAGE plpgsql;
+
+-- Numbering of dossiers by department (DOS_NUMCREATION, BASE_ID = the department's DUE): the same
+-- model as NUMCREATION.
+CREATE OR REPLACE FUNCTION delo_dos_num_take(p_base varchar, p_year integer, p_session varchar) RETURNS integer AS $$
+DECLARE
+    n integer;
+    m record;
+BEGIN
+    PERFORM pg_advisory_xact_lock(hashtext('DOS_NUMCREATION:' || p_base || ':' || p_year));
+    SELECT CURRENT_NUMBER INTO n FROM DOS_NUMCREATION
+        WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND USER_ID IS NULL AND FLAG_MAX = 0
+        ORDER BY CURRENT_NUMBER LIMIT 1;
+    IF FOUND THEN
+        UPDATE DOS_NUMCREATION SET USER_ID = p_session, LOCK_TIME = now()
+            WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND CURRENT_NUMBER = n;
+        RETURN n;
+    END IF;
+    SELECT * INTO m FROM DOS_NUMCREATION WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND FLAG_MAX = 1
+        ORDER BY CURRENT_NUMBER DESC LIMIT 1;
+    IF FOUND THEN
+        n := m.CURRENT_NUMBER + 1;
+        IF m.USER_ID IS NULL THEN
+            DELETE FROM DOS_NUMCREATION WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND CURRENT_NUMBER = m.CURRENT_NUMBER;
+        ELSE
+            UPDATE DOS_NUMCREATION SET FLAG_MAX = 0 WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND CURRENT_NUMBER = m.CURRENT_NUMBER;
+        END IF;
+    ELSE
+        n := 1;
+    END IF;
+    INSERT INTO DOS_NUMCREATION (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER, FLAG_MAX, USER_ID, LOCK_TIME)
+        VALUES (p_base, p_year, n, 1, p_session, now());
+    RETURN n;
+END $$ LANGUAGE plpgsql;
+
+CREATE OR REPLACE FUNCTION delo_dos_num_return(p_base varchar, p_year integer, p_num integer) RETURNS integer AS $$
+BEGIN
+    IF COALESCE(p_num, 0) <= 0 THEN RETURN 0; END IF;
+    UPDATE DOS_NUMCREATION SET USER_ID = NULL, LOCK_TIME = NULL WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND CURRENT_NUMBER = p_num;
+    IF NOT FOUND THEN
+        INSERT INTO DOS_NUMCREATION (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER, FLAG_MAX) VALUES (p_base, p_year, p_num, 0);
+    END IF;
+    DELETE FROM DOS_NUMCREATION WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND CURRENT_NUMBER = p_num AND FLAG_MAX = 1;
+    IF FOUND THEN
+        INSERT INTO DOS_NUMCREATION (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER, FLAG_MAX)
+            SELECT p_base, p_year, p_num - 1, 1 WHERE p_num > 1
+            ON CONFLICT (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER) DO UPDATE SET FLAG_MAX = 1;
+        INSERT INTO DOS_NUMCREATION (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER, FLAG_MAX) VALUES (p_base, p_year, p_num, 0);
+    END IF;
+    RETURN p_num;
+END $$ LANGUAGE plpgsql;
+
+-- Editing a dossier counter by hand: 0 sets the greatest number, 1 removes a single number.
+CREATE OR REPLACE FUNCTION delo_dos_num_change(p_mode integer, p_base varchar, p_year integer, p_num integer) RETURNS integer AS $$
+BEGIN
+    IF p_mode = 0 THEN
+        DELETE FROM DOS_NUMCREATION WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND FLAG_MAX = 1 AND USER_ID IS NULL;
+        UPDATE DOS_NUMCREATION SET FLAG_MAX = 0 WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND FLAG_MAX = 1;
+        INSERT INTO DOS_NUMCREATION (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER, FLAG_MAX) VALUES (p_base, p_year, p_num, 1)
+            ON CONFLICT (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER) DO UPDATE SET FLAG_MAX = 1;
+    ELSE
+        DELETE FROM DOS_NUMCREATION WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND CURRENT_NUMBER = p_num;
+    END IF;
+    RETURN p_num;
+END $$ LANGUAGE plpgsql;
+
+-- Bar codes of the packages of a register: a_cnt numbers taken from the first open postal range
+-- of the expedition department (its current number advances); the range is given back.
+CREATE OR REPLACE FUNCTION delo_pbar_get_packs(p_due varchar, p_cnt integer) RETURNS bigint AS $$
+DECLARE
+    r record;
+BEGIN
+    SELECT * INTO r FROM POST_RANGE
+     WHERE DUE_DEP = p_due AND COALESCE(BLOCKED, 0) = 0 AND COALESCE(CURR_NUMBER, MIN_NUMBER - 1) + p_cnt <= MAX_NUMBER
+     ORDER BY WEIGHT, ISN_POST_RANGE LIMIT 1 FOR UPDATE;
+    IF NOT FOUND THEN
+        RAISE EXCEPTION 'Нет свободного диапазона почтовых идентификаторов для подразделения %', p_due;
+    END IF;
+    UPDATE POST_RANGE SET CURR_NUMBER = COALESCE(CURR_NUMBER, MIN_NUMBER - 1) + p_cnt WHERE ISN_POST_RANGE = r.ISN_POST_RANGE;
+    RETURN r.ISN_POST_RANGE;
+END $$ LANGUAGE plpgsql;
+
+-- Gives back the last a_cnt numbers of the range whose current number is a_max_number; 1 when done.
+CREATE OR REPLACE FUNCTION delo_pbar_return_packs(p_due varchar, p_cnt integer, p_max integer) RETURNS integer AS $$
+BEGIN
+    UPDATE POST_RANGE SET CURR_NUMBER = CURR_NUMBER - p_cnt
+     WHERE ISN_POST_RANGE = (SELECT ISN_POST_RANGE FROM POST_RANGE WHERE DUE_DEP = p_due AND CURR_NUMBER = p_max ORDER BY WEIGHT LIMIT 1);
+    RETURN CASE WHEN FOUND THEN 1 ELSE 0 END;
+END $$ LANGUAGE plpgsql;

@@ -73,19 +73,5 @@ namespace Briraria.Delo.Common
             if (value.HasValue && value.Value.TimeOfDay != TimeSpan.Zero)
                 throw LogicTrace.Err("Поле \"" + name + "\"" + VRekvizite(section) + " не должно содержать времени.");
         }
-
-        /// <summary>Checks a value that depends on the kind of the entry: where <paramref name="kind"/>
-        /// equals <paramref name="kindValue"/> it is required when <paramref name="required"/>; where it
-        /// differs, it must be empty when <paramref name="onlyForKind"/>.</summary>
-        public static void ValidateValueRequiredAndExistsByKind(object value, string name, string section, bool required, bool onlyForKind, object kind, object kindValue)
-        {
-            if (ValuesEqual(kind, kindValue))
-            {
-                if (required)
-                    ValidateValueRequired(value, name, section);
-            }
-            else if (onlyForKind)
-                ValidateValueIsEmpty(value, name, section);
-        }
     }
 }

@@ -4180,56 +4180,6 @@ BEGIN
     RETURN 1;
 END $$ LANGUAGE plpgsql;
 
--- Numbering of dossiers by department (DOS_NUMCREATION, BASE_ID = the department's DUE): the same
--- model as NUMCREATION.
-CREATE OR REPLACE FUNCTION delo_dos_num_take(p_base varchar, p_year integer, p_session varchar) RETURNS integer AS $$
-DECLARE
-    n integer;
-    m record;
-BEGIN
-    PERFORM pg_advisory_xact_lock(hashtext('DOS_NUMCREATION:' || p_base || ':' || p_year));
-    SELECT CURRENT_NUMBER INTO n FROM DOS_NUMCREATION
-        WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND USER_ID IS NULL AND FLAG_MAX = 0
-        ORDER BY CURRENT_NUMBER LIMIT 1;
-    IF FOUND THEN
-        UPDATE DOS_NUMCREATION SET USER_ID = p_session, LOCK_TIME = now()
-            WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND CURRENT_NUMBER = n;
-        RETURN n;
-    END IF;
-    SELECT * INTO m FROM DOS_NUMCREATION WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND FLAG_MAX = 1
-        ORDER BY CURRENT_NUMBER DESC LIMIT 1;
-    IF FOUND THEN
-        n := m.CURRENT_NUMBER + 1;
-        IF m.USER_ID IS NULL THEN
-            DELETE FROM DOS_NUMCREATION WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND CURRENT_NUMBER = m.CURRENT_NUMBER;
-        ELSE
-            UPDATE DOS_NUMCREATION SET FLAG_MAX = 0 WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND CURRENT_NUMBER = m.CURRENT_NUMBER;
-        END IF;
-    ELSE
-        n := 1;
-    END IF;
-    INSERT INTO DOS_NUMCREATION (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER, FLAG_MAX, USER_ID, LOCK_TIME)
-        VALUES (p_base, p_year, n, 1, p_session, now());
-    RETURN n;
-END $$ LANGUAGE plpgsql;
-
-CREATE OR REPLACE FUNCTION delo_dos_num_return(p_base varchar, p_year integer, p_num integer) RETURNS integer AS $$
-BEGIN
-    IF COALESCE(p_num, 0) <= 0 THEN RETURN 0; END IF;
-    UPDATE DOS_NUMCREATION SET USER_ID = NULL, LOCK_TIME = NULL WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND CURRENT_NUMBER = p_num;
-    IF NOT FOUND THEN
-        INSERT INTO DOS_NUMCREATION (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER, FLAG_MAX) VALUES (p_base, p_year, p_num, 0);
-    END IF;
-    DELETE FROM DOS_NUMCREATION WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND CURRENT_NUMBER = p_num AND FLAG_MAX = 1;
-    IF FOUND THEN
-        INSERT INTO DOS_NUMCREATION (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER, FLAG_MAX)
-            SELECT p_base, p_year, p_num - 1, 1 WHERE p_num > 1
-            ON CONFLICT (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER) DO UPDATE SET FLAG_MAX = 1;
-        INSERT INTO DOS_NUMCREATION (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER, FLAG_MAX) VALUES (p_base, p_year, p_num, 0);
-    END IF;
-    RETURN p_num;
-END $$ LANGUAGE plpgsql;
-
 -- Editing a dossier counter by hand: 0 sets the greatest number, 1 removes a single number.
 CREATE OR REPLACE FUNCTION delo_dos_num_change(p_mode integer, p_base varchar, p_year integer, p_num integer) RETURNS integer AS $$
 BEGIN

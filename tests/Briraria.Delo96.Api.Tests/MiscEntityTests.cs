@@ -187,7 +187,7 @@ namespace Briraria.Delo96.Api.Tests
         {
             using var ctx = _fixture.Open();
             Sql("INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES " +
-                "(-99, 'VS_SELF', -99, 'N'), (-99, 'PASS_MINLEN', -99, '8'), (0, 'GPD_FLAG', 1, 'NO'), (0, 'VOL_FLAG', -99, 'YES') ON CONFLICT DO NOTHING");
+                "(-99, 'VS_SELF', -99, 'N'), (-99, 'PASS_MINLEN', -99, '8'), (0, 'GPD_FLAG', 1, 'NO'), (0, 'VOL_FLAG', -99, 'YES') ON CONFLICT (ISN_USER_OWNER, PARM_NAME) DO UPDATE SET PARM_VALUE = EXCLUDED.PARM_VALUE");
 
             var sys = EntityHelper.LoadForEdit<SYS_PARMS_Entity>(new SYS_PARMS_Ref());
             Assert.False(sys.SystemParms.SelfVisaSign);
@@ -204,6 +204,7 @@ namespace Briraria.Delo96.Api.Tests
             changes.Put(user.USER_PARMS_List.Single(p => p.PARM_NAME == "GPD_FLAG"));
             changes.Save();
 
+            Sql("DELETE FROM USER_PARMS WHERE ISN_USER_OWNER = -99 AND PARM_NAME = 'PASS_NUM'");
             var sys2 = EntityHelper.Load<SYS_PARMS_Entity>(new SYS_PARMS_Ref(), LoadOptions.Reload);
             Assert.True(sys2.SystemParms.SelfVisaSign);
             Assert.Equal("Y", sys2.USER_PARMS_List.Single(p => p.PARM_NAME == "VS_SELF").PARM_VALUE);

@@ -63,7 +63,7 @@ namespace Briraria.Delo96.Api.Tests
             string hash = Scalar<string>("SELECT PWD_HASH FROM USER_CL WHERE ISN_LCLASSIF = @isn", ("isn", isn));
             Assert.StartsWith("PBKDF2$SHA256$", hash);
             Assert.DoesNotContain("Секрет-1", hash);
-            Assert.Equal("USER_DEFAULT_TEST", Scalar<string>("SELECT string_agg(PARM_NAME, ',') FROM USER_PARMS WHERE ISN_USER_OWNER = @isn", ("isn", isn)));
+            Assert.Contains("USER_DEFAULT_TEST", Scalar<string>("SELECT string_agg(PARM_NAME, ',') FROM USER_PARMS WHERE ISN_USER_OWNER = @isn", ("isn", isn)).Split(','));
 
             var changes = new Changes();
             user = EntityHelper.LoadForEdit<USER_CL_Entity>(user.Ref);

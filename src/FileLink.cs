@@ -44,16 +44,16 @@ public static class FileLink
         var cfg = config.Setting;
         var lib_key = cfg.LibraryName;
         
-        // EdmsParm takes priority over LibraryName: the two GRStorage values are used as the
-        // library key directly, "STORAGE" maps to GRStorage2, and any other value falls back to
-        // LibraryName.
+        // EdmsParm (upper-cased by FilesStorageConfig) takes priority over LibraryName: the two
+        // GRStorage values name their libraries, "STORAGE" maps to GRStorage2, and any other value
+        // falls back to LibraryName.
         switch (cfg.EdmsParm)
         {
-            case "GRStorage14":
-                lib_key = cfg.EdmsParm;
+            case "GRSTORAGE14":
+                lib_key = "GRStorage14";
                 break;
-            case "GRStorage11":
-                lib_key = cfg.EdmsParm;
+            case "GRSTORAGE11":
+                lib_key = "GRStorage11";
                 break;
             default:
                 lib_key = cfg.EdmsParm == "STORAGE" ? "GRStorage2" : cfg.LibraryName;

@@ -111,7 +111,7 @@ internal class Libraries
 /// <summary>
 /// Базовый класс коллекции для хранения ссылок на файлы c Имя+Указатель(IdStr,IdLng)+Путь.
 /// </summary>
-internal abstract class Lib : ILib
+internal abstract partial class Lib : ILib
 {
 	public ILibLibrary Library { get; set; }
 

@@ -29,8 +29,9 @@ namespace Briraria.Delo96.Api.ContentStorage
             return await Task.FromResult("ok");
         }
 
-        public override LIB_FILELINK_Entity WriteStream(string fileName, Stream source)
+        public override LIB_FILELINK_Entity WriteStream(long id, Stream source)
         {
+            string fileName = new REF_FILE_Ref(id).Entity.NAME;
             string originalNewName = Path.ChangeExtension(Guid.NewGuid().ToString("N"), Path.GetExtension(fileName));
             string fs = Path.Combine(Root, originalNewName);
 
@@ -45,7 +46,7 @@ namespace Briraria.Delo96.Api.ContentStorage
                 source.Close();
             }
 
-            return SaveLink(originalNewName, RefFileHelper.GetExtension(fileName), null);
+            return SaveLink(RefFileHelper.GetExtension(fileName), null, originalNewName);
         }
     }
 }

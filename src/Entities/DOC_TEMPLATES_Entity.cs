@@ -29,7 +29,7 @@ namespace Briraria.Delo96.Api.Entities {
     /// Document template, exposed as a classifier entry through ClassifEntity.
     /// </summary>
     [System.Serializable()]
-    public class DOC_TEMPLATES_Entity : ClassifEntity
+    public partial class DOC_TEMPLATES_Entity : ClassifEntity
     {
         #region EntityBase
         

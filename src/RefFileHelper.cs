@@ -57,7 +57,7 @@ namespace Briraria.Delo96.Api
 		public static void OpenFile(REF_FILE_Ref fileRef, Stream output)
 		{
 			IFileService fileService = StaticServiceProvider.ServiceProvider.GetService<IFileService>();
-			fileService.ReadToStream(fileRef.Entity.ISN_REF_FILE, output).Wait();
+			fileService.ReadToStream(fileRef.ISN_REF_FILE, output).Wait();
 		}
 
 		/// <summary>

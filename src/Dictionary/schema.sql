@@ -3261,3 +3261,64 @@ CREATE TABLE FILE_CONTENTS (
     CONTENTS bytea,
     PRIMARY KEY (ID)
 );
+
+-- files
+-- Where a file's content is found: the id in its storage group, or the link into a storage
+-- library (PATH and ID of LIB_FILELINK).
+ALTER TABLE REF_FILE ADD COLUMN PATH varchar;
+-- Signature bodies are kept in the database.
+ALTER TABLE REF_FILE_EDS ADD COLUMN EDS_DATA bytea;
+-- Template contents are kept in the database.
+ALTER TABLE DOC_TEMPLATES ADD COLUMN CONTENTS bytea;
+
+-- Saves a file record of a card for the workflow command SAVE_FILE_WF: action 1 adds a file
+-- (its key is given back), action 2 replaces the content of a file (its size and dates change),
+-- any other action changes the file's attributes only. A new file goes to the given storage
+-- group, else to group 2 when its library exists, else to the database (0). a_access_dues ('|'-separated DUEs), when
+-- given, becomes the file's access list.
+CREATE FUNCTION save_file(a_action integer, a_isn bigint, a_isn_rc bigint, a_kind_doc integer, a_ext varchar,
+    a_description varchar, a_category varchar, a_secur bigint, a_lock text, a_size integer, a_gr_storage integer,
+    a_access_dues varchar) RETURNS bigint AS $$
+DECLARE
+    v_isn bigint := a_isn;
+    v_lock integer := CASE WHEN lower(coalesce(a_lock, '0')) IN ('1', 'true', 't') THEN 1 ELSE 0 END;
+    v_due varchar;
+BEGIN
+    IF a_action = 1 THEN
+        v_isn := nextval('seq_ref_file');
+        INSERT INTO REF_FILE (ISN_REF_FILE, ISN_REF_DOC, KIND_DOC, CATEGORY, SECURLEVEL, NAME, FILESIZE, DESCRIPTION,
+            LOCK_FLAG, EDS_CNT, GR_STORAGE, ORDERNUM, INS_DATE, UPD_DATE, UPD_CONTENT_DATE, DONTDEL_FLAG, IS_HIDDEN,
+            APPLY_EDS, SEND_ENABLED)
+        SELECT v_isn, a_isn_rc, a_kind_doc, a_category, a_secur,
+            v_isn::varchar || coalesce('.' || nullif(a_ext, ''), ''), a_size,
+            coalesce(nullif(a_description, ''), v_isn::varchar || coalesce('.' || nullif(a_ext, ''), '')),
+            v_lock, 0, coalesce(a_gr_storage, CASE WHEN EXISTS (SELECT 1 FROM LIB_LIBRARY WHERE NAME = 'GRStorage2') THEN 2 ELSE 0 END),
+            coalesce((SELECT max(ORDERNUM) FROM REF_FILE WHERE ISN_REF_DOC = a_isn_rc AND KIND_DOC = a_kind_doc), 0) + 1,
+            now(), now(), now(), 0, 0, 1, 1;
+    ELSE
+        IF NOT EXISTS (SELECT 1 FROM REF_FILE WHERE ISN_REF_FILE = v_isn) THEN
+            RAISE EXCEPTION 'Не найден файл с ISN_REF_FILE = %', v_isn;
+        END IF;
+        UPDATE REF_FILE SET
+            DESCRIPTION = coalesce(nullif(a_description, ''), DESCRIPTION),
+            CATEGORY = coalesce(a_category, CATEGORY),
+            SECURLEVEL = coalesce(a_secur, SECURLEVEL),
+            LOCK_FLAG = v_lock,
+            NAME = CASE WHEN a_action = 2 AND nullif(a_ext, '') IS NOT NULL
+                THEN ISN_REF_FILE::varchar || '.' || a_ext ELSE NAME END,
+            FILESIZE = CASE WHEN a_action = 2 THEN a_size ELSE FILESIZE END,
+            UPD_CONTENT_DATE = CASE WHEN a_action = 2 THEN now() ELSE UPD_CONTENT_DATE END,
+            UPD_DATE = now()
+        WHERE ISN_REF_FILE = v_isn;
+    END IF;
+    IF a_access_dues IS NOT NULL THEN
+        DELETE FROM REF_FILE_ACCESS WHERE ISN_REF_FILE = v_isn;
+        FOREACH v_due IN ARRAY string_to_array(a_access_dues, '|') LOOP
+            IF v_due <> '' THEN
+                INSERT INTO REF_FILE_ACCESS (ISN_REF_FILE_ACCESS, ISN_REF_FILE, DUE_DEP)
+                VALUES (nextval('seq_ref_file_access'), v_isn, v_due);
+            END IF;
+        END LOOP;
+    END IF;
+    RETURN v_isn;
+END $$ LANGUAGE plpgsql;

@@ -12,12 +12,10 @@ using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using Npgsql;
 using Xunit;
-#if CERT_INFO_HELPER
 using System.Security.Cryptography;
 using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
 using Briraria.Delo96.Api.Eds;
-#endif
 
 namespace Briraria.Delo96.Api.Tests
 {
@@ -145,9 +143,6 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Contains("WfCheck.BadFlow", ex.Message);
         }
 
-#if CERT_INFO_HELPER
-        // Built when Eds/CertInfoHelper.cs is brought in (it needs RefFileHelper): define
-        // CERT_INFO_HELPER or drop this condition then.
         [Fact]
         public void Signature_gives_its_signer_and_a_stored_certificate_its_subject()
         {
@@ -178,6 +173,5 @@ namespace Briraria.Delo96.Api.Tests
             // Not a signature: the error is reported and null given.
             Assert.Null(CertInfoHelper.LoadCertInfo(data, data));
         }
-#endif
     }
 }

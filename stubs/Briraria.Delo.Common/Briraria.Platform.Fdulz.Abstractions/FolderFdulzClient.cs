@@ -35,6 +35,7 @@ namespace Briraria.Platform.Fdulz.Abstractions
             return Task.FromResult<Stream>(data);
         }
 
-        public Task<string> GetGateAsync() => Task.FromResult(new Uri(Folder + Path.DirectorySeparatorChar).AbsoluteUri);
+        /// <summary>The gate is the folder itself: callers combine it with a file's id into a path.</summary>
+        public Task<string> GetGateAsync() => Task.FromResult(Folder);
     }
 }

@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Briraria.Delo.Common;
+using Briraria.Delo.Model;
+using Briraria.Delo96.Api.Entities;
+using Briraria.Delo96.Api.Entities.Helpers;
+using Xunit;
+
+namespace Briraria.Delo96.Api.Tests
+{
+    /// <summary>Files of cards and projects: contents in storages, the file commands and service
+    /// operations, copying and the limits of document groups.</summary>
+    [Collection("db")]
+    public class FileTests
+    {
+        private readonly DeloFixture _fixture;
+
+        public FileTests(DeloFixture fixture) { _fixture = fixture; }
+
+        private static void Sql(string sql, params object[] args)
+        {
+            var p = new Dictionary<string, object>();
+            for (int i = 0; i < args.Length; i++)
+                p["p" + i] = args[i];
+            WorkContext.Current.Head.NonQuery(sql, p);
+        }
+
+        private string TempPath(string name) =>
+            Path.Combine(Path.GetTempPath(), _fixture.Database + "_files", Guid.NewGuid().ToString("N") + "_" + name);
+
+        private string TempFile(string name, string text)
+        {
+            var path = TempPath(name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        /// <summary>An operation of FileOperations.Registration() (an internal class, as the
+        /// registrator that lists them is not built).</summary>
+        private static ServiceOperationStub Op(string name) =>
+            ((IEnumerable<ServiceOperationStub>)typeof(FileService).Assembly.GetType("Briraria.Delo96.Api.FileOperations")
+                .GetMethod("Registration").Invoke(null, null)).Single(o => o.Name == name);
+
+        /// <summary>An incoming card of a group, inserted as saved.</summary>
+        private static long Card(long isn, string dg = "0.")
+        {
+            Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, FREE_NUM, ANNOTAT, DUE_DOCGROUP) VALUES (@p0, 1, @p1, 'файлы', @p2)", isn, isn.ToString(), dg);
+            return isn;
+        }
+
+        /// <summary>A file added to a card through SAVE_FILE_WF, as the workflow host does.</summary>
+        private long SaveFile(long card, string name, string text)
+        {
+            var args = new Dictionary<string, object>
+            {
+                ["action"] = 1, ["aISN_RC"] = card, ["aKind_Doc"] = 1, ["aDescription"] = name,
+                ["aSecur"] = 1, ["aLockFlag"] = 0, ["aFilename"] = TempFile(name, text),
+            };
+            WorkContext.Current.Head.Execute("SAVE_FILE_WF", args);
+            return Convert.ToInt64(args["aISN_REF_FILE"]);
+        }
+
+        private static string GetFile(long isn, string path)
+        {
+            WorkContext.Current.Head.Execute("GET_FILE_WF", (int)isn, path);
+            return File.ReadAllText(path);
+        }
+
+        [Fact]
+        public void File_saved_by_SAVE_FILE_WF_is_read_back_by_GET_FILE_WF_and_bad_targets_are_refused()
+        {
+            using var ctx = _fixture.Open();
+            long card = Card(9101);
+            long isn = SaveFile(card, "письмо.txt", "Текст письма");
+
+            var rf = EntityHelper.Load<REF_FILE_Entity>(new REF_FILE_Ref(isn), LoadOptions.Reload);
+            Assert.Equal(card, rf.ISN_REF_DOC);
+            Assert.Equal("письмо.txt", rf.DESCRIPTION);
+            Assert.Equal(1, rf.FILESIZE);
+            string target = TempPath("out.txt");
+            Assert.Equal("Текст письма", GetFile(isn, target));
+
+            // An existing target is not overwritten; an unknown file gives its own message.
+            Assert.ThrowsAny<IOException>(() => GetFile(isn, target));
+            var e = Assert.ThrowsAny<Exception>(() => GetFile(999999, TempPath("none.txt")));
+            Assert.Contains("999999", e.Message);
+        }
+    }
+}

@@ -3266,6 +3266,12 @@ CREATE TABLE FILE_CONTENTS (
 -- Where a file's content is found: the id in its storage group, or the link into a storage
 -- library (PATH and ID of LIB_FILELINK).
 ALTER TABLE REF_FILE ADD COLUMN PATH varchar;
+-- The storage group of new files: 2 (the file system, in the folder of the library "GRStorage2")
+-- when that library exists, else 0 (the database).
+CREATE FUNCTION current_gr_storage() RETURNS integer AS $$
+    SELECT CASE WHEN EXISTS (SELECT 1 FROM LIB_LIBRARY WHERE NAME = 'GRStorage2') THEN 2 ELSE 0 END
+$$ LANGUAGE sql STABLE;
+ALTER TABLE REF_FILE ALTER COLUMN GR_STORAGE SET DEFAULT current_gr_storage();
 -- Signature bodies are kept in the database.
 ALTER TABLE REF_FILE_EDS ADD COLUMN EDS_DATA bytea;
 -- Template contents are kept in the database.
@@ -3274,7 +3280,7 @@ ALTER TABLE DOC_TEMPLATES ADD COLUMN CONTENTS bytea;
 -- Saves a file record of a card for the workflow command SAVE_FILE_WF: action 1 adds a file
 -- (its key is given back), action 2 replaces the content of a file (its size and dates change),
 -- any other action changes the file's attributes only. A new file goes to the given storage
--- group, else to group 2 when its library exists, else to the database (0). a_access_dues ('|'-separated DUEs), when
+-- group, else to the current one. a_access_dues ('|'-separated DUEs), when
 -- given, becomes the file's access list.
 CREATE FUNCTION save_file(a_action integer, a_isn bigint, a_isn_rc bigint, a_kind_doc integer, a_ext varchar,
     a_description varchar, a_category varchar, a_secur bigint, a_lock text, a_size integer, a_gr_storage integer,
@@ -3292,7 +3298,7 @@ BEGIN
         SELECT v_isn, a_isn_rc, a_kind_doc, a_category, a_secur,
             v_isn::varchar || coalesce('.' || nullif(a_ext, ''), ''), a_size,
             coalesce(nullif(a_description, ''), v_isn::varchar || coalesce('.' || nullif(a_ext, ''), '')),
-            v_lock, 0, coalesce(a_gr_storage, CASE WHEN EXISTS (SELECT 1 FROM LIB_LIBRARY WHERE NAME = 'GRStorage2') THEN 2 ELSE 0 END),
+            v_lock, 0, coalesce(a_gr_storage, current_gr_storage()),
             coalesce((SELECT max(ORDERNUM) FROM REF_FILE WHERE ISN_REF_DOC = a_isn_rc AND KIND_DOC = a_kind_doc), 0) + 1,
             now(), now(), now(), 0, 0, 1, 1;
     ELSE

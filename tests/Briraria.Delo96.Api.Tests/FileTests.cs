@@ -89,5 +89,47 @@ namespace Briraria.Delo96.Api.Tests
             var e = Assert.ThrowsAny<Exception>(() => GetFile(999999, TempPath("none.txt")));
             Assert.Contains("999999", e.Message);
         }
+
+        /// <summary>A card of the context's change set, as the web client edits it.</summary>
+        private static DOC_RC_Helper Edit(WorkContext ctx, long card)
+        {
+            ctx.Changes = new Changes();
+            var doc = EntityHelper.LoadForEdit<DOC_RC_Entity>(new DOC_RC_Ref(card));
+            ctx.Changes.Put(doc);
+            return new DOC_RC_Helper(ctx, doc);
+        }
+
+        /// <summary>Adds a file to an edited card, before its content is set through an operation.</summary>
+        private static REF_FILE_Entity NewFile(DOC_RC_Helper hlp, string name)
+        {
+            var rf = hlp.Append_REF_FILE(name, null);
+            rf.SECURLEVEL = 1;
+            return rf;
+        }
+
+        [Fact]
+        public void Contents_set_by_the_operations_are_saved_with_the_card()
+        {
+            using var ctx = _fixture.Open();
+            long card = Card(9201);
+            long source = SaveFile(Card(9202), "исходный.txt", "Содержимое источника");
+
+            var hlp = Edit(ctx, card);
+            var copy = NewFile(hlp, "копия.txt");
+            var data = NewFile(hlp, "данные.txt");
+            Op("REF_FILE_SetContents").Invoke(ctx, source, copy.ISN_REF_FILE);
+            Op("REF_FILE_SetDataContents").Invoke(ctx, Convert.ToBase64String(Encoding.UTF8.GetBytes("Из base64")), data.ISN_REF_FILE);
+            ctx.Changes.Save();
+            // The card's save rule writes the contents of its files after its rows are saved.
+            RefFileHelper.WriteContents(copy);
+            RefFileHelper.WriteContents(data);
+
+            Assert.Equal("Содержимое источника", GetFile(copy.ISN_REF_FILE, TempPath("copy.txt")));
+            Assert.Equal("Из base64", GetFile(data.ISN_REF_FILE, TempPath("data.txt")));
+            // A file that is not in the change set is not found.
+            ctx.Changes = new Changes();
+            var e = Assert.ThrowsAny<Exception>(() => Op("REF_FILE_SetContents").Invoke(ctx, source, 12345L));
+            Assert.Contains("Не найден targetFile", e.Message);
+        }
     }
 }

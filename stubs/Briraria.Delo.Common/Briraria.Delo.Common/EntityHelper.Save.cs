@@ -26,7 +26,18 @@ namespace Briraria.Delo.Common
                 {
                     var set = names.Where(n => entity[n] != null && !(entity[n] is IList and not byte[])).ToList();
                     string sql = $"INSERT INTO {Ident(meta.Table)} ({string.Join(", ", set.Select(Ident))}) VALUES ({string.Join(", ", set.Select(n => Param(entity[n])))})";
-                    WorkContext.Current.Head.NonQuery(sql, p);
+                    // Values the server gives the row (column defaults, triggers) come back into the entity.
+                    var unset = names.Except(set, StringComparer.OrdinalIgnoreCase).ToList();
+                    if (unset.Count == 0)
+                        WorkContext.Current.Head.NonQuery(sql, p);
+                    else
+                        WorkContext.Current.Head.Query(sql + " RETURNING " + string.Join(", ", unset.Select(Ident)), p, (r, n) =>
+                        {
+                            if (r.Read())
+                                for (int i = 0; i < n.Length; i++)
+                                    if (!r.IsDBNull(i))
+                                        entity.SetVal(unset[i], r.GetValue(i));
+                        });
                     break;
                 }
                 case EntityStateEnum.Modified:

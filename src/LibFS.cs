@@ -34,7 +34,7 @@ internal class LibFS : Lib
         var linkEntity = calculate.newLIB_FILELINKEntity;
         var writeFile = calculate.isSaveSource;
         if (writeFile)
-            Storage.WriteFromStream(source, path + linkEntity.ID, null);
+            Storage.WriteFromStream(source, null, path + linkEntity.ID);
         return linkEntity;
     }
     

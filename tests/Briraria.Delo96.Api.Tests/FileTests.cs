@@ -131,5 +131,77 @@ namespace Briraria.Delo96.Api.Tests
             var e = Assert.ThrowsAny<Exception>(() => Op("REF_FILE_SetContents").Invoke(ctx, source, 12345L));
             Assert.Contains("Не найден targetFile", e.Message);
         }
+
+        /// <summary>A storage library with its folder (and type), forgotten by the library cache
+        /// when the test ends.</summary>
+        private sealed class Library : IDisposable
+        {
+            public Library(long isn, string name, string type, string folder)
+            {
+                Isn = isn;
+                Folder = folder;
+                Directory.CreateDirectory(folder);
+                Sql("INSERT INTO LIB_LIBRARY (ISN_LIBRARY, NAME) VALUES (@p0, @p1)", isn, name);
+                Sql("INSERT INTO LIB_PARAM (ISN_LIB_PARAM, ISN_LIBRARY, PARAM_NAME, PARAM_VALUE) VALUES (@p0, @p0, 'DIRECTORY', @p1), (@p2, @p0, 'TYPE', @p3)",
+                    isn, folder, isn + 1, type);
+                ResetCache();
+            }
+
+            public long Isn { get; }
+
+            public string Folder { get; }
+
+            private static void ResetCache() =>
+                Briraria.Delo.Abstractions.DI.StaticServiceProvider
+                    .GetService<Briraria.Delo.Platform.Storage.Services.Caching.LibLibraryCachingService>().Reset();
+
+            public void Dispose()
+            {
+                Sql("DELETE FROM LIB_PARAM WHERE ISN_LIBRARY = @p0", Isn);
+                Sql("DELETE FROM LIB_LIBRARY WHERE ISN_LIBRARY = @p0", Isn);
+                ResetCache();
+            }
+        }
+
+        [Fact]
+        public void Contents_go_to_the_folder_of_the_current_library_or_through_links_of_the_configured_one()
+        {
+            using var ctx = _fixture.Open();
+            long card = Card(9301);
+            string root = TempPath("libs");
+            using (var lib = new Library(9301, "GRStorage2", "FS", Path.Combine(root, "gr2")))
+            {
+                // With the library of group 2, new files are kept as files of its folder.
+                long isn = SaveFile(card, "в папке.txt", "В файловой системе");
+                Assert.Equal(2, EntityHelper.Load<REF_FILE_Entity>(new REF_FILE_Ref(isn), LoadOptions.Reload).GR_STORAGE);
+                Assert.Equal("В файловой системе", File.ReadAllText(Path.Combine(lib.Folder, isn.ToString())));
+                Assert.Equal("В файловой системе", GetFile(isn, TempPath("gr2.txt")));
+            }
+
+            // Group 14 writes through a link into the library the settings name (in any case);
+            // equal contents share one link and one stored copy.
+            _fixture.Configuration["AppSettings:FilesCfg:Default:EdmsParm"] = "GRStorage14";
+            using (var lib = new Library(9303, "GRStorage14", "FS", Path.Combine(root, "gr14")))
+            {
+                long a = SaveFile(card, "а.txt", "Общее содержимое");
+                long b = SaveFile(card, "б.txt", "Другое");
+                Sql("UPDATE REF_FILE SET GR_STORAGE = 14 WHERE ISN_REF_FILE IN (@p0, @p1)", a, b);
+                using (var s = new MemoryStream(Encoding.UTF8.GetBytes("Общее содержимое")))
+                {
+                    RefFileHelper.LoadFile(new REF_FILE_Ref(a), s);
+                    s.Position = 0;
+                    RefFileHelper.LoadFile(new REF_FILE_Ref(b), s);
+                }
+                var fa = EntityHelper.Load<REF_FILE_Entity>(new REF_FILE_Ref(a), LoadOptions.Reload);
+                var fb = EntityHelper.Load<REF_FILE_Entity>(new REF_FILE_Ref(b), LoadOptions.Reload);
+                Assert.NotNull(fa.ISN_FILELINK);
+                Assert.Equal(fa.ISN_FILELINK, fb.ISN_FILELINK);
+                var link = EntityHelper.Load<LIB_FILELINK_Entity>(new LIB_FILELINK_Ref(fa.ISN_FILELINK.Value), LoadOptions.Reload);
+                Assert.Equal(lib.Isn, link.ISN_LIBRARY);
+                Assert.Equal("txt", link.FILE_EXTENSION);
+                Assert.Single(Directory.GetFiles(lib.Folder, "*", SearchOption.AllDirectories));
+                Assert.Equal("Общее содержимое", GetFile(b, TempPath("gr14.txt")));
+            }
+        }
     }
 }

@@ -267,7 +267,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
                 {
                     Isn = f.ISN_REF_FILE,
                     Name = f.NAME,
-                    Size = f.FILESIZE,
+                    Size = f.FILESIZE * 1024,
                     isNew = true
                 }).ToList(),
                 DueDocGroup = dgDue

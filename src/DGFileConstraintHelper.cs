@@ -385,14 +385,14 @@ namespace Briraria.Delo96.Api
                     msg.AppendLine(string.Format("Файл '{0}' не был добавлен, поскольку его размер превышает допустимый для данной {1} ({2}){3}",
                         errFileSize[0],
                         isRC(this.Category) ? "РК" : "РКПД",
-                        (this.MAX_SIZE / 1024).GetValueOrDefault().ToString() + " МБ",
+                        (this.MAX_SIZE / 1024 / 1024).GetValueOrDefault().ToString() + " МБ",
                         errFileExtension.Count > 0 ? "." : ""));
                 }
                 else if (ONE_FILE)
                 {
                     msg.AppendLine(string.Format("Следующие файлы не были добавлены, поскольку их размер превышает допустимый для данной {0}({1}):",
                         isRC(Category) ? "РК\r\n" : "РКПД " ,
-                        (this.MAX_SIZE / 1024).GetValueOrDefault().ToString() + " МБ")
+                        (this.MAX_SIZE / 1024 / 1024).GetValueOrDefault().ToString() + " МБ")
                         );
                     foreach (var err in errFileSize)
                     {
@@ -403,7 +403,7 @@ namespace Briraria.Delo96.Api
                 {
                     msg.AppendLine(string.Format("Выбранные файлы не были добавлены, поскольку их суммарный размер превышает допустимый для данной {0} ({1})",
                         isRC(this.Category) ? "РК": "РКПД ",
-                        (this.MAX_SIZE / 1024).GetValueOrDefault().ToString() + " МБ")
+                        (this.MAX_SIZE / 1024 / 1024).GetValueOrDefault().ToString() + " МБ")
                         );
                 }
             }

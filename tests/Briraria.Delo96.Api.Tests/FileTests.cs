@@ -45,10 +45,20 @@ namespace Briraria.Delo96.Api.Tests
             ((IEnumerable<ServiceOperationStub>)typeof(FileService).Assembly.GetType("Briraria.Delo96.Api.FileOperations")
                 .GetMethod("Registration").Invoke(null, null)).Single(o => o.Name == name);
 
+        /// <summary>Access of a user to the cards of group "0." and to files of security level 1.</summary>
+        private static void CardAccess(long user)
+        {
+            Sql("INSERT INTO SECURITY_CL (SECURLEVEL, GRIF_NAME, DELETED, CONFIDENTIONAL) VALUES (1, 'Общий', 0, 0) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO USERSECUR (SECURLEVEL, ISN_LCLASSIF) VALUES (1, @p0) ON CONFLICT DO NOTHING", user);
+            Sql("INSERT INTO USER_DOCGROUP_ACCESS (ISN_LCLASSIF, DUE, ALLOWED) VALUES (@p0, '0.', 1) ON CONFLICT DO NOTHING", user);
+            Sql("INSERT INTO USER_FILESECUR (SECURLEVEL, ISN_LCLASSIF) VALUES (1, @p0) ON CONFLICT DO NOTHING", user);
+            EntityHelper.RegisterChanged(new USER_CL_Ref(user));
+        }
+
         /// <summary>An incoming card of a group, inserted as saved.</summary>
         private static long Card(long isn, string dg = "0.")
         {
-            Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, FREE_NUM, ANNOTAT, DUE_DOCGROUP) VALUES (@p0, 1, @p1, 'файлы', @p2)", isn, isn.ToString(), dg);
+            Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, FREE_NUM, ANNOTAT, DUE_DOCGROUP, SECURLEVEL, ACCESS_MODE) VALUES (@p0, 1, @p1, 'файлы', @p2, 1, 0)", isn, isn.ToString(), dg);
             return isn;
         }
 
@@ -202,6 +212,61 @@ namespace Briraria.Delo96.Api.Tests
                 Assert.Single(Directory.GetFiles(lib.Folder, "*", SearchOption.AllDirectories));
                 Assert.Equal("Общее содержимое", GetFile(b, TempPath("gr14.txt")));
             }
+        }
+
+        /// <summary>A document group with limits on the files of its projects (sizes in KB).</summary>
+        private static string Group(long isn, int maxSizeKb, string extensions)
+        {
+            string due = "0." + isn + ".";
+            Sql("INSERT INTO DOCGROUP_CL (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED) VALUES ('0.', 0, 0, NULL, 'Группы', 0) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO DOCGROUP_CL (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED) VALUES (@p0, @p1, 1, '0.', 'Ограниченная', 0)", due, isn);
+            Sql("INSERT INTO DG_FILE_CONSTRAINT (DUE, CATEGORY, ISN_DOCGROUP, MAX_SIZE, ONE_FILE, EXTENSIONS) VALUES (@p0, 'PRJ_RC', @p1, @p2, 1, @p3)",
+                due, isn, maxSizeKb, extensions);
+            return due;
+        }
+
+        [Fact]
+        public void Files_of_a_card_are_copied_to_a_project_within_the_limits_of_its_group()
+        {
+            using var ctx = _fixture.Open();
+            CardAccess(0);
+            long card = Card(9401);
+            SaveFile(card, "малый.txt", "Короткий текст");
+            SaveFile(card, "большой.txt", new string('б', 1500));
+            SaveFile(card, "программа.exe", "MZ");
+            string dg = Group(9401, 1, "*.txt;*.pdf");
+            Sql("INSERT INTO PRJ_RC (ISN_PRJ, DUE_DOCGROUP, ANNOTAT, SECURLEVEL) VALUES (9401, @p0, 'проект', 1)", dg);
+
+            ctx.Changes = new Changes();
+            var prj = EntityHelper.LoadForEdit<PRJ_RC_Entity>(new PRJ_RC_Ref(9401));
+            ctx.Changes.Put(prj);
+            CopyFiles.CopyToPrjRc(ctx, new PRJ_RC_Helper(ctx, prj), new PRJ_RC_Builder.RegParams { isn_linkDoc = card, linkingdoc_kind = 1 });
+
+            // The 3 KB file is over the 1 KB limit, the .exe is not an allowed format.
+            var copied = Assert.Single(prj.REF_FILE_List);
+            Assert.Equal("малый.txt", copied.DESCRIPTION);
+            ctx.Changes.Save();
+            RefFileHelper.WriteContents(copied);
+            Assert.Equal("Короткий текст", GetFile(copied.ISN_REF_FILE, TempPath("prj.txt")));
+        }
+
+        [Fact]
+        public void A_file_the_group_forbids_is_refused_with_the_helpers_message()
+        {
+            using var ctx = _fixture.Open();
+            string dg = Group(9501, 2048, "*.txt");
+            var cons = new DGFileConstraintHelper { Category = "PRJ_RC", DueDocGroup = dg, SourceList = new List<FileItem>() };
+            Assert.True(cons.AppendItem(new FileItem { Isn = 1, Name = "план.txt", Size = 1024 * 1024 }));
+            Assert.False(cons.AppendItem(new FileItem { Isn = 2, Name = "смета.xls", Size = 10 }));
+            // One file at a time: each is checked alone against 2 MB.
+            cons.SourceList.Add(new FileItem { Isn = 3, Name = "скан.txt", Size = 3 * 1024 * 1024, isNew = true });
+            cons.SourceList.Add(new FileItem { Isn = 4, Name = "смета.xls", Size = 10, isNew = true });
+
+            string msg = cons.GetMsgSkipFiles(out var skipped);
+
+            Assert.Equal(new long[] { 3, 4 }, skipped.Select(f => f.Isn));
+            Assert.Contains("Файл 'скан.txt' не был добавлен, поскольку его размер превышает допустимый для данной РКПД (2 МБ).", msg);
+            Assert.Contains("Файл 'смета' не был добавлен, поскольку для данной РКПД запрещено добавление файлов с расширением .xls. Допустимыми являются файлы следующих форматов: *.txt", msg);
         }
     }
 }

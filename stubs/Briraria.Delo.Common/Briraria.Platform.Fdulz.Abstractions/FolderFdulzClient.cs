@@ -20,6 +20,9 @@ namespace Briraria.Platform.Fdulz.Abstractions
         {
             string id = Guid.NewGuid().ToString("N") + Path.GetExtension(name);
             using var file = File.Create(Path.Combine(Folder, id));
+            // The whole content is uploaded, wherever a seekable stream was left.
+            if (content.CanSeek)
+                content.Position = 0;
             await content.CopyToAsync(file);
             return id;
         }

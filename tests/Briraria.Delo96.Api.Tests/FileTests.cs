@@ -28,13 +28,16 @@ namespace Briraria.Delo96.Api.Tests
             WorkContext.Current.Head.NonQuery(sql, p);
         }
 
-        private string TempPath(string name) =>
-            Path.Combine(Path.GetTempPath(), _fixture.Database + "_files", Guid.NewGuid().ToString("N") + "_" + name);
+        private string TempPath(string name)
+        {
+            var folder = Path.Combine(Path.GetTempPath(), _fixture.Database + "_files");
+            Directory.CreateDirectory(folder);
+            return Path.Combine(folder, Guid.NewGuid().ToString("N") + "_" + name);
+        }
 
         private string TempFile(string name, string text)
         {
             var path = TempPath(name);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, text);
             return path;
         }
@@ -267,6 +270,94 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Equal(new long[] { 3, 4 }, skipped.Select(f => f.Isn));
             Assert.Contains("Файл 'скан.txt' не был добавлен, поскольку его размер превышает допустимый для данной РКПД (2 МБ).", msg);
             Assert.Contains("Файл 'смета' не был добавлен, поскольку для данной РКПД запрещено добавление файлов с расширением .xls. Допустимыми являются файлы следующих форматов: *.txt", msg);
+        }
+
+        [Fact]
+        public void REF_FILE_CanView_gives_the_files_a_user_may_read()
+        {
+            long card, isn;
+            using (var ctx = _fixture.Open())
+            {
+                CardAccess(0);
+                card = Card(9601);
+                isn = SaveFile(card, "видимый.txt", "Текст");
+                Sql("INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, PROTECTED, DELETED, USERTYPE, DELO_RIGHTS, TECH_RIGHTS) VALUES (9601, 'Без прав', 0, 0, 0, @p0, @p0)", new string('0', 52));
+            }
+            string isns = "[" + isn + "]";
+            using (var ctx = _fixture.Open(0))
+            {
+                var files = (REF_FILE_Entity[])Op("REF_FILE_CanView").Invoke(ctx, isns);
+                Assert.Equal(isn, Assert.Single(files).ISN_REF_FILE);
+            }
+            using (var ctx = _fixture.Open(9601))
+                Assert.Empty((REF_FILE_Entity[])Op("REF_FILE_CanView").Invoke(ctx, isns));
+        }
+
+        [Fact]
+        public void Files_uploaded_to_the_gateway_are_described_and_their_contents_taken_from_it()
+        {
+            using var ctx = _fixture.Open();
+            string gate = _fixture.Configuration["Briraria:FdulzFolder"];
+            Directory.CreateDirectory(gate);
+            File.WriteAllText(Path.Combine(gate, "g1.txt"), new string('ш', 700));
+            var upload = typeof(FileService).Assembly.GetType("Briraria.Delo96.Api.UploadTempFile")
+                .GetMethod("UploadFromFdulz", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+
+            string json = (string)upload.Invoke(null, new object[] { ctx, "\"[{\"id\":\"g1.txt\",\"name\":\"%D0%BE%D1%82%D1%87%D1%91%D1%82.txt\"}]\"", "[]", "1" });
+
+            var described = Briraria.Delo.Utils.JsonConverter.Deserialize<Dictionary<string, object>[]>(json).Single();
+            Assert.Equal("отчёт.txt", described["DESCRIPTION"].ToString());
+            Assert.Equal("2", described["FILESIZE"].ToString());
+            // The client then gives the gateway id as the content of a file of its card.
+            var hlp = Edit(ctx, Card(9701));
+            var rf = NewFile(hlp, "отчёт.txt");
+            Op("REF_FILE_SetFdulzContents").Invoke(ctx, "g1.txt", rf.ISN_REF_FILE);
+            ctx.Changes.Save();
+            RefFileHelper.WriteContents(rf);
+            Assert.Equal(new string('ш', 700), GetFile(rf.ISN_REF_FILE, TempPath("g1.txt")));
+            // MODE without the files bit describes nothing.
+            Assert.Equal("[]", (string)upload.Invoke(null, new object[] { ctx, "[{\"id\":\"g1.txt\",\"name\":\"a.txt\"}]", "[]", "2" }));
+        }
+
+        [Fact]
+        public void A_template_takes_its_content_from_a_temporary_file_or_the_gateway()
+        {
+            using var ctx = _fixture.Open();
+            var args = new Dictionary<string, object>
+            {
+                ["action"] = 1, ["aISN_RC"] = 9801L, ["aKind_Doc"] = 701, ["aDescription"] = "шаблон.txt",
+                ["aSecur"] = 1, ["aLockFlag"] = 0, ["aFilename"] = TempFile("шаблон.txt", "Текст шаблона"),
+            };
+            ctx.Head.Execute("SAVE_FILE_WF", args);
+            long temp = Convert.ToInt64(args["aISN_REF_FILE"]);
+
+            ctx.Changes = new Changes();
+            var tpl = EntityUpdateHelper.CreateEmpty<DOC_TEMPLATES_Entity>();
+            tpl.ISN_TEMPLATE = ctx.Changes.CreateTempISN();
+            tpl.KIND_TEMPLATE = 0;
+            tpl.FC_IS_NOT_EMPTY = 0;
+            tpl.DELETED = 0;
+            ctx.Changes.Put(tpl);
+            Op("DOC_TEMPLATES_SetContent").Invoke(ctx, temp, tpl.ISN_TEMPLATE);
+            ctx.Changes.Save();
+            var saved = EntityHelper.Load<DOC_TEMPLATES_Entity>(new DOC_TEMPLATES_Ref(tpl.ISN_TEMPLATE), LoadOptions.Reload);
+            Assert.Equal("Текст шаблона", Encoding.UTF8.GetString(new DOC_TEMPLATES_Helper(ctx) { Entity = saved }.GetContent()));
+            Assert.Equal(1, saved.FC_IS_NOT_EMPTY);
+
+            string gate = _fixture.Configuration["Briraria:FdulzFolder"];
+            Directory.CreateDirectory(gate);
+            File.WriteAllText(Path.Combine(gate, "t2.txt"), "С шлюза");
+            ctx.Changes = new Changes();
+            saved = EntityHelper.LoadForEdit<DOC_TEMPLATES_Entity>(new DOC_TEMPLATES_Ref(tpl.ISN_TEMPLATE));
+            ctx.Changes.Put(saved);
+            Op("DOC_TEMPLATES_SetFdulzContent").Invoke(ctx, "t2.txt", tpl.ISN_TEMPLATE);
+            ctx.Changes.Save();
+            Assert.Equal("С шлюза", Encoding.UTF8.GetString(new DOC_TEMPLATES_Helper(ctx) { Entity = saved }.GetContent()));
+            // Only a temporary file can be a template's content.
+            ctx.Changes = new Changes();
+            ctx.Changes.Put(saved);
+            var e = Assert.ThrowsAny<Exception>(() => Op("DOC_TEMPLATES_SetContent").Invoke(ctx, SaveFile(Card(9802), "a.txt", "x"), tpl.ISN_TEMPLATE));
+            Assert.Contains("Приложен файл не из TEMP_RC", e.Message);
         }
     }
 }

@@ -2,9 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Security.Cryptography.Pkcs;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using Briraria.Delo.Common;
 using Briraria.Delo.Model;
+using Briraria.Delo96.Api.Eds;
 using Briraria.Delo96.Api.Entities;
 using Briraria.Delo96.Api.Entities.Helpers;
 using Xunit;
@@ -358,6 +362,65 @@ namespace Briraria.Delo96.Api.Tests
             ctx.Changes.Put(saved);
             var e = Assert.ThrowsAny<Exception>(() => Op("DOC_TEMPLATES_SetContent").Invoke(ctx, SaveFile(Card(9802), "a.txt", "x"), tpl.ISN_TEMPLATE));
             Assert.Contains("Приложен файл не из TEMP_RC", e.Message);
+        }
+
+        [Fact]
+        public void Signatures_are_kept_in_the_database_copied_and_read_by_GET_FILE_EDS_WF()
+        {
+            using var ctx = _fixture.Open();
+            CardAccess(0);
+            long card = Card(9901);
+            long isn = SaveFile(card, "подписан.txt", "Подписанный текст");
+            using var key = RSA.Create(2048);
+            using var cert = new CertificateRequest("CN=Подписант", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+                .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
+            var cms = new SignedCms(new ContentInfo(Encoding.UTF8.GetBytes("Подписанный текст")), false);
+            cms.ComputeSignature(new CmsSigner(cert));
+            byte[] sig = cms.Encode();
+
+            var hlp = Edit(ctx, card);
+            var first = hlp.Append_REF_FILE_EDS(new REF_FILE_Ref(isn));
+            var second = hlp.Append_REF_FILE_EDS(new REF_FILE_Ref(isn));
+            Op("REF_FILE_EDS_SetDataContents").Invoke(ctx, Convert.ToBase64String(sig), first.ISN_REF_FILE_EDS);
+            ctx.Changes.Save();
+            RefFileHelper.WriteContents(first);
+            // A signature's body copied into another one of the change set.
+            ctx.Changes = new Changes();
+            var doc = EntityHelper.LoadForEdit<DOC_RC_Entity>(new DOC_RC_Ref(card));
+            ctx.Changes.Put(doc);
+            var target = doc.REF_FILE_List.Single().REF_FILE_EDS_List.Single(e => e.ISN_REF_FILE_EDS == second.ISN_REF_FILE_EDS);
+            Op("REF_FILE_EDS_SetContents").Invoke(ctx, first.ISN_REF_FILE_EDS, second.ISN_REF_FILE_EDS);
+            RefFileHelper.WriteContents(target);
+
+            string path = TempPath("sig.p7s");
+            ctx.Head.Execute("GET_FILE_EDS_WF", (int)second.ISN_REF_FILE_EDS, path);
+            Assert.Equal(sig, File.ReadAllBytes(path));
+            Assert.Equal(cert.Subject, CertInfoHelper.LoadCertInfo(target).Subject);
+            var e = Assert.ThrowsAny<Exception>(() => ctx.Head.Execute("GET_FILE_EDS_WF", 999999, TempPath("none.p7s")));
+            Assert.Contains("В БД отсутствует ЭЦП для заданного идентификатора: 999999", e.Message);
+        }
+
+        [Fact]
+        public void A_file_storage_library_writes_under_a_new_name_and_links_it_with_the_extension()
+        {
+            using var ctx = _fixture.Open();
+            long isn = SaveFile(Card(9951), "договор.pdf", "PDF");
+            string root = TempPath("fist");
+            Directory.CreateDirectory(root);
+            var row = new Briraria.Delo.Platform.Storage.Services.Caching.Model.LibLibraryRow { IsnLibrary = 9951, Name = "FiSt" };
+            row.Params.Add(new Briraria.Delo.Platform.Storage.Services.Caching.Model.LibParamRow { ParamName = "ROOT", ParamValue = root });
+            var lib = (ContentStorage.ILib)Activator.CreateInstance(
+                typeof(FileService).Assembly.GetType("Briraria.Delo96.Api.ContentStorage.LibFiSt"), true);
+            lib.Library = row;
+
+            var link = lib.WriteStream(isn, new MemoryStream(Encoding.UTF8.GetBytes("Тело договора")));
+
+            Assert.Equal("pdf", link.FILE_EXTENSION);
+            Assert.Null(link.PATH);
+            Assert.EndsWith(".pdf", link.ID);
+            Assert.Equal(9951, EntityHelper.Load<LIB_FILELINK_Entity>(new LIB_FILELINK_Ref(link.ISN_FILELINK), LoadOptions.Reload).ISN_LIBRARY);
+            using var reader = new StreamReader(lib.GetStream(link.PATH, link.ID));
+            Assert.Equal("Тело договора", reader.ReadToEnd());
         }
     }
 }

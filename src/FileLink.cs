@@ -15,10 +15,10 @@ public static class FileLink
     public static Stream? GetStream(REF_FILE_Entity? rf)
     {
         // The stored link gives the library and the location; the full key is its PATH followed by
-        // its ID.
+        // its ID, and a library of contents keeps the content under the link's key.
         var rflink = EntityHelper.Load<LIB_FILELINK_Entity>(new LIB_FILELINK_Ref(rf.ISN_FILELINK.Value));
         var providerLib = new Libraries().Library(rflink.ISN_LIBRARY);
-        var stream = providerLib.GetStream(rflink.PATH + rflink.ID, rf.ISN_REF_FILE.ToString());
+        var stream = providerLib.GetStream(rflink.PATH + rflink.ID, rf.ISN_FILELINK.ToString());
         return stream;
     }
 
@@ -26,7 +26,7 @@ public static class FileLink
     {
         var rflink = EntityHelper.Load<LIB_FILELINK_Entity>(new LIB_FILELINK_Ref(rf.ISN_FILELINK.Value));
         var providerLib = new Libraries().Library(rflink.ISN_LIBRARY);
-        var stream = providerLib.ReadStream(rflink.PATH + rflink.ID, rf.ISN_REF_FILE.ToString(), output);
+        var stream = providerLib.ReadStream(rflink.PATH + rflink.ID, rf.ISN_FILELINK.ToString(), output);
         return stream;
     }
 

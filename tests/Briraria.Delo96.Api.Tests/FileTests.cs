@@ -219,6 +219,19 @@ namespace Briraria.Delo96.Api.Tests
                 Assert.Single(Directory.GetFiles(lib.Folder, "*", SearchOption.AllDirectories));
                 Assert.Equal("Общее содержимое", GetFile(b, TempPath("gr14.txt")));
             }
+
+            // A library of contents keeps each linked content under the link's key.
+            _fixture.Configuration["AppSettings:FilesCfg:Default:EdmsParm"] = "grstorage11";
+            using (var lib = new Library(9305, "GRStorage11", "FILE_CONTENTS", Path.Combine(root, "gr11")))
+            {
+                long c = SaveFile(card, "в.txt", "Третье");
+                Sql("UPDATE REF_FILE SET GR_STORAGE = 11 WHERE ISN_REF_FILE = @p0", c);
+                using (var s = new MemoryStream(Encoding.UTF8.GetBytes("Содержимое библиотеки")))
+                    RefFileHelper.LoadFile(new REF_FILE_Ref(c), s);
+                var fc = EntityHelper.Load<REF_FILE_Entity>(new REF_FILE_Ref(c), LoadOptions.Reload);
+                Assert.True(File.Exists(Path.Combine(lib.Folder, fc.ISN_FILELINK.ToString())));
+                Assert.Equal("Содержимое библиотеки", GetFile(c, TempPath("gr11.txt")));
+            }
         }
 
         /// <summary>A document group with limits on the files of its projects (sizes in KB).</summary>

@@ -20,6 +20,9 @@ namespace Briraria.Platform.Fdulz.Abstractions
         {
             string id = Guid.NewGuid().ToString("N") + Path.GetExtension(name);
             using var file = File.Create(Path.Combine(Folder, id));
+            // The whole content is uploaded, wherever a seekable stream was left.
+            if (content.CanSeek)
+                content.Position = 0;
             await content.CopyToAsync(file);
             return id;
         }
@@ -35,6 +38,7 @@ namespace Briraria.Platform.Fdulz.Abstractions
             return Task.FromResult<Stream>(data);
         }
 
-        public Task<string> GetGateAsync() => Task.FromResult(new Uri(Folder + Path.DirectorySeparatorChar).AbsoluteUri);
+        /// <summary>The gate is the folder itself: callers combine it with a file's id into a path.</summary>
+        public Task<string> GetGateAsync() => Task.FromResult(Folder);
     }
 }

@@ -4216,6 +4216,7 @@ BEGIN
     UPDATE POST_RANGE SET CURR_NUMBER = CURR_NUMBER - p_cnt
      WHERE ISN_POST_RANGE = (SELECT ISN_POST_RANGE FROM POST_RANGE WHERE DUE_DEP = p_due AND CURR_NUMBER = p_max ORDER BY WEIGHT LIMIT 1);
     RETURN CASE WHEN FOUND THEN 1 ELSE 0 END;
+END $$ LANGUAGE plpgsql;
 
 -- files
 -- Where a file's content is found: the id in its storage group, or the link into a storage

@@ -12,7 +12,7 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace Briraria.Delo96.Api
 {
-	public static class RefFileHelper
+	public static partial class RefFileHelper
 	{
 		private const string CONTENTS_ATTR_NAME = "$Contents";
 

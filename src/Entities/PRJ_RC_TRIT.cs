@@ -1,23 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Briraria.Platform.Model;
-using Briraria.Platform.Cryptography;
-using Briraria.Platform.Contracts.Cryptography;
-using Briraria.Delo96.Api.QueryModels;
 using Briraria.Platform.Identity;
-using Briraria.Delo.Platform.Services.Abstractions;
 using System.Collections;
 using Briraria.Delo.Model;
 using Briraria.Platform.Logging;
-using Briraria.Platform.Caching;
-using Briraria.Delo96.Api.Cache;
-using Briraria.Delo96.Api.Entities.Model;
-using Briraria.Delo.Utils.Cache;
 using Briraria.Delo96.Api.Entities.Helpers;
 using Briraria.Delo.Common;
-using Briraria.Delo.Common.Entities;
-using Briraria.Delo.CryptographyNew.EDS;
 using Briraria.Delo.CryptographyNew;
 using Briraria.Platform.Fdulz.Abstractions;
 
@@ -110,7 +99,7 @@ namespace Briraria.Delo96.Api.Entities
             {
                 if (_currentVersion == null && VersionsBatch.Any())
                 {
-                    _currentVersion = VersionsBatch.FirstOrDefault(p => p.CURRENT_FLAG == 1).Ref.Entity;
+                    _currentVersion = ((PRJ_RC_Ref)VersionsBatch.FirstOrDefault(p => p.CURRENT_FLAG == 1).Ref).Entity;
                 }
                 return _currentVersion;
             }

@@ -28,7 +28,8 @@ namespace Briraria.Delo.Common
 
         public virtual void AfterSave() { }
 
-        public virtual void AfterCommit() { }
+        /// <summary>Runs after the transaction committed (null: nothing to run).</summary>
+        public virtual EventHandler AfterCommit => null;
     }
 
     /// <summary>A rule given with a change set for one object (ObjectRef): how its save goes.</summary>
@@ -184,7 +185,7 @@ namespace Briraria.Delo.Common
             {
                 foreach (var item in til.ToList())
                     item.BeforeSave();
-                var all = trits.SelectMany(t => t.EntitiesForSave.Select(e => (t, e))).ToList();
+                var all = trits.SelectMany(t => t.EntitiesToSave.Select(e => (t, e))).ToList();
                 foreach (var (t, e) in all)
                     t.FixPrimaryKey(e, SequenceMap);
                 foreach (var (t, e) in all)
@@ -213,7 +214,7 @@ namespace Briraria.Delo.Common
             }
             _originals.Clear();
             foreach (var item in til.ToList())
-                item.AfterCommit();
+                item.AfterCommit?.Invoke(item, EventArgs.Empty);
             context.Changes = previous;
             var changed = context.ChangedRefs.ToList();
             context.ChangedRefs.Clear();

@@ -87,15 +87,16 @@ namespace Briraria.Delo.Common
 
         /// <summary>The entities this TRIT writes: its entity and every changed child, children of a
         /// deleted entity first, children of an added one after it.</summary>
-        public virtual IEnumerable<EntityBase> EntitiesForSave
+        protected virtual IEnumerable<EntityBase> EntitiesForSave(EntityBase entity)
         {
-            get
-            {
-                var result = new List<EntityBase>();
-                Collect(Entity, false, result);
-                return result;
-            }
+            var result = new List<EntityBase>();
+            Collect(entity, false, result);
+            return result;
         }
+
+        /// <summary>The entities this TRIT writes (EntitiesForSave of its entity), listed once.</summary>
+        internal IReadOnlyList<EntityBase> EntitiesToSave => _entitiesToSave ??= EntitiesForSave(Entity).ToList();
+        private IReadOnlyList<EntityBase> _entitiesToSave;
 
         private static void Collect(EntityBase e, bool parentDeleted, List<EntityBase> result)
         {
@@ -137,7 +138,7 @@ namespace Briraria.Delo.Common
 
         public override void Save()
         {
-            foreach (var e in EntitiesForSave)
+            foreach (var e in EntitiesToSave)
                 ExecuteSaveCommand(e);
         }
 

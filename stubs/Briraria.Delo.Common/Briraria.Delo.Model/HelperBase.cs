@@ -78,7 +78,7 @@ namespace Briraria.Delo.Model
     }
 
     /// <summary>A helper over one entity of type T.</summary>
-    public class TypedHelper<T> : HelperBase where T : EntityBase
+    public partial class TypedHelper<T> : HelperBase where T : EntityBase
     {
         public TypedHelper() { }
 

@@ -3261,3 +3261,239 @@ CREATE TABLE FILE_CONTENTS (
     CONTENTS bytea,
     PRIMARY KEY (ID)
 );
+
+-- projects and resolutions
+-- Numbering group of a document group: the nearest group up the DUE path (itself first) with
+-- DOCNUMBER_FLAG 1, else the group itself.
+CREATE FUNCTION dg_numbering_isn(a_due varchar) RETURNS bigint AS $$
+    SELECT COALESCE(
+        (SELECT g.ISN_NODE FROM DOCGROUP_CL g
+          WHERE g.DOCNUMBER_FLAG = 1 AND a_due LIKE g.DUE || '%'
+          ORDER BY length(g.DUE) DESC LIMIT 1),
+        (SELECT ISN_NODE FROM DOCGROUP_CL WHERE DUE = a_due));
+$$ LANGUAGE sql;
+
+-- Project numbers of a numbering group and year: the FLAG_MAX 1 row holds the highest number
+-- given; FLAG_MAX 0 rows are numbers given back (USER_ID empty) or reserved by a session.
+-- Draws the lowest free number given back, else the next one; with a session it stays reserved.
+CREATE FUNCTION get_prj_num2(a_isn_dg bigint, a_year integer, a_session varchar, a_base bigint) RETURNS integer AS $$
+DECLARE
+    v_num integer;
+BEGIN
+    IF a_isn_dg IS NULL THEN
+        RAISE EXCEPTION 'Не найдена группа нумерации проектов.';
+    END IF;
+    PERFORM pg_advisory_xact_lock(hashtext('PRJ_NUMCREATION:' || a_isn_dg || ':' || a_year || ':' || a_base));
+    SELECT MIN(CURRENT_NUMBER) INTO v_num FROM PRJ_NUMCREATION
+        WHERE ISN_DOCGROUP = a_isn_dg AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base
+          AND COALESCE(FLAG_MAX, 0) = 0 AND USER_ID IS NULL;
+    IF v_num IS NOT NULL THEN
+        IF a_session IS NULL THEN
+            DELETE FROM PRJ_NUMCREATION
+                WHERE ISN_DOCGROUP = a_isn_dg AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base AND CURRENT_NUMBER = v_num;
+        ELSE
+            UPDATE PRJ_NUMCREATION SET USER_ID = a_session, LOCK_TIME = now()
+                WHERE ISN_DOCGROUP = a_isn_dg AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base AND CURRENT_NUMBER = v_num;
+        END IF;
+        RETURN v_num;
+    END IF;
+    UPDATE PRJ_NUMCREATION SET CURRENT_NUMBER = CURRENT_NUMBER + 1
+        WHERE ISN_DOCGROUP = a_isn_dg AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base AND FLAG_MAX = 1
+        RETURNING CURRENT_NUMBER INTO v_num;
+    IF v_num IS NULL THEN
+        v_num := 1;
+        INSERT INTO PRJ_NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX)
+            VALUES (a_isn_dg, a_year, 1, a_base, 1);
+    END IF;
+    IF a_session IS NOT NULL THEN
+        INSERT INTO PRJ_NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX, USER_ID, LOCK_TIME)
+            VALUES (a_isn_dg, a_year, v_num, a_base, 0, a_session, now());
+    END IF;
+    RETURN v_num;
+END $$ LANGUAGE plpgsql;
+
+-- Reserves a project number of a document group for a session.
+CREATE FUNCTION reserve_prj_num(a_due varchar, a_year integer, a_session varchar, a_base bigint) RETURNS integer AS $$
+    SELECT get_prj_num2(dg_numbering_isn(a_due), a_year, COALESCE(a_session, ''), a_base);
+$$ LANGUAGE sql;
+
+-- A saved project took its number: the reservation goes and the counter covers the number.
+CREATE FUNCTION fix_prj_numcreation(a_due varchar, a_year integer, a_num integer, a_base bigint) RETURNS void AS $$
+DECLARE
+    v_isn bigint := dg_numbering_isn(a_due);
+BEGIN
+    IF v_isn IS NULL OR a_num IS NULL OR a_num <= 0 THEN
+        RETURN;
+    END IF;
+    PERFORM pg_advisory_xact_lock(hashtext('PRJ_NUMCREATION:' || v_isn || ':' || a_year || ':' || a_base));
+    DELETE FROM PRJ_NUMCREATION
+        WHERE ISN_DOCGROUP = v_isn AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base
+          AND CURRENT_NUMBER = a_num AND COALESCE(FLAG_MAX, 0) = 0;
+    UPDATE PRJ_NUMCREATION SET CURRENT_NUMBER = a_num
+        WHERE ISN_DOCGROUP = v_isn AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base AND FLAG_MAX = 1 AND CURRENT_NUMBER < a_num;
+    IF NOT EXISTS (SELECT 1 FROM PRJ_NUMCREATION
+            WHERE ISN_DOCGROUP = v_isn AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base AND FLAG_MAX = 1) THEN
+        INSERT INTO PRJ_NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX)
+            VALUES (v_isn, a_year, a_num, a_base, 1);
+    END IF;
+END $$ LANGUAGE plpgsql;
+
+-- Gives a project number back: the highest lowers the counter, another is kept for reuse.
+CREATE FUNCTION return_prj_num(a_due varchar, a_year integer, a_num integer, a_base bigint) RETURNS void AS $$
+DECLARE
+    v_isn bigint := dg_numbering_isn(a_due);
+    v_max integer;
+BEGIN
+    IF v_isn IS NULL OR a_num IS NULL OR a_num <= 0 THEN
+        RETURN;
+    END IF;
+    PERFORM pg_advisory_xact_lock(hashtext('PRJ_NUMCREATION:' || v_isn || ':' || a_year || ':' || a_base));
+    DELETE FROM PRJ_NUMCREATION
+        WHERE ISN_DOCGROUP = v_isn AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base
+          AND CURRENT_NUMBER = a_num AND COALESCE(FLAG_MAX, 0) = 0;
+    SELECT CURRENT_NUMBER INTO v_max FROM PRJ_NUMCREATION
+        WHERE ISN_DOCGROUP = v_isn AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base AND FLAG_MAX = 1;
+    IF v_max IS NULL OR a_num > v_max THEN
+        RETURN;
+    END IF;
+    IF a_num < v_max THEN
+        INSERT INTO PRJ_NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX)
+            VALUES (v_isn, a_year, a_num, a_base, 0) ON CONFLICT DO NOTHING;
+    ELSE
+        UPDATE PRJ_NUMCREATION SET CURRENT_NUMBER = a_num - 1
+            WHERE ISN_DOCGROUP = v_isn AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base AND FLAG_MAX = 1;
+    END IF;
+END $$ LANGUAGE plpgsql;
+
+-- Edits of the numbering rows: 0 sets the counter, 1 drops a number given back, 2 releases a
+-- reservation.
+CREATE FUNCTION change_prj_numcreation(a_mode integer, a_isn_dg bigint, a_year integer, a_num integer, a_base bigint) RETURNS void AS $$
+BEGIN
+    IF a_mode = 0 THEN
+        UPDATE PRJ_NUMCREATION SET CURRENT_NUMBER = a_num
+            WHERE ISN_DOCGROUP = a_isn_dg AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base AND FLAG_MAX = 1;
+        IF NOT FOUND THEN
+            INSERT INTO PRJ_NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX)
+                VALUES (a_isn_dg, a_year, a_num, a_base, 1);
+        END IF;
+    ELSIF a_mode = 1 THEN
+        DELETE FROM PRJ_NUMCREATION
+            WHERE ISN_DOCGROUP = a_isn_dg AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base
+              AND CURRENT_NUMBER = a_num AND COALESCE(FLAG_MAX, 0) = 0;
+    ELSIF a_mode = 2 THEN
+        UPDATE PRJ_NUMCREATION SET USER_ID = NULL, LOCK_TIME = NULL
+            WHERE ISN_DOCGROUP = a_isn_dg AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base
+              AND CURRENT_NUMBER = a_num AND COALESCE(FLAG_MAX, 0) = 0;
+    END IF;
+END $$ LANGUAGE plpgsql;
+
+-- After a project is written: its year, search number and file count; a current version makes
+-- the other versions of its batch not current; the version rows of the batch follow.
+CREATE FUNCTION prj_save(a_isn_prj bigint) RETURNS void AS $$
+DECLARE
+    v_batch bigint;
+    v_current integer;
+BEGIN
+    UPDATE PRJ_RC p SET PRJ_YEAR = EXTRACT(YEAR FROM p.PRJ_DATE),
+           FREE_NUM_SEARCH = upper(p.FREE_NUM),
+           FILE_COUNT = (SELECT COUNT(*) FROM REF_FILE f WHERE f.ISN_REF_DOC = p.ISN_PRJ AND f.KIND_DOC = 7)
+     WHERE p.ISN_PRJ = a_isn_prj
+     RETURNING ISN_PRJ_BATCH, CURRENT_FLAG INTO v_batch, v_current;
+    IF v_batch IS NULL THEN
+        RETURN;
+    END IF;
+    IF v_current = 1 THEN
+        UPDATE PRJ_RC SET CURRENT_FLAG = 0 WHERE ISN_PRJ_BATCH = v_batch AND ISN_PRJ <> a_isn_prj AND CURRENT_FLAG <> 0;
+    END IF;
+    DELETE FROM PRJ_VERSION WHERE ISN_PRJ IN (SELECT ISN_PRJ FROM PRJ_RC WHERE ISN_PRJ_BATCH = v_batch);
+    INSERT INTO PRJ_VERSION (ISN_PRJ, CURRENT_FLAG, PRJ_VERSION)
+        SELECT ISN_PRJ, CURRENT_FLAG, PRJ_VERSION FROM PRJ_RC WHERE ISN_PRJ_BATCH = v_batch;
+END $$ LANGUAGE plpgsql;
+
+-- Deletes every version of a project batch with the rows that belong to them.
+CREATE FUNCTION prj_rc_delete_batch(a_batch bigint) RETURNS void AS $$
+DECLARE
+    v_isns bigint[] := ARRAY(SELECT ISN_PRJ FROM PRJ_RC WHERE ISN_PRJ_BATCH = a_batch);
+BEGIN
+    DELETE FROM REF_FILE_EDS WHERE ISN_REF_FILE IN
+        (SELECT ISN_REF_FILE FROM REF_FILE WHERE KIND_DOC = 7 AND ISN_REF_DOC IN (SELECT unnest(v_isns)));
+    DELETE FROM REF_FILE_ACCESS WHERE ISN_REF_FILE IN
+        (SELECT ISN_REF_FILE FROM REF_FILE WHERE KIND_DOC = 7 AND ISN_REF_DOC IN (SELECT unnest(v_isns)));
+    DELETE FROM REF_FILE WHERE KIND_DOC = 7 AND ISN_REF_DOC IN (SELECT unnest(v_isns));
+    DELETE FROM REF_LINK WHERE KIND_DOC = 7 AND ISN_REF_DOC IN (SELECT unnest(v_isns));
+    DELETE FROM PRJ_REF_SEND WHERE ISN_REF_DOC IN (SELECT unnest(v_isns));
+    DELETE FROM PRJ_REF_RUBRIC WHERE ISN_REF_PRJ IN (SELECT unnest(v_isns));
+    DELETE FROM PRJ_VISA_SIGN WHERE ISN_PRJ IN (SELECT unnest(v_isns));
+    DELETE FROM PRJ_EXEC WHERE ISN_PRJ IN (SELECT unnest(v_isns));
+    DELETE FROM PRJ_FOLDER_ITEM WHERE ISN_PRJ IN (SELECT unnest(v_isns));
+    DELETE FROM PRJ_FORUM WHERE ISN_PRJ IN (SELECT unnest(v_isns));
+    DELETE FROM PRJ_RETURN WHERE ISN_PRJ IN (SELECT unnest(v_isns));
+    DELETE FROM DOS_PRJ WHERE ISN_PRJ IN (SELECT unnest(v_isns));
+    DELETE FROM AR_PRJ_VALUE WHERE ISN_PRJ IN (SELECT unnest(v_isns));
+    DELETE FROM PRJ_VERSION WHERE ISN_PRJ IN (SELECT unnest(v_isns));
+    DELETE FROM PRJ_RC WHERE ISN_PRJ_BATCH = a_batch;
+END $$ LANGUAGE plpgsql;
+
+-- Deletes one resolution with the rows that belong to it.
+CREATE FUNCTION delete_resolution_rows(a_isn bigint) RETURNS void AS $$
+BEGIN
+    DELETE FROM REF_FILE_EDS WHERE ISN_REF_FILE IN (SELECT ISN_REF_FILE FROM REF_FILE WHERE KIND_DOC = 4 AND ISN_REF_DOC = a_isn);
+    DELETE FROM REF_FILE_ACCESS WHERE ISN_REF_FILE IN (SELECT ISN_REF_FILE FROM REF_FILE WHERE KIND_DOC = 4 AND ISN_REF_DOC = a_isn);
+    DELETE FROM REF_FILE WHERE KIND_DOC = 4 AND ISN_REF_DOC = a_isn;
+    DELETE FROM RESOLUTION_CARD WHERE ISN_RESOLUTION = a_isn;
+    DELETE FROM REPLY WHERE ISN_RESOLUTION = a_isn;
+    DELETE FROM PROLONGATION WHERE ISN_RESOLUTION = a_isn;
+    DELETE FROM RESOLUTION WHERE ISN_RESOLUTION = a_isn;
+END $$ LANGUAGE plpgsql;
+
+-- Deletes a resolution: with a_cascade 1 its whole subtree (deepest first); else its children
+-- take its parent, after the weights of their new siblings, and their subtrees move a level up.
+CREATE FUNCTION del_resolution(a_isn bigint, a_cascade integer) RETURNS void AS $$
+DECLARE
+    v_parent bigint;
+    v_doc bigint;
+    v_max bigint;
+    r record;
+BEGIN
+    SELECT ISN_PARENT_RESOLUTION, ISN_REF_DOC INTO v_parent, v_doc FROM RESOLUTION WHERE ISN_RESOLUTION = a_isn;
+    IF NOT FOUND THEN
+        RETURN;
+    END IF;
+    PERFORM pg_advisory_xact_lock(hashtext('DOC_RC_FOR_RESOLUTION_TRIT_SAVE:' || v_doc));
+    IF a_cascade = 1 THEN
+        FOR r IN WITH RECURSIVE sub(isn, depth) AS (
+                    SELECT ISN_RESOLUTION, 1 FROM RESOLUTION WHERE ISN_PARENT_RESOLUTION = a_isn
+                    UNION ALL
+                    SELECT c.ISN_RESOLUTION, sub.depth + 1 FROM RESOLUTION c JOIN sub ON c.ISN_PARENT_RESOLUTION = sub.isn
+                     WHERE sub.depth < 1000)
+                 SELECT isn FROM sub ORDER BY depth DESC LOOP
+            PERFORM delete_resolution_rows(r.isn);
+        END LOOP;
+    ELSE
+        UPDATE RESOLUTION SET LAYER = LAYER - 1 WHERE ISN_RESOLUTION IN (
+            WITH RECURSIVE sub(isn, depth) AS (
+                SELECT ISN_RESOLUTION, 1 FROM RESOLUTION WHERE ISN_PARENT_RESOLUTION = a_isn
+                UNION ALL
+                SELECT c.ISN_RESOLUTION, sub.depth + 1 FROM RESOLUTION c JOIN sub ON c.ISN_PARENT_RESOLUTION = sub.isn
+                 WHERE sub.depth < 1000)
+            SELECT isn FROM sub);
+        SELECT COALESCE(MAX(WEIGHT), 0) INTO v_max FROM RESOLUTION
+            WHERE ISN_REF_DOC = v_doc AND ISN_PARENT_RESOLUTION IS NOT DISTINCT FROM v_parent AND ISN_RESOLUTION <> a_isn;
+        FOR r IN SELECT ISN_RESOLUTION FROM RESOLUTION WHERE ISN_PARENT_RESOLUTION = a_isn ORDER BY WEIGHT LOOP
+            v_max := v_max + 1;
+            UPDATE RESOLUTION SET ISN_PARENT_RESOLUTION = v_parent, WEIGHT = v_max WHERE ISN_RESOLUTION = r.ISN_RESOLUTION;
+        END LOOP;
+    END IF;
+    PERFORM delete_resolution_rows(a_isn);
+END $$ LANGUAGE plpgsql;
+
+-- After a resolution is written: its card list is the cards of its author and its executors.
+CREATE FUNCTION res_save(a_isn bigint) RETURNS void AS $$
+BEGIN
+    DELETE FROM RESOLUTION_CARD WHERE ISN_RESOLUTION = a_isn;
+    INSERT INTO RESOLUTION_CARD (ISN_RESOLUTION, DUE)
+        SELECT DISTINCT a_isn, d.DEPARTMENT_DUE FROM DEPARTMENT d
+         WHERE d.DEPARTMENT_DUE IS NOT NULL
+           AND (d.DUE = (SELECT DUE FROM RESOLUTION WHERE ISN_RESOLUTION = a_isn)
+                OR d.DUE IN (SELECT DUE FROM REPLY WHERE ISN_RESOLUTION = a_isn));
+END $$ LANGUAGE plpgsql;

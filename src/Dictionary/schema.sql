@@ -3273,9 +3273,9 @@ CREATE FUNCTION dg_numbering_isn(a_due varchar) RETURNS bigint AS $$
         (SELECT ISN_NODE FROM DOCGROUP_CL WHERE DUE = a_due));
 $$ LANGUAGE sql;
 
--- Project numbers of a numbering group and year: the FLAG_MAX 1 row holds the highest number
+-- Project numbers of a numbering group and year: the FLAG_MAX 1 row holds the next number never
 -- given; FLAG_MAX 0 rows are numbers given back (USER_ID empty) or reserved by a session.
--- Draws the lowest free number given back, else the next one; with a session it stays reserved.
+-- Draws the lowest number given back, else the next one; with a session it stays reserved.
 CREATE FUNCTION get_prj_num2(a_isn_dg bigint, a_year integer, a_session varchar, a_base bigint) RETURNS integer AS $$
 DECLARE
     v_num integer;
@@ -3299,11 +3299,11 @@ BEGIN
     END IF;
     UPDATE PRJ_NUMCREATION SET CURRENT_NUMBER = CURRENT_NUMBER + 1
         WHERE ISN_DOCGROUP = a_isn_dg AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base AND FLAG_MAX = 1
-        RETURNING CURRENT_NUMBER INTO v_num;
+        RETURNING CURRENT_NUMBER - 1 INTO v_num;
     IF v_num IS NULL THEN
         v_num := 1;
         INSERT INTO PRJ_NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX)
-            VALUES (a_isn_dg, a_year, 1, a_base, 1);
+            VALUES (a_isn_dg, a_year, 2, a_base, 1);
     END IF;
     IF a_session IS NOT NULL THEN
         INSERT INTO PRJ_NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX, USER_ID, LOCK_TIME)
@@ -3317,7 +3317,7 @@ CREATE FUNCTION reserve_prj_num(a_due varchar, a_year integer, a_session varchar
     SELECT get_prj_num2(dg_numbering_isn(a_due), a_year, COALESCE(a_session, ''), a_base);
 $$ LANGUAGE sql;
 
--- A saved project took its number: the reservation goes and the counter covers the number.
+-- A saved project took its number: its reservation or return goes and the counter passes it.
 CREATE FUNCTION fix_prj_numcreation(a_due varchar, a_year integer, a_num integer, a_base bigint) RETURNS void AS $$
 DECLARE
     v_isn bigint := dg_numbering_isn(a_due);
@@ -3329,20 +3329,20 @@ BEGIN
     DELETE FROM PRJ_NUMCREATION
         WHERE ISN_DOCGROUP = v_isn AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base
           AND CURRENT_NUMBER = a_num AND COALESCE(FLAG_MAX, 0) = 0;
-    UPDATE PRJ_NUMCREATION SET CURRENT_NUMBER = a_num
-        WHERE ISN_DOCGROUP = v_isn AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base AND FLAG_MAX = 1 AND CURRENT_NUMBER < a_num;
+    UPDATE PRJ_NUMCREATION SET CURRENT_NUMBER = a_num + 1
+        WHERE ISN_DOCGROUP = v_isn AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base AND FLAG_MAX = 1 AND CURRENT_NUMBER <= a_num;
     IF NOT EXISTS (SELECT 1 FROM PRJ_NUMCREATION
             WHERE ISN_DOCGROUP = v_isn AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base AND FLAG_MAX = 1) THEN
         INSERT INTO PRJ_NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX)
-            VALUES (v_isn, a_year, a_num, a_base, 1);
+            VALUES (v_isn, a_year, a_num + 1, a_base, 1);
     END IF;
 END $$ LANGUAGE plpgsql;
 
--- Gives a project number back: the highest lowers the counter, another is kept for reuse.
+-- Gives a project number back: the last one given lowers the counter, another is kept for reuse.
 CREATE FUNCTION return_prj_num(a_due varchar, a_year integer, a_num integer, a_base bigint) RETURNS void AS $$
 DECLARE
     v_isn bigint := dg_numbering_isn(a_due);
-    v_max integer;
+    v_next integer;
 BEGIN
     IF v_isn IS NULL OR a_num IS NULL OR a_num <= 0 THEN
         RETURN;
@@ -3351,17 +3351,17 @@ BEGIN
     DELETE FROM PRJ_NUMCREATION
         WHERE ISN_DOCGROUP = v_isn AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base
           AND CURRENT_NUMBER = a_num AND COALESCE(FLAG_MAX, 0) = 0;
-    SELECT CURRENT_NUMBER INTO v_max FROM PRJ_NUMCREATION
+    SELECT CURRENT_NUMBER INTO v_next FROM PRJ_NUMCREATION
         WHERE ISN_DOCGROUP = v_isn AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base AND FLAG_MAX = 1;
-    IF v_max IS NULL OR a_num > v_max THEN
+    IF v_next IS NULL OR a_num >= v_next THEN
         RETURN;
     END IF;
-    IF a_num < v_max THEN
+    IF a_num = v_next - 1 THEN
+        UPDATE PRJ_NUMCREATION SET CURRENT_NUMBER = a_num
+            WHERE ISN_DOCGROUP = v_isn AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base AND FLAG_MAX = 1;
+    ELSE
         INSERT INTO PRJ_NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX)
             VALUES (v_isn, a_year, a_num, a_base, 0) ON CONFLICT DO NOTHING;
-    ELSE
-        UPDATE PRJ_NUMCREATION SET CURRENT_NUMBER = a_num - 1
-            WHERE ISN_DOCGROUP = v_isn AND YEAR_NUMBER = a_year AND ISN_NUM_BASE = a_base AND FLAG_MAX = 1;
     END IF;
 END $$ LANGUAGE plpgsql;
 

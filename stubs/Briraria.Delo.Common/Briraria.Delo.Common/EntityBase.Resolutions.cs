@@ -1,5 +1,7 @@
 // Replacement for the framework library Briraria.Delo.Common (not served by any registry): an
-// entity finds an item of one of its lists, and names the list of its owner that holds it.
+// entity finds an item of one of its lists, and names the list of its owner that holds it; a new
+// entity starts with the default of each value its Fld enum declares not nullable
+// ([DataType(typeof(long), false)]), as the rules that test such a value against 0 expect.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +13,15 @@ namespace Briraria.Delo.Common
         /// <summary>The first item of <paramref name="list"/> that matches, or null.</summary>
         public T Get<T>(IEnumerable<T> list, Func<T, bool> match) where T : EntityBase =>
             list?.FirstOrDefault(match);
+
+        /// <summary>Gives each declared not-nullable value slot its default (0, false, …), unmarked.</summary>
+        internal T WithDeclaredDefaults<T>() where T : EntityBase
+        {
+            foreach (var slot in Meta.DeclaredValueSlots)
+                if (_values[slot] == null)
+                    _values[slot] = Activator.CreateInstance(Meta.Types[slot]);
+            return (T)this;
+        }
 
         /// <summary>The property of the owner whose list holds this entity (X_List of an X_Entity).</summary>
         public EntityPropertyMeta Parent => new EntityPropertyMeta(Meta.Table + "_List");

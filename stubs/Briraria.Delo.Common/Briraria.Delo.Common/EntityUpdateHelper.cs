@@ -11,7 +11,7 @@ namespace Briraria.Delo.Common
     public static class EntityUpdateHelper
     {
         /// <summary>A new, empty entity (state New).</summary>
-        public static T CreateEmpty<T>() where T : EntityBase => (T)Activator.CreateInstance(typeof(T), true);
+        public static T CreateEmpty<T>() where T : EntityBase => ((T)Activator.CreateInstance(typeof(T), true)).WithDeclaredDefaults<T>();
 
         /// <summary>A new child of type T added to its owner's list, with its owner's key set.</summary>
         public static T AppendChild<T>(EntityBase owner) where T : EntityBase

@@ -1,0 +1,109 @@
+using System;
+using System.Linq;
+using Briraria.Delo.Common;
+using Briraria.Delo96.Api.Entities;
+using Briraria.Delo96.Api.Entities.Helpers;
+using Npgsql;
+using Xunit;
+
+namespace Briraria.Delo96.Api.Tests
+{
+    /// <summary>Draft projects (PRJ_RC) and resolutions (RESOLUTION) through their builders, rules and tree helper.</summary>
+    [Collection("db")]
+    public class ProjectResolutionTests
+    {
+        private readonly DeloFixture _fixture;
+        private static bool _seeded;
+
+        public ProjectResolutionTests(DeloFixture fixture)
+        {
+            _fixture = fixture;
+            if (_seeded)
+                return;
+            _seeded = true;
+            Sql(@"
+INSERT INTO SECURITY_CL (SECURLEVEL, GRIF_NAME, CONFIDENTIONAL, DELETED, PROTECTED, WEIGHT) VALUES (1, 'Общий', 0, 0, 0, 1) ON CONFLICT DO NOTHING;
+INSERT INTO DOCGROUP_CL (DUE, ISN_NODE, ISN_HIGH_NODE, PARENT_DUE, IS_NODE, CLASSIF_NAME, DELETED, PROTECTED, WEIGHT, RC_TYPE, DOCGROUP_INDEX,
+    PRJ_NUM_FLAG, PRJ_SHABLON, SHABLON, E_DOCUMENT, PRJ_AUTO_REG, PRJ_DEL_AFTER_REG, PRJ_APPLY_EDS, PRJ_APPLY2_EDS, PRJ_APPLY_EXEC_EDS)
+VALUES ('0.PRJ1.', 91001, 0, '0.', 1, 'Проекты писем', 0, 0, 1, 3, 'ПП', 1, '{1}-{2}', '{1}-{2}', 0, 0, 0, 0, 0, 0),
+       ('0.PRJ2.', 91002, 0, '0.', 1, 'Без проектов', 0, 0, 2, 3, 'БП', 0, '{1}-{2}', '{1}-{2}', 0, 0, 0, 0, 0, 0),
+       ('0.INP1.', 91003, 0, '0.', 1, 'Входящие', 0, 0, 3, 1, 'ВХ', 0, NULL, '{1}-{2}', 0, 0, 0, 0, 0, 0);
+INSERT INTO DEPARTMENT (DUE, ISN_NODE, ISN_HIGH_NODE, PARENT_DUE, IS_NODE, CLASSIF_NAME, DELETED, PROTECTED, WEIGHT, DEPARTMENT_DUE, ISN_CABINET, SURNAME, DUTY, POST_H)
+VALUES ('0.D1.', 92001, 0, '0.', 1, 'Автор А.А.', 0, 0, 1, '0.', 1, 'Автор', 'Начальник', 1),
+       ('0.D2.', 92002, 0, '0.', 1, 'Визирующий Б.Б.', 0, 0, 2, '0.', 1, 'Визирующий', 'Юрист', 0),
+       ('0.D3.', 92003, 0, '0.', 1, 'Визирующий В.В.', 0, 0, 3, '0.', 1, 'Второй', 'Бухгалтер', 0),
+       ('0.D4.', 92004, 0, '0.', 1, 'Подписант Г.Г.', 0, 0, 4, '0.', 1, 'Подписант', 'Директор', 0)
+ON CONFLICT DO NOTHING;
+UPDATE USER_CL SET DUE_DEP = '0.D1.' WHERE ISN_LCLASSIF = 0;
+INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE)
+VALUES (0, 'FIRST_PRJEXEC_FROM_PREV', 1, 'NO'),
+       (-99, 'VS_SELF', 0, 'YES'),
+       (-99, 'REP_SELF', 0, 'YES'),
+       (-99, 'FILE_WITH_EDS_PROTECTED', 0, 'NO'),
+       (-99, 'PRJ_BLOCK_DELETED_NUMBERS', 0, 'NO'),
+       (-99, 'PRJ_GROUP_FILE_PROTECTED', 0, ''),
+       (-99, 'PRJ_RC_SECURLEVEL_CONSIDER', 0, 'NO'),
+       (-99, 'PRJ_REGTODAY_LIMIT', 0, ''),
+       (-99, 'PRJ_STAGE_FILE_PROTECTED', 0, '000000000'),
+       (-99, 'PRJ_STAGE_SIGN_PROTECTED', 0, '000000000'),
+       (-99, 'PRJ_STAGE_VISA_PROTECTED', 0, '000000000'),
+       (-99, 'PRJ_VERSION_PROTECTED', 0, 'NO'),
+       (-99, 'REPLY_CTRL_RESOLUTION_PROTECTED', 0, 'NO'),
+       (-99, 'RESOLUTION_REPLY_PROTECTED', 0, 'NO'),
+       (-99, 'RES_DATE_LESS_PARENT', 0, 'NO'),
+       (-99, 'RES_PLAN_MORE_PARENT', 0, 'NO'),
+       (-99, 'RC_CTRL_ABS', 0, '0'),
+       (-99, 'RC_CTRL', 0, '0'),
+       (-99, 'RESOLUTION_REPLY_DELETE_PROTECTED', 0, 'NO'),
+       (-99, 'PRJ_VISA_PROTECTED', 0, 'NO')
+ON CONFLICT DO NOTHING;
+INSERT INTO USERDEP (ISN_LCLASSIF, DUE, FUNC_NUM, WEIGHT, DEEP, ALLOWED) VALUES (0, '0.D1.', 32, 1, 1, 1) ON CONFLICT DO NOTHING;
+INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0, '0.', 29, 1) ON CONFLICT DO NOTHING;");
+        }
+
+        private void Sql(string sql)
+        {
+            using var c = new NpgsqlConnection(_fixture.ConnectionString);
+            c.Open();
+            using var cmd = new NpgsqlCommand(sql, c);
+            cmd.ExecuteNonQuery();
+        }
+
+        private static PRJ_RC_Builder.RegParams Reg(string group) =>
+            new PRJ_RC_Builder.RegParams { DUE_DOCGROUP = group, DOC_DATE = new DateTime(2026, 3, 2) };
+
+        /// <summary>Builds a project of the group with two visas and a signer and saves it.</summary>
+        private static PRJ_RC_Entity SaveProject(WorkContext context, string group)
+        {
+            var changes = context.Changes = new Changes();
+            var prj = PRJ_RC_Builder.Create(context, Reg(group), null);
+            var helper = new PRJ_RC_Helper(context, prj) { UseTempIsn = true };
+            foreach (var (due, kind) in new[] { ("0.D2.", VisaSignKind.VISA), ("0.D3.", VisaSignKind.VISA), ("0.D4.", VisaSignKind.SIGN) })
+            {
+                var vs = helper.Append_PRJ_VISA_SIGN(new DEPARTMENT_Ref(due), null, kind);
+                vs.WAIT_FLAG = 0;
+                vs.TERM_FLAG = 0;
+                vs.RESERVE_FOLDER_FLAG = 0;
+            }
+            prj.ANNOTAT = "О поставке";
+            changes.Save();
+            return EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload);
+        }
+
+        [Fact]
+        public void Project_with_two_visas_and_signer_saves_with_numbers_of_its_group()
+        {
+            using var ctx = _fixture.Open();
+            ctx.ISL_SID = 4242;
+            var first = SaveProject(ctx, "0.PRJ1.");
+            var second = SaveProject(ctx, "0.PRJ1.");
+
+            Assert.Equal(2, first.PRJ_VISA_SIGN_List.Count(v => v.KIND == VisaSignKind.VISA));
+            Assert.Single(first.PRJ_VISA_SIGN_List, v => v.KIND == VisaSignKind.SIGN && v.DUE_PERSON == "0.D4.");
+            Assert.Equal(second.ORDER_NUM, first.ORDER_NUM + 1);
+            Assert.Equal("ПП-" + first.ORDER_NUM, first.FREE_NUM);
+            Assert.Equal("ПП-" + second.ORDER_NUM, second.FREE_NUM);
+            Assert.Equal(first.ISN_PRJ, first.ISN_PRJ_BATCH);
+        }
+    }
+}

@@ -57,6 +57,8 @@ VALUES (0, 'FIRST_PRJEXEC_FROM_PREV', 1, 'NO'),
        (-99, 'RESOLUTION_REPLY_DELETE_PROTECTED', 0, 'NO'),
        (-99, 'PRJ_VISA_PROTECTED', 0, 'NO')
 ON CONFLICT DO NOTHING;
+INSERT INTO LINK_CL (ISN_LCLASSIF, WEIGHT, CLASSIF_NAME, PROTECTED, DELETED, LINK_TYPE, LINK_DIR, ISN_PARE_LINK, TRANSPARENT)
+VALUES (93001, 1, 'Копия', 0, 0, 0, 0, 93001, 0) ON CONFLICT DO NOTHING;
 INSERT INTO USERDEP (ISN_LCLASSIF, DUE, FUNC_NUM, WEIGHT, DEEP, ALLOWED) VALUES (0, '0.D1.', 32, 1, 1, 1) ON CONFLICT DO NOTHING;
 INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0, '0.', 29, 1) ON CONFLICT DO NOTHING;");
         }
@@ -78,13 +80,9 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
             var changes = context.Changes = new Changes();
             var prj = PRJ_RC_Builder.Create(context, Reg(group), null);
             var helper = new PRJ_RC_Helper(context, prj) { UseTempIsn = true };
-            foreach (var (due, kind) in new[] { ("0.D2.", VisaSignKind.VISA), ("0.D3.", VisaSignKind.VISA), ("0.D4.", VisaSignKind.SIGN) })
-            {
-                var vs = helper.Append_PRJ_VISA_SIGN(new DEPARTMENT_Ref(due), null, kind);
-                vs.WAIT_FLAG = 0;
-                vs.TERM_FLAG = 0;
-                vs.RESERVE_FOLDER_FLAG = 0;
-            }
+            helper.Append_PRJ_VISA_SIGN(new DEPARTMENT_Ref("0.D2."), null, VisaSignKind.VISA);
+            helper.Append_PRJ_VISA_SIGN(new DEPARTMENT_Ref("0.D3."), null, VisaSignKind.VISA);
+            helper.Append_PRJ_VISA_SIGN(new DEPARTMENT_Ref("0.D4."), null, VisaSignKind.SIGN);
             prj.ANNOTAT = "О поставке";
             changes.Save();
             return EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload);
@@ -104,6 +102,69 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
             Assert.Equal("ПП-" + first.ORDER_NUM, first.FREE_NUM);
             Assert.Equal("ПП-" + second.ORDER_NUM, second.FREE_NUM);
             Assert.Equal(first.ISN_PRJ, first.ISN_PRJ_BATCH);
+        }
+
+        [Fact]
+        public void New_version_keeps_batch_number_and_visas_and_copy_starts_a_batch_of_its_own()
+        {
+            using var ctx = _fixture.Open();
+            var orig = SaveProject(ctx, "0.PRJ1.");
+
+            var changes = ctx.Changes = new Changes();
+            var version = PRJ_RC_Builder.CreateVersion(ctx, new PRJ_RC_Builder.VersionParams { FromISN_PRJ = orig.ISN_PRJ }, null);
+            changes.Save();
+            version = EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(version.ISN_PRJ), LoadOptions.Reload);
+            Assert.Equal(orig.ISN_PRJ_BATCH, version.ISN_PRJ_BATCH);
+            Assert.Equal(2, version.PRJ_VERSION);
+            Assert.Equal(1, version.CURRENT_FLAG);
+            Assert.Equal(orig.FREE_NUM, version.FREE_NUM);
+            Assert.Equal(orig.ANNOTAT, version.ANNOTAT);
+            Assert.Equal(orig.PRJ_VISA_SIGN_List.Select(v => v.DUE_PERSON).OrderBy(d => d), version.PRJ_VISA_SIGN_List.Select(v => v.DUE_PERSON).OrderBy(d => d));
+            Assert.Equal(0, EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(orig.ISN_PRJ), LoadOptions.Reload).CURRENT_FLAG);
+
+            changes = ctx.Changes = new Changes();
+            var reg = Reg("0.PRJ1.");
+            reg.isn_linkDoc = orig.ISN_PRJ;
+            reg.linktype = 93001;
+            reg.Copy_shablon = "1111111110000";
+            reg.takeDeleted = 0;
+            var copy = PRJ_RC_Builder.CreatePrjCopy(ctx, reg);
+            changes.Save();
+            copy = EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(copy.ISN_PRJ), LoadOptions.Reload);
+            Assert.Equal(copy.ISN_PRJ, copy.ISN_PRJ_BATCH);
+            Assert.Equal(1, copy.PRJ_VERSION);
+            Assert.Equal(orig.ANNOTAT, copy.ANNOTAT);
+            Assert.NotEqual(orig.ORDER_NUM, copy.ORDER_NUM);
+            Assert.Equal("ПП-" + copy.ORDER_NUM, copy.FREE_NUM);
+            Assert.Equal(3, copy.PRJ_VISA_SIGN_List.Count);
+            var links = new Query<REF_LINK_Entity>();
+            links.SetCriterion(l => l.ISN_REF_DOC, copy.ISN_PRJ);
+            Assert.Single(EntityHelper.Search(links), l => l.ISN_LINKED_DOC == orig.ISN_PRJ && l.KIND_DOC == KIND_DOC.PRJ);
+        }
+
+        /// <summary>The checks of the API_Build_PRJ_RC operation, then its build.</summary>
+        private static PRJ_RC_Entity ApiBuildPrjRc(RequestContextBase context, PRJ_RC_Builder.RegParams reg)
+        {
+            var docgroup = new DOCGROUP_CL_Ref(reg.DUE_DOCGROUP).Entity;
+            if (docgroup == null || docgroup.PRJ_NUM_FLAG != 1)
+                throw LogicTrace.Err("Значение поля \"Группа документов\" должно указывать на запись с отмеченным флагом \"Проекты документов\".");
+            if (!context.User().Rights.HasAddProjectForDocgroup(docgroup.DUE))
+                throw LogicTrace.Err("Нет права \"Создание РКПД\" для данной группы документов.");
+            return PRJ_RC_Builder.Create(context, reg, null);
+        }
+
+        [Fact]
+        public void Project_of_group_without_projects_flag_is_refused_by_the_operation_and_the_rules()
+        {
+            using var ctx = _fixture.Open();
+            const string message = "должно указывать на запись с отмеченным флагом \"Проекты документов\"";
+            Assert.Contains(message, Assert.ThrowsAny<AppException>(() => ApiBuildPrjRc(ctx, Reg("0.PRJ2."))).Message);
+
+            // Built past the operation, the project is refused by its save rules with the same message.
+            var changes = ctx.Changes = new Changes();
+            var prj = PRJ_RC_Builder.Create(ctx, Reg("0.PRJ2."), null);
+            Assert.Contains(message, Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
+            Assert.Null(EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload));
         }
     }
 }

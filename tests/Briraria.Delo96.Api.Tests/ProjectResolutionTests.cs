@@ -37,7 +37,7 @@ ON CONFLICT DO NOTHING;
 UPDATE USER_CL SET DUE_DEP = '0.D1.' WHERE ISN_LCLASSIF = 0;
 INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE)
 VALUES (0, 'FIRST_PRJEXEC_FROM_PREV', 1, 'NO'),
-       (-99, 'VS_SELF', 0, 'YES'),
+       (-99, 'VS_SELF', -99, 'N'),
        (-99, 'REP_SELF', 0, 'YES'),
        (-99, 'FILE_WITH_EDS_PROTECTED', 0, 'NO'),
        (-99, 'PRJ_BLOCK_DELETED_NUMBERS', 0, 'NO'),
@@ -59,7 +59,17 @@ VALUES (0, 'FIRST_PRJEXEC_FROM_PREV', 1, 'NO'),
 ON CONFLICT DO NOTHING;
 INSERT INTO LINK_CL (ISN_LCLASSIF, WEIGHT, CLASSIF_NAME, PROTECTED, DELETED, LINK_TYPE, LINK_DIR, ISN_PARE_LINK, TRANSPARENT)
 VALUES (93001, 1, 'Копия', 0, 0, 0, 0, 93001, 0) ON CONFLICT DO NOTHING;
-INSERT INTO USERDEP (ISN_LCLASSIF, DUE, FUNC_NUM, WEIGHT, DEEP, ALLOWED) VALUES (0, '0.D1.', 32, 1, 1, 1) ON CONFLICT DO NOTHING;
+INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, DUE_DOCGROUP, DOC_DATE, DOC_YEAR, SECURLEVEL, FREE_NUM, ORDER_NUM, DUE_CARD_REG, ISN_CARD_REG,
+    ACCESS_MODE, DELETED, E_DOCUMENT, ANNOTAT)
+VALUES (95001, 1, '0.INP1.', '2026-03-02', 2026, 1, 'ВХ-1', 1, '0.', 0, 0, 0, 0, 'Письмо о поставке') ON CONFLICT DO NOTHING;
+INSERT INTO REF_ACCESS_CARD (ISN_REF_DOC, DUE, KIND_DOC) VALUES (95001, '0.', 1) ON CONFLICT DO NOTHING;
+INSERT INTO USERCARD (ISN_LCLASSIF, DUE, HOME_CARD, FUNCLIST) VALUES (0, '0.', 1, '1111111111111111111111111111111111111111') ON CONFLICT DO NOTHING;
+INSERT INTO USER_CARD_DOCGROUP (ISN_LCLASSIF, DUE_CARD, DUE, FUNC_NUM, ALLOWED)
+SELECT 0, '0.', '0.', n, 1 FROM generate_series(1, 40) n ON CONFLICT DO NOTHING;
+INSERT INTO USER_CABINET (ISN_CABINET, ISN_LCLASSIF, DEPARTMENT_DUE, HOME_CABINET, FOLDERS_AVAILABLE, HIDE_INACCESSIBLE) VALUES (1, 0, '0.', 1, '123456789', 0) ON CONFLICT DO NOTHING;
+INSERT INTO USERSECUR (ISN_LCLASSIF, SECURLEVEL) VALUES (0, 1) ON CONFLICT DO NOTHING;
+INSERT INTO USER_DOCGROUP_ACCESS (ISN_LCLASSIF, DUE, ALLOWED) VALUES (0, '0.', 1) ON CONFLICT DO NOTHING;
+INSERT INTO USERDEP (ISN_LCLASSIF, DUE, FUNC_NUM, WEIGHT, DEEP, ALLOWED) VALUES (0, '0.D1.', 32, 1, 1, 1), (0, '0.D1.', 5, 1, 1, 1) ON CONFLICT DO NOTHING;
 INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0, '0.', 29, 1) ON CONFLICT DO NOTHING;");
         }
 
@@ -165,6 +175,49 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
             var prj = PRJ_RC_Builder.Create(ctx, Reg("0.PRJ2."), null);
             Assert.Contains(message, Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
             Assert.Null(EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload));
+        }
+
+        /// <summary>A resolution of the saved card (under a parent resolution, if given), by the author.</summary>
+        private static RESOLUTION_Entity NewResolution(DOC_RC_Helper docHelper, RESOLUTION_Entity parent, string text)
+        {
+            var helper = new RESOLUTION_Helper(docHelper) { UseTempIsn = true };
+            var res = helper.Create(KIND_RESOLUTION_Values.REZOLUTION, (RESOLUTION_Ref)parent?.Ref);
+            res.DUE = "0.D1.";
+            res.RESOLUTION_DATE = new DateTime(2026, 3, 3);
+            res.RESOLUTION_TEXT = text;
+            return res;
+        }
+
+        [Fact]
+        public void Resolution_tree_saves_refuses_a_cycle_and_deletes_a_subtree()
+        {
+            using var ctx = _fixture.Open();
+            var changes = ctx.Changes = new Changes();
+            var docHelper = new DOC_RC_Helper(ctx, EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95001)));
+            var root = NewResolution(docHelper, null, "Рассмотреть");
+            var first = NewResolution(docHelper, root, "Подготовить ответ");
+            var second = NewResolution(docHelper, root, "Проверить сроки");
+            changes.Save();
+
+            var saved = new Query<RESOLUTION_Entity>();
+            saved.SetCriterion(r => r.ISN_REF_DOC, 95001L);
+            var tree = EntityHelper.Search(saved);
+            Assert.Equal(3, tree.Count);
+            Assert.Equal(2, tree.Count(r => r.ISN_PARENT_RESOLUTION == root.ISN_RESOLUTION));
+
+            // The root may not move under its own child.
+            var moved = EntityHelper.LoadForEdit<RESOLUTION_Entity>(new RESOLUTION_Ref(root.ISN_RESOLUTION));
+            moved.ISN_PARENT_RESOLUTION = first.ISN_RESOLUTION;
+            changes = ctx.Changes = new Changes();
+            changes.Put(moved);
+            Assert.Contains("подчиненной своей дочерней резолюции", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
+            Assert.Null(EntityHelper.Load<RESOLUTION_Entity>(new RESOLUTION_Ref(root.ISN_RESOLUTION), LoadOptions.Reload).ISN_PARENT_RESOLUTION);
+
+            // Deleted through the tree helper with its children, the root takes its subtree along.
+            docHelper = new DOC_RC_Helper(ctx, EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95001), LoadOptions.Reload));
+            var rootLoaded = docHelper.ResolutionTreeHelper.GetResolution(new RESOLUTION_Ref(root.ISN_RESOLUTION));
+            docHelper.ResolutionTreeHelper.DeleteResolution(rootLoaded, true);
+            Assert.Empty(EntityHelper.Search(saved));
         }
     }
 }

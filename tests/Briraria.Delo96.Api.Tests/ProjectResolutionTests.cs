@@ -189,7 +189,7 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
         }
 
         [Fact]
-        public void Resolution_tree_saves_refuses_a_cycle_and_deletes_a_subtree()
+        public void Resolution_tree_saves_moves_refuses_a_cycle_and_deletes_a_subtree()
         {
             using var ctx = _fixture.Open();
             var changes = ctx.Changes = new Changes();
@@ -205,11 +205,21 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
             Assert.Equal(3, tree.Count);
             Assert.Equal(2, tree.Count(r => r.ISN_PARENT_RESOLUTION == root.ISN_RESOLUTION));
 
-            // The root may not move under its own child.
-            var moved = EntityHelper.LoadForEdit<RESOLUTION_Entity>(new RESOLUTION_Ref(root.ISN_RESOLUTION));
+            var rootCards = EntityHelper.Load<RESOLUTION_Entity>(new RESOLUTION_Ref(root.ISN_RESOLUTION), LoadOptions.Reload).RESOLUTION_CARD_List;
+            Assert.Equal("0.", Assert.Single(rootCards).DUE);
+
+            // The second child moves under the first; the root may not move under that grandchild.
+            var moved = EntityHelper.LoadForEdit<RESOLUTION_Entity>(new RESOLUTION_Ref(second.ISN_RESOLUTION));
             moved.ISN_PARENT_RESOLUTION = first.ISN_RESOLUTION;
             changes = ctx.Changes = new Changes();
             changes.Put(moved);
+            changes.Save();
+            Assert.Equal(first.ISN_RESOLUTION, EntityHelper.Load<RESOLUTION_Entity>(new RESOLUTION_Ref(second.ISN_RESOLUTION), LoadOptions.Reload).ISN_PARENT_RESOLUTION);
+
+            var cycle = EntityHelper.LoadForEdit<RESOLUTION_Entity>(new RESOLUTION_Ref(root.ISN_RESOLUTION));
+            cycle.ISN_PARENT_RESOLUTION = second.ISN_RESOLUTION;
+            changes = ctx.Changes = new Changes();
+            changes.Put(cycle);
             Assert.Contains("подчиненной своей дочерней резолюции", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
             Assert.Null(EntityHelper.Load<RESOLUTION_Entity>(new RESOLUTION_Ref(root.ISN_RESOLUTION), LoadOptions.Reload).ISN_PARENT_RESOLUTION);
 

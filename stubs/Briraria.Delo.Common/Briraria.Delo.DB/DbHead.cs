@@ -79,6 +79,7 @@ namespace Briraria.Delo.DB
             if (desc.ClrType != null)
             {
                 var cmd = (IClrCmd)Activator.CreateInstance(desc.ClrType, true);
+                if (cmd is INamedClrCmd namedCmd) namedCmd.CommandName = desc.Name;
                 var result = cmd.Execute(this, named);
                 return result;
             }

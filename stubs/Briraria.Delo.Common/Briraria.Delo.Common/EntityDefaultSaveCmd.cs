@@ -1,0 +1,39 @@
+// Replacement for the framework library Briraria.Delo.Common (not served by any registry): a
+// dictionary command "X_Entity$Added|Modified|Deleted" bound to this class writes the row of
+// entity X from the command's arguments the default way (the columns of its table among them).
+using System;
+using System.Collections.Generic;
+
+namespace Briraria.Delo.Common
+{
+    /// <summary>A CLR command that is told the name it is run under.</summary>
+    public interface INamedClrCmd
+    {
+        string CommandName { set; }
+    }
+
+    public sealed class EntityDefaultSaveCmd : IClrCmd, INamedClrCmd
+    {
+        public string CommandName { private get; set; }
+
+        public int Execute(IHead head, IDictionary<string, object> args)
+        {
+            int i = CommandName?.IndexOf('$') ?? -1;
+            var type = i > 0 ? EntitiesFactory.GetEntityType(CommandName.Substring(0, i)) : null;
+            if (type == null)
+                throw AppTrace.Err("Команда {0}: не найдена сущность.", CommandName);
+            var entity = (EntityBase)Activator.CreateInstance(type, true);
+            foreach (var kv in args)
+                entity.SetVal(kv.Key, kv.Value);
+            switch (CommandName.Substring(i + 1))
+            {
+                case "Added": entity._State = EntityStateEnum.New; break;
+                case "Modified": entity._State = EntityStateEnum.Modified; break;
+                case "Deleted": entity._State = EntityStateEnum.Deleted; break;
+                default: throw AppTrace.Err("Команда {0}: неизвестное действие.", CommandName);
+            }
+            EntityHelper.DefaultSave(entity);
+            return 1;
+        }
+    }
+}

@@ -177,6 +177,40 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
             Assert.Null(EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload));
         }
 
+        [Fact]
+        public void Deleted_project_takes_its_batch_along_and_gives_its_number_back()
+        {
+            using var ctx = _fixture.Open();
+            ctx.ISL_SID = 4343;
+            var prj = SaveProject(ctx, "0.PRJ1.");
+            var gone = EntityHelper.LoadForEdit<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ));
+            gone._State = EntityStateEnum.Deleted;
+            var changes = ctx.Changes = new Changes();
+            changes.Put(gone);
+            changes.Put(new PRJ_RC_TRule { ObjectRef = gone.Ref, return_num = true });
+            changes.Save();
+
+            Assert.Null(EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload));
+            var visas = new Query<PRJ_VISA_SIGN_Entity>();
+            visas.SetCriterion(v => v.ISN_PRJ, prj.ISN_PRJ);
+            Assert.Empty(EntityHelper.Search(visas));
+            // The last number given comes back for the next project of the group.
+            Assert.Equal(prj.ORDER_NUM, SaveProject(ctx, "0.PRJ1.").ORDER_NUM);
+        }
+
+        [Fact]
+        public void Project_number_not_reserved_in_the_session_is_refused()
+        {
+            using var ctx = _fixture.Open();
+            ctx.ISL_SID = 4444;
+            var changes = ctx.Changes = new Changes();
+            var prj = PRJ_RC_Builder.Create(ctx, Reg("0.PRJ1."), null);
+            prj.ORDER_NUM = 9999;
+            prj.FREE_NUM = null;
+            Assert.Contains("Номер не был зарезервирован в текущей сессии", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
+            Assert.Null(EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload));
+        }
+
         /// <summary>A resolution of the saved card (under a parent resolution, if given), by the author.</summary>
         private static RESOLUTION_Entity NewResolution(DOC_RC_Helper docHelper, RESOLUTION_Entity parent, string text)
         {

@@ -147,9 +147,7 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
             Assert.NotEqual(orig.ORDER_NUM, copy.ORDER_NUM);
             Assert.Equal("ПП-" + copy.ORDER_NUM, copy.FREE_NUM);
             Assert.Equal(3, copy.PRJ_VISA_SIGN_List.Count);
-            var links = new Query<REF_LINK_Entity>();
-            links.SetCriterion(l => l.ISN_REF_DOC, copy.ISN_PRJ);
-            Assert.Single(EntityHelper.Search(links), l => l.ISN_LINKED_DOC == orig.ISN_PRJ && l.KIND_DOC == KIND_DOC.PRJ);
+            Assert.Single(copy.REF_LINK_List, l => l.ISN_LINKED_DOC == orig.ISN_PRJ && l.KIND_DOC == KIND_DOC.PRJ);
         }
 
         /// <summary>The checks of the API_Build_PRJ_RC operation, then its build.</summary>

@@ -160,8 +160,10 @@ namespace Briraria.Delo.Common
             var where = new Dictionary<string, object>();
             for (int i = 0; i < cols.Length; i++)
                 where[cols[i]] = values[i];
+            var kind = EntityMetadata.Of(childType).DiscriminatedOwner(owner.GetType());
             foreach (var child in Select(childType, where, null))
-                list.Add(child);
+                if (kind == null || kind.Item3.Any(v => EntityMetadata.KeyText(v) == EntityMetadata.KeyText(child[kind.Item2])))
+                    list.Add(child);
             return list;
         }
 

@@ -191,6 +191,9 @@ namespace Briraria.Delo.Common
                     if (cols != null)
                         return cols;
                 }
+                var discriminated = DiscriminatedOwner(ot);
+                if (discriminated != null)
+                    return discriminated.Item1;
                 // No reference to the owner: the columns named as the owner's key columns (USER_PARMS.ISN_USER_OWNER of SYS_PARMS).
                 var ownerKeys = EntityMetadata.Of(ot).KeyColumns;
                 return ownerKeys != null && ownerKeys.Length > 0 && ownerKeys.All(k => Names.Contains(k, StringComparer.OrdinalIgnoreCase)) ? ownerKeys : null;

@@ -197,7 +197,7 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
         }
 
         [Fact]
-        public void Project_number_not_reserved_in_the_session_is_refused()
+        public void Project_without_number_draws_one_and_refuses_an_unreserved_number_or_a_changed_visa_person()
         {
             using var ctx = _fixture.Open();
             ctx.ISL_SID = 4444;
@@ -207,6 +207,25 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
             prj.FREE_NUM = null;
             Assert.Contains("Номер не был зарезервирован в текущей сессии", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
             Assert.Null(EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload));
+
+            // With no number given, the rules draw the next one of the group.
+            changes = ctx.Changes = new Changes();
+            prj = PRJ_RC_Builder.Create(ctx, Reg("0.PRJ1."), null);
+            int reserved = prj.ORDER_NUM;
+            prj.ORDER_NUM = 0;
+            prj.FREE_NUM = null;
+            changes.Save();
+            var drawn = EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload);
+            Assert.Equal(reserved + 1, drawn.ORDER_NUM);
+            Assert.Equal("ПП-" + drawn.ORDER_NUM, drawn.FREE_NUM);
+
+            // The person of a stored visa cannot be changed.
+            var saved = SaveProject(ctx, "0.PRJ1.");
+            var edit = EntityHelper.LoadForEdit<PRJ_RC_Entity>(new PRJ_RC_Ref(saved.ISN_PRJ));
+            edit.PRJ_VISA_SIGN_List.Single(v => v.DUE_PERSON == "0.D2.").DUE_PERSON = "0.D1.";
+            changes = ctx.Changes = new Changes();
+            changes.Put(edit);
+            Assert.Contains("Изменение должностного лица", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
         }
 
         /// <summary>A resolution of the saved card (under a parent resolution, if given), by the author.</summary>
@@ -254,6 +273,15 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
             changes.Put(cycle);
             Assert.Contains("подчиненной своей дочерней резолюции", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
             Assert.Null(EntityHelper.Load<RESOLUTION_Entity>(new RESOLUTION_Ref(root.ISN_RESOLUTION), LoadOptions.Reload).ISN_PARENT_RESOLUTION);
+
+            // Deleted through the tree helper without its children, the first child hands the second up to the root.
+            docHelper = new DOC_RC_Helper(ctx, EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95001), LoadOptions.Reload));
+            var firstStored = docHelper.ResolutionTreeHelper.GetResolution(new RESOLUTION_Ref(first.ISN_RESOLUTION));
+            docHelper.ResolutionTreeHelper.DeleteResolution(firstStored, false);
+            var lifted = EntityHelper.Load<RESOLUTION_Entity>(new RESOLUTION_Ref(second.ISN_RESOLUTION), LoadOptions.Reload);
+            Assert.Equal(root.ISN_RESOLUTION, lifted.ISN_PARENT_RESOLUTION);
+            Assert.Equal(firstStored.LAYER, lifted.LAYER);
+            Assert.Equal(2, EntityHelper.Search(saved).Count);
 
             // Deleted through the tree helper with its children, the root takes its subtree along.
             docHelper = new DOC_RC_Helper(ctx, EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95001), LoadOptions.Reload));

@@ -228,6 +228,25 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
             Assert.Contains("Изменение должностного лица", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
         }
 
+        [Fact]
+        public void Security_level_loads_and_saves_through_its_substituted_names()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var sec = EntityUpdateHelper.CreateEmpty<SECURITY_CL_Entity>();
+            sec.SECURLEVEL = 7;
+            sec.GRIF_NAME = "Для служебного пользования";
+            sec.CONFIDENTIONAL = SECURITY_CL_Helper.CONFIDENTIONAL_RESTRICTIVE;
+            sec.DELETED = 0;
+            changes.Put(sec);
+            changes.Save();
+
+            var loaded = EntityHelper.Load<SECURITY_CL_Entity>(new SECURITY_CL_Ref(7), LoadOptions.Reload);
+            Assert.Equal(7, loaded.ISN_LCLASSIF);
+            Assert.Equal("Для служебного пользования", loaded.CLASSIF_NAME);
+            Assert.Equal(SECURITY_CL_Helper.CONFIDENTIONAL_RESTRICTIVE, loaded.CONFIDENTIONAL);
+        }
+
         /// <summary>A resolution of the saved card (under a parent resolution, if given), by the author.</summary>
         private static RESOLUTION_Entity NewResolution(DOC_RC_Helper docHelper, RESOLUTION_Entity parent, string text)
         {

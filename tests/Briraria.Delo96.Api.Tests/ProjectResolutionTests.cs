@@ -265,6 +265,7 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
             var changes = ctx.Changes = new Changes();
             var docHelper = new DOC_RC_Helper(ctx, EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95001)));
             var root = NewResolution(docHelper, null, "Рассмотреть");
+            docHelper.CreateResolutionHelper(root).Append_REPLY_Department(new DEPARTMENT_Ref("0.D2."));
             var first = NewResolution(docHelper, root, "Подготовить ответ");
             var second = NewResolution(docHelper, root, "Проверить сроки");
             changes.Save();
@@ -275,8 +276,9 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
             Assert.Equal(3, tree.Count);
             Assert.Equal(2, tree.Count(r => r.ISN_PARENT_RESOLUTION == root.ISN_RESOLUTION));
 
-            var rootCards = EntityHelper.Load<RESOLUTION_Entity>(new RESOLUTION_Ref(root.ISN_RESOLUTION), LoadOptions.Reload).RESOLUTION_CARD_List;
-            Assert.Equal("0.", Assert.Single(rootCards).DUE);
+            var rootSaved = EntityHelper.Load<RESOLUTION_Entity>(new RESOLUTION_Ref(root.ISN_RESOLUTION), LoadOptions.Reload);
+            Assert.Equal("0.D2.", Assert.Single(rootSaved.REPLY_List).DUE);
+            Assert.Equal("0.", Assert.Single(rootSaved.RESOLUTION_CARD_List).DUE);
 
             // The second child moves under the first; the root may not move under that grandchild.
             var moved = EntityHelper.LoadForEdit<RESOLUTION_Entity>(new RESOLUTION_Ref(second.ISN_RESOLUTION));

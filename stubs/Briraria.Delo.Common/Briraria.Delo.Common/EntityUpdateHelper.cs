@@ -13,7 +13,7 @@ namespace Briraria.Delo.Common
         /// <summary>A new, empty entity (state New).</summary>
         public static T CreateEmpty<T>() where T : EntityBase
         {
-            var e = (T)Activator.CreateInstance(typeof(T), true);
+            var e = ((T)Activator.CreateInstance(typeof(T), true)).WithDeclaredDefaults<T>();
             e.InitDefaults();
             return e;
         }

@@ -1,0 +1,314 @@
+using System;
+using System.Linq;
+using Briraria.Delo.Common;
+using Briraria.Delo96.Api.Entities;
+using Briraria.Delo96.Api.Entities.Helpers;
+using Npgsql;
+using Xunit;
+
+namespace Briraria.Delo96.Api.Tests
+{
+    /// <summary>Draft projects (PRJ_RC) and resolutions (RESOLUTION) through their builders, rules and tree helper.</summary>
+    [Collection("db")]
+    public class ProjectResolutionTests
+    {
+        private readonly DeloFixture _fixture;
+        private static bool _seeded;
+
+        public ProjectResolutionTests(DeloFixture fixture)
+        {
+            _fixture = fixture;
+            if (_seeded)
+                return;
+            _seeded = true;
+            Sql(@"
+INSERT INTO SECURITY_CL (SECURLEVEL, GRIF_NAME, CONFIDENTIONAL, DELETED, PROTECTED, WEIGHT) VALUES (1, 'Общий', 0, 0, 0, 1) ON CONFLICT DO NOTHING;
+INSERT INTO DOCGROUP_CL (DUE, ISN_NODE, ISN_HIGH_NODE, PARENT_DUE, IS_NODE, CLASSIF_NAME, DELETED, PROTECTED, WEIGHT, RC_TYPE, DOCGROUP_INDEX,
+    PRJ_NUM_FLAG, PRJ_SHABLON, SHABLON, E_DOCUMENT, PRJ_AUTO_REG, PRJ_DEL_AFTER_REG, PRJ_APPLY_EDS, PRJ_APPLY2_EDS, PRJ_APPLY_EXEC_EDS)
+VALUES ('0.PRJ1.', 91001, 0, '0.', 1, 'Проекты писем', 0, 0, 1, 3, 'ПП', 1, '{1}-{2}', '{1}-{2}', 0, 0, 0, 0, 0, 0),
+       ('0.PRJ2.', 91002, 0, '0.', 1, 'Без проектов', 0, 0, 2, 3, 'БП', 0, '{1}-{2}', '{1}-{2}', 0, 0, 0, 0, 0, 0),
+       ('0.INP1.', 91003, 0, '0.', 1, 'Входящие', 0, 0, 3, 1, 'ВХ', 0, NULL, '{1}-{2}', 0, 0, 0, 0, 0, 0);
+INSERT INTO DEPARTMENT (DUE, ISN_NODE, ISN_HIGH_NODE, PARENT_DUE, IS_NODE, CLASSIF_NAME, DELETED, PROTECTED, WEIGHT, DEPARTMENT_DUE, ISN_CABINET, SURNAME, DUTY, POST_H)
+VALUES ('0.D1.', 92001, 0, '0.', 1, 'Автор А.А.', 0, 0, 1, '0.', 1, 'Автор', 'Начальник', 1),
+       ('0.D2.', 92002, 0, '0.', 1, 'Визирующий Б.Б.', 0, 0, 2, '0.', 1, 'Визирующий', 'Юрист', 0),
+       ('0.D3.', 92003, 0, '0.', 1, 'Визирующий В.В.', 0, 0, 3, '0.', 1, 'Второй', 'Бухгалтер', 0),
+       ('0.D4.', 92004, 0, '0.', 1, 'Подписант Г.Г.', 0, 0, 4, '0.', 1, 'Подписант', 'Директор', 0)
+ON CONFLICT DO NOTHING;
+UPDATE USER_CL SET DUE_DEP = '0.D1.' WHERE ISN_LCLASSIF = 0;
+INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE)
+VALUES (0, 'FIRST_PRJEXEC_FROM_PREV', 1, 'NO'),
+       (-99, 'VS_SELF', -99, 'N'),
+       (-99, 'REP_SELF', 0, 'YES'),
+       (-99, 'FILE_WITH_EDS_PROTECTED', 0, 'NO'),
+       (-99, 'PRJ_BLOCK_DELETED_NUMBERS', 0, 'NO'),
+       (-99, 'PRJ_GROUP_FILE_PROTECTED', 0, ''),
+       (-99, 'PRJ_RC_SECURLEVEL_CONSIDER', 0, 'NO'),
+       (-99, 'PRJ_REGTODAY_LIMIT', 0, ''),
+       (-99, 'PRJ_STAGE_FILE_PROTECTED', 0, '000000000'),
+       (-99, 'PRJ_STAGE_SIGN_PROTECTED', 0, '000000000'),
+       (-99, 'PRJ_STAGE_VISA_PROTECTED', 0, '000000000'),
+       (-99, 'PRJ_VERSION_PROTECTED', 0, 'NO'),
+       (-99, 'REPLY_CTRL_RESOLUTION_PROTECTED', 0, 'NO'),
+       (-99, 'RESOLUTION_REPLY_PROTECTED', 0, 'NO'),
+       (-99, 'RES_DATE_LESS_PARENT', 0, 'NO'),
+       (-99, 'RES_PLAN_MORE_PARENT', 0, 'NO'),
+       (-99, 'RC_CTRL_ABS', 0, '0'),
+       (-99, 'RC_CTRL', 0, '0'),
+       (-99, 'RESOLUTION_REPLY_DELETE_PROTECTED', 0, 'NO'),
+       (-99, 'PRJ_VISA_PROTECTED', 0, 'NO')
+ON CONFLICT DO NOTHING;
+INSERT INTO LINK_CL (ISN_LCLASSIF, WEIGHT, CLASSIF_NAME, PROTECTED, DELETED, LINK_TYPE, LINK_DIR, ISN_PARE_LINK, TRANSPARENT)
+VALUES (93001, 1, 'Копия', 0, 0, 0, 0, 93001, 0) ON CONFLICT DO NOTHING;
+INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, DUE_DOCGROUP, DOC_DATE, DOC_YEAR, SECURLEVEL, FREE_NUM, ORDER_NUM, DUE_CARD_REG, ISN_CARD_REG,
+    ACCESS_MODE, DELETED, E_DOCUMENT, ANNOTAT)
+VALUES (95001, 1, '0.INP1.', '2026-03-02', 2026, 1, 'ВХ-1', 1, '0.', 0, 0, 0, 0, 'Письмо о поставке') ON CONFLICT DO NOTHING;
+INSERT INTO REF_ACCESS_CARD (ISN_REF_DOC, DUE, KIND_DOC) VALUES (95001, '0.', 1) ON CONFLICT DO NOTHING;
+INSERT INTO USERCARD (ISN_LCLASSIF, DUE, HOME_CARD, FUNCLIST) VALUES (0, '0.', 1, '1111111111111111111111111111111111111111') ON CONFLICT DO NOTHING;
+INSERT INTO USER_CARD_DOCGROUP (ISN_LCLASSIF, DUE_CARD, DUE, FUNC_NUM, ALLOWED)
+SELECT 0, '0.', '0.', n, 1 FROM generate_series(1, 40) n ON CONFLICT DO NOTHING;
+INSERT INTO USER_CABINET (ISN_CABINET, ISN_LCLASSIF, DEPARTMENT_DUE, HOME_CABINET, FOLDERS_AVAILABLE, HIDE_INACCESSIBLE) VALUES (1, 0, '0.', 1, '123456789', 0) ON CONFLICT DO NOTHING;
+INSERT INTO USERSECUR (ISN_LCLASSIF, SECURLEVEL) VALUES (0, 1) ON CONFLICT DO NOTHING;
+INSERT INTO USER_DOCGROUP_ACCESS (ISN_LCLASSIF, DUE, ALLOWED) VALUES (0, '0.', 1) ON CONFLICT DO NOTHING;
+INSERT INTO USERDEP (ISN_LCLASSIF, DUE, FUNC_NUM, WEIGHT, DEEP, ALLOWED) VALUES (0, '0.D1.', 32, 1, 1, 1), (0, '0.D1.', 5, 1, 1, 1) ON CONFLICT DO NOTHING;
+INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0, '0.', 29, 1) ON CONFLICT DO NOTHING;");
+        }
+
+        private void Sql(string sql)
+        {
+            using var c = new NpgsqlConnection(_fixture.ConnectionString);
+            c.Open();
+            using var cmd = new NpgsqlCommand(sql, c);
+            cmd.ExecuteNonQuery();
+        }
+
+        private static PRJ_RC_Builder.RegParams Reg(string group) =>
+            new PRJ_RC_Builder.RegParams { DUE_DOCGROUP = group, DOC_DATE = new DateTime(2026, 3, 2) };
+
+        /// <summary>Builds a project of the group with two visas and a signer and saves it.</summary>
+        private static PRJ_RC_Entity SaveProject(WorkContext context, string group)
+        {
+            var changes = context.Changes = new Changes();
+            var prj = PRJ_RC_Builder.Create(context, Reg(group), null);
+            var helper = new PRJ_RC_Helper(context, prj) { UseTempIsn = true };
+            helper.Append_PRJ_VISA_SIGN(new DEPARTMENT_Ref("0.D2."), null, VisaSignKind.VISA);
+            helper.Append_PRJ_VISA_SIGN(new DEPARTMENT_Ref("0.D3."), null, VisaSignKind.VISA);
+            helper.Append_PRJ_VISA_SIGN(new DEPARTMENT_Ref("0.D4."), null, VisaSignKind.SIGN);
+            prj.ANNOTAT = "О поставке";
+            changes.Save();
+            return EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload);
+        }
+
+        [Fact]
+        public void Project_with_two_visas_and_signer_saves_with_numbers_of_its_group()
+        {
+            using var ctx = _fixture.Open();
+            ctx.ISL_SID = 4242;
+            var first = SaveProject(ctx, "0.PRJ1.");
+            var second = SaveProject(ctx, "0.PRJ1.");
+
+            Assert.Equal(2, first.PRJ_VISA_SIGN_List.Count(v => v.KIND == VisaSignKind.VISA));
+            Assert.Single(first.PRJ_VISA_SIGN_List, v => v.KIND == VisaSignKind.SIGN && v.DUE_PERSON == "0.D4.");
+            Assert.Equal(second.ORDER_NUM, first.ORDER_NUM + 1);
+            Assert.Equal("ПП-" + first.ORDER_NUM, first.FREE_NUM);
+            Assert.Equal("ПП-" + second.ORDER_NUM, second.FREE_NUM);
+            Assert.Equal(first.ISN_PRJ, first.ISN_PRJ_BATCH);
+        }
+
+        [Fact]
+        public void New_version_keeps_batch_number_and_visas_and_copy_starts_a_batch_of_its_own()
+        {
+            using var ctx = _fixture.Open();
+            var orig = SaveProject(ctx, "0.PRJ1.");
+
+            var changes = ctx.Changes = new Changes();
+            var version = PRJ_RC_Builder.CreateVersion(ctx, new PRJ_RC_Builder.VersionParams { FromISN_PRJ = orig.ISN_PRJ }, null);
+            changes.Save();
+            version = EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(version.ISN_PRJ), LoadOptions.Reload);
+            Assert.Equal(orig.ISN_PRJ_BATCH, version.ISN_PRJ_BATCH);
+            Assert.Equal(2, version.PRJ_VERSION);
+            Assert.Equal(1, version.CURRENT_FLAG);
+            Assert.Equal(orig.FREE_NUM, version.FREE_NUM);
+            Assert.Equal(orig.ANNOTAT, version.ANNOTAT);
+            Assert.Equal(orig.PRJ_VISA_SIGN_List.Select(v => v.DUE_PERSON).OrderBy(d => d), version.PRJ_VISA_SIGN_List.Select(v => v.DUE_PERSON).OrderBy(d => d));
+            Assert.Equal(0, EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(orig.ISN_PRJ), LoadOptions.Reload).CURRENT_FLAG);
+
+            changes = ctx.Changes = new Changes();
+            var reg = Reg("0.PRJ1.");
+            reg.isn_linkDoc = orig.ISN_PRJ;
+            reg.linktype = 93001;
+            reg.Copy_shablon = "1111111110000";
+            reg.takeDeleted = 0;
+            var copy = PRJ_RC_Builder.CreatePrjCopy(ctx, reg);
+            changes.Save();
+            copy = EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(copy.ISN_PRJ), LoadOptions.Reload);
+            Assert.Equal(copy.ISN_PRJ, copy.ISN_PRJ_BATCH);
+            Assert.Equal(1, copy.PRJ_VERSION);
+            Assert.Equal(orig.ANNOTAT, copy.ANNOTAT);
+            Assert.NotEqual(orig.ORDER_NUM, copy.ORDER_NUM);
+            Assert.Equal("ПП-" + copy.ORDER_NUM, copy.FREE_NUM);
+            Assert.Equal(3, copy.PRJ_VISA_SIGN_List.Count);
+            Assert.Single(copy.REF_LINK_List, l => l.ISN_LINKED_DOC == orig.ISN_PRJ && l.KIND_DOC == KIND_DOC.PRJ);
+        }
+
+        /// <summary>The checks of the API_Build_PRJ_RC operation, then its build.</summary>
+        private static PRJ_RC_Entity ApiBuildPrjRc(RequestContextBase context, PRJ_RC_Builder.RegParams reg)
+        {
+            var docgroup = new DOCGROUP_CL_Ref(reg.DUE_DOCGROUP).Entity;
+            if (docgroup == null || docgroup.PRJ_NUM_FLAG != 1)
+                throw LogicTrace.Err("Значение поля \"Группа документов\" должно указывать на запись с отмеченным флагом \"Проекты документов\".");
+            if (!context.User().Rights.HasAddProjectForDocgroup(docgroup.DUE))
+                throw LogicTrace.Err("Нет права \"Создание РКПД\" для данной группы документов.");
+            return PRJ_RC_Builder.Create(context, reg, null);
+        }
+
+        [Fact]
+        public void Project_of_group_without_projects_flag_is_refused_by_the_operation_and_the_rules()
+        {
+            using var ctx = _fixture.Open();
+            const string message = "должно указывать на запись с отмеченным флагом \"Проекты документов\"";
+            Assert.Contains(message, Assert.ThrowsAny<AppException>(() => ApiBuildPrjRc(ctx, Reg("0.PRJ2."))).Message);
+
+            // Built past the operation, the project is refused by its save rules with the same message.
+            var changes = ctx.Changes = new Changes();
+            var prj = PRJ_RC_Builder.Create(ctx, Reg("0.PRJ2."), null);
+            Assert.Contains(message, Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
+            Assert.Null(EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload));
+        }
+
+        [Fact]
+        public void Deleted_project_takes_its_batch_along_and_gives_its_number_back()
+        {
+            using var ctx = _fixture.Open();
+            ctx.ISL_SID = 4343;
+            var prj = SaveProject(ctx, "0.PRJ1.");
+            var gone = EntityHelper.LoadForEdit<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ));
+            gone._State = EntityStateEnum.Deleted;
+            var changes = ctx.Changes = new Changes();
+            changes.Put(gone);
+            changes.Put(new PRJ_RC_TRule { ObjectRef = gone.Ref, return_num = true });
+            changes.Save();
+
+            Assert.Null(EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload));
+            var visas = new Query<PRJ_VISA_SIGN_Entity>();
+            visas.SetCriterion(v => v.ISN_PRJ, prj.ISN_PRJ);
+            Assert.Empty(EntityHelper.Search(visas));
+            // The last number given comes back for the next project of the group.
+            Assert.Equal(prj.ORDER_NUM, SaveProject(ctx, "0.PRJ1.").ORDER_NUM);
+        }
+
+        [Fact]
+        public void Project_without_number_draws_one_and_refuses_an_unreserved_number_or_a_changed_visa_person()
+        {
+            using var ctx = _fixture.Open();
+            ctx.ISL_SID = 4444;
+            var changes = ctx.Changes = new Changes();
+            var prj = PRJ_RC_Builder.Create(ctx, Reg("0.PRJ1."), null);
+            prj.ORDER_NUM = 9999;
+            prj.FREE_NUM = null;
+            Assert.Contains("Номер не был зарезервирован в текущей сессии", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
+            Assert.Null(EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload));
+
+            // With no number given, the rules draw the next one of the group.
+            changes = ctx.Changes = new Changes();
+            prj = PRJ_RC_Builder.Create(ctx, Reg("0.PRJ1."), null);
+            int reserved = prj.ORDER_NUM;
+            prj.ORDER_NUM = 0;
+            prj.FREE_NUM = null;
+            changes.Save();
+            var drawn = EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload);
+            Assert.Equal(reserved + 1, drawn.ORDER_NUM);
+            Assert.Equal("ПП-" + drawn.ORDER_NUM, drawn.FREE_NUM);
+
+            // The person of a stored visa cannot be changed.
+            var saved = SaveProject(ctx, "0.PRJ1.");
+            var edit = EntityHelper.LoadForEdit<PRJ_RC_Entity>(new PRJ_RC_Ref(saved.ISN_PRJ));
+            edit.PRJ_VISA_SIGN_List.Single(v => v.DUE_PERSON == "0.D2.").DUE_PERSON = "0.D1.";
+            changes = ctx.Changes = new Changes();
+            changes.Put(edit);
+            Assert.Contains("Изменение должностного лица", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
+        }
+
+        [Fact]
+        public void Security_level_loads_and_saves_through_its_substituted_names()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var sec = EntityUpdateHelper.CreateEmpty<SECURITY_CL_Entity>();
+            sec.SECURLEVEL = 7;
+            sec.GRIF_NAME = "Для служебного пользования";
+            sec.CONFIDENTIONAL = SECURITY_CL_Helper.CONFIDENTIONAL_RESTRICTIVE;
+            sec.DELETED = 0;
+            changes.Put(sec);
+            changes.Save();
+
+            var loaded = EntityHelper.Load<SECURITY_CL_Entity>(new SECURITY_CL_Ref(7), LoadOptions.Reload);
+            Assert.Equal(7, loaded.ISN_LCLASSIF);
+            Assert.Equal("Для служебного пользования", loaded.CLASSIF_NAME);
+            Assert.Equal(SECURITY_CL_Helper.CONFIDENTIONAL_RESTRICTIVE, loaded.CONFIDENTIONAL);
+        }
+
+        /// <summary>A resolution of the saved card (under a parent resolution, if given), by the author.</summary>
+        private static RESOLUTION_Entity NewResolution(DOC_RC_Helper docHelper, RESOLUTION_Entity parent, string text)
+        {
+            var helper = new RESOLUTION_Helper(docHelper) { UseTempIsn = true };
+            var res = helper.Create(KIND_RESOLUTION_Values.REZOLUTION, (RESOLUTION_Ref)parent?.Ref);
+            res.DUE = "0.D1.";
+            res.RESOLUTION_DATE = new DateTime(2026, 3, 3);
+            res.RESOLUTION_TEXT = text;
+            return res;
+        }
+
+        [Fact]
+        public void Resolution_tree_saves_moves_refuses_a_cycle_and_deletes_a_subtree()
+        {
+            using var ctx = _fixture.Open();
+            var changes = ctx.Changes = new Changes();
+            var docHelper = new DOC_RC_Helper(ctx, EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95001)));
+            var root = NewResolution(docHelper, null, "Рассмотреть");
+            docHelper.CreateResolutionHelper(root).Append_REPLY_Department(new DEPARTMENT_Ref("0.D2."));
+            var first = NewResolution(docHelper, root, "Подготовить ответ");
+            var second = NewResolution(docHelper, root, "Проверить сроки");
+            changes.Save();
+
+            var saved = new Query<RESOLUTION_Entity>();
+            saved.SetCriterion(r => r.ISN_REF_DOC, 95001L);
+            var tree = EntityHelper.Search(saved);
+            Assert.Equal(3, tree.Count);
+            Assert.Equal(2, tree.Count(r => r.ISN_PARENT_RESOLUTION == root.ISN_RESOLUTION));
+
+            var rootSaved = EntityHelper.Load<RESOLUTION_Entity>(new RESOLUTION_Ref(root.ISN_RESOLUTION), LoadOptions.Reload);
+            Assert.Equal("0.D2.", Assert.Single(rootSaved.REPLY_List).DUE);
+            Assert.Equal("0.", Assert.Single(rootSaved.RESOLUTION_CARD_List).DUE);
+
+            // The second child moves under the first; the root may not move under that grandchild.
+            var moved = EntityHelper.LoadForEdit<RESOLUTION_Entity>(new RESOLUTION_Ref(second.ISN_RESOLUTION));
+            moved.ISN_PARENT_RESOLUTION = first.ISN_RESOLUTION;
+            changes = ctx.Changes = new Changes();
+            changes.Put(moved);
+            changes.Save();
+            Assert.Equal(first.ISN_RESOLUTION, EntityHelper.Load<RESOLUTION_Entity>(new RESOLUTION_Ref(second.ISN_RESOLUTION), LoadOptions.Reload).ISN_PARENT_RESOLUTION);
+
+            var cycle = EntityHelper.LoadForEdit<RESOLUTION_Entity>(new RESOLUTION_Ref(root.ISN_RESOLUTION));
+            cycle.ISN_PARENT_RESOLUTION = second.ISN_RESOLUTION;
+            changes = ctx.Changes = new Changes();
+            changes.Put(cycle);
+            Assert.Contains("подчиненной своей дочерней резолюции", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
+            Assert.Null(EntityHelper.Load<RESOLUTION_Entity>(new RESOLUTION_Ref(root.ISN_RESOLUTION), LoadOptions.Reload).ISN_PARENT_RESOLUTION);
+
+            // Deleted through the tree helper without its children, the first child hands the second up to the root.
+            docHelper = new DOC_RC_Helper(ctx, EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95001), LoadOptions.Reload));
+            var firstStored = docHelper.ResolutionTreeHelper.GetResolution(new RESOLUTION_Ref(first.ISN_RESOLUTION));
+            docHelper.ResolutionTreeHelper.DeleteResolution(firstStored, false);
+            var lifted = EntityHelper.Load<RESOLUTION_Entity>(new RESOLUTION_Ref(second.ISN_RESOLUTION), LoadOptions.Reload);
+            Assert.Equal(root.ISN_RESOLUTION, lifted.ISN_PARENT_RESOLUTION);
+            Assert.Equal(firstStored.LAYER, lifted.LAYER);
+            Assert.Equal(2, EntityHelper.Search(saved).Count);
+
+            // Deleted through the tree helper with its children, the root takes its subtree along.
+            docHelper = new DOC_RC_Helper(ctx, EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95001), LoadOptions.Reload));
+            var rootLoaded = docHelper.ResolutionTreeHelper.GetResolution(new RESOLUTION_Ref(root.ISN_RESOLUTION));
+            docHelper.ResolutionTreeHelper.DeleteResolution(rootLoaded, true);
+            Assert.Empty(EntityHelper.Search(saved));
+        }
+    }
+}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Briraria.Delo.Common;
 using Briraria.Delo96.Api.Entities;
-using Briraria.Delo96.Api.Read;
 
 namespace Briraria.Delo96.Api
 {

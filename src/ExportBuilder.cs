@@ -9,11 +9,9 @@ using Briraria.Delo96.Api.Entities;
 using Briraria.Delo96.Api.Entities.Helpers;
 using Briraria.Delo96.Api.Security;
 using Briraria.Delo.Common;
-using Briraria.Delo.Common.Sql;
-using BrirariaBrowElements = Briraria.Delo.Common.Browser.Elements;
-using Briraria.Delo.Common.Browser;
 using Briraria.Delo.XSD;
 using DeloView = Briraria.Delo.XSD;
+using Task = Briraria.Delo.XSD.Task;
 
 namespace Briraria.Delo96.Api
 {
@@ -1267,7 +1265,7 @@ namespace Briraria.Delo96.Api
             return result;
         }
 
-        protected static string TryGetUID(int? objectID, string objectName)
+        protected static string TryGetUID(long? objectID, string objectName)
         {
             string result = null;
             // Internal ISNs are looked up in the association table as "ISN#<number>", e.g. 123

@@ -2119,6 +2119,7 @@ CREATE TABLE REF_LINK (
     UPD_DATE timestamp,
     UPD_WHO bigint,
     DELETED integer,
+    KIND_LINKED_DOC integer,
     PRIMARY KEY (ISN_REF_LINK)
 );
 
@@ -3260,4 +3261,12 @@ CREATE TABLE FILE_CONTENTS (
     ID varchar NOT NULL,
     CONTENTS bytea,
     PRIMARY KEY (ID)
+);
+
+-- export
+-- Bodies of file signatures (REF_FILE_EDS), read by GET_EDS_DATA.
+CREATE TABLE REF_FILE_EDS_DATA (
+    ISN_REF_FILE_EDS bigint NOT NULL,
+    EDS_DATA bytea,
+    PRIMARY KEY (ISN_REF_FILE_EDS)
 );

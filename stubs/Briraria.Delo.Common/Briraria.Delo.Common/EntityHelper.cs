@@ -160,6 +160,9 @@ namespace Briraria.Delo.Common
             var where = new Dictionary<string, object>();
             for (int i = 0; i < cols.Length; i++)
                 where[cols[i]] = values[i];
+            var kind = EntityMetadata.Of(childType).OwnerKind(owner.GetType());
+            if (kind != null)
+                where[kind.Value.Column] = kind.Value.Kinds;
             foreach (var child in Select(childType, where, null))
                 list.Add(child);
             return list;
@@ -178,7 +181,7 @@ namespace Briraria.Delo.Common
             foreach (var kv in where)
             {
                 string p = "w" + n++;
-                conds.Add($"{Ident(kv.Key)} = @{p}");
+                conds.Add(kv.Value is int[] ? $"{Ident(kv.Key)} = ANY(@{p})" : $"{Ident(kv.Key)} = @{p}");
                 parameters[p] = kv.Value;
             }
             string sql = $"SELECT * FROM {Ident(meta.Table)}" + (conds.Count > 0 ? " WHERE " + string.Join(" AND ", conds) : "")

@@ -178,7 +178,7 @@ namespace Briraria.Delo.Common
             return _ownerColumns.GetOrAdd(ownerType, ot =>
             {
                 var refType = EntitiesFactory.GetRefType(ot);
-                var own = Probe(e => e.OwnerRef, r => r.EntityType == ot);
+                var own = Probe(e => e.OwnerRef, r => r.EntityType == ot) ?? OwnerColumnsByKind(ot);
                 if (own != null)
                     return own;
                 foreach (var p in Type.GetProperties(BindingFlags.Public | BindingFlags.Instance))
@@ -207,7 +207,7 @@ namespace Briraria.Delo.Common
         /// Fills a fresh instance with a distinct value in every slot, reads a reference from it and
         /// finds which slots its key values came from.
         /// </summary>
-        private string[] Probe(Func<EntityBase, EntityBaseRef> get, Func<EntityBaseRef, bool> accept = null)
+        private string[] Probe(Func<EntityBase, EntityBaseRef> get, Func<EntityBaseRef, bool> accept = null, int fixSlot = -1, object fixValue = null)
         {
             if (Type.IsAbstract)
                 return null;
@@ -216,7 +216,7 @@ namespace Briraria.Delo.Common
                 var e = (EntityBase)RuntimeHelpers.GetUninitializedObject(Type);
                 var values = new object[SlotCount];
                 for (int i = 0; i < SlotCount; i++)
-                    values[i] = Names[i] == null || IsList(i) ? null : ProbeValue(Types[i], i);
+                    values[i] = Names[i] == null || IsList(i) ? null : i == fixSlot ? fixValue : ProbeValue(Types[i], i);
                 foreach (var (a, b) in _aliases)
                     values[a] = values[b];
                 e.InitProbe(values);

@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using Briraria.Delo.Abstractions.DI;
+using Briraria.Delo.Common;
+using Briraria.Delo.XSD;
+using Briraria.Delo96.Api.Entities;
+using Xunit;
+
+namespace Briraria.Delo96.Api.Tests
+{
+    /// <summary>Export of documents to a passport folder (EXPORT_OBJECTS) and of the files a passport lists (EXPORT_FILES).</summary>
+    [Collection("db")]
+    public class ExportTests
+    {
+        private readonly DeloFixture _fixture;
+
+        public ExportTests(DeloFixture fixture) { _fixture = fixture; }
+
+        private static void Sql(string sql, params object[] args)
+        {
+            var p = new Dictionary<string, object>();
+            for (int i = 0; i < args.Length; i++)
+                p["p" + i] = args[i];
+            WorkContext.Current.Head.NonQuery(sql, p);
+        }
+
+        private static string NewDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "export_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        private static ExportInfo Read(string dir)
+        {
+            using var f = File.OpenRead(Path.Combine(dir, "Export.xml"));
+            return (ExportInfo)new XmlSerializer(typeof(ExportInfo)).Deserialize(f);
+        }
+
+        /// <summary>
+        /// An incoming card (ISN b) with two files (the first signed, contents kept in the database),
+        /// a resolution and a link to a project (ISN b + 10).
+        /// </summary>
+        private static void Card(long b)
+        {
+            string group = "0.E" + b + ".";
+            Sql("INSERT INTO DOCGROUP_CL (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED) VALUES (@p0, @p1, 1, '0.', 'Входящие', 0)", group, b);
+            Sql("INSERT INTO SECURITY_CL (SECURLEVEL, GRIF_NAME, DELETED) VALUES (@p0, 'Общий', 0) ON CONFLICT DO NOTHING", 1L);
+            // The administrator reads every group of the common level.
+            Sql("INSERT INTO USERSECUR (SECURLEVEL, ISN_LCLASSIF) VALUES (1, 0) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO USER_DOCGROUP_ACCESS (ISN_LCLASSIF, DUE, ALLOWED) VALUES (0, '0.', 1) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO USER_FILESECUR (SECURLEVEL, ISN_LCLASSIF) VALUES (1, 0) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES (-99, 'PRJ_RC_SECURLEVEL_CONSIDER', -99, 'NO') ON CONFLICT DO NOTHING");
+            EntityHelper.RegisterChanged(new USER_CL_Ref(0));
+            Sql("INSERT INTO LINK_CL (ISN_LCLASSIF, CLASSIF_NAME, DELETED) VALUES (@p0, 'Ответ на', 0)", b);
+            Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED) VALUES (@p0, @p1, 0, '0.', 'Канцелярия', 0)", "0.D" + b + ".", b);
+            Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, SURNAME, DUTY, DELETED) VALUES (@p0, @p1, 1, @p2, 'Иванов И.И.', 'Иванов И.И.', 'начальник', 0)",
+                "0.D" + b + "." + (b + 1) + ".", b + 1, "0.D" + b + ".");
+            Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, DUE_DOCGROUP, FREE_NUM, DOC_DATE, SECURLEVEL, ANNOTAT, DOC_YEAR, ISN_CARD_REG, ADRESS_FLAG, FILE_COUNT, CITO, FILE_COUNT_VISIBLE, NOTHARDCOPY, ORDER_NUM, ACCESS_MODE, ISN_DOCVID) " +
+                "VALUES (@p0, 1, @p1, @p2, @p3, 1, 'О поставке', 2026, 0, 0, 2, 0, 2, 0, 1, 0, 0)",
+                b, group, "В-" + b, new DateTime(2026, 3, 2));
+            Sql("INSERT INTO AR_RC_VALUE (ISN_RC) VALUES (@p0)", b);
+            Sql("INSERT INTO REF_FILE (ISN_REF_FILE, ISN_REF_DOC, KIND_DOC, NAME, DESCRIPTION, GR_STORAGE, FILESIZE, ORDERNUM, LOCK_FLAG, EDS_CNT, DONTDEL_FLAG, ISN_REF_FILE_BATCH, ISN_OBJECT, REF_FILE_TYPE, VERSION_NUM, IS_CURRENT, SECURLEVEL) VALUES " +
+                "(@p0, @p2, 1, 'Письмо.txt', 'Письмо', 0, 1, 1, 0, 1, 0, @p0, 0, 0, 1, 1, 1), (@p1, @p2, 1, 'Опись.pdf', 'Опись.pdf', 0, 1, 2, 0, 0, 0, @p1, 0, 0, 1, 1, 1)", b + 1, b + 2, b);
+            Sql("INSERT INTO FILE_CONTENTS (ID, CONTENTS) VALUES (@p0, @p2), (@p1, @p3)", (b + 1).ToString(), (b + 2).ToString(), "письмо"u8.ToArray(), new byte[] { 37, 80, 68, 70 });
+            Sql("INSERT INTO REF_FILE_EDS (ISN_REF_FILE_EDS, ISN_REF_FILE, ISN_SIGN_KIND, CERTIFICATE_OWNER, SIGNING_DATE) VALUES (@p0, @p1, 1, 'Иванов', @p2)", b + 3, b + 1, new DateTime(2026, 3, 3));
+            Sql("INSERT INTO REF_FILE_EDS_DATA (ISN_REF_FILE_EDS, EDS_DATA) VALUES (@p0, @p1)", b + 3, new byte[] { 48, 130, 1, 2 });
+            Sql("INSERT INTO RESOLUTION (ISN_RESOLUTION, ISN_REF_DOC, KIND_DOC, DUE, KIND_RESOLUTION, RESOLUTION_TEXT, RESOLUTION_DATE, SEND_DATE, CONFIDENTIONAL, WEIGHT, LAYER, LEFT_REZOLUTION, NOTIFY_AUTHOR, CONTROL_DUTY_FLAG, CASCADE_EXTENSION) " +
+                "VALUES (@p0, @p1, 1, @p2, 1, 'Подготовить ответ', @p3, @p3, 0, 1, 1, 0, 0, 0, 0)",
+                b + 4, b, "0.D" + b + "." + (b + 1) + ".", new DateTime(2026, 3, 4));
+            Sql("INSERT INTO PRJ_RC (ISN_PRJ, ISN_PRJ_BATCH, DUE_DOCGROUP, FREE_NUM, PRJ_DATE, PRJ_STAGE, PRJ_VERSION, CURRENT_FLAG, SECURLEVEL, PRJ_YEAR, ORDER_NUM, FILE_COUNT, FILE_COUNT_VISIBLE, ISN_DOCVID, ISN_PRJ_STAGE) " +
+                "VALUES (@p0, @p0, @p1, @p2, @p3, 1, 1, 1, 1, 2026, 1, 0, 0, 0, 1)",
+                b + 10, group, "П-" + b, new DateTime(2026, 3, 5));
+            Sql("INSERT INTO REF_LINK (ISN_REF_LINK, ISN_REF_DOC, KIND_DOC, ISN_CLLINK, LINKED_NUM, ISN_LINKED_DOC, KIND_LINKED_DOC, TRANSPARENT) VALUES (@p0, @p1, 1, @p1, @p2, @p3, 7, 0)",
+                b + 5, b, "П-" + b, b + 10);
+        }
+
+        private static int ExportObjects(List<EntityBaseRef> objects, string dir, bool contents, int? whoAsks) =>
+            WorkContext.Current.Head.Execute("EXPORT_OBJECTS", new Dictionary<string, object>
+            {
+                ["aObjectList"] = objects, ["aExportFileContents"] = contents, ["aAccessibleToWho"] = whoAsks, ["aExportDir"] = dir,
+            });
+
+        [Fact]
+        public void Card_with_files_resolution_and_project_is_exported_and_its_files_again_from_the_passport()
+        {
+            using var ctx = _fixture.Open();
+            Card(8100);
+            string dir = NewDir(), dir2 = NewDir();
+            Assert.Equal(1, ExportObjects(new List<EntityBaseRef> { new DOC_RC_Ref(8100) }, dir, true, 0));
+
+            var passport = Read(dir);
+            var doc = passport.DocumentList.Document.Single(d => d.MainDocument);
+            Assert.Equal("8100", doc.DocumentID);
+            Assert.Equal(DocumentType.Incoming, doc.Type);
+            Assert.Equal("В-8100", doc.RegistrationInfo.Number);
+            Assert.Equal("Входящие", doc.Group.Name);
+            Assert.Equal("О поставке", doc.Annotation);
+            Assert.Equal(new[] { "Письмо", "Опись.pdf" }, doc.File.Select(f => f.Description));
+            var link = Assert.Single(doc.Link);
+            var prj = passport.DocumentList.Document.Single(d => d.DocumentID == link.DocumentID);
+            Assert.Equal(DocumentType.Project, prj.Type);
+            Assert.False(prj.MainDocument);
+            Assert.Equal("П-8100", prj.RegistrationInfo.Number);
+            var task = Assert.Single(passport.TaskList.Task);
+            Assert.Equal("Подготовить ответ", task.Text);
+            Assert.Equal("8100", task.Parent.DocumentID);
+            Assert.Equal("Иванов И.И.", task.Author.Contact.OfficialPerson.FIO);
+            Assert.Equal("Канцелярия", task.Author.Contact.Department.Name);
+
+            // Resources: 0 the passport, then each file followed by its signatures.
+            Assert.Equal(new[] { "Export.xml", "Письмо[1].txt", "Письмо[1].txt.sig", "Опись[3].pdf" }, passport.Header.ResourceList.Resource.Select(r => r.UniqueName));
+            Assert.Equal("письмо", File.ReadAllText(Path.Combine(dir, "Письмо[1].txt")));
+            Assert.Equal(new byte[] { 48, 130, 1, 2 }, File.ReadAllBytes(Path.Combine(dir, "Письмо[1].txt.sig")));
+            Assert.Equal(new byte[] { 37, 80, 68, 70 }, File.ReadAllBytes(Path.Combine(dir, "Опись[3].pdf")));
+            Assert.Equal(2, doc.File[0].EDS[0].ResourceID);
+
+            // The passport read back: its files are written again into a second folder.
+            Assert.Equal(1, WorkContext.Current.Head.Execute("EXPORT_FILES", dir2, Read(dir)));
+            var again = Read(dir2);
+            Assert.Equal(new[] { "Export.xml", "Письмо[1].txt", "Письмо[1].txt.sig", "Опись[3].pdf", "Письмо[4].txt", "Письмо[4].txt.sig", "Опись[6].pdf" },
+                again.Header.ResourceList.Resource.Select(r => r.UniqueName));
+            Assert.Equal("письмо", File.ReadAllText(Path.Combine(dir2, "Письмо[4].txt")));
+            Assert.Equal(new byte[] { 48, 130, 1, 2 }, File.ReadAllBytes(Path.Combine(dir2, "Письмо[4].txt.sig")));
+        }
+    }
+}

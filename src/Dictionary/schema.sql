@@ -3264,9 +3264,5 @@ CREATE TABLE FILE_CONTENTS (
 );
 
 -- export
--- Bodies of file signatures (REF_FILE_EDS), read by GET_EDS_DATA.
-CREATE TABLE REF_FILE_EDS_DATA (
-    ISN_REF_FILE_EDS bigint NOT NULL,
-    EDS_DATA bytea,
-    PRIMARY KEY (ISN_REF_FILE_EDS)
-);
+-- Bodies of file signatures, read by GET_EDS_DATA (the same column as the files area's).
+ALTER TABLE REF_FILE_EDS ADD COLUMN IF NOT EXISTS EDS_DATA bytea;

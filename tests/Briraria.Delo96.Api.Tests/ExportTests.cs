@@ -17,7 +17,35 @@ namespace Briraria.Delo96.Api.Tests
     {
         private readonly DeloFixture _fixture;
 
-        public ExportTests(DeloFixture fixture) { _fixture = fixture; }
+        public ExportTests(DeloFixture fixture)
+        {
+            _fixture = fixture;
+            // File contents are read through IFileService, which the files area registers; until
+            // it does, the contents are read from the storage of the file's storage group.
+            var services = StaticServiceProvider.ServiceProvider;
+            if (services.GetService(typeof(IFileService)) == null)
+                StaticServiceProvider.ServiceProvider = new WithStorageFiles(services);
+        }
+
+        private sealed class WithStorageFiles : IServiceProvider, IFileService
+        {
+            private readonly IServiceProvider _inner;
+
+            public WithStorageFiles(IServiceProvider inner) { _inner = inner; }
+
+            public object GetService(Type serviceType) => serviceType == typeof(IFileService) ? this : _inner.GetService(serviceType);
+
+            public System.Threading.Tasks.Task ReadToStream(long isnFile, Stream output)
+            {
+                var rf = new REF_FILE_Ref(isnFile).Entity;
+                RefFileHelper.GetStorage(rf.GR_STORAGE).ReadToStream(isnFile.ToString(), output);
+                return System.Threading.Tasks.Task.CompletedTask;
+            }
+
+            public System.Threading.Tasks.Task<Stream> GetStream(long isnFile) => throw new NotSupportedException();
+
+            public System.Threading.Tasks.Task<byte[]> ReadEdsContents(long isnFileEds) => throw new NotSupportedException();
+        }
 
         private static void Sql(string sql, params object[] args)
         {
@@ -67,7 +95,7 @@ namespace Briraria.Delo96.Api.Tests
                 "(@p0, @p2, 1, 'Письмо.txt', 'Письмо', 0, 1, 1, 0, 1, 0, @p0, 0, 0, 1, 1, 1), (@p1, @p2, 1, 'Опись.pdf', 'Опись.pdf', 0, 1, 2, 0, 0, 0, @p1, 0, 0, 1, 1, 1)", b + 1, b + 2, b);
             Sql("INSERT INTO FILE_CONTENTS (ID, CONTENTS) VALUES (@p0, @p2), (@p1, @p3)", (b + 1).ToString(), (b + 2).ToString(), "письмо"u8.ToArray(), new byte[] { 37, 80, 68, 70 });
             Sql("INSERT INTO REF_FILE_EDS (ISN_REF_FILE_EDS, ISN_REF_FILE, ISN_SIGN_KIND, CERTIFICATE_OWNER, SIGNING_DATE) VALUES (@p0, @p1, 1, 'Иванов', @p2)", b + 3, b + 1, new DateTime(2026, 3, 3));
-            Sql("INSERT INTO REF_FILE_EDS_DATA (ISN_REF_FILE_EDS, EDS_DATA) VALUES (@p0, @p1)", b + 3, new byte[] { 48, 130, 1, 2 });
+            Sql("UPDATE REF_FILE_EDS SET EDS_DATA = @p1 WHERE ISN_REF_FILE_EDS = @p0", b + 3, new byte[] { 48, 130, 1, 2 });
             Sql("INSERT INTO RESOLUTION (ISN_RESOLUTION, ISN_REF_DOC, KIND_DOC, DUE, KIND_RESOLUTION, RESOLUTION_TEXT, RESOLUTION_DATE, SEND_DATE, CONFIDENTIONAL, WEIGHT, LAYER, LEFT_REZOLUTION, NOTIFY_AUTHOR, CONTROL_DUTY_FLAG, CASCADE_EXTENSION) " +
                 "VALUES (@p0, @p1, 1, @p2, 1, 'Подготовить ответ', @p3, @p3, 0, 1, 1, 0, 0, 0, 0)",
                 b + 4, b, "0.D" + b + "." + (b + 1) + ".", new DateTime(2026, 3, 4));

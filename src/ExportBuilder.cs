@@ -135,7 +135,7 @@ namespace Briraria.Delo96.Api
         {
             // Guards against nested exports, since _currentDocHlpr holds the state of one document
             // at a time and is cleared in the finally block.
-            if (_currentDocHlpr != null) AppTrace.Err("Рекурсивная выгрузка объектов! Ошибка программиста.");
+            if (_currentDocHlpr != null) throw AppTrace.Err("Рекурсивная выгрузка объектов! Ошибка программиста.");
             _currentDocHlpr = new DOC_RC_Helper { DocRc = docRc, User = AccessibleToWho };
             try
             {
@@ -774,10 +774,11 @@ namespace Briraria.Delo96.Api
                 EntityBaseRef refEntity = refLinkRow.LINKED_Ref;
                 if (refEntity is DOC_RC_Ref)
                 {
-                    // A linked document needs its own helper for rights checks; this overwrites
-                    // _currentDocHlpr and is not reset afterwards.
+                    // A linked document needs its own helper for rights checks; it is reset
+                    // afterwards so that a later export in the same run may start.
                     _currentDocHlpr = new DOC_RC_Helper { DocRc = refLinkRow.LINKED_DOC_Ref.Entity, User = AccessibleToWho };
                     CreateDocument(refLinkRow.LINKED_DOC_Ref.Entity, false);
+                    _currentDocHlpr = null;
                 }
                 else if (refEntity is PRJ_RC_Ref)
                 {

@@ -153,6 +153,88 @@ namespace Briraria.Delo96.Api.Tests
                 again.Header.ResourceList.Resource.Select(r => r.UniqueName));
             Assert.Equal("письмо", File.ReadAllText(Path.Combine(dir2, "Письмо[4].txt")));
             Assert.Equal(new byte[] { 48, 130, 1, 2 }, File.ReadAllBytes(Path.Combine(dir2, "Письмо[4].txt.sig")));
+            Directory.Delete(dir, true);
+            Directory.Delete(dir2, true);
+        }
+
+        /// <summary>A user with the given rights: DELO_RIGHTS, and the common security level for cards and files.</summary>
+        private static long User(long isn, string deloRights, bool cards, bool files)
+        {
+            Sql("INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, PROTECTED, DELETED, USERTYPE, DELO_RIGHTS) VALUES (@p0, @p1, 0, 0, 0, @p2)", isn, "U" + isn, deloRights);
+            if (cards)
+            {
+                Sql("INSERT INTO USERSECUR (SECURLEVEL, ISN_LCLASSIF) VALUES (1, @p0)", isn);
+                Sql("INSERT INTO USER_DOCGROUP_ACCESS (ISN_LCLASSIF, DUE, ALLOWED) VALUES (@p0, '0.', 1)", isn);
+            }
+            if (files)
+                Sql("INSERT INTO USER_FILESECUR (SECURLEVEL, ISN_LCLASSIF) VALUES (1, @p0)", isn);
+            return isn;
+        }
+
+        [Fact]
+        public void What_the_user_may_not_read_is_left_out_and_an_old_project_version_is_refused()
+        {
+            using var ctx = _fixture.Open();
+            Card(8300);
+            // 8390 may not read the card; 8391 may read it (search in all cards) but not its files.
+            User(8390, "0000", false, false);
+            User(8391, "0100", true, false);
+
+            string dir = NewDir();
+            ExportObjects(new List<EntityBaseRef> { new DOC_RC_Ref(8300) }, dir, true, 8390);
+            var passport = Read(dir);
+            var doc = Assert.Single(passport.DocumentList.Document);
+            Assert.Equal("8300", doc.DocumentID);
+            Assert.Null(doc.RegistrationInfo);
+            Assert.Null(doc.Annotation);
+            Assert.Empty(doc.File);
+            Assert.Empty(doc.Link);
+            var task = Assert.Single(passport.TaskList.Task);
+            Assert.Equal("8304", task.TaskID);
+            Assert.Null(task.Text);
+            Assert.Equal(new[] { "Export.xml" }, passport.Header.ResourceList.Resource.Select(r => r.UniqueName));
+            Directory.Delete(dir, true);
+
+            dir = NewDir();
+            ExportObjects(new List<EntityBaseRef> { new DOC_RC_Ref(8300) }, dir, true, 8391);
+            doc = Read(dir).DocumentList.Document.Single(d => d.MainDocument);
+            Assert.Equal("О поставке", doc.Annotation);
+            Assert.Empty(doc.File);
+            Assert.Equal(new[] { "Export.xml" }, Directory.GetFiles(dir).Select(Path.GetFileName));
+            Directory.Delete(dir, true);
+
+            Sql("UPDATE PRJ_RC SET CURRENT_FLAG = 0 WHERE ISN_PRJ = @p0", 8310L);
+            dir = NewDir();
+            var e = Assert.Throws<AppException>(() => ExportObjects(new List<EntityBaseRef> { new PRJ_RC_Ref(8310) }, dir, false, null));
+            Assert.Contains("не последней версии", e.Message);
+            Assert.Empty(Directory.GetFiles(dir));
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void Project_linked_to_a_card_and_a_resolution_are_exported_in_one_run_and_a_nested_export_is_refused()
+        {
+            using var ctx = _fixture.Open();
+            Card(8500);
+            // The project links back to the card.
+            Sql("INSERT INTO AR_PRJ_VALUE (ISN_PRJ) VALUES (@p0)", 8510L);
+            Sql("INSERT INTO REF_LINK (ISN_REF_LINK, ISN_REF_DOC, KIND_DOC, ISN_CLLINK, LINKED_NUM, ISN_LINKED_DOC, KIND_LINKED_DOC, TRANSPARENT) VALUES (@p0, @p1, 7, @p2, 'В-8500', @p2, 1, 0)",
+                8511L, 8510L, 8500L);
+
+            string dir = NewDir();
+            ExportObjects(new List<EntityBaseRef> { new PRJ_RC_Ref(8510), new RESOLUTION_Ref(8504), new DOC_RC_Ref(8500) }, dir, false, null);
+            var passport = Read(dir);
+            Assert.True(passport.DocumentList.Document.Single(d => d.DocumentID == "8510").MainDocument);
+            Assert.True(passport.DocumentList.Document.Single(d => d.DocumentID == "8500").MainDocument);
+            Assert.Equal("8500", Assert.Single(passport.TaskList.Task).Parent.DocumentID);
+            Directory.Delete(dir, true);
+
+            // An export started while another one is building a document is refused.
+            var builder = new ExportBuilder(new ExportInfo(), "Export.xml");
+            typeof(ExportBuilder).GetField("_currentDocHlpr", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(builder, new Briraria.Delo96.Api.Entities.Helpers.DOC_RC_Helper());
+            var e = Assert.Throws<AppException>(() => builder.Export(new DOC_RC_Ref(8500).Entity));
+            Assert.Contains("Рекурсивная выгрузка", e.Message);
         }
     }
 }

@@ -75,7 +75,7 @@ namespace Briraria.Delo96.Api.Tests
         private static void Card(long b)
         {
             string group = "0.E" + b + ".";
-            Sql("INSERT INTO DOCGROUP_CL (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED) VALUES (@p0, @p1, 1, '0.', 'Входящие', 0)", group, b);
+            Sql("INSERT INTO DOCGROUP_CL (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED) VALUES (@p0, @p1, 1, '0.', @p2, 0)", group, b, "Выгрузка " + b);
             Sql("INSERT INTO SECURITY_CL (SECURLEVEL, GRIF_NAME, DELETED) VALUES (@p0, 'Общий', 0) ON CONFLICT DO NOTHING", 1L);
             // The administrator reads every group of the common level.
             Sql("INSERT INTO USERSECUR (SECURLEVEL, ISN_LCLASSIF) VALUES (1, 0) ON CONFLICT DO NOTHING");
@@ -83,8 +83,8 @@ namespace Briraria.Delo96.Api.Tests
             Sql("INSERT INTO USER_FILESECUR (SECURLEVEL, ISN_LCLASSIF) VALUES (1, 0) ON CONFLICT DO NOTHING");
             Sql("INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES (-99, 'PRJ_RC_SECURLEVEL_CONSIDER', -99, 'NO') ON CONFLICT DO NOTHING");
             EntityHelper.RegisterChanged(new USER_CL_Ref(0));
-            Sql("INSERT INTO LINK_CL (ISN_LCLASSIF, CLASSIF_NAME, DELETED) VALUES (@p0, 'Ответ на', 0)", b);
-            Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED) VALUES (@p0, @p1, 0, '0.', 'Канцелярия', 0)", "0.D" + b + ".", b);
+            Sql("INSERT INTO LINK_CL (ISN_LCLASSIF, CLASSIF_NAME, DELETED) VALUES (@p0, @p1, 0)", b, "Ответ " + b);
+            Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED) VALUES (@p0, @p1, 0, '0.', @p2, 0)", "0.D" + b + ".", b, "Канцелярия " + b);
             Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, SURNAME, DUTY, DELETED) VALUES (@p0, @p1, 1, @p2, 'Иванов И.И.', 'Иванов И.И.', 'начальник', 0)",
                 "0.D" + b + "." + (b + 1) + ".", b + 1, "0.D" + b + ".");
             Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, DUE_DOCGROUP, FREE_NUM, DOC_DATE, SECURLEVEL, ANNOTAT, DOC_YEAR, ISN_CARD_REG, ADRESS_FLAG, FILE_COUNT, CITO, FILE_COUNT_VISIBLE, NOTHARDCOPY, ORDER_NUM, ACCESS_MODE, ISN_DOCVID) " +
@@ -116,28 +116,28 @@ namespace Briraria.Delo96.Api.Tests
         public void Card_with_files_resolution_and_project_is_exported_and_its_files_again_from_the_passport()
         {
             using var ctx = _fixture.Open();
-            Card(8100);
+            Card(63100);
             string dir = NewDir(), dir2 = NewDir();
-            Assert.Equal(1, ExportObjects(new List<EntityBaseRef> { new DOC_RC_Ref(8100) }, dir, true, 0));
+            Assert.Equal(1, ExportObjects(new List<EntityBaseRef> { new DOC_RC_Ref(63100) }, dir, true, 0));
 
             var passport = Read(dir);
             var doc = passport.DocumentList.Document.Single(d => d.MainDocument);
-            Assert.Equal("8100", doc.DocumentID);
+            Assert.Equal("63100", doc.DocumentID);
             Assert.Equal(DocumentType.Incoming, doc.Type);
-            Assert.Equal("В-8100", doc.RegistrationInfo.Number);
-            Assert.Equal("Входящие", doc.Group.Name);
+            Assert.Equal("В-63100", doc.RegistrationInfo.Number);
+            Assert.Equal("Выгрузка 63100", doc.Group.Name);
             Assert.Equal("О поставке", doc.Annotation);
             Assert.Equal(new[] { "Письмо", "Опись.pdf" }, doc.File.Select(f => f.Description));
             var link = Assert.Single(doc.Link);
             var prj = passport.DocumentList.Document.Single(d => d.DocumentID == link.DocumentID);
             Assert.Equal(DocumentType.Project, prj.Type);
             Assert.False(prj.MainDocument);
-            Assert.Equal("П-8100", prj.RegistrationInfo.Number);
+            Assert.Equal("П-63100", prj.RegistrationInfo.Number);
             var task = Assert.Single(passport.TaskList.Task);
             Assert.Equal("Подготовить ответ", task.Text);
-            Assert.Equal("8100", task.Parent.DocumentID);
+            Assert.Equal("63100", task.Parent.DocumentID);
             Assert.Equal("Иванов И.И.", task.Author.Contact.OfficialPerson.FIO);
-            Assert.Equal("Канцелярия", task.Author.Contact.Department.Name);
+            Assert.Equal("Канцелярия 63100", task.Author.Contact.Department.Name);
 
             // Resources: 0 the passport, then each file followed by its signatures.
             Assert.Equal(new[] { "Export.xml", "Письмо[1].txt", "Письмо[1].txt.sig", "Опись[3].pdf" }, passport.Header.ResourceList.Resource.Select(r => r.UniqueName));
@@ -175,37 +175,37 @@ namespace Briraria.Delo96.Api.Tests
         public void What_the_user_may_not_read_is_left_out_and_an_old_project_version_is_refused()
         {
             using var ctx = _fixture.Open();
-            Card(8300);
-            // 8390 may not read the card; 8391 may read it (search in all cards) but not its files.
-            User(8390, "0000", false, false);
-            User(8391, "0100", true, false);
+            Card(63300);
+            // 63390 may not read the card; 63391 may read it (search in all cards) but not its files.
+            User(63390, "0000", false, false);
+            User(63391, "0100", true, false);
 
             string dir = NewDir();
-            ExportObjects(new List<EntityBaseRef> { new DOC_RC_Ref(8300) }, dir, true, 8390);
+            ExportObjects(new List<EntityBaseRef> { new DOC_RC_Ref(63300) }, dir, true, 63390);
             var passport = Read(dir);
             var doc = Assert.Single(passport.DocumentList.Document);
-            Assert.Equal("8300", doc.DocumentID);
+            Assert.Equal("63300", doc.DocumentID);
             Assert.Null(doc.RegistrationInfo);
             Assert.Null(doc.Annotation);
             Assert.Empty(doc.File);
             Assert.Empty(doc.Link);
             var task = Assert.Single(passport.TaskList.Task);
-            Assert.Equal("8304", task.TaskID);
+            Assert.Equal("63304", task.TaskID);
             Assert.Null(task.Text);
             Assert.Equal(new[] { "Export.xml" }, passport.Header.ResourceList.Resource.Select(r => r.UniqueName));
             Directory.Delete(dir, true);
 
             dir = NewDir();
-            ExportObjects(new List<EntityBaseRef> { new DOC_RC_Ref(8300) }, dir, true, 8391);
+            ExportObjects(new List<EntityBaseRef> { new DOC_RC_Ref(63300) }, dir, true, 63391);
             doc = Read(dir).DocumentList.Document.Single(d => d.MainDocument);
             Assert.Equal("О поставке", doc.Annotation);
             Assert.Empty(doc.File);
             Assert.Equal(new[] { "Export.xml" }, Directory.GetFiles(dir).Select(Path.GetFileName));
             Directory.Delete(dir, true);
 
-            Sql("UPDATE PRJ_RC SET CURRENT_FLAG = 0 WHERE ISN_PRJ = @p0", 8310L);
+            Sql("UPDATE PRJ_RC SET CURRENT_FLAG = 0 WHERE ISN_PRJ = @p0", 63310L);
             dir = NewDir();
-            var e = Assert.Throws<AppException>(() => ExportObjects(new List<EntityBaseRef> { new PRJ_RC_Ref(8310) }, dir, false, null));
+            var e = Assert.Throws<AppException>(() => ExportObjects(new List<EntityBaseRef> { new PRJ_RC_Ref(63310) }, dir, false, null));
             Assert.Contains("не последней версии", e.Message);
             Assert.Empty(Directory.GetFiles(dir));
             Directory.Delete(dir, true);
@@ -215,25 +215,25 @@ namespace Briraria.Delo96.Api.Tests
         public void Project_linked_to_a_card_and_a_resolution_are_exported_in_one_run_and_a_nested_export_is_refused()
         {
             using var ctx = _fixture.Open();
-            Card(8500);
+            Card(63500);
             // The project links back to the card.
-            Sql("INSERT INTO AR_PRJ_VALUE (ISN_PRJ) VALUES (@p0)", 8510L);
-            Sql("INSERT INTO REF_LINK (ISN_REF_LINK, ISN_REF_DOC, KIND_DOC, ISN_CLLINK, LINKED_NUM, ISN_LINKED_DOC, KIND_LINKED_DOC, TRANSPARENT) VALUES (@p0, @p1, 7, @p2, 'В-8500', @p2, 1, 0)",
-                8511L, 8510L, 8500L);
+            Sql("INSERT INTO AR_PRJ_VALUE (ISN_PRJ) VALUES (@p0)", 63510L);
+            Sql("INSERT INTO REF_LINK (ISN_REF_LINK, ISN_REF_DOC, KIND_DOC, ISN_CLLINK, LINKED_NUM, ISN_LINKED_DOC, KIND_LINKED_DOC, TRANSPARENT) VALUES (@p0, @p1, 7, @p2, 'В-63500', @p2, 1, 0)",
+                63511L, 63510L, 63500L);
 
             string dir = NewDir();
-            ExportObjects(new List<EntityBaseRef> { new PRJ_RC_Ref(8510), new RESOLUTION_Ref(8504), new DOC_RC_Ref(8500) }, dir, false, null);
+            ExportObjects(new List<EntityBaseRef> { new PRJ_RC_Ref(63510), new RESOLUTION_Ref(63504), new DOC_RC_Ref(63500) }, dir, false, null);
             var passport = Read(dir);
-            Assert.True(passport.DocumentList.Document.Single(d => d.DocumentID == "8510").MainDocument);
-            Assert.True(passport.DocumentList.Document.Single(d => d.DocumentID == "8500").MainDocument);
-            Assert.Equal("8500", Assert.Single(passport.TaskList.Task).Parent.DocumentID);
+            Assert.True(passport.DocumentList.Document.Single(d => d.DocumentID == "63510").MainDocument);
+            Assert.True(passport.DocumentList.Document.Single(d => d.DocumentID == "63500").MainDocument);
+            Assert.Equal("63500", Assert.Single(passport.TaskList.Task).Parent.DocumentID);
             Directory.Delete(dir, true);
 
             // An export started while another one is building a document is refused.
             var builder = new ExportBuilder(new ExportInfo(), "Export.xml");
             typeof(ExportBuilder).GetField("_currentDocHlpr", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .SetValue(builder, new Briraria.Delo96.Api.Entities.Helpers.DOC_RC_Helper());
-            var e = Assert.Throws<AppException>(() => builder.Export(new DOC_RC_Ref(8500).Entity));
+            var e = Assert.Throws<AppException>(() => builder.Export(new DOC_RC_Ref(63500).Entity));
             Assert.Contains("Рекурсивная выгрузка", e.Message);
         }
     }

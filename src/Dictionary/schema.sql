@@ -577,7 +577,7 @@ CREATE TABLE CUSTOM_STORAGE (
     OWNER_KIND integer,
     OWNER_ID varchar,
     ORDERNUM integer,
-    PRIMARY KEY (VALUE_ID)
+    PRIMARY KEY (VALUE_ID, ORDERNUM)
 );
 
 CREATE TABLE CUSTOM_STORAGE_ID (
@@ -1078,6 +1078,7 @@ CREATE TABLE EKI_RESULT_DESC (
 
 CREATE TABLE EVNT_FEED (
     ISL_EVENT bigint NOT NULL,
+    KIND_EVENT integer NOT NULL DEFAULT 2,
     KIND_OBJECT integer,
     OBJECT_ID varchar,
     DUE_DOCGROUP varchar,
@@ -2191,6 +2192,7 @@ CREATE TABLE REF_UFOLDER (
     ISN_REF_DOC bigint NOT NULL,
     CREATE_DATE timestamp,
     NOTE varchar,
+    KIND_DOC integer,
     PRIMARY KEY (ISN_REF_UFOLDER, ISN_REF_DOC)
 );
 
@@ -3242,14 +3244,6 @@ BEGIN
     END IF;
 END $$ LANGUAGE plpgsql;
 
--- Kinds of system objects (codes of t_BrirariaObjects); Case, CaseGroup and Preview share rows.
-CREATE TABLE IF NOT EXISTS BRIRARIA_OBJECT (
-    ISN_BRIRARIA_OBJECTS integer NOT NULL,
-    OBJECT_NAME varchar NOT NULL,
-    PRIMARY KEY (ISN_BRIRARIA_OBJECTS)
-);
-INSERT INTO BRIRARIA_OBJECT (ISN_BRIRARIA_OBJECTS, OBJECT_NAME) VALUES (1, 'doc'), (4, 'PersonEmployee')
-    ON CONFLICT DO NOTHING;
 
 -- Rows of a dossier's contents get their key from the database when the save gives none.
 CREATE SEQUENCE SEQ_DOS_DOC START 1000;
@@ -3262,6 +3256,1018 @@ CREATE TABLE FILE_CONTENTS (
     CONTENTS bytea,
     PRIMARY KEY (ID)
 );
+
+-- Event feed, audit protocol and custom storage (wapi)
+-- The kinds of objects (EVNT_FEED.KIND_OBJECT) and the entities they are; KEY_COLUMN names the
+-- key the feed reports as OBJECT_ID ("ISN#<n>" for a number, the text otherwise). A table of an
+-- object with a key column gets a trigger that writes its changes into the feed.
+CREATE TABLE BRIRARIA_OBJECTS (
+    ISN_BRIRARIA_OBJECTS integer NOT NULL,
+    NAME varchar NOT NULL,
+    KEY_COLUMN varchar,
+    PRIMARY KEY (ISN_BRIRARIA_OBJECTS)
+);
+-- Kinds that are no table: the codes of t_BrirariaObjects (Case, CaseGroup and Preview share rows).
+INSERT INTO BRIRARIA_OBJECTS (ISN_BRIRARIA_OBJECTS, NAME, KEY_COLUMN) VALUES (4, 'PersonEmployee', NULL);
+INSERT INTO BRIRARIA_OBJECTS (ISN_BRIRARIA_OBJECTS, NAME, KEY_COLUMN) VALUES
+    (1, 'DOC_RC', 'ISN_DOC'), (7, 'PRJ_RC', 'ISN_PRJ'), (104, 'DEPARTMENT', 'DUE'),
+    (105, 'DOCGROUP_CL', 'DUE'), (106, 'ORGANIZ_CL', 'DUE'), (107, 'RUBRIC_CL', 'DUE'),
+    (109, 'CITIZEN', 'ISN_CITIZEN'), (111, 'SECURITY_CL', 'SECURLEVEL'),
+    (112, 'DELIVERY_CL', 'ISN_LCLASSIF'), (114, 'RESOLUTION', 'ISN_RESOLUTION'),
+    (117, 'REPLY', 'ISN_REPLY'), (119, 'NOMENKL_CL', 'ISN_LCLASSIF'), (123, 'LINK_CL', 'ISN_LCLASSIF'),
+    (124, 'REESTRTYPE_CL', 'ISN_LCLASSIF'), (125, 'USER_CL', 'ISN_LCLASSIF'),
+    (128, 'REF_FILE', 'ISN_REF_FILE'), (333, 'REGION_CL', 'DUE'), (349, 'ADDR_CATEGORY_CL', 'ISN_LCLASSIF'),
+    (486, 'ORG_TYPE_CL', 'ISN_LCLASSIF'), (487, 'CITSTATUS_CL', 'DUE'), (520, 'DELO_OWNER', 'ISN_DELO_OWNER'),
+    (583, 'REF_FILE_EDS', 'ISN_REF_FILE_EDS'), (595, 'PRJ_VISA_SIGN', 'ISN_PRJ_VISA_SIGN'),
+    (598, 'VISA_TYPE_CL', 'ISN_LCLASSIF'), (616, 'RESOLUTION_CATEGORY_CL', 'ISN_LCLASSIF'),
+    (622, 'SIGN_KIND_CL', 'ISN_LCLASSIF'), (623, 'STATUS_EXEC_CL', 'ISN_LCLASSIF'),
+    (624, 'STATUS_REPLY_CL', 'ISN_LCLASSIF'), (643, 'CALENDAR_CL', 'ISN_CALENDAR'),
+    (668, 'FORMAT_CL', 'ISN_LCLASSIF'), (682, 'SEV_ASSOCIATION', NULL), (702, 'BUF_MESSAGE', 'ISN_MESSAGE'),
+    (704, 'BUF_FOLDER', 'ISN_FOLDER'), (710, 'RESPRJ_PRIORITY_CL', 'ISN_LCLASSIF'),
+    (711, 'RESPRJ_STATUS_CL', 'ISN_LCLASSIF'), (722, 'EDS_CATEGORY_CL', 'ISN_LCLASSIF'),
+    (746, 'SYSTEM_EVNT', NULL), (763, 'FILE_TYPE_CL', 'ISN_LCLASSIF'), (774, 'DOCVID_CL', 'ISN_LCLASSIF'),
+    (786, 'FILE_CATEGORY_CL', 'ISN_LCLASSIF'), (796, 'ADDRESS_VID_CL', 'ISN_LCLASSIF'),
+    (797, 'PRJ_STAGE_CL', 'ISN_LCLASSIF'), (799, 'MEDO_NODE_CL', 'ISN_LCLASSIF'),
+    (900, 'AC_DOCAPTYPE_USLOVIE_OPS', NULL);
+
+CREATE SEQUENCE SEQ_EVNT_FEED START 1;
+
+-- A change of a row of an object's table: Create for an insert, Change for an update or a delete.
+CREATE FUNCTION evnt_feed_row_changed() RETURNS trigger LANGUAGE plpgsql AS $$
+DECLARE
+    r jsonb;
+    k text;
+BEGIN
+    IF TG_OP = 'DELETE' THEN r := to_jsonb(OLD); ELSE r := to_jsonb(NEW); END IF;
+    k := lower(TG_ARGV[1]);
+    INSERT INTO EVNT_FEED (ISL_EVENT, KIND_EVENT, KIND_OBJECT, OBJECT_ID, DUE_DOCGROUP, TIME_STAMP)
+    VALUES (nextval('seq_evnt_feed'), CASE WHEN TG_OP = 'INSERT' THEN 1 ELSE 2 END,
+        CAST(TG_ARGV[0] AS integer),
+        CASE WHEN jsonb_typeof(r -> k) = 'number' THEN 'ISN#' || (r ->> k) ELSE r ->> k END,
+        r ->> 'due_docgroup', localtimestamp);
+    RETURN NULL;
+END $$;
+
+DO $$
+DECLARE
+    o record;
+BEGIN
+    FOR o IN SELECT ISN_BRIRARIA_OBJECTS, NAME, KEY_COLUMN FROM BRIRARIA_OBJECTS
+             WHERE KEY_COLUMN IS NOT NULL AND to_regclass(lower(NAME)) IS NOT NULL LOOP
+        EXECUTE format('CREATE TRIGGER %I AFTER INSERT OR UPDATE OR DELETE ON %I FOR EACH ROW EXECUTE FUNCTION evnt_feed_row_changed(%L, %L)',
+            'evnt_feed_' || lower(o.NAME), lower(o.NAME), o.ISN_BRIRARIA_OBJECTS, o.KEY_COLUMN);
+    END LOOP;
+END $$;
+
+-- An event added by the application (add_evnt_queue_item): the object is named by its entity.
+CREATE FUNCTION add_evnt_queue_item(aKindEvent integer, aObjectName varchar, aObjectId varchar,
+        aDueDocgroup varchar, aFlags varchar) RETURNS bigint LANGUAGE plpgsql AS $$
+DECLARE
+    kind integer;
+    isl bigint;
+BEGIN
+    SELECT ISN_BRIRARIA_OBJECTS INTO kind FROM BRIRARIA_OBJECTS WHERE upper(NAME) = upper(aObjectName);
+    IF kind IS NULL THEN
+        RAISE EXCEPTION 'Неизвестный вид объекта события: %', aObjectName;
+    END IF;
+    isl := nextval('seq_evnt_feed');
+    INSERT INTO EVNT_FEED (ISL_EVENT, KIND_EVENT, KIND_OBJECT, OBJECT_ID, DUE_DOCGROUP, FLAGS, TIME_STAMP)
+    VALUES (isl, aKindEvent, kind, aObjectId, NULLIF(aDueDocgroup, ''), aFlags, localtimestamp);
+    RETURN isl;
+END $$;
+
+-- The records of the protocol (PROT), written by WRITE_PROT.
+ALTER TABLE PROT ADD COLUMN TABLE_ID varchar, ADD COLUMN OPER_ID varchar, ADD COLUMN SUBOPER_ID varchar,
+    ADD COLUMN OPER_DESCRIBE varchar, ADD COLUMN REF_ISN bigint, ADD COLUMN TIME_STAMP timestamp,
+    ADD COLUMN USER_ISN bigint, ADD COLUMN OPER_COMMENT varchar, ADD COLUMN ISN_PROT_INFO bigint;
+
+-- named commands (SEV reports, buffer messages)
+-- A SEV report keeps the text of its event; its row gets its key from the database when the
+-- save gives none (ADD_SEV_REPORT adds it so).
+ALTER TABLE SEV_REPORT ADD COLUMN INFO varchar;
+CREATE SEQUENCE SEQ_SEV_REPORT START 1000;
+ALTER TABLE SEV_REPORT ALTER COLUMN ISN_REPORT SET DEFAULT nextval('seq_sev_report');
+-- The address part of a buffer message's extra fields (VP_*), written by
+-- BUF_MESSAGE_FIELDS_Entity_for_SF_Part beside its BUF_MESSAGE_FIELDS row.
+CREATE TABLE BUF_MESSAGE_FIELDS_SF (
+    ISN_MESSAGE bigint NOT NULL REFERENCES BUF_MESSAGE_FIELDS (ISN_MESSAGE) ON DELETE CASCADE,
+    VP_CABINET varchar,
+    VP_KIND varchar,
+    VP_CITY varchar,
+    VP_ADDRESS varchar,
+    PRIMARY KEY (ISN_MESSAGE)
+);
+
+-- users
+-- The stored password hash of a user (PasswordHashHelper.NewDbHash through SetUserPwdHash).
+ALTER TABLE USER_CL ADD COLUMN PWD_HASH varchar;
+CREATE SEQUENCE IF NOT EXISTS SEQ_EVNT_FEED START 1000;
+
+-- An object changed: an event of the feed (EVNT_FEED), OBJECT_ID "ISN#<key>", the table in DATA_S1.
+CREATE OR REPLACE FUNCTION feed_object_changed(p_kind integer, p_isn bigint, p_table varchar) RETURNS bigint AS $$
+DECLARE
+    v_event bigint := nextval('SEQ_EVNT_FEED');
+BEGIN
+    INSERT INTO EVNT_FEED (ISL_EVENT, KIND_OBJECT, OBJECT_ID, FLAGS, TIME_STAMP, DATA_S1)
+    VALUES (v_event, p_kind, 'ISN#' || p_isn, 'U', now(), p_table);
+    RETURN v_event;
+END;
+$$ LANGUAGE plpgsql;
+
+-- Copies the parameters of a template user to a user: those of p_from, then the user
+-- parameters of p_default (-99; its system parameters, group -99, stay) that p_from lacks.
+-- Mode 2 replaces the target's parameters; another mode adds only the missing ones.
+CREATE OR REPLACE FUNCTION copyuserparm(p_from bigint, p_default bigint, p_to bigint, p_mode integer) RETURNS integer AS $$
+DECLARE
+    v_count integer;
+BEGIN
+    IF p_mode = 2 THEN
+        DELETE FROM USER_PARMS WHERE ISN_USER_OWNER = p_to;
+    END IF;
+    INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE)
+    SELECT p_to, s.PARM_NAME, s.PARM_GROUP, s.PARM_VALUE
+    FROM (SELECT DISTINCT ON (PARM_NAME) PARM_NAME, PARM_GROUP, PARM_VALUE
+          FROM USER_PARMS
+          WHERE ISN_USER_OWNER = p_from OR (ISN_USER_OWNER = p_default AND COALESCE(PARM_GROUP, 0) <> -99)
+          ORDER BY PARM_NAME, CASE WHEN ISN_USER_OWNER = p_from THEN 0 ELSE 1 END) s
+    WHERE NOT EXISTS (SELECT 1 FROM USER_PARMS t WHERE t.ISN_USER_OWNER = p_to AND t.PARM_NAME = s.PARM_NAME);
+    GET DIAGNOSTICS v_count = ROW_COUNT;
+    RETURN v_count;
+END;
+$$ LANGUAGE plpgsql;
+
+-- Hands the visas (p_kind 2) or signatures (p_kind 1) of a project from one official to another;
+-- when the other one is in the list already (p_type_visa 1), the first one's rows are dropped.
+CREATE OR REPLACE FUNCTION change_dl_prj_vs(p_isn_prj bigint, p_from varchar, p_to varchar, p_type_visa integer, p_kind integer) RETURNS integer AS $$
+DECLARE
+    v_count integer;
+BEGIN
+    IF p_type_visa = 1 THEN
+        DELETE FROM PRJ_VISA_SIGN WHERE ISN_PRJ = p_isn_prj AND DUE_PERSON = p_from AND KIND = p_kind;
+    ELSE
+        UPDATE PRJ_VISA_SIGN SET DUE_PERSON = p_to WHERE ISN_PRJ = p_isn_prj AND DUE_PERSON = p_from AND KIND = p_kind;
+    END IF;
+    GET DIAGNOSTICS v_count = ROW_COUNT;
+    RETURN v_count;
+END;
+$$ LANGUAGE plpgsql;
+
+-- System parameters the users' rules read (owner and group -99).
+INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES
+    (-99, 'SUPPORTED_USER_TYPES', -99, '3,4'),
+    (-99, 'CHANGE_PASS', -99, 'NO'),
+    (-99, 'TECH_ADMIN_TYPE', -99, '0')
+ON CONFLICT DO NOTHING;
+
+-- classif: classifier saves (flat and tree), their named commands and the rows they start from.
+
+-- The key column of a classifier table: ISN_NODE for a tree, ISN_LCLASSIF for a flat one, else
+-- the table's primary key.
+CREATE FUNCTION classif_key_column(a_table text) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(
+        (SELECT c.column_name::text FROM information_schema.columns c
+          WHERE c.table_schema = current_schema() AND c.table_name = lower(a_table)
+            AND c.column_name IN ('isn_node', 'isn_lclassif')
+          ORDER BY c.column_name DESC LIMIT 1),
+        (SELECT a.attname::text FROM pg_index i
+           JOIN pg_attribute a ON a.attrelid = i.indrelid AND a.attnum = ANY (i.indkey)
+          WHERE i.indrelid = to_regclass(lower(a_table)) AND i.indisprimary LIMIT 1))
+$$;
+
+CREATE FUNCTION classif_has_column(a_table text, a_column text) RETURNS boolean LANGUAGE sql STABLE AS $$
+    SELECT EXISTS (SELECT 1 FROM information_schema.columns c
+                    WHERE c.table_schema = current_schema() AND c.table_name = lower(a_table)
+                      AND c.column_name = lower(a_column))
+$$;
+
+-- Deletes a classifier entry (a tree entry with its subtree, a cabinet with its folders, an
+-- organisation with its contacts). A contact still named by a department is only marked deleted
+-- ("del_logic"). DEPARTMENT_LIST with a DUE takes an official out of its cabinet.
+CREATE FUNCTION delete_classif(a_table text, a_isn text, a_direct text)
+    RETURNS TABLE (aanswer text, atext text) LANGUAGE plpgsql AS $$
+DECLARE
+    k text;
+    v_due text;
+    t text := lower(a_table);
+BEGIN
+    IF t = 'department_list' THEN
+        UPDATE department SET isn_cabinet = NULL, order_num = NULL WHERE due = a_isn;
+        RETURN QUERY SELECT 'del_pfysic'::text, NULL::text;
+        RETURN;
+    END IF;
+    k := classif_key_column(t);
+    IF k IS NULL THEN
+        RETURN QUERY SELECT 'del_abort'::text, ('Справочник ' || a_table || ' не найден.')::text;
+        RETURN;
+    END IF;
+    IF t = 'contact' AND EXISTS (SELECT 1 FROM department d WHERE d.isn_contact = a_isn::bigint) THEN
+        UPDATE contact SET deleted = 1 WHERE isn_contact = a_isn::bigint;
+        RETURN QUERY SELECT 'del_logic'::text, 'Контакт используется в справочнике подразделений.'::text;
+        RETURN;
+    END IF;
+    IF k = 'isn_node' THEN
+        EXECUTE format('SELECT due FROM %I WHERE isn_node = $1', t) INTO v_due USING a_isn::bigint;
+        IF v_due IS NULL THEN
+            RETURN QUERY SELECT 'del_abort'::text, 'Запись не найдена.'::text;
+            RETURN;
+        END IF;
+        IF t = 'organiz_cl' THEN
+            DELETE FROM contact WHERE isn_organiz IN (SELECT o.isn_node FROM organiz_cl o WHERE o.due LIKE v_due || '%');
+        END IF;
+        EXECUTE format('DELETE FROM %I WHERE due LIKE $1', t) USING v_due || '%';
+    ELSE
+        IF t = 'cabinet' THEN
+            DELETE FROM folder WHERE isn_cabinet = a_isn::bigint;
+        END IF;
+        EXECUTE format('DELETE FROM %I WHERE %I::text = $1', t, k) USING a_isn;
+    END IF;
+    RETURN QUERY SELECT 'del_pfysic'::text, NULL::text;
+END $$;
+
+-- Joins entry a_isn (tree: a_due) into a_new_isn (a_new_due): the references of other tables that
+-- name the entry by its key column move to the kept entry, then the joined entry is deleted.
+CREATE FUNCTION join_classif(a_table text, a_new_due text, a_due text, a_new_isn text, a_isn text)
+    RETURNS TABLE (lanswer text, atext text) LANGUAGE plpgsql AS $$
+DECLARE
+    k text;
+    t text := lower(a_table);
+    r record;
+BEGIN
+    k := classif_key_column(t);
+    IF k IS NULL THEN
+        RETURN QUERY SELECT 'join_abort'::text, ('Справочник ' || a_table || ' не найден.')::text;
+        RETURN;
+    END IF;
+    IF k = 'isn_node' THEN
+        IF COALESCE(a_due, '') = '' OR COALESCE(a_new_due, '') = '' THEN
+            RETURN QUERY SELECT 'join_abort'::text, 'Не задан DUE объединяемых записей.'::text;
+            RETURN;
+        END IF;
+        EXECUTE format('UPDATE %I SET due = $1 || substr(due, length($2) + 1), parent_due = $1 || substr(parent_due, length($2) + 1) WHERE due LIKE $2 || ''%%'' AND due <> $2', t)
+            USING a_new_due, a_due;
+        EXECUTE format('UPDATE %I SET isn_high_node = $1 WHERE isn_high_node = $2', t) USING a_new_isn::bigint, a_isn::bigint;
+        EXECUTE format('DELETE FROM %I WHERE due = $1', t) USING a_due;
+    ELSE
+        IF k <> 'isn_lclassif' THEN
+            FOR r IN SELECT c.table_name::text AS tn FROM information_schema.columns c
+                      WHERE c.table_schema = current_schema() AND c.column_name = k
+                        AND c.table_name <> t AND c.data_type = 'bigint' LOOP
+                EXECUTE format('UPDATE %I SET %I = $1 WHERE %I = $2', r.tn, k, k) USING a_new_isn::bigint, a_isn::bigint;
+            END LOOP;
+        END IF;
+        EXECUTE format('DELETE FROM %I WHERE %I::text = $1', t, k) USING a_isn;
+    END IF;
+    RETURN QUERY SELECT 'join_ok'::text, NULL::text;
+END $$;
+
+-- The weight of one entry (by its key column) and the shift of the weights from a_from on.
+CREATE FUNCTION classif_weight_modified(a_table text, a_key text, a_val text, a_weight bigint) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE n integer;
+BEGIN
+    EXECUTE format('UPDATE %I SET weight = $1 WHERE %I::text = $2', lower(a_table), lower(a_key)) USING a_weight, a_val;
+    GET DIAGNOSTICS n = ROW_COUNT;
+    RETURN n;
+END $$;
+
+CREATE FUNCTION classif_weight_shift(a_table text, a_from bigint, a_shift bigint, a_tree boolean, a_high bigint) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE n integer;
+BEGIN
+    IF a_tree THEN
+        EXECUTE format('UPDATE %I SET weight = weight + $1 WHERE weight >= $2 AND isn_high_node IS NOT DISTINCT FROM $3', lower(a_table)) USING a_shift, a_from, a_high;
+    ELSE
+        EXECUTE format('UPDATE %I SET weight = weight + $1 WHERE weight >= $2', lower(a_table)) USING a_shift, a_from;
+    END IF;
+    GET DIAGNOSTICS n = ROW_COUNT;
+    RETURN n;
+END $$;
+
+-- The entry with the least (a_max false) or greatest weight of a flat classifier, or of the
+-- children of a_high_due in a tree; deleted entries count only when a_deleted is 1.
+CREATE FUNCTION classif_edge_weight(a_table text, a_max boolean, a_deleted bigint)
+    RETURNS TABLE (isn_lclassif bigint, weight bigint) LANGUAGE plpgsql AS $$
+DECLARE
+    k text := classif_key_column(a_table);
+    cond text := CASE WHEN classif_has_column(a_table, 'deleted') THEN ' AND ($1 = 1 OR COALESCE(deleted, 0) = 0)' ELSE '' END;
+BEGIN
+    RETURN QUERY EXECUTE format('SELECT CAST(%I AS bigint), CAST(weight AS bigint) FROM %I WHERE weight IS NOT NULL' || cond
+        || ' ORDER BY weight ' || CASE WHEN a_max THEN 'DESC' ELSE 'ASC' END || ' LIMIT 1', k, lower(a_table)) USING a_deleted;
+END $$;
+
+CREATE FUNCTION classif_tree_edge_weight(a_table text, a_high_due text, a_max boolean, a_deleted bigint)
+    RETURNS TABLE (due varchar, isn_node bigint, weight bigint) LANGUAGE plpgsql AS $$
+BEGIN
+    RETURN QUERY EXECUTE format('SELECT CAST(due AS varchar), CAST(isn_node AS bigint), CAST(weight AS bigint) FROM %I'
+        || ' WHERE weight IS NOT NULL AND parent_due = $2 AND ($1 = 1 OR COALESCE(deleted, 0) = 0)'
+        || ' ORDER BY weight ' || CASE WHEN a_max THEN 'DESC' ELSE 'ASC' END || ' LIMIT 1', lower(a_table)) USING a_deleted, a_high_due;
+END $$;
+
+-- Passes the DELETED flag of a tree entry down to its subtree.
+CREATE FUNCTION classif_tree_update_children_deleted(a_table text, a_due text) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE n integer;
+BEGIN
+    EXECUTE format('UPDATE %I c SET deleted = p.deleted FROM %I p WHERE p.due = $1 AND c.due LIKE $1 || ''%%'' AND c.due <> $1', lower(a_table), lower(a_table)) USING a_due;
+    GET DIAGNOSTICS n = ROW_COUNT;
+    RETURN n;
+END $$;
+
+-- A tree entry takes its parent's DUE and ISN from its own DUE when they are not given.
+CREATE FUNCTION classif_tree_links() RETURNS trigger LANGUAGE plpgsql AS $$
+DECLARE p text := NULLIF(regexp_replace(NEW.due, '[^.]*\.$', ''), '');
+BEGIN
+    IF NEW.parent_due IS NULL THEN
+        NEW.parent_due := p;
+    END IF;
+    IF NEW.isn_high_node IS NULL AND p IS NOT NULL THEN
+        EXECUTE format('SELECT isn_node FROM %I WHERE due = $1', TG_TABLE_NAME) INTO NEW.isn_high_node USING p;
+    END IF;
+    RETURN NEW;
+END $$;
+
+CREATE TRIGGER rubric_cl_links BEFORE INSERT ON rubric_cl FOR EACH ROW EXECUTE FUNCTION classif_tree_links();
+CREATE TRIGGER region_cl_links BEFORE INSERT ON region_cl FOR EACH ROW EXECUTE FUNCTION classif_tree_links();
+CREATE TRIGGER citstatus_cl_links BEFORE INSERT ON citstatus_cl FOR EACH ROW EXECUTE FUNCTION classif_tree_links();
+CREATE TRIGGER docgroup_cl_links BEFORE INSERT ON docgroup_cl FOR EACH ROW EXECUTE FUNCTION classif_tree_links();
+CREATE TRIGGER department_links BEFORE INSERT ON department FOR EACH ROW EXECUTE FUNCTION classif_tree_links();
+CREATE TRIGGER organiz_cl_links BEFORE INSERT ON organiz_cl FOR EACH ROW EXECUTE FUNCTION classif_tree_links();
+
+-- A contact takes the ISN of its organisation from the organisation's DUE when not given.
+CREATE FUNCTION contact_organiz() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    IF NEW.isn_organiz IS NULL AND NEW.due IS NOT NULL THEN
+        SELECT o.isn_node INTO NEW.isn_organiz FROM organiz_cl o WHERE o.due = NEW.due;
+    END IF;
+    RETURN NEW;
+END $$;
+
+CREATE TRIGGER contact_organiz BEFORE INSERT ON contact FOR EACH ROW EXECUTE FUNCTION contact_organiz();
+
+-- Adds (cr_ar_field) or drops (drop_ar_field, with the description) the column of an extra
+-- attribute in the value tables of its kind: R documents and projects, O organisations,
+-- C citizens, T rubrics. Returns 0 when done.
+CREATE FUNCTION ar_value_tables(a_owner text) RETURNS text[] LANGUAGE sql IMMUTABLE AS $$
+    SELECT CASE a_owner WHEN 'R' THEN ARRAY['ar_rc_value', 'ar_prj_value'] WHEN 'O' THEN ARRAY['ar_organiz_value']
+                        WHEN 'C' THEN ARRAY['ar_citizen_value'] WHEN 'T' THEN ARRAY['ar_rubric_value'] ELSE ARRAY[]::text[] END
+$$;
+
+CREATE FUNCTION cr_ar_field(a_isn bigint) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE
+    d record;
+    t text;
+BEGIN
+    SELECT * INTO d FROM ar_descript WHERE isn_ar_descript = a_isn;
+    IF NOT FOUND OR COALESCE(d.api_name, '') = '' THEN
+        RETURN 1;
+    END IF;
+    FOREACH t IN ARRAY ar_value_tables(COALESCE(NULLIF(d.owner, '_'), d.status)) LOOP
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS %I %s', t, lower(d.api_name),
+            CASE lower(d.ar_type) WHEN 'date' THEN 'timestamp' WHEN 'datetime' THEN 'timestamp' WHEN 'decimal' THEN 'numeric'
+                                  WHEN 'int' THEN 'bigint' WHEN 'integer' THEN 'bigint' WHEN 'number' THEN 'bigint' ELSE 'varchar' END);
+    END LOOP;
+    RETURN 0;
+END $$;
+
+CREATE FUNCTION drop_ar_field(a_isn bigint) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE
+    d record;
+    t text;
+BEGIN
+    SELECT * INTO d FROM ar_descript WHERE isn_ar_descript = a_isn;
+    IF NOT FOUND THEN
+        RETURN 1;
+    END IF;
+    IF COALESCE(d.api_name, '') <> '' THEN
+        FOREACH t IN ARRAY ar_value_tables(COALESCE(NULLIF(d.owner, '_'), d.status)) LOOP
+            EXECUTE format('ALTER TABLE %I DROP COLUMN IF EXISTS %I', t, lower(d.api_name));
+        END LOOP;
+    END IF;
+    DELETE FROM ar_value_list WHERE isn_ar_descript = a_isn;
+    DELETE FROM ar_descript WHERE isn_ar_descript = a_isn;
+    RETURN 0;
+END $$;
+
+-- A date moved by a number of days: calendar days (type 1), or working days (type 2) where
+-- Saturday and Sunday rest unless CALENDAR_CL names the day a working one (2) and other days work
+-- unless it names them a day off or a holiday (1, 3).
+CREATE FUNCTION date_add_days(a_date timestamp, a_days integer, a_type integer) RETURNS timestamp LANGUAGE plpgsql STABLE AS $$
+DECLARE
+    d timestamp := a_date;
+    left_days integer := abs(a_days);
+    step interval := CASE WHEN a_days < 0 THEN interval '-1 day' ELSE interval '1 day' END;
+    kind integer;
+BEGIN
+    IF a_type IS DISTINCT FROM 2 THEN
+        RETURN a_date + a_days * interval '1 day';
+    END IF;
+    WHILE left_days > 0 LOOP
+        d := d + step;
+        SELECT c.date_type INTO kind FROM calendar_cl c WHERE c.date_calendar::date = d::date LIMIT 1;
+        IF (kind = 2) OR (kind IS NULL AND extract(isodow FROM d) < 6) OR (kind IS NOT NULL AND kind NOT IN (1, 2, 3) AND extract(isodow FROM d) < 6) THEN
+            left_days := left_days - 1;
+        END IF;
+        kind := NULL;
+    END LOOP;
+    RETURN d;
+END $$;
+
+-- The roots of the tree classifiers, and the built-in administrator's rights on their whole trees.
+INSERT INTO RUBRIC_CL (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, RUBRIC_CODE, PROTECTED, DELETED, WEIGHT) VALUES ('0.', 0, 0, 'Рубрикатор', '0', 1, 0, 0);
+INSERT INTO REGION_CL (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, PROTECTED, DELETED, WEIGHT) VALUES ('0.', 0, 0, 'Регионы', 1, 0, 0);
+INSERT INTO CITSTATUS_CL (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, PROTECTED, DELETED, WEIGHT) VALUES ('0.', 0, 0, 'Категории граждан', 1, 0, 0);
+INSERT INTO DOCGROUP_CL (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, PROTECTED, DELETED, WEIGHT, RC_TYPE, DOCNUMBER_FLAG, PRJ_NUM_FLAG, E_DOCUMENT) VALUES ('0.', 0, 0, 'Группы документов', 1, 0, 0, 0, 0, 0, 0);
+INSERT INTO DEPARTMENT (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, PROTECTED, DELETED, WEIGHT, DEPARTMENT_DUE, CARD_FLAG, POST_H) VALUES ('0.', 0, 0, 'Подразделения', 1, 0, 0, '0.', 0, 0);
+INSERT INTO ORGANIZ_CL (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, PROTECTED, DELETED, WEIGHT, NEW_RECORD) VALUES ('0.', 0, 0, 'Организации', 1, 0, 0, 0);
+INSERT INTO USER_TECH (ISN_LCLASSIF, FUNC_NUM, DUE, ALLOWED)
+    SELECT 0, f, '0.', 1 FROM unnest(ARRAY[8, 9, 10, 14, 18, 29]) AS f;
+-- System parameters the classifier rules read (unique rubric names off, stream scanning off).
+INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE)
+    VALUES (-99, 'UNIQ_RUBRIC_CL', -99, 'NO'), (-99, 'STREAMSCAN_FUNCTIONS', -99, 'NO')
+    ON CONFLICT DO NOTHING;
+
+-- System parameters the registration of cards reads (ON CONFLICT: other areas may seed the same).
+INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES
+    (-99, 'RC_CTRL', -99, '0'),
+    (-99, 'RC_CTRL_ABS', -99, '0')
+ON CONFLICT DO NOTHING;
+
+-- Numbering of cards. NUMCREATION keeps per counter (numbering group, year, base) the row of the
+-- greatest number given (FLAG_MAX = 1) and rows of single numbers (FLAG_MAX = 0): returned ones
+-- (USER_ID null, free to give again) and reserved ones (USER_ID = the session, LOCK_TIME). A
+-- reserved number stays locked until the card that took it is saved (FixNumCreation).
+
+-- The group whose counter numbers a group's documents: the nearest group up the tree (itself
+-- first) with DOCNUMBER_FLAG = 1, else the group itself.
+CREATE OR REPLACE FUNCTION delo_numbering_group(p_due varchar) RETURNS bigint AS $$
+DECLARE
+    g record;
+    cur varchar := p_due;
+    own bigint;
+BEGIN
+    LOOP
+        SELECT ISN_NODE, DOCNUMBER_FLAG, PARENT_DUE INTO g FROM DOCGROUP_CL WHERE DUE = cur;
+        EXIT WHEN NOT FOUND;
+        IF own IS NULL THEN own := g.ISN_NODE; END IF;
+        IF g.DOCNUMBER_FLAG = 1 THEN RETURN g.ISN_NODE; END IF;
+        EXIT WHEN g.PARENT_DUE IS NULL OR g.PARENT_DUE = cur;
+        cur := g.PARENT_DUE;
+    END LOOP;
+    RETURN own;
+END $$ LANGUAGE plpgsql;
+
+-- The organisation linked to a card (department): the nearest department up the tree with
+-- DUE_LINK_ORGANIZ, as the ISN of that organisation; -1 when there is none.
+CREATE OR REPLACE FUNCTION delo_card_org(p_due varchar) RETURNS bigint AS $$
+DECLARE
+    d record;
+    cur varchar := p_due;
+    org bigint;
+BEGIN
+    LOOP
+        SELECT DUE_LINK_ORGANIZ, PARENT_DUE INTO d FROM DEPARTMENT WHERE DUE = cur;
+        EXIT WHEN NOT FOUND;
+        IF d.DUE_LINK_ORGANIZ IS NOT NULL THEN
+            SELECT ISN_NODE INTO org FROM ORGANIZ_CL WHERE DUE = d.DUE_LINK_ORGANIZ;
+            RETURN COALESCE(org, -1);
+        END IF;
+        EXIT WHEN d.PARENT_DUE IS NULL OR d.PARENT_DUE = cur;
+        cur := d.PARENT_DUE;
+    END LOOP;
+    RETURN -1;
+END $$ LANGUAGE plpgsql;
+
+-- Gives the next number of a counter: the smallest returned number, else one past the greatest.
+-- With a session the number is reserved for it; without one it is taken for good.
+CREATE OR REPLACE FUNCTION delo_num_take(p_dg bigint, p_year integer, p_base bigint, p_session varchar) RETURNS integer AS $$
+DECLARE
+    n integer;
+    m record;
+BEGIN
+    PERFORM pg_advisory_xact_lock(hashtext('NUMCREATION:' || p_dg || ':' || p_year || ':' || p_base));
+    SELECT CURRENT_NUMBER INTO n FROM NUMCREATION
+        WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND USER_ID IS NULL AND FLAG_MAX = 0
+        ORDER BY CURRENT_NUMBER LIMIT 1;
+    IF FOUND THEN
+        IF p_session IS NULL THEN
+            DELETE FROM NUMCREATION WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = n;
+        ELSE
+            UPDATE NUMCREATION SET USER_ID = p_session, LOCK_TIME = now()
+                WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = n;
+        END IF;
+        RETURN n;
+    END IF;
+    SELECT * INTO m FROM NUMCREATION
+        WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND FLAG_MAX = 1
+        ORDER BY CURRENT_NUMBER DESC LIMIT 1;
+    IF FOUND THEN
+        n := m.CURRENT_NUMBER + 1;
+        IF m.USER_ID IS NULL THEN
+            DELETE FROM NUMCREATION WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = m.CURRENT_NUMBER;
+        ELSE
+            UPDATE NUMCREATION SET FLAG_MAX = 0
+                WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = m.CURRENT_NUMBER;
+        END IF;
+    ELSE
+        n := 1;
+    END IF;
+    INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX, USER_ID, LOCK_TIME)
+        VALUES (p_dg, p_year, n, p_base, 1, p_session, CASE WHEN p_session IS NULL THEN NULL ELSE now() END);
+    RETURN n;
+END $$ LANGUAGE plpgsql;
+
+-- Reserves a number for a session: 'N' the next one; any other operation the given number when it
+-- is free (returned) or above the greatest. Gives the number, or 0 when it cannot be reserved.
+CREATE OR REPLACE FUNCTION delo_num_reserve(p_oper varchar, p_due varchar, p_year integer, p_num integer, p_session varchar, p_base bigint) RETURNS integer AS $$
+DECLARE
+    dg bigint := delo_numbering_group(p_due);
+    mx integer;
+BEGIN
+    IF dg IS NULL THEN
+        RAISE EXCEPTION 'Группа документов % не найдена', p_due;
+    END IF;
+    IF p_oper = 'N' OR COALESCE(p_num, 0) <= 0 THEN
+        RETURN delo_num_take(dg, p_year, p_base, COALESCE(p_session, ''));
+    END IF;
+    PERFORM pg_advisory_xact_lock(hashtext('NUMCREATION:' || dg || ':' || p_year || ':' || p_base));
+    UPDATE NUMCREATION SET USER_ID = COALESCE(p_session, ''), LOCK_TIME = now()
+        WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = p_num AND USER_ID IS NULL;
+    IF FOUND THEN RETURN p_num; END IF;
+    SELECT max(CURRENT_NUMBER) INTO mx FROM NUMCREATION WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base;
+    IF mx IS NOT NULL AND p_num <= mx THEN RETURN 0; END IF;
+    UPDATE NUMCREATION SET FLAG_MAX = 0 WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND FLAG_MAX = 1 AND USER_ID IS NOT NULL;
+    DELETE FROM NUMCREATION WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND FLAG_MAX = 1;
+    INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX, USER_ID, LOCK_TIME)
+        VALUES (dg, p_year, p_num, p_base, 1, COALESCE(p_session, ''), now());
+    RETURN p_num;
+END $$ LANGUAGE plpgsql;
+
+-- A number taken by a saved card: its reservation ends; a number above the greatest becomes it.
+CREATE OR REPLACE FUNCTION delo_num_fix(p_num integer, p_due varchar, p_year integer, p_base bigint) RETURNS integer AS $$
+DECLARE
+    dg bigint := delo_numbering_group(p_due);
+    mx integer;
+BEGIN
+    DELETE FROM NUMCREATION WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = p_num AND FLAG_MAX = 0;
+    UPDATE NUMCREATION SET USER_ID = NULL, LOCK_TIME = NULL
+        WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = p_num AND FLAG_MAX = 1;
+    SELECT max(CURRENT_NUMBER) INTO mx FROM NUMCREATION WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND FLAG_MAX = 1;
+    IF mx IS NULL OR mx < p_num THEN
+        DELETE FROM NUMCREATION WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND FLAG_MAX = 1 AND USER_ID IS NULL;
+        UPDATE NUMCREATION SET FLAG_MAX = 0 WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND FLAG_MAX = 1;
+        INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX) VALUES (dg, p_year, p_num, p_base, 1);
+    END IF;
+    RETURN p_num;
+END $$ LANGUAGE plpgsql;
+
+-- A number given back (deleted card): it becomes free to be given again.
+CREATE OR REPLACE FUNCTION delo_num_return(p_due varchar, p_year integer, p_num integer, p_base bigint) RETURNS integer AS $$
+DECLARE
+    dg bigint := delo_numbering_group(p_due);
+BEGIN
+    IF dg IS NULL OR COALESCE(p_num, 0) <= 0 THEN RETURN 0; END IF;
+    UPDATE NUMCREATION SET USER_ID = NULL, LOCK_TIME = NULL
+        WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = p_num;
+    IF NOT FOUND THEN
+        INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX) VALUES (dg, p_year, p_num, p_base, 0);
+    END IF;
+    -- the greatest number itself is free now: the free row of a smaller one stays, the counter goes back
+    DELETE FROM NUMCREATION WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = p_num AND FLAG_MAX = 1;
+    IF FOUND THEN
+        INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX)
+            SELECT dg, p_year, p_num - 1, p_base, 1 WHERE p_num > 1
+            ON CONFLICT (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE) DO UPDATE SET FLAG_MAX = 1;
+        INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX) VALUES (dg, p_year, p_num, p_base, 0);
+    END IF;
+    RETURN p_num;
+END $$ LANGUAGE plpgsql;
+
+-- Editing a counter by hand: 0 sets the greatest number, 1 removes a single number, 2 makes a
+-- single number free.
+CREATE OR REPLACE FUNCTION delo_num_change(p_mode integer, p_base bigint, p_dg bigint, p_year integer, p_num integer) RETURNS integer AS $$
+BEGIN
+    IF p_mode = 0 THEN
+        DELETE FROM NUMCREATION WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND FLAG_MAX = 1 AND USER_ID IS NULL;
+        UPDATE NUMCREATION SET FLAG_MAX = 0 WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND FLAG_MAX = 1;
+        INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX) VALUES (p_dg, p_year, p_num, p_base, 1)
+            ON CONFLICT (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE) DO UPDATE SET FLAG_MAX = 1;
+    ELSIF p_mode = 1 THEN
+        DELETE FROM NUMCREATION WHERE ISN_DOCGROUP = p_dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = p_num AND FLAG_MAX = 0;
+    ELSE
+        INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX) VALUES (p_dg, p_year, p_num, p_base, 0)
+            ON CONFLICT (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE) DO UPDATE SET USER_ID = NULL, LOCK_TIME = NULL;
+    END IF;
+    RETURN p_num;
+END $$ LANGUAGE plpgsql;
+
+-- Owners of the copies of a document: the latest journal record (by send date) of each original
+-- or copy holds it (OWNER_FLAG = 1).
+CREATE OR REPLACE FUNCTION delo_upd_journal_owner(p_doc bigint) RETURNS integer AS $$
+DECLARE
+    n integer;
+BEGIN
+    UPDATE JOURNAL j SET OWNER_FLAG = CASE WHEN j.ISN_JOURNAL = (
+            SELECT k.ISN_JOURNAL FROM JOURNAL k
+             WHERE k.ISN_DOC = j.ISN_DOC AND k.ORIG_FLAG = j.ORIG_FLAG
+               AND k.ORIGINAL_NUM IS NOT DISTINCT FROM j.ORIGINAL_NUM AND k.COPY_NAME IS NOT DISTINCT FROM j.COPY_NAME
+             ORDER BY k.SEND_DATE DESC NULLS LAST, k.ISN_JOURNAL DESC LIMIT 1) THEN 1 ELSE 0 END
+     WHERE j.ISN_DOC = p_doc AND j.ORIG_FLAG IN (1, 2);
+    GET DIAGNOSTICS n = ROW_COUNT;
+    RETURN n;
+END $$ LANGUAGE plpgsql;
+
+-- Logical deletion of a card: the card is listed in DOC_DELETED (its number, date, group,
+-- content, files, who deleted it and when); its rows stay until the final deletion
+-- (delo_doc_real_delete).
+CREATE OR REPLACE FUNCTION delo_doc_deleted(p_doc bigint, p_who bigint) RETURNS integer AS $$
+BEGIN
+    INSERT INTO DOC_DELETED (ISN_DOC, ORIGINAL_KIND_DOC, FREE_NUM, DOC_DATE, ANNOTAT, FILE_COUNT, DUE_DOCGROUP, DEL_WHO, DEL_DATE)
+    SELECT d.ISN_DOC, d.KIND_DOC, d.FREE_NUM, d.DOC_DATE, d.ANNOTAT,
+           (SELECT count(*) FROM REF_FILE f WHERE f.ISN_REF_DOC = d.ISN_DOC), d.DUE_DOCGROUP, p_who, now()
+      FROM DOC_RC d WHERE d.ISN_DOC = p_doc
+    ON CONFLICT (ISN_DOC) DO NOTHING;
+    RETURN 1;
+END $$ LANGUAGE plpgsql;
+
+-- Final deletion of a card: its rows and those of its parts, then its DOC_DELETED entry.
+CREATE OR REPLACE FUNCTION delo_doc_real_delete(p_doc bigint) RETURNS integer AS $$
+DECLARE
+    t record;
+BEGIN
+    DELETE FROM REF_FILE_EDS WHERE ISN_REF_FILE IN (SELECT ISN_REF_FILE FROM REF_FILE WHERE ISN_REF_DOC = p_doc);
+    DELETE FROM REF_FILE_ACCESS WHERE ISN_REF_FILE IN (SELECT ISN_REF_FILE FROM REF_FILE WHERE ISN_REF_DOC = p_doc);
+    DELETE FROM REF_FILE WHERE ISN_REF_DOC = p_doc;
+    FOR t IN SELECT c.table_name, c.column_name FROM information_schema.columns c
+              WHERE c.table_schema = current_schema()
+                AND c.table_name IN ('ref_send', 'ref_corresp', 'ref_letter', 'ref_rubric', 'ref_link', 'ref_visa', 'ref_soisp',
+                                     'journal', 'doc_who', 'doc_sign', 'doc_exe', 'acquaintance', 'ar_rc_value', 'doc_folder_item',
+                                     'ref_access_card', 'forward')
+                AND c.column_name IN ('isn_doc', 'isn_ref_doc', 'isn_doc_inp', 'isn_doc_out', 'isn_rc')
+    LOOP
+        EXECUTE format('DELETE FROM %I WHERE %I = $1', t.table_name, t.column_name) USING p_doc;
+    END LOOP;
+    DELETE FROM DOC_RC WHERE ISN_DOC = p_doc;
+    DELETE FROM DOC_DELETED WHERE ISN_DOC = p_doc;
+    RETURN 1;
+END $$ LANGUAGE plpgsql;
+
+-- Parameters of the administrator (user 0): every parameter USER_PARMS_Helper reads, at its
+-- empty value (NO, 0 or none).
+INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES
+    (0, 'INDEXKIND', 0, NULL),
+    (0, 'INDEXHOST', 0, NULL),
+    (0, 'INDEXCFG', 0, NULL),
+    (0, 'CRYPTO_ACTIVEX', 0, NULL),
+    (0, 'CRYPTO_INITSTR', 0, NULL),
+    (0, 'RESOLUTION_PRINT', 0, 'NO'),
+    (0, 'REESTR_DATE_INTERVAL', 0, NULL),
+    (0, 'CUR_CABINET', 0, 'NO'),
+    (0, 'ORIG_FLAG', 0, '0'),
+    (0, 'REESTR_NOT_INCLUDED', 0, 'NO'),
+    (0, 'REESTR_ONE_TO_ONE', 0, 'NO'),
+    (0, 'SELECT_ITEMS', 0, 'NO'),
+    (0, 'PARAM_WINDOW', 0, 'NO'),
+    (0, 'CORRECT_CTRL_DATE', 0, 'NO'),
+    (0, 'INFORM_DIFFERENCE_CTRL_DATE', 0, 'NO'),
+    (0, 'SHOW_RAC_DATE', 0, 'NO'),
+    (0, 'SHOW_ALL_RESLIST', 0, 'NO'),
+    (0, 'CLOSE_RC_AFTER_SAVE_RESOLUTION', 0, 'NO'),
+    (0, 'SHOW_REPLY_NOTE', 0, 'NO'),
+    (0, 'GPD_FLAG', 0, 'NO'),
+    (0, 'VOL_FLAG', 0, 'NO'),
+    (0, 'MARKDOC', 0, '0'),
+    (0, 'ADD_JOURNAL_RESOL_AUTHOR', 0, 'NO'),
+    (0, 'ADD_JOURNAL_CONTROLLER', 0, 'NO'),
+    (0, 'ADD_JOURNAL_RESOL_REPLY', 0, 'NO'),
+    (0, 'ADD_JOURNAL_4DOC', 0, 'NO'),
+    (0, 'MARKDOCKND', 0, '0'),
+    (0, 'ADD_ADRESS_REPORGANIZ', 0, 'NO'),
+    (0, 'MARKDOCKND1', 0, '0'),
+    (0, 'ORGGROUP', 0, NULL),
+    (0, 'PKI_ACTIVEX', 0, NULL),
+    (0, 'PKI_INITSTR', 0, NULL),
+    (0, 'CERT_STORE', 0, NULL),
+    (0, 'CERT_USER_STORES', 0, NULL),
+    (0, 'CERT_OTHER_STORES', 0, NULL),
+    (0, 'ANCUD', 0, NULL),
+    (0, 'DIFF_CHECK_EDS', 0, 'NO'),
+    (0, 'DIFF_CHECK_CRYPTO_INITSTR', 0, NULL),
+    (0, 'DIFF_CHECK_PKI_INITSTR', 0, NULL),
+    (0, 'CERT_DIFF_CHECK_STORES', 0, NULL),
+    (0, 'LINKED_SEARCHPARAM', 0, NULL),
+    (0, 'LINKED_SEARCHVALUE', 0, NULL),
+    (0, 'LINKED_SEARCHYEAR', 0, NULL),
+    (0, 'LINKED_LINKTYPE', 0, NULL),
+    (0, 'RESPRJ_PRIORITY_DEFAULT', 0, '0'),
+    (0, 'RS_OUTER_DEFAULT_DELIVERY', 0, NULL),
+    (0, 'RS_OUTER_DEFAULT_SENDING_TYPE', 0, '0'),
+    (0, 'RS_OUTER_FILL_SEND_DATE', 0, 'NO'),
+    (0, 'RS_INNER_DEFAULT_ORIG', 0, '0'),
+    (0, 'RS_INNER_FILL_SEND_DATE', 0, 'NO'),
+    (0, 'LINKS_SHOW_DG', 0, 'NO'),
+    (0, 'LINKS_SHOW_CONTENT', 0, 'NO'),
+    (0, 'LINKS_SHOW_FIRST', 0, 'NO'),
+    (0, 'LINKS_SHOW_FILES', 0, 'NO'),
+    (0, 'LINKS_SORT', 0, NULL),
+    (0, 'LINKS_SORT_ORDER', 0, '0'),
+    (0, 'CORRESPONDENCE_SORT_ORDER', 0, '0'),
+    (0, 'AUTOLOAD_TO_EXEC_CURR_CAB', 0, 'NO'),
+    (0, 'AUTOLOAD_TO_DELO_CURR_CAB', 0, 'NO'),
+    (0, 'FILELOCK', 0, 'NO'),
+    (0, 'FILE_DONTDEL', 0, 'NO'),
+    (0, 'CORR_SIGN', 0, 'NO'),
+    (0, 'ADDR_WHOUM', 0, 'NO'),
+    (0, 'SCRATCH_RC', 0, 'NO'),
+    (0, 'SCRATCH_RESOL', 0, 'NO'),
+    (0, 'OZN_RC_WITHOUT_RES_DELETE_FROM_CAB', 0, 'NO'),
+    (0, 'INPUT_REP_RC_WITHOUT_RES_DELETE_FROM_CAB', 0, 'NO'),
+    (0, 'OZN_FILL_REPLY', 0, 'NO'),
+    (0, 'OZN_FILL_REPLY_TEXT', 0, NULL),
+    (0, 'HILITE_RESOLUTION', 0, NULL),
+    (0, 'HILITE_PRJ_RC', 0, NULL),
+    (0, 'SEND_ORDER_TO', 0, '0'),
+    (0, 'SEND_TO_REPLY_IN_AUTHOR_CABINET', 0, '0'),
+    (0, 'DELFROMCAB', 0, 'NO'),
+    (0, 'PRJ2RC_DIALOG', 0, 'NO'),
+    (0, 'DELIVERY_TYPE', 0, '0'),
+    (0, 'SECURLEVEL', 0, '0'),
+    (0, 'PRJ2RC_COPY_REQUISITS', 0, NULL),
+    (0, 'PRJ2RC_EXECUTOR_ROLE', 0, NULL),
+    (0, 'FIRST_PRJEXEC_FROM_PREV', 0, 'NO'),
+    (0, 'PARENT_RESOLUTION_TEXT', 0, 'NO'),
+    (0, 'RESOLUTION_AUTHOR', 0, 'NO'),
+    (0, 'PLAN_DATE_PARENT', 0, 'NO'),
+    (0, 'INTERIM_DATE_PARENT', 0, 'NO'),
+    (0, 'STATUS_EXEC_PARENT', 0, 'NO'),
+    (0, 'RESOLUTION_PLAN_DATE_ASK', 0, 'NO'),
+    (0, 'RESOLUTION_CONTROL_STATE', 0, NULL),
+    (0, 'RESOLUTION_CONTROLLER', 0, NULL),
+    (0, 'WEB_EDS_VERIFY_ON_SERVER', 0, 'NO'),
+    (0, 'RESOLUTION_DATE', 0, NULL),
+    (0, 'RESOLUTION_CICLE', 0, 'NO'),
+    (0, 'USE_NEW_PRJ_RC', 0, 'NO'),
+    (0, 'MOBCAB_ENABLED', 0, 'NO'),
+    (0, 'MOBCAB_EMAIL_ADDRESS', 0, NULL),
+    (0, 'MOBCAB_EMAIL_FORMAT', 0, '0'),
+    (0, 'MOBCAB_ACTION_FORWARD', 0, 'NO'),
+    (0, 'MOBCAB_ACTION_RESOLUTION', 0, 'NO'),
+    (0, 'MOBCAB_ACTION_RES_PROJECT', 0, 'NO'),
+    (0, 'MOBCAB_ACTION_VISA', 0, 'NO'),
+    (0, 'MOBCAB_ACTION_SIGN', 0, 'NO'),
+    (0, 'MOBCAB_VISASIGN_ATTACH_FIGURANT_FILES', 0, 'NO'),
+    (0, 'MOBCAB_LIST_FORWARD', 0, '0'),
+    (0, 'MOBCAB_LIST_REPLY', 0, '0'),
+    (0, 'MOBCAB_LIST_CONTROLLER', 0, '0'),
+    (0, 'RESOLUTION_SELECT_AUTHOR', 0, 'NO'),
+    (0, 'RESOLUTION_SELECT_AUTHOR_PREV', 0, 'NO'),
+    (0, 'RESOLUTION_PLAN_DATE_CASCADE_EXTENSION', 0, 'NO'),
+    (0, 'RCSEND', 0, NULL),
+    (0, 'RCSEND_LK', 0, NULL),
+    (0, 'RCSEND_EPVV', 0, NULL),
+    (0, 'RCSEND_ASPSD', 0, NULL),
+    (0, 'RCSEND_SDS', 0, NULL),
+    (0, 'MAILRECEIVE', 0, NULL),
+    (0, 'MAILRECEIVE_LK', 0, NULL),
+    (0, 'MAILRECEIVE_ASPSD', 0, NULL),
+    (0, 'MAILRECEIVE_SDS', 0, NULL),
+    (0, 'RECEIP_EMAIL', 0, NULL),
+    (0, 'SEV_HIDE_SENDING', 0, 'NO'),
+    (0, 'ARM_SEV_DLG', 0, 'NO'),
+    (0, 'SEV_ALLOW_DELIVERY', 0, 'NO'),
+    (0, 'CLASSIF_WEB_SUGGESTION', 0, 'NO'),
+    (0, 'CATEGORY', 0, NULL),
+    (0, 'COLLAGE_SHOW_MODE', 0, NULL),
+    (0, 'DONT_SHOW_DOC_HIDDEN_FILES', 0, 'NO'),
+    (0, 'DONT_SHOW_PRJ_HIDDEN_FILES', 0, 'NO'),
+    (0, 'CLOSE_PRJ_AFTER_SAVE_VISA_SING_AND_ADD_SUBVISA', 0, 'NO'),
+    (0, 'CBR_AUTO_NEXT_CARD', 0, 'NO'),
+    (0, 'TYPE_PRINT_BARCODE', 0, '0'),
+    (0, 'COUNT_PAGES_FOR_PRINT_BARCODE', 0, '0'),
+    (0, 'CL_SHOW_DEP_REPLACE_BEFORE', 0, '0'),
+    (0, 'EXPLANATION_STRING_FOR_PRINT_BARCODE', 0, 'NO'),
+    (0, 'PAGE_ORIENTATION', 0, '0'),
+    (0, 'SHABLONBARCODE', 0, NULL),
+    (0, 'SHABLONBARCODEL', 0, NULL),
+    (0, 'FORM_BARCODE_FOR_SEARCH', 0, 'NO'),
+    (0, 'SAVEFORMAT', 0, NULL),
+    (0, 'LOCKFILE_SSCAN', 0, '0'),
+    (0, 'ARM_SND_ISN_DELIVERY', 0, '0'),
+    (0, 'ARM_SND_SENDING_TYPE', 0, '0'),
+    (0, 'CREATE_LINKED_DEFAULTS', 0, NULL),
+    (0, 'EPP_DELETE_MESSAGE_AFTER_REGISTRATION', 0, 'NO'),
+    (0, 'EPP_DELETE_MESSAGE_AFTER_REFUSAL_REGISTRATION', 0, 'NO'),
+    (0, 'EPP_NOTIFY_ON_REGISTRATION_OR_REFUSAL', 0, '0'),
+    (0, 'EPP_ATTACH_DOC_PASSPORT_TO_RC', 0, 'NO'),
+    (0, 'EPP_RECEIVE_RUBRIC_RC_AND_IDENTIFY_BY', 0, '0'),
+    (0, 'EPP_CORESP_ACCOMP', 0, 'NO'),
+    (0, 'EPP_ADD_CITIZEN_TO_ORGANIZ', 0, 'NO'),
+    (0, 'ADDR_EXPEDITION', 0, NULL),
+    (0, 'RVO_NUMBER_FORMATION', 0, '0'),
+    (0, 'RVO_URGENCY', 0, NULL),
+    (0, 'RVO_IMPORTANCE', 0, NULL),
+    (0, 'RVO_NOTE', 0, NULL),
+    (0, 'MEDO_DELETE_MESSAGE_AFTER_REGISTRATION', 0, 'NO'),
+    (0, 'MEDO_DELETE_MESSAGE_AFTER_REFUSAL_REGISTRATION', 0, 'NO'),
+    (0, 'MEDO_ATTACH_DOC_PASSPORT_TO_RC', 0, 'NO'),
+    (0, 'MEDO_RECEIVE_RUBRIC_RC_AND_IDENTIFY_BY', 0, '0'),
+    (0, 'MEDO_ADD_CITIZEN_TO_ORGANIZ', 0, 'NO'),
+    (0, 'MEDO_INDIVIDUAL_MESSAGES', 0, 'NO'),
+    (0, 'MEDO_ADDRESS_IN_FIELD_TO', 0, '0'),
+    (0, 'ARM_MEDO_HIDE', 0, 'NO'),
+    (0, 'ARM_MEDO_DLG', 0, 'NO'),
+    (0, 'TESTRAPID_ONSAVE', 0, 'NO'),
+    (0, 'CASCADE_CONTROL', 0, 'NO'),
+    (0, 'DOC_EXE_FROM_PREVIOUS_RC', 0, 'NO'),
+    (0, 'DOC_SIGN_FROM_PREVIOUS_RC', 0, 'NO'),
+    (0, 'TESTRAPID_USECORRESP', 0, 'NO')
+ON CONFLICT DO NOTHING;
+
+-- The other system parameters SYSTEM_PARMS_Helper reads, at their empty value; the period in which
+-- a registration may still be edited is one day (REG_UNIT 3 = days, REG_PERIOD 1).
+INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES
+    (-99, 'VS_SELF', -99, 'NO'),
+    (-99, 'CHANGE_PASS', -99, 'NO'),
+    (-99, 'PASS_MINLEN', -99, '0'),
+    (-99, 'PASS_ALF', -99, '0'),
+    (-99, 'PASS_CASE', -99, 'NO'),
+    (-99, 'PASS_NUM', -99, '0'),
+    (-99, 'PASS_SPEC', -99, '0'),
+    (-99, 'PASS_LIST', -99, 'NO'),
+    (-99, 'PASS_LIST_SUBSTR', -99, 'NO'),
+    (-99, 'PASS_OLD', -99, '0'),
+    (-99, 'PASS_DATE', -99, '0'),
+    (-99, 'EDMSNAME', -99, NULL),
+    (-99, 'EDMSPARM', -99, NULL),
+    (-99, 'CONSTRAIN_DELO_LIST', -99, 'NO'),
+    (-99, 'DB_CLOSED', -99, '0'),
+    (-99, 'DIADOC_ISN_DELIVERY', -99, '0'),
+    (-99, 'EMAIL_ISN_DELIVERY', -99, '0'),
+    (-99, 'GATEPATH', -99, NULL),
+    (-99, 'STORAGEPATH', -99, NULL),
+    (-99, 'DIRECTSTORAGE', -99, NULL),
+    (-99, 'MAX_FILESIZE', -99, '0'),
+    (-99, 'RESOLUTION_REPLY_PROTECTED', -99, 'NO'),
+    (-99, 'REPLY_CTRL_RESOLUTION_PROTECTED', -99, 'NO'),
+    (-99, 'RESOLUTION_REPLY_DELETE_PROTECTED', -99, 'NO'),
+    (-99, 'RES_PLAN_MORE_PARENT', -99, 'NO'),
+    (-99, 'RES_DATE_LESS_PARENT', -99, 'NO'),
+    (-99, 'PRJ_STAGE_FILE_PROTECTED', -99, NULL),
+    (-99, 'PRJ_GROUP_FILE_PROTECTED', -99, NULL),
+    (-99, 'PRJ_STAGE_VISA_PROTECTED', -99, NULL),
+    (-99, 'PRJ_VERSION_PROTECTED', -99, 'NO'),
+    (-99, 'PRJ_STAGE_SIGN_PROTECTED', -99, NULL),
+    (-99, 'PRJ_REGTODAY_LIMIT', -99, NULL),
+    (-99, 'PRJ_VISA_PROTECTED', -99, 'NO'),
+    (-99, 'PRJ_BLOCK_DELETED_NUMBERS', -99, 'NO'),
+    (-99, 'REG_UNIT', -99, '3'),
+    (-99, 'REG_PERIOD', -99, '1'),
+    (-99, 'SEV_ISN_DELIVERY', -99, '0'),
+    (-99, 'SEV_ROOT_DIR', -99, NULL),
+    (-99, 'EPVV_ISN_DELIVERY', -99, NULL),
+    (-99, 'ASPSD_ISN_DELIVERY', -99, NULL),
+    (-99, 'SDS_ISN_DELIVERY', -99, NULL),
+    (-99, 'LK_ISN_DELIVERY', -99, NULL),
+    (-99, 'REP_SELF', -99, 'NO'),
+    (-99, 'MEDO_ISN_DELIVERY', -99, '0'),
+    (-99, 'VIPNET_ISN_DELIVERY', -99, '0'),
+    (-99, 'INDEXKIND', -99, NULL),
+    (-99, 'INDEXTIMEOUT', -99, NULL),
+    (-99, 'INDEX_URL', -99, NULL),
+    (-99, 'ES_SETTINGS', -99, NULL),
+    (-99, 'APPSRV_CRYPTO_ACTIVEX', -99, NULL),
+    (-99, 'APPSRV_CRYPTO_INITSTR', -99, NULL),
+    (-99, 'APPSRV_PKI_ACTIVEX', -99, NULL),
+    (-99, 'APPSRV_PKI_INITSTR', -99, NULL),
+    (-99, 'CERT_APPSRV_STORES', -99, NULL),
+    (-99, 'MAIL_INPUTS', -99, NULL),
+    (-99, 'MAIL_OUTPUTS', -99, NULL),
+    (-99, 'CONVERTER_USE', -99, 'NO'),
+    (-99, 'APP_SHEDULER', -99, 'NO'),
+    (-99, 'CONVERTER_INPUT_DIR', -99, NULL),
+    (-99, 'CONVERTER_OUTPUT_DIR', -99, NULL),
+    (-99, 'CONVERTER_TEMP_DIR', -99, NULL),
+    (-99, 'CONVERTER_OUTPUT_SIZE', -99, '0'),
+    (-99, 'MEDO_DATADIRSTORAGE', -99, NULL),
+    (-99, 'CONTEXT_SECTIONS_ENABLED', -99, NULL),
+    (-99, 'EDS_DELETE_DENIED', -99, 'NO'),
+    (-99, 'FILE_WITH_EDS_PROTECTED', -99, 'NO'),
+    (-99, 'VIEWPROT', -99, NULL),
+    (-99, 'STRONG_USING_EDS_SIGN', -99, 'NO'),
+    (-99, 'TECH_ADMIN_TYPE', -99, '0'),
+    (-99, 'UNIQ_RUBRIC_CL', -99, 'NO'),
+    (-99, 'EPP_ISN_DELIVERY', -99, NULL),
+    (-99, 'STREAM_SCAN_URL', -99, NULL),
+    (-99, 'REG_CHECK_EDIT', -99, 'NO'),
+    (-99, 'PRJ_RC_SECURLEVEL_CONSIDER', -99, 'NO'),
+    (-99, 'ALLOWED_EXTERNAL_AUTH', -99, NULL),
+    (-99, 'SUPPORTED_USER_TYPES', -99, NULL),
+    (-99, 'STREAMSCAN_FUNCTIONS', -99, 'NO'),
+    (-99, 'EDS_HTTPS', -99, 'NO'),
+    (-99, 'CB_FUNCTIONS', -99, 'NO')
+ON CONFLICT DO NOTHING;
+
+-- After a card is saved: the card indexes that hold it (REF_ACCESS_CARD) are its registration card
+-- and the cards its journal records were made in; with clear_ctrl_res the control of its
+-- resolutions is lifted.
+CREATE OR REPLACE FUNCTION delo_rc_save(p_doc bigint, p_kind integer, p_card varchar, p_cab bigint, p_acl varchar) RETURNS integer AS $$
+BEGIN
+    INSERT INTO REF_ACCESS_CARD (ISN_REF_DOC, DUE, KIND_DOC, DATE_CARD)
+    SELECT d.ISN_DOC, c.DUE, d.KIND_DOC, now()
+      FROM DOC_RC d
+      CROSS JOIN LATERAL (SELECT d.DUE_CARD_REG AS DUE
+                          UNION SELECT j.DUE_CORRESP FROM JOURNAL j WHERE j.ISN_DOC = d.ISN_DOC) c
+     WHERE d.ISN_DOC = p_doc AND c.DUE IS NOT NULL
+    ON CONFLICT (ISN_REF_DOC, DUE) DO NOTHING;
+    IF ',' || COALESCE(p_acl, '') || ',' LIKE '%,clear_ctrl_res,%' THEN
+        UPDATE RESOLUTION SET CONTROL_STATE = NULL WHERE ISN_REF_DOC = p_doc AND CONTROL_STATE IS NOT NULL;
+    END IF;
+    RETURN 1;
+END $$ LANGUAGE plpgsql;
+
+-- Numbering of dossiers by department (DOS_NUMCREATION, BASE_ID = the department's DUE): the same
+-- model as NUMCREATION.
+CREATE OR REPLACE FUNCTION delo_dos_num_take(p_base varchar, p_year integer, p_session varchar) RETURNS integer AS $$
+DECLARE
+    n integer;
+    m record;
+BEGIN
+    PERFORM pg_advisory_xact_lock(hashtext('DOS_NUMCREATION:' || p_base || ':' || p_year));
+    SELECT CURRENT_NUMBER INTO n FROM DOS_NUMCREATION
+        WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND USER_ID IS NULL AND FLAG_MAX = 0
+        ORDER BY CURRENT_NUMBER LIMIT 1;
+    IF FOUND THEN
+        UPDATE DOS_NUMCREATION SET USER_ID = p_session, LOCK_TIME = now()
+            WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND CURRENT_NUMBER = n;
+        RETURN n;
+    END IF;
+    SELECT * INTO m FROM DOS_NUMCREATION WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND FLAG_MAX = 1
+        ORDER BY CURRENT_NUMBER DESC LIMIT 1;
+    IF FOUND THEN
+        n := m.CURRENT_NUMBER + 1;
+        IF m.USER_ID IS NULL THEN
+            DELETE FROM DOS_NUMCREATION WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND CURRENT_NUMBER = m.CURRENT_NUMBER;
+        ELSE
+            UPDATE DOS_NUMCREATION SET FLAG_MAX = 0 WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND CURRENT_NUMBER = m.CURRENT_NUMBER;
+        END IF;
+    ELSE
+        n := 1;
+    END IF;
+    INSERT INTO DOS_NUMCREATION (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER, FLAG_MAX, USER_ID, LOCK_TIME)
+        VALUES (p_base, p_year, n, 1, p_session, now());
+    RETURN n;
+END $$ LANGUAGE plpgsql;
+
+CREATE OR REPLACE FUNCTION delo_dos_num_return(p_base varchar, p_year integer, p_num integer) RETURNS integer AS $$
+BEGIN
+    IF COALESCE(p_num, 0) <= 0 THEN RETURN 0; END IF;
+    UPDATE DOS_NUMCREATION SET USER_ID = NULL, LOCK_TIME = NULL WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND CURRENT_NUMBER = p_num;
+    IF NOT FOUND THEN
+        INSERT INTO DOS_NUMCREATION (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER, FLAG_MAX) VALUES (p_base, p_year, p_num, 0);
+    END IF;
+    DELETE FROM DOS_NUMCREATION WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND CURRENT_NUMBER = p_num AND FLAG_MAX = 1;
+    IF FOUND THEN
+        INSERT INTO DOS_NUMCREATION (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER, FLAG_MAX)
+            SELECT p_base, p_year, p_num - 1, 1 WHERE p_num > 1
+            ON CONFLICT (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER) DO UPDATE SET FLAG_MAX = 1;
+        INSERT INTO DOS_NUMCREATION (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER, FLAG_MAX) VALUES (p_base, p_year, p_num, 0);
+    END IF;
+    RETURN p_num;
+END $$ LANGUAGE plpgsql;
+
+-- Editing a dossier counter by hand: 0 sets the greatest number, 1 removes a single number.
+CREATE OR REPLACE FUNCTION delo_dos_num_change(p_mode integer, p_base varchar, p_year integer, p_num integer) RETURNS integer AS $$
+BEGIN
+    IF p_mode = 0 THEN
+        DELETE FROM DOS_NUMCREATION WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND FLAG_MAX = 1 AND USER_ID IS NULL;
+        UPDATE DOS_NUMCREATION SET FLAG_MAX = 0 WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND FLAG_MAX = 1;
+        INSERT INTO DOS_NUMCREATION (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER, FLAG_MAX) VALUES (p_base, p_year, p_num, 1)
+            ON CONFLICT (BASE_ID, YEAR_NUMBER, CURRENT_NUMBER) DO UPDATE SET FLAG_MAX = 1;
+    ELSE
+        DELETE FROM DOS_NUMCREATION WHERE BASE_ID = p_base AND YEAR_NUMBER = p_year AND CURRENT_NUMBER = p_num;
+    END IF;
+    RETURN p_num;
+END $$ LANGUAGE plpgsql;
+
+-- Bar codes of the packages of a register: a_cnt numbers taken from the first open postal range
+-- of the expedition department (its current number advances); the range is given back.
+CREATE OR REPLACE FUNCTION delo_pbar_get_packs(p_due varchar, p_cnt integer) RETURNS bigint AS $$
+DECLARE
+    r record;
+BEGIN
+    SELECT * INTO r FROM POST_RANGE
+     WHERE DUE_DEP = p_due AND COALESCE(BLOCKED, 0) = 0 AND COALESCE(CURR_NUMBER, MIN_NUMBER - 1) + p_cnt <= MAX_NUMBER
+     ORDER BY WEIGHT, ISN_POST_RANGE LIMIT 1 FOR UPDATE;
+    IF NOT FOUND THEN
+        RAISE EXCEPTION 'Нет свободного диапазона почтовых идентификаторов для подразделения %', p_due;
+    END IF;
+    UPDATE POST_RANGE SET CURR_NUMBER = COALESCE(CURR_NUMBER, MIN_NUMBER - 1) + p_cnt WHERE ISN_POST_RANGE = r.ISN_POST_RANGE;
+    RETURN r.ISN_POST_RANGE;
+END $$ LANGUAGE plpgsql;
+
+-- Gives back the last a_cnt numbers of the range whose current number is a_max_number; 1 when done.
+CREATE OR REPLACE FUNCTION delo_pbar_return_packs(p_due varchar, p_cnt integer, p_max integer) RETURNS integer AS $$
+BEGIN
+    UPDATE POST_RANGE SET CURR_NUMBER = CURR_NUMBER - p_cnt
+     WHERE ISN_POST_RANGE = (SELECT ISN_POST_RANGE FROM POST_RANGE WHERE DUE_DEP = p_due AND CURR_NUMBER = p_max ORDER BY WEIGHT LIMIT 1);
+    RETURN CASE WHEN FOUND THEN 1 ELSE 0 END;
+END $$ LANGUAGE plpgsql;
 
 -- export
 -- Bodies of file signatures, read by GET_EDS_DATA (the same column as the files area's).

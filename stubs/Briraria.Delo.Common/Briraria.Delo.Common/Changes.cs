@@ -28,7 +28,8 @@ namespace Briraria.Delo.Common
 
         public virtual void AfterSave() { }
 
-        public virtual void AfterCommit() { }
+        /// <summary>What to do once the transaction has committed (null: nothing).</summary>
+        public virtual EventHandler AfterCommit => null;
     }
 
     /// <summary>A rule given with a change set for one object (ObjectRef): how its save goes.</summary>
@@ -151,6 +152,9 @@ namespace Briraria.Delo.Common
         {
             try
             {
+                // An added entity whose key is not set yet has no reference.
+                if (e._State == EntityStateEnum.New && e.Meta.KeyColumns.Any(k => e[k] == null))
+                    return null;
                 return e.Ref;
             }
             catch (Exception)
@@ -184,7 +188,7 @@ namespace Briraria.Delo.Common
             {
                 foreach (var item in til.ToList())
                     item.BeforeSave();
-                var all = trits.SelectMany(t => t.EntitiesForSave.Select(e => (t, e))).ToList();
+                var all = trits.SelectMany(t => t.EntitiesToSave.Select(e => (t, e))).ToList();
                 foreach (var (t, e) in all)
                     t.FixPrimaryKey(e, SequenceMap);
                 foreach (var (t, e) in all)
@@ -193,6 +197,8 @@ namespace Briraria.Delo.Common
                     item.Save();
                 foreach (var item in til.ToList())
                     item.AfterSave();
+                foreach (var (t, e) in all)
+                    t.FixOutput(e, SequenceMap);
                 saved = all.Select(p => p.e).ToList();
                 head.Commit();
             }
@@ -205,6 +211,7 @@ namespace Briraria.Delo.Common
                 context.Changes = previous;
                 throw;
             }
+            var afterCommit = til.Select(i => (i, i.AfterCommit)).ToList(); // read while the states still tell what was saved
             foreach (var e in saved)
             {
                 if (e._State == EntityStateEnum.Deleted)
@@ -212,8 +219,8 @@ namespace Briraria.Delo.Common
                 e.AcceptChanges();
             }
             _originals.Clear();
-            foreach (var item in til.ToList())
-                item.AfterCommit();
+            foreach (var (item, handler) in afterCommit)
+                handler?.Invoke(item, EventArgs.Empty);
             context.Changes = previous;
             var changed = context.ChangedRefs.ToList();
             context.ChangedRefs.Clear();

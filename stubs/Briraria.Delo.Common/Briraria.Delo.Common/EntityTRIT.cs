@@ -87,15 +87,16 @@ namespace Briraria.Delo.Common
 
         /// <summary>The entities this TRIT writes: its entity and every changed child, children of a
         /// deleted entity first, children of an added one after it.</summary>
-        public virtual IEnumerable<EntityBase> EntitiesForSave
+        protected virtual IEnumerable<EntityBase> EntitiesForSave(EntityBase entity)
         {
-            get
-            {
-                var result = new List<EntityBase>();
-                Collect(Entity, false, result);
-                return result;
-            }
+            var result = new List<EntityBase>();
+            Collect(entity, false, result);
+            return result;
         }
+
+        /// <summary>The entities this TRIT writes (EntitiesForSave of its entity), listed once.</summary>
+        internal IReadOnlyList<EntityBase> EntitiesToSave => _entitiesToSave ??= EntitiesForSave(Entity).ToList();
+        private IReadOnlyList<EntityBase> _entitiesToSave;
 
         private static void Collect(EntityBase e, bool parentDeleted, List<EntityBase> result)
         {
@@ -121,6 +122,8 @@ namespace Briraria.Delo.Common
                 var v = entity[col];
                 if (map.IsTemp(v) && !(v is string))
                     entity.SetVal(col, map.GetOrFix(v, () => GetSeq()));
+                else if (v is string due)
+                    FixDueSegments(due, map);
             }
         }
 
@@ -137,7 +140,7 @@ namespace Briraria.Delo.Common
 
         public override void Save()
         {
-            foreach (var e in EntitiesForSave)
+            foreach (var e in EntitiesToSave)
                 ExecuteSaveCommand(e);
         }
 
@@ -289,7 +292,8 @@ namespace Briraria.Delo.Common
                 throw LogicTrace.Err("Нельзя изменять значение поля \"" + name + "\"" + VRekvizite(section) + ".");
         }
 
-        /// <summary>Checks a child's key (set) and its reference to the parent (equal to the parent's key).</summary>
+        /// <summary>Checks a child's key (set) and its reference to the parent (equal to the parent's key;
+        /// an added child that has none takes the parent's).</summary>
         public void ValidateChildKeys(EntityBase parent, EntityBase child, string section, string keyField, string parentField = null)
         {
             if (child == null || child._State == EntityStateEnum.Deleted)
@@ -299,6 +303,8 @@ namespace Briraria.Delo.Common
             if (parent != null && parentField != null)
             {
                 var parentKey = Changes.SafeRef(parent)?.KeyValues.FirstOrDefault();
+                if (child[parentField] == null && child._State == EntityStateEnum.New)
+                    child.SetVal(parentField, parentKey);
                 if (!ValuesEqual(child[parentField], parentKey))
                     throw LogicTrace.Err("Неверное значение поля \"" + parentField + "\"" + VRekvizite(section) + ": запись принадлежит другому объекту.");
             }

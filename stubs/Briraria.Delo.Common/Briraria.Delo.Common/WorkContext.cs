@@ -3,6 +3,7 @@
 // objects (Get<T>), a cache and the database connection (Head). WorkContext.Current is the
 // context of the calling flow; the host opens one with WorkContext.Open.
 using System;
+using System.Linq;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
@@ -26,8 +27,9 @@ namespace Briraria.Delo.Common
         /// <summary>Whether save rules check the user's rights.</summary>
         public bool VerifyRights { get; set; } = true;
 
-        /// <summary>The change set being saved in this context, if any.</summary>
-        public Changes Changes { get; set; }
+        /// <summary>The change set of this context: the one being saved, else the request's own (made on first use).</summary>
+        public Changes Changes { get => _changes ??= new Changes(); set => _changes = value; }
+        private Changes _changes;
 
         /// <summary>The references of what changed in this context since its last save was reported.</summary>
         public HashSet<EntityBaseRef> ChangedRefs { get; } = new();
@@ -48,10 +50,18 @@ namespace Briraria.Delo.Common
         public T Get<T>() where T : new() => (T)_objects.GetOrAdd(typeof(T), _ => new T());
 
         /// <summary>A helper of type T over an entity in this context, made by the helper's static
-        /// CreateHelper(entity, context), else by its (entity) constructor.</summary>
-        public T GetHelper<T>(EntityBase entity) where T : class =>
-            entity == null ? null : (T)(typeof(T).GetMethod("CreateHelper", new[] { entity.GetType(), typeof(RequestContextBase) })?.Invoke(null, new object[] { entity, this })
-                ?? Activator.CreateInstance(typeof(T), entity));
+        /// CreateHelper(entity, context), else by its (context, entity) or (entity) constructor.</summary>
+        public T GetHelper<T>(EntityBase entity) where T : class
+        {
+            if (entity == null)
+                return null;
+            var created = typeof(T).GetMethod("CreateHelper", new[] { entity.GetType(), typeof(RequestContextBase) })?.Invoke(null, new object[] { entity, this });
+            if (created is T made)
+                return made;
+            var withContext = typeof(T).GetConstructors().FirstOrDefault(c => c.GetParameters() is var p && p.Length == 2
+                && p[0].ParameterType.IsInstanceOfType(this) && p[1].ParameterType.IsInstanceOfType(entity));
+            return withContext != null ? (T)withContext.Invoke(new object[] { this, entity }) : (T)Activator.CreateInstance(typeof(T), entity);
+        }
 
         protected void DropObjects() => _objects.Clear();
     }
@@ -147,7 +157,14 @@ namespace Briraria.Delo.Common
             }
         }
 
-        public void Insert(object key, object value, TimeSpan lifetime) => _items[key] = (value, DateTime.Now + lifetime);
+        /// <summary>Keeps a value for a time; the key "$ALL" asks to clear the whole cache.</summary>
+        public void Insert(object key, object value, TimeSpan lifetime)
+        {
+            if (key is string s && s == "$ALL")
+                Clear();
+            else
+                _items[key] = (value, DateTime.Now + lifetime);
+        }
 
         public void Remove(object key) => _items.TryRemove(key, out _);
 

@@ -1,0 +1,405 @@
+using System.Collections.Generic;
+using System.Linq;
+using Briraria.Delo.Common;
+using Briraria.Delo96.Api.Entities;
+using Briraria.Delo96.Api.Entities.Helpers;
+using Xunit;
+
+namespace Briraria.Delo96.Api.Tests
+{
+    /// <summary>Saving classifier entries, flat and tree, through their save rules.</summary>
+    [Collection("db")]
+    public class ClassifierTests
+    {
+        private readonly DeloFixture _fixture;
+
+        public ClassifierTests(DeloFixture fixture) { _fixture = fixture; }
+
+        private static RUBRIC_CL_Entity NewRubric(Changes changes, string parentDue, string name, string code, int isNode = 0)
+        {
+            var r = EntityUpdateHelper.CreateEmpty<RUBRIC_CL_Entity>();
+            r.DUE = ClassifTree.CreateDue(changes.CreateTempISN(), parentDue);
+            r.IS_NODE = isNode;
+            r.CLASSIF_NAME = name;
+            r.RUBRIC_CODE = code;
+            changes.Put(r);
+            return r;
+        }
+
+        [Fact]
+        public void Tree_of_three_rubrics_gets_nested_due_codes_and_delete_marks_children()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var a = NewRubric(changes, "0.", "Рубрика А", "A1");
+            var b = NewRubric(changes, a.DUE, "Рубрика Б", "B1");
+            var c = NewRubric(changes, b.DUE, "Рубрика В", "C1", 1);
+            changes.Save();
+
+            Assert.StartsWith("0.", a.DUE);
+            Assert.Equal(a.DUE, b.PARENT_DUE);
+            Assert.Equal(b.DUE, c.PARENT_DUE);
+            Assert.True(a.ISN_NODE > 0 && b.ISN_NODE > 0 && c.ISN_NODE > 0);
+            Assert.Equal(ClassifTree.CreateDue(c.ISN_NODE, ClassifTree.CreateDue(b.ISN_NODE, ClassifTree.CreateDue(a.ISN_NODE, "0."))), c.DUE);
+            Assert.NotNull(EntityHelper.Load<RUBRIC_CL_Entity>(new RUBRIC_CL_Ref(c.DUE), LoadOptions.Reload));
+
+            var edit = EntityHelper.LoadForEdit<RUBRIC_CL_Entity>(new RUBRIC_CL_Ref(a.DUE));
+            edit.DELETED = 1;
+            changes = new Changes();
+            changes.Put(edit);
+            changes.Save();
+            Assert.Equal(1, EntityHelper.Load<RUBRIC_CL_Entity>(new RUBRIC_CL_Ref(b.DUE), LoadOptions.Reload).DELETED);
+            Assert.Equal(1, EntityHelper.Load<RUBRIC_CL_Entity>(new RUBRIC_CL_Ref(c.DUE), LoadOptions.Reload).DELETED);
+
+            // No child under a leaf, nor a live child under a deleted entry.
+            changes = new Changes();
+            NewRubric(changes, c.DUE, "Под листом", "L1");
+            Assert.Contains("является \"листом\"", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
+            changes = new Changes();
+            NewRubric(changes, a.DUE, "Под удалённой", "D1");
+            Assert.Contains("логически удалена", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
+        }
+
+        private static DELIVERY_CL_Entity NewDelivery(Changes changes, string name)
+        {
+            var d = EntityUpdateHelper.CreateEmpty<DELIVERY_CL_Entity>();
+            d.ISN_LCLASSIF = changes.CreateTempISN();
+            d.CLASSIF_NAME = name;
+            changes.Put(d);
+            return d;
+        }
+
+        private static DELIVERY_CL_Entity LoadDelivery(long isn) =>
+            EntityHelper.Load<DELIVERY_CL_Entity>(new DELIVERY_CL_Ref(isn), LoadOptions.Reload);
+
+        [Fact]
+        public void Flat_entry_takes_its_isn_as_weight_and_is_refused_for_duplicate_or_missing_name_or_missing_right()
+        {
+            using (var ctx = _fixture.Open())
+            {
+                var changes = new Changes();
+                var d = NewDelivery(changes, "Курьер-уник");
+                changes.Save();
+                Assert.True(d.ISN_LCLASSIF > 0);
+                Assert.Equal(d.ISN_LCLASSIF, LoadDelivery(d.ISN_LCLASSIF).WEIGHT);
+
+                changes = new Changes();
+                NewDelivery(changes, "курьер-уник");
+                Assert.Equal("Запись с таким наименованием уже существует.", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
+
+                changes = new Changes();
+                NewDelivery(changes, null);
+                Assert.Equal("Не заполнено поле \"Наименование\".", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
+
+                ctx.Head.NonQuery("INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE, DELO_RIGHTS, TECH_RIGHTS) "
+                    + "VALUES (@isn, 'NORIGHTS', 'Без прав', 0, 0, 0, @d, @t) ON CONFLICT DO NOTHING",
+                    new Dictionary<string, object> { ["isn"] = 77001L, ["d"] = new string('0', 52), ["t"] = new string('0', 61) });
+            }
+            using (var ctx = _fixture.Open(77001))
+            {
+                var changes = new Changes();
+                NewDelivery(changes, "Без права");
+                Assert.Equal("Нет права \"Системный технолог\".", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
+            }
+        }
+
+        [Fact]
+        public void Department_card_with_cabinet_and_official_saves()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var dep = EntityUpdateHelper.CreateEmpty<DEPARTMENT_Entity>();
+            dep.DUE = ClassifTree.CreateDue(changes.CreateTempISN(), "0.");
+            dep.IS_NODE = 0;
+            dep.CLASSIF_NAME = "Отдел кадров";
+            dep.CARD_FLAG = 1;
+            dep.CARD_NAME = "Картотека кадров";
+            changes.Put(dep);
+            var cab = EntityUpdateHelper.CreateEmpty<CABINET_Entity>();
+            cab.ISN_CABINET = changes.CreateTempISN();
+            cab.DUE = dep.DUE;
+            cab.CABINET_NAME = "Кабинет кадров";
+            changes.Put(cab);
+            var man = EntityUpdateHelper.CreateEmpty<DEPARTMENT_Entity>();
+            man.DUE = ClassifTree.CreateDue(changes.CreateTempISN(), dep.DUE);
+            man.IS_NODE = 1;
+            man.SURNAME = "Иванов И.И.";
+            man.DUTY = "Начальник отдела";
+            man.ISN_CABINET = cab.ISN_CABINET;
+            changes.Put(man);
+            changes.Save();
+
+            var savedDep = EntityHelper.Load<DEPARTMENT_Entity>(new DEPARTMENT_Ref(dep.DUE), LoadOptions.Reload);
+            var savedMan = EntityHelper.Load<DEPARTMENT_Entity>(new DEPARTMENT_Ref(man.DUE), LoadOptions.Reload);
+            var savedCab = EntityHelper.Load<CABINET_Entity>(new CABINET_Ref(cab.ISN_CABINET), LoadOptions.Reload);
+            Assert.Equal(savedDep.DUE, savedDep.DEPARTMENT_DUE);
+            Assert.Equal(savedDep.DUE, savedMan.DEPARTMENT_DUE);
+            Assert.Equal(savedDep.DUE, savedCab.DUE);
+            Assert.Equal(savedCab.ISN_CABINET, savedMan.ISN_CABINET);
+            Assert.Equal(savedDep.ISN_NODE, savedMan.ISN_HIGH_NODE);
+            Assert.Equal(Enumerable.Range(1, 9), savedCab.FOLDER_List.Select(f => f.FOLDER_KIND).OrderBy(k => k));
+
+            // New dates of the department bound the official's period.
+            var edit = EntityHelper.LoadForEdit<DEPARTMENT_Entity>(savedDep.Ref);
+            edit.START_DATE = new System.DateTime(2026, 1, 1);
+            edit.END_DATE = new System.DateTime(2026, 12, 31);
+            changes = new Changes();
+            changes.Put(edit);
+            changes.Save();
+            savedMan = EntityHelper.Load<DEPARTMENT_Entity>(new DEPARTMENT_Ref(man.DUE), LoadOptions.Reload);
+            Assert.Equal(new System.DateTime(2026, 1, 1), savedMan.START_DATE);
+            Assert.Equal(new System.DateTime(2026, 12, 31), savedMan.END_DATE);
+        }
+
+        [Fact]
+        public void Organization_with_two_contacts_saves_and_joining_them_leaves_one()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var org = ClassifHelper.CreateEmptyOrganization(EntityHelper.Load<ORGANIZ_CL_Entity>(new ORGANIZ_CL_Ref("0.")), changes);
+            org.IS_NODE = 1;
+            org.CLASSIF_NAME = "ООО Ромашка";
+            ClassifHelper.AppendContact(org, changes).SURNAME = "Петров П.П.";
+            ClassifHelper.AppendContact(org, changes).SURNAME = "Петров Пётр";
+            changes.Save();
+
+            var saved = EntityHelper.Load<ORGANIZ_CL_Entity>(new ORGANIZ_CL_Ref(org.DUE), LoadOptions.Reload);
+            var contacts = saved.CONTACT_List.Where(c => c.ORDERNUM > 0).OrderBy(c => c.ORDERNUM).ToList();
+            Assert.Equal(2, contacts.Count);
+            Assert.Contains(saved.CONTACT_List, c => c.ORDERNUM == 0 && c.ISN_CONTACT == saved.ISN_NODE);
+
+            var edit = EntityHelper.LoadForEdit<ORGANIZ_CL_Entity>(saved.Ref);
+            changes = new Changes();
+            changes.Put(edit);
+            changes.Put(new ContactJoin_TRule { ObjectRef = edit.Ref, Ids = contacts[0].ISN_CONTACT + " " + contacts[1].ISN_CONTACT });
+            changes.Save();
+
+            var joined = EntityHelper.Load<ORGANIZ_CL_Entity>(saved.Ref, LoadOptions.Reload).CONTACT_List.Where(c => c.ORDERNUM > 0).ToList();
+            Assert.Equal(contacts[0].ISN_CONTACT, Assert.Single(joined).ISN_CONTACT);
+        }
+
+        private static List<long> NewStatuses(params string[] names)
+        {
+            var changes = new Changes();
+            var list = names.Select(n =>
+            {
+                var e = EntityUpdateHelper.CreateEmpty<STATUS_REPLY_CL_Entity>();
+                e.ISN_LCLASSIF = changes.CreateTempISN();
+                e.CLASSIF_NAME = n;
+                changes.Put(e);
+                return e;
+            }).ToList();
+            changes.Save();
+            return list.Select(e => e.ISN_LCLASSIF).ToList();
+        }
+
+        private static List<string> StatusesByWeight(IEnumerable<long> isns)
+        {
+            var q = new Query<STATUS_REPLY_CL_Entity>();
+            q.SA.AppendCriterion("ISN_LCLASSIF", string.Join("|", isns));
+            return EntityHelper.Search(q).OrderBy(e => e.WEIGHT).Select(e => e.CLASSIF_NAME).ToList();
+        }
+
+        [Fact]
+        public void Changing_weights_reorders_entries()
+        {
+            using var ctx = _fixture.Open();
+            var isns = NewStatuses("Вес-А", "Вес-Б", "Вес-В");
+            Assert.Equal(new[] { "Вес-А", "Вес-Б", "Вес-В" }, StatusesByWeight(isns));
+
+            // Down to an anchor puts the moved entries before it, up to an anchor after it.
+            ClassifHelper.ChangeWeight("STATUS_REPLY_CL", isns[2].ToString(), false, isns[0].ToString());
+            Assert.Equal(new[] { "Вес-В", "Вес-А", "Вес-Б" }, StatusesByWeight(isns));
+
+            ClassifHelper.ChangeWeight("STATUS_REPLY_CL", isns[2].ToString(), true, isns[1].ToString());
+            Assert.Equal(new[] { "Вес-А", "Вес-Б", "Вес-В" }, StatusesByWeight(isns));
+
+            // Tree siblings, moved without an anchor: up goes after the heaviest sibling.
+            var changes = new Changes();
+            var top = NewRubric(changes, "0.", "Веса", "W0");
+            var kids = new[] { "W1", "W2", "W3" }.Select(c => NewRubric(changes, top.DUE, "Вес " + c, c, 1)).ToList();
+            changes.Save();
+            ClassifHelper.ChangeWeight("RUBRIC_CL", kids[0].DUE, true, null);
+            var q = new Query<RUBRIC_CL_Entity>();
+            q.SetCriterion(e => e.ISN_HIGH_NODE, top.ISN_NODE);
+            Assert.Equal(new[] { "W2", "W3", "W1" }, EntityHelper.Search(q).OrderBy(e => e.WEIGHT).Select(e => e.RUBRIC_CODE));
+        }
+
+        [Fact]
+        public void Joining_a_flat_entry_removes_the_joined_one_and_delete_removes_the_row()
+        {
+            using var ctx = _fixture.Open();
+            var isns = NewStatuses("Объед-1", "Объед-2");
+            var keep = EntityHelper.LoadForEdit<STATUS_REPLY_CL_Entity>(new STATUS_REPLY_CL_Ref(isns[0]));
+            var changes = new Changes();
+            changes.Put(keep);
+            changes.Put(new ClassifJoin_TRule { ObjectRef = keep.Ref, Ids = isns[1].ToString() });
+            changes.Save();
+            Assert.Equal(new[] { "Объед-1" }, StatusesByWeight(isns));
+
+            keep = EntityHelper.LoadForEdit<STATUS_REPLY_CL_Entity>(new STATUS_REPLY_CL_Ref(isns[0]));
+            keep._State = EntityStateEnum.Deleted;
+            changes = new Changes();
+            changes.Put(keep);
+            changes.Save();
+            Assert.Empty(StatusesByWeight(isns));
+        }
+
+        [Fact]
+        public void Library_with_a_missing_or_malformed_folder_is_refused()
+        {
+            using var ctx = _fixture.Open();
+            foreach (var (path, message) in new[] { (@"\\localhost\no_such_share\lib", "не существует"), ("/tmp", "Не правильный формат пути") })
+            {
+                var changes = new Changes();
+                var lib = EntityUpdateHelper.CreateEmpty<LIB_LIBRARY_Entity>();
+                lib.SetVal("ISN_LIBRARY", changes.CreateTempISN());
+                lib.SetVal("NAME", "Том 1");
+                var p = EntityUpdateHelper.AppendChild<LIB_PARAM_Entity>(lib);
+                p.SetVal("ISN_LIB_PARAM", 1003L);
+                p.SetVal("PARAM_NAME", "PATH");
+                p.SetVal("PARAM_VALUE", path);
+                changes.Put(lib);
+                Assert.Contains(message, Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
+            }
+        }
+
+        [Fact]
+        public void Extra_attribute_description_adds_and_drops_its_column()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var ar = EntityUpdateHelper.CreateEmpty<AR_DESCRIPT_Entity>();
+            ar.SetVal("ISN_AR_DESCRIPT", changes.CreateTempISN());
+            ar.SetVal("OWNER", "O");
+            ar.SetVal("STATUS", "O");
+            ar.SetVal("API_NAME", "test_okved");
+            ar.SetVal("UI_NAME", "ОКВЭД");
+            ar.SetVal("AR_TYPE", "string");
+            changes.Put(ar);
+            changes.Save();
+            OneForAll<ArDictionaryManager>.Current.Refresh(true);
+            Assert.Contains("TEST_OKVED", EntityHelper.TableColumns("AR_ORGANIZ_VALUE"));
+
+            var edit = EntityHelper.LoadForEdit<AR_DESCRIPT_Entity>(ar.Ref);
+            edit._State = EntityStateEnum.Deleted;
+            changes = new Changes();
+            changes.Put(edit);
+            changes.Save();
+            OneForAll<ArDictionaryManager>.Current.Refresh(true);
+            Assert.DoesNotContain("TEST_OKVED", EntityHelper.TableColumns("AR_ORGANIZ_VALUE"));
+            Assert.Null(EntityHelper.Load<AR_DESCRIPT_Entity>(ar.Ref, LoadOptions.Reload));
+        }
+
+        [Fact]
+        public void Medo_node_keeps_a_hash_of_its_password_and_needs_one()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var node = EntityUpdateHelper.CreateEmpty<MEDO_NODE_CL_Entity>();
+            node.ISN_LCLASSIF = changes.CreateTempISN();
+            node.CLASSIF_NAME = "Узел МЭДО";
+            node.DIRECTORY = "medo_exchange";
+            changes.Put(node);
+            Assert.Equal("Не заполнено поле \"Пароль\".", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
+
+            changes.Put(new MEDO_NODE_CL_TRule { ObjectRef = node.Ref, SetPassword = true, NewPassword = "секрет" });
+            changes.Save();
+            var stored = EntityHelper.Load<MEDO_NODE_CL_Entity>(node.Ref, LoadOptions.Reload).PASSWORD;
+            Assert.False(string.IsNullOrEmpty(stored));
+            Assert.DoesNotContain("секрет", stored);
+        }
+
+        [Fact]
+        public void Holiday_saved_in_the_calendar_is_skipped_by_working_days_and_cannot_repeat()
+        {
+            using var ctx = _fixture.Open();
+            CALENDAR_CL_Entity Holiday(Changes ch)
+            {
+                var day = EntityUpdateHelper.CreateEmpty<CALENDAR_CL_Entity>();
+                day.SetVal("ISN_CALENDAR", ch.CreateTempISN());
+                day.SetVal("DATE_CALENDAR", new System.DateTime(2026, 3, 2));
+                day.SetVal("DATE_TYPE", 3);
+                ch.Put(day);
+                return day;
+            }
+            var changes = new Changes();
+            Holiday(changes);
+            changes.Save();
+
+            // Friday + 1 working day: Saturday, Sunday and the Monday holiday are skipped.
+            Assert.Equal(new System.DateTime(2026, 3, 3), ClassifHelper.AddWorkDays(new System.DateTime(2026, 2, 27), 1));
+            Assert.Equal(new System.DateTime(2026, 2, 28), ClassifHelper.DateAddDays(new System.DateTime(2026, 2, 27), 1, 1));
+
+            changes = new Changes();
+            Holiday(changes);
+            Assert.Equal("Запись с таким значением даты уже существует.", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
+        }
+
+        [Fact]
+        public void Document_group_saves_purges_empty_defaults_and_cascades_its_protection_down()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var folder = EntityUpdateHelper.CreateEmpty<DOCGROUP_CL_Entity>();
+            folder.DUE = ClassifTree.CreateDue(changes.CreateTempISN(), "0.");
+            folder.IS_NODE = 0;
+            folder.CLASSIF_NAME = "Входящие";
+            changes.Put(folder);
+            var group = EntityUpdateHelper.CreateEmpty<DOCGROUP_CL_Entity>();
+            group.DUE = ClassifTree.CreateDue(changes.CreateTempISN(), folder.DUE);
+            group.IS_NODE = 1;
+            group.CLASSIF_NAME = "Письма";
+            group.SetVal("RC_TYPE", 1);
+            group.SetVal("SHABLON", "{2}");
+            group.SetVal("DOCGROUP_INDEX", "П");
+            var empty = EntityUpdateHelper.AppendChild<DOC_DEFAULT_VALUE_Entity>(group);
+            empty.SetVal("DEFAULT_ID", "ANNOTAT");
+            empty.SetVal("VALUE", "");
+            changes.Put(group);
+            changes.Save();
+
+            var saved = EntityHelper.Load<DOCGROUP_CL_Entity>(new DOCGROUP_CL_Ref(group.DUE), LoadOptions.Reload);
+            Assert.Equal(0, saved.TEST_UNIQ_FLAG);
+            Assert.DoesNotContain(saved.DOC_DEFAULT_VALUE_List, v => v.DEFAULT_ID == "ANNOTAT");
+
+            var edit = EntityHelper.LoadForEdit<DOCGROUP_CL_Entity>(new DOCGROUP_CL_Ref(folder.DUE));
+            edit.SetVal("REG_DATE_PROTECTED", 1);
+            changes = new Changes();
+            changes.Put(edit);
+            changes.Put(new DocGroupCascade_TRule { ObjectRef = edit.Ref, CascadeUpdate_REG_DATE_PROTECTED = true });
+            changes.Save();
+            Assert.Equal(1, EntityHelper.Load<DOCGROUP_CL_Entity>(new DOCGROUP_CL_Ref(group.DUE), LoadOptions.Reload)["REG_DATE_PROTECTED"]);
+        }
+
+        [Fact]
+        public void Link_pair_saves_pointing_at_each_other_and_a_one_sided_pair_is_refused()
+        {
+            using var ctx = _fixture.Open();
+            LINK_CL_Entity Link(Changes ch, long isn, long pair, string name, int dir)
+            {
+                var l = EntityUpdateHelper.CreateEmpty<LINK_CL_Entity>();
+                l.ISN_LCLASSIF = isn;
+                l.ISN_PARE_LINK = pair;
+                l.CLASSIF_NAME = name;
+                l.LINK_TYPE = 1;
+                l.LINK_DIR = dir;
+                ch.Put(l);
+                return l;
+            }
+            var changes = new Changes();
+            long a = changes.CreateTempISN(), b = changes.CreateTempISN();
+            var la = Link(changes, a, b, "Во исполнение", 0);
+            var lb = Link(changes, b, a, "Исполнено в", 1);
+            changes.Save();
+            Assert.True(la.ISN_LCLASSIF > 0 && lb.ISN_LCLASSIF > 0);
+            Assert.Equal(lb.ISN_LCLASSIF, EntityHelper.Load<LINK_CL_Entity>(la.Ref, LoadOptions.Reload).ISN_PARE_LINK);
+            Assert.Equal(la.ISN_LCLASSIF, EntityHelper.Load<LINK_CL_Entity>(lb.Ref, LoadOptions.Reload).ISN_PARE_LINK);
+
+            changes = new Changes();
+            var lone = Link(changes, changes.CreateTempISN(), changes.CreateTempISN(), "Без пары", 0);
+            lone.LINK_TYPE = 2;
+            Assert.Equal("Парный элемент отсутствует или не ссылается на текущий.", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
+        }
+    }
+}

@@ -1,0 +1,302 @@
+using System;
+using System.Linq;
+using Briraria.Delo.Common;
+using Briraria.Delo96.Api.Entities;
+using Xunit;
+
+namespace Briraria.Delo96.Api.Tests
+{
+    /// <summary>Users and their rights: the USER_CL rules, copying and resetting rights, and the
+    /// transfer of documents from one official to another.</summary>
+    [Collection("db")]
+    public class UserTests
+    {
+        private readonly DeloFixture _fixture;
+
+        public UserTests(DeloFixture fixture) { _fixture = fixture; }
+
+        private static long NewUser(string login, string deloRights, string password = null)
+        {
+            var changes = new Changes();
+            var u = EntityUpdateHelper.CreateEmpty<USER_CL_Entity>();
+            u.ISN_LCLASSIF = changes.CreateTempISN();
+            u.CLASSIF_NAME = login;
+            u.SURNAME_PATRON = "Пользователь " + login;
+            u.USERTYPE = 3;
+            u.DELO_RIGHTS = deloRights;
+            u.IS_PASSWORD = password != null ? 1 : 0;
+            changes.Put(u);
+            if (password != null)
+                changes.Put(new USER_CL_TRule { ObjectRef = u.Ref, SetPassword = true, NewPassword = password });
+            changes.Save();
+            return u.ISN_LCLASSIF;
+        }
+
+        private static T Scalar<T>(string sql, params (string, object)[] args)
+        {
+            object value = null;
+            WorkContext.Current.Head.Query(sql, args.ToDictionary(a => a.Item1, a => a.Item2), (r, n) => { if (r.Read()) value = r.GetValue(0); });
+            return value == null || value is DBNull ? default : (T)Convert.ChangeType(value, typeof(T));
+        }
+
+
+        private static void Sql(string sql, params (string, object)[] args) =>
+            WorkContext.Current.Head.NonQuery(sql, args.ToDictionary(a => a.Item1, a => a.Item2));
+
+        /// <summary>A card (an official's department with a cabinet) made with SQL.</summary>
+        private static void NewCard(string due, long isnCabinet, string name)
+        {
+            Sql("INSERT INTO CABINET (ISN_CABINET, DUE, CABINET_NAME) VALUES (@c, @d, @n)", ("c", isnCabinet), ("d", due), ("n", name));
+            Sql("INSERT INTO DEPARTMENT (DUE, CLASSIF_NAME, PROTECTED, DELETED, IS_NODE, PARENT_DUE, CARD_FLAG, ISN_CABINET, DEPARTMENT_DUE, SURNAME, WEIGHT) " +
+                "VALUES (@d, @n, 0, 0, 1, '0.', 1, @c, @d, @n, 1)", ("d", due), ("n", name), ("c", isnCabinet));
+        }
+
+        [Fact]
+        public void New_user_gets_password_hash_rights_and_parameters_and_changes_login()
+        {
+            using var ctx = _fixture.Open();
+            Sql("INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES (-99, 'USER_DEFAULT_TEST', 1, 'по умолчанию')");
+            long isn = NewUser("web_user", "1" + new string('0', 30) + "1", "Секрет-1");
+            var user = EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(isn), LoadOptions.Reload);
+            Assert.True(user.Rights.HasDeloRight(AbsoluteRight.Admin));
+            Assert.False(user.Rights.HasDeloRight(AbsoluteRight.SearchInAllCards));
+            string hash = Scalar<string>("SELECT PWD_HASH FROM USER_CL WHERE ISN_LCLASSIF = @isn", ("isn", isn));
+            Assert.StartsWith("PBKDF2$SHA256$", hash);
+            Assert.DoesNotContain("Секрет-1", hash);
+            Assert.Equal("USER_DEFAULT_TEST", Scalar<string>("SELECT string_agg(PARM_NAME, ',') FROM USER_PARMS WHERE ISN_USER_OWNER = @isn", ("isn", isn)));
+
+            var changes = new Changes();
+            user = EntityHelper.LoadForEdit<USER_CL_Entity>(user.Ref);
+            user.CLASSIF_NAME = "web_user_new";
+            changes.Put(user);
+            changes.Save();
+            Assert.Equal("web_user_new", EntityHelper.Load<USER_CL_Entity>(user.Ref, LoadOptions.Reload).CLASSIF_NAME);
+            Assert.Equal(hash, Scalar<string>("SELECT PWD_HASH FROM USER_CL WHERE ISN_LCLASSIF = @isn", ("isn", isn)));
+        }
+    
+        [Fact]
+        public void RunCopy_copies_donor_rights_card_and_parameters_and_RunReset_clears_them()
+        {
+            using var ctx = _fixture.Open();
+            NewCard("0.77.", 7701, "Картотека копирования");
+            var changes = new Changes();
+            var donor = EntityUpdateHelper.CreateEmpty<USER_CL_Entity>();
+            donor.ISN_LCLASSIF = changes.CreateTempISN();
+            donor.CLASSIF_NAME = "donor";
+            donor.SURNAME_PATRON = "Донор";
+            donor.USERTYPE = 3;
+            donor.IS_PASSWORD = 0;
+            donor.DELO_RIGHTS = "0" + new string('1', 4) + new string('0', 23) + "1" + new string('0', 23); // 29: AddProject
+            var card = EntityUpdateHelper.AppendChild<USERCARD_Entity>(donor);
+            card.DUE = "0.77.";
+            card.HOME_CARD = 1;
+            card.FUNCLIST = "1010000000000000000000";
+            var cab = EntityUpdateHelper.AppendChild<USER_CABINET_Entity>(card);
+            cab.ISN_CABINET = 7701;
+            cab.HOME_CABINET = 1;
+            cab.FOLDERS_AVAILABLE = "1234";
+            cab.HIDE_INACCESSIBLE = 0;
+            cab.HIDE_INACCESSIBLE_PRJ = 0;
+            cab.IS_ASSISTANT = 0;
+            var parm = EntityUpdateHelper.AppendChild<USER_PARMS_Entity>(donor);
+            parm.PARM_NAME = "USER_COPY_TEST";
+            parm.PARM_VALUE = "значение";
+            parm.PARM_GROUP = 1;
+            changes.Put(donor);
+            changes.Save();
+            long a = NewUser("copy_a", new string('0', 52)), b = NewUser("copy_b", new string('0', 52));
+
+            Assert.Equal("ok", new UserRightsCopy(ctx, a + "|" + b, donor.ISN_LCLASSIF, "10101000").RunCopy());
+
+            foreach (var isn in new[] { a, b })
+            {
+                var u = EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(isn), LoadOptions.Reload);
+                Assert.StartsWith("0101", u.DELO_RIGHTS);
+                var home = Assert.Single(u.USERCARD_List);
+                Assert.Equal(("0.77.", 1, "1010000000000000000000"), (home.DUE, home.HOME_CARD, home.FUNCLIST));
+                Assert.Equal(7701, Assert.Single(home.USER_CABINET_List).ISN_CABINET);
+                Assert.Contains(u.USER_PARMS_List, p => p.PARM_NAME == "USER_COPY_TEST" && p.PARM_VALUE == "значение");
+                Assert.Equal('1', u.DELO_RIGHTS[28]);
+                Assert.Equal(("0.", 29), (Assert.Single(u.USER_RIGHT_DOCGROUP_List).DUE, Assert.Single(u.USER_RIGHT_DOCGROUP_List).FUNC_NUM));
+            }
+
+            Assert.Equal("ok", new UserRightsCopy(ctx, a.ToString(), donor.ISN_LCLASSIF, "10").RunReset());
+            var reset = EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(a), LoadOptions.Reload);
+            Assert.DoesNotContain('1', reset.DELO_RIGHTS);
+            Assert.Empty(Assert.Single(reset.USERCARD_List).USER_CABINET_List);
+            Assert.Equal(0L, Scalar<long>("SELECT count(*) FROM USER_RIGHT_DOCGROUP WHERE ISN_LCLASSIF = @u", ("u", a)));
+            Assert.Equal(1L, Scalar<long>("SELECT count(*) FROM USER_RIGHT_DOCGROUP WHERE ISN_LCLASSIF = @u", ("u", b)));
+            Assert.StartsWith("0101", EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(b), LoadOptions.Reload).DELO_RIGHTS);
+        }
+    
+        [Fact]
+        public void ChangeDl_moves_a_document_and_a_project_to_another_official()
+        {
+            using var ctx = _fixture.Open();
+            NewCard("0.81.", 8101, "ДЛ передающее");
+            NewCard("0.82.", 8102, "ДЛ принимающее");
+            Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, DUE_DOCGROUP, DOC_DATE, FREE_NUM, DELETED) VALUES (8101, 1, '0.', now(), '1-ПД', 0)");
+            Sql("INSERT INTO RESOLUTION (ISN_RESOLUTION, ISN_REF_DOC, KIND_DOC, DUE, DUE_CONTROLLER, NOTIFY_AUTHOR) VALUES (8102, 8101, 1, '0.81.', '0.81.', 1)");
+            Sql("INSERT INTO REPLY (ISN_REPLY, ISN_RESOLUTION, DUE) VALUES (8103, 8102, '0.81.')");
+            Sql("INSERT INTO JOURNAL (ISN_JOURNAL, ISN_DOC, KIND_DOC, REC_TYPE, DUE_ADRESAT, OWNER_FLAG, REESTR_NUM, ISN_NOMENC, ORIG_FLAG) VALUES (8104, 8101, 1, 1, '0.81.', 1, 0, 0, 1)");
+            Sql("INSERT INTO PRJ_RC (ISN_PRJ, DUE_DOCGROUP, PRJ_DATE, FREE_NUM) VALUES (8201, '0.', now(), 'П-1')");
+            Sql("INSERT INTO PRJ_EXEC (ISN_PRJ_EXEC, ISN_PRJ, DUE_PERSON) VALUES (8202, 8201, '0.81.')");
+            Sql("INSERT INTO PRJ_VISA_SIGN (ISN_PRJ_VISA_SIGN, ISN_PRJ, KIND, DUE_PERSON) VALUES (8203, 8201, 2, '0.81.')");
+
+            string Folders(string due) => string.Join(" ", ChangeDL.ChangeDlGetFolders(ctx, "*" + due + "*").Select(f => f.id + "=" + f.count));
+            Assert.Equal("1|2=1 2=1 3=1 4|5=1 5=1 7=1 8=1 9=0 all=2 0=1", Folders("0.81."));
+            var candidates = ChangeDL.ChangeDL_List("*0.81.*", "*0123456789*");
+            Assert.Equal(new[] { "8101:12345", "8201:078" }, candidates.Select(c => c.ISN + ":" + c.FOLDERS).OrderBy(x => x));
+
+            Assert.Equal("ok", ChangeDL.ChangeDl_RC(8101, "*12345*", "*0.81.*", "*0.82.*", 1));
+            Assert.Equal("ok", ChangeDL.ChangeDl_PRJ(8201, "*78*", "*0.81.*", "*0.82.*"));
+
+            Assert.Equal("0.82.|0.82.", Scalar<string>("SELECT DUE || '|' || DUE_CONTROLLER FROM RESOLUTION WHERE ISN_RESOLUTION = 8102"));
+            Assert.Equal("0.82.", Scalar<string>("SELECT DUE FROM REPLY WHERE ISN_REPLY = 8103"));
+            Assert.Equal("0.81.:0 0.82.:1", Scalar<string>("SELECT string_agg(DUE_ADRESAT || ':' || OWNER_FLAG, ' ' ORDER BY DUE_ADRESAT) FROM JOURNAL WHERE ISN_DOC = 8101"));
+            Assert.Equal("0.82.|0.82.", Scalar<string>("SELECT e.DUE_PERSON || '|' || v.DUE_PERSON FROM PRJ_EXEC e JOIN PRJ_VISA_SIGN v ON v.ISN_PRJ = e.ISN_PRJ WHERE e.ISN_PRJ = 8201"));
+            ChangeDL.MarkJou(8101, EntityHelper.Load<DEPARTMENT_Entity>(new DEPARTMENT_Ref("0.82.")), EntityHelper.Load<DEPARTMENT_Entity>(new DEPARTMENT_Ref("0.81.")));
+            Assert.Equal("0.81.:0 0.81.:1 0.82.:0", Scalar<string>("SELECT string_agg(DUE_ADRESAT || ':' || OWNER_FLAG, ' ' ORDER BY DUE_ADRESAT, OWNER_FLAG) FROM JOURNAL WHERE ISN_DOC = 8101"));
+            Sql("DELETE FROM JOURNAL WHERE ISN_DOC = 8101");
+            Assert.Equal("1|2=0 2=0 3=0 4|5=0 5=0 7=0 8=0 9=0 all=0 0=0", Folders("0.81."));
+            Assert.Equal("1|2=1 2=1 3=1 4|5=1 5=1 7=1 8=1 9=0 all=2 0=1", Folders("0.82."));
+        }
+    
+        [Fact]
+        public void Common_list_goes_to_every_user_and_its_new_name_with_it()
+        {
+            using var ctx = _fixture.Open();
+            long before = NewUser("list_before", new string('0', 52));
+            var changes = new Changes();
+            var list = EntityUpdateHelper.CreateEmpty<USER_LISTS_Entity>();
+            list.ISN_LIST = changes.CreateTempISN();
+            list.NAME = "Общий список";
+            list.ISN_LCLASSIF = -99;
+            list.CLASSIF_ID = 104;
+            list.ALL_FLAG = 1;
+            var item = EntityUpdateHelper.AppendChild<LIST_ITEMS_Entity>(list);
+            item.REF_ISN = 4242;
+            changes.Put(list);
+            changes.Save();
+            long after = NewUser("list_after", new string('0', 52));
+
+            string Copies() => Scalar<string>("SELECT string_agg(NAME, ',' ORDER BY ISN_LCLASSIF) FROM USER_LISTS WHERE REF_ISN_LIST = @l AND ISN_LIST <> @l AND ISN_LCLASSIF IN (@a, @b)",
+                ("l", list.ISN_LIST), ("a", before), ("b", after));
+            Assert.Equal("Общий список,Общий список", Copies());
+            Assert.Equal(1L, Scalar<long>("SELECT count(*) FROM LIST_ITEMS WHERE ISN_LIST = @l AND REF_ISN = 4242", ("l", list.ISN_LIST)));
+
+            changes = new Changes();
+            list = EntityHelper.LoadForEdit<USER_LISTS_Entity>(list.Ref);
+            list.NAME = "Переименованный";
+            changes.Put(list);
+            changes.Save();
+            Assert.Equal("Переименованный,Переименованный", Copies());
+        }
+
+        [Fact]
+        public void Without_the_rights_users_lists_folders_resets_and_templates_are_refused()
+        {
+            long plain;
+            using (var admin = _fixture.Open())
+                plain = NewUser("plain_user", new string('0', 52));
+            using (var ctx = _fixture.Open(plain))
+            {
+                var e = Assert.ThrowsAny<AppException>(() => NewUser("by_plain_user", new string('0', 52)));
+                Assert.Equal("Недостаточно прав для добавления пользователя.", e.Message);
+                Assert.Equal(0L, Scalar<long>("SELECT count(*) FROM USER_CL WHERE CLASSIF_NAME = 'by_plain_user'"));
+
+                var changes = new Changes();
+                var list = EntityUpdateHelper.CreateEmpty<USER_LISTS_Entity>();
+                list.ISN_LIST = changes.CreateTempISN();
+                list.NAME = "Чужой общий";
+                list.ISN_LCLASSIF = -99;
+                list.CLASSIF_ID = 104;
+                changes.Put(list);
+                e = Assert.ThrowsAny<AppException>(() => changes.Save());
+                Assert.Equal("Нет абсолютного права \"Системный технолог\" для редактирования общего списка.", e.Message);
+                Assert.Equal(0L, Scalar<long>("SELECT count(*) FROM USER_LISTS WHERE NAME = 'Чужой общий'"));
+
+                Assert.Null(ChangeDL.ChangeDlGetFolders(ctx, "*0.81.*"));
+                Assert.Equal("not tech", new UserRightsCopy(ctx, plain.ToString(), 0, "10").RunReset());
+
+                changes = new Changes();
+                var template = EntityUpdateHelper.CreateEmpty<OBJ_TEMPLATE_Entity>();
+                template.ISN_OBJ_TEMPLATE = changes.CreateTempISN();
+                template.ISN_USER = 0;
+                template.NAME = "Чужой шаблон";
+                changes.Put(template);
+                e = Assert.ThrowsAny<AppException>(() => changes.Save());
+                Assert.Equal("Нет прав на изменение шаблонов другого пользователя.", e.Message);
+            }
+            using (var admin = _fixture.Open())
+            {
+                var changes = new Changes();
+                var u = EntityHelper.LoadForEdit<USER_CL_Entity>(new USER_CL_Ref(plain));
+                u.USERTYPE = 4;
+                changes.Put(u);
+                changes.Put(new USER_CL_TRule { ObjectRef = u.Ref, SetPassword = true, NewPassword = "не для входа ОС" });
+                var e = Assert.ThrowsAny<AppException>(() => changes.Save());
+                Assert.Equal("Пароль можно задать только для пользователей с веб-авторизацией.", e.Message);
+                Assert.Null(Scalar<string>("SELECT PWD_HASH FROM USER_CL WHERE ISN_LCLASSIF = @u", ("u", plain)));
+            }
+        }
+    
+        [Fact]
+        public void Folder_links_access_template_request_view_and_history_of_a_user_are_saved()
+        {
+            long isn;
+            var ctx = _fixture.Open();
+            isn = NewUser("folder_user", new string('0', 52));
+            Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, DUE_DOCGROUP, FREE_NUM, DELETED) VALUES (8301, 2, '0.', '2-П', 0)");
+
+            var changes = new Changes();
+            var folder = EntityUpdateHelper.CreateEmpty<UFOLDER_Entity>();
+            folder.ISN_REF_UFOLDER = changes.CreateTempISN();
+            folder.ISN_USER = isn;
+            folder.FOLDER_KIND = (int)UFOLDER_FOLDER_KIND.Doc;
+            folder.FOLDER_NAME = "Моя папка";
+            changes.Put(folder);
+            changes.Save();
+
+            var links = new Entities.Helpers.REF_UFOLDER_Helper { UFolder = folder };
+            links.Append(8301, 1);
+            links.Append(8301, 1);
+            links.Changes.Save();
+            Assert.Equal("8301:2", Scalar<string>("SELECT string_agg(ISN_REF_DOC || ':' || KIND_DOC, ',') FROM REF_UFOLDER WHERE ISN_REF_UFOLDER = @f", ("f", folder.ISN_REF_UFOLDER)));
+
+            var access = new Entities.Helpers.UFOLDER_ACCESS_Helper { Ufolder = (int)folder.ISN_REF_UFOLDER, Changes = new Changes() };
+            access.Append((int)isn);
+            access.Save();
+            Assert.Equal(1L, Scalar<long>("SELECT count(*) FROM UFOLDER_ACCESS WHERE ISN_UFOLDER = @f AND CAN_READ = 1", ("f", folder.ISN_REF_UFOLDER)));
+
+            var templates = new Entities.Helpers.OBJ_TEMPLATE_Helper { Context = ctx, Changes = new Changes() };
+            var template = templates.Create();
+            template.NAME = "Шаблон";
+            templates.Changes.Save();
+            Assert.Equal("0:w_item", Scalar<string>("SELECT ISN_USER || ':' || CATEGORY FROM OBJ_TEMPLATE WHERE NAME = 'Шаблон'"));
+
+            ctx.Dispose();
+
+            using var own = _fixture.Open(isn);
+            var user = EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(isn), LoadOptions.Reload);
+            var requests = new Entities.Helpers.SRCH_REQUEST_Helper { User = user, Changes = new Changes() };
+            var request = requests.Create("docs.search");
+            request.PERSONAL = 1;
+            request.REQUEST_NAME = "Мой запрос";
+            requests.Append_USER_REQUEST();
+            requests.Changes.Save();
+            var views = new Entities.Helpers.SRCH_VIEW_Helper { User = EntityHelper.LoadForEdit<USER_CL_Entity>(user.Ref), Changes = new Changes() };
+            views.Create("docs.search").VIEW_NAME = "Мой вид";
+            views.Append_SRCH_VIEW_DESC(0, "B1");
+            views.Append_USER_VIEW();
+            views.Changes.Put(views.User);
+            views.Changes.Save();
+            Assert.Equal("Мой запрос|Мой вид", Scalar<string>(
+                "SELECT r.REQUEST_NAME || '|' || v.VIEW_NAME FROM USER_REQUEST ur JOIN SRCH_REQUEST r ON r.ISN_REQUEST = ur.ISN_REQUEST, USER_VIEW uv JOIN SRCH_VIEW v ON v.ISN_VIEW = uv.ISN_VIEW WHERE ur.ISN_USER = @u AND uv.ISN_USER = @u", ("u", isn)));
+
+            Entities.Helpers.USER_HISTORY_Helper.AddRecent(8301, 2, "open");
+            Entities.Helpers.USER_HISTORY_Helper.AddRecent(8301, 2, "open");
+            Assert.Equal(8301L, Assert.Single(Entities.Helpers.USER_HISTORY_Helper.Recent("open", 2)).ISN_OBJ);
+        }
+    }
+}

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
-using Briraria.Delo.Abstractions.DI;
 using Briraria.Delo.Common;
 using Briraria.Delo.XSD;
 using Briraria.Delo96.Api.Entities;
@@ -17,35 +16,7 @@ namespace Briraria.Delo96.Api.Tests
     {
         private readonly DeloFixture _fixture;
 
-        public ExportTests(DeloFixture fixture)
-        {
-            _fixture = fixture;
-            // File contents are read through IFileService, which the files area registers; until
-            // it does, the contents are read from the storage of the file's storage group.
-            var services = StaticServiceProvider.ServiceProvider;
-            if (services.GetService(typeof(IFileService)) == null)
-                StaticServiceProvider.ServiceProvider = new WithStorageFiles(services);
-        }
-
-        private sealed class WithStorageFiles : IServiceProvider, IFileService
-        {
-            private readonly IServiceProvider _inner;
-
-            public WithStorageFiles(IServiceProvider inner) { _inner = inner; }
-
-            public object GetService(Type serviceType) => serviceType == typeof(IFileService) ? this : _inner.GetService(serviceType);
-
-            public System.Threading.Tasks.Task ReadToStream(long isnFile, Stream output)
-            {
-                var rf = new REF_FILE_Ref(isnFile).Entity;
-                RefFileHelper.GetStorage(rf.GR_STORAGE).ReadToStream(isnFile.ToString(), output);
-                return System.Threading.Tasks.Task.CompletedTask;
-            }
-
-            public System.Threading.Tasks.Task<Stream> GetStream(long isnFile) => throw new NotSupportedException();
-
-            public System.Threading.Tasks.Task<byte[]> ReadEdsContents(long isnFileEds) => throw new NotSupportedException();
-        }
+        public ExportTests(DeloFixture fixture) { _fixture = fixture; }
 
         private static void Sql(string sql, params object[] args)
         {

@@ -28,7 +28,7 @@ namespace Briraria.Delo.Common
         /// <summary>The references of the rows a search finds.</summary>
         public static List<T> SearchRef<T>(SearchArguments sa) where T : EntityBaseRef
         {
-            var type = sa.Result == null && typeof(T) != typeof(EntityBaseRef) ? EntitiesFactory.GetEntityTypeByRef(typeof(T)) ?? ResultType<EntityBase>(sa) : ResultType<EntityBase>(sa);
+            var type = (sa.Result == null ? EntitiesFactory.GetEntityTypeByRef(typeof(T)) : null) ?? ResultType<EntityBase>(sa);
             return Run(type, sa).Select(e => e.Ref).OfType<T>().ToList();
         }
 

@@ -9,11 +9,9 @@ using Briraria.Delo96.Api.Entities;
 using Briraria.Delo96.Api.Entities.Helpers;
 using Briraria.Delo96.Api.Security;
 using Briraria.Delo.Common;
-using Briraria.Delo.Common.Sql;
-using BrirariaBrowElements = Briraria.Delo.Common.Browser.Elements;
-using Briraria.Delo.Common.Browser;
 using Briraria.Delo.XSD;
 using DeloView = Briraria.Delo.XSD;
+using Task = Briraria.Delo.XSD.Task;
 
 namespace Briraria.Delo96.Api
 {
@@ -137,7 +135,7 @@ namespace Briraria.Delo96.Api
         {
             // Guards against nested exports, since _currentDocHlpr holds the state of one document
             // at a time and is cleared in the finally block.
-            if (_currentDocHlpr != null) AppTrace.Err("Рекурсивная выгрузка объектов! Ошибка программиста.");
+            if (_currentDocHlpr != null) throw AppTrace.Err("Рекурсивная выгрузка объектов! Ошибка программиста.");
             _currentDocHlpr = new DOC_RC_Helper { DocRc = docRc, User = AccessibleToWho };
             try
             {
@@ -776,10 +774,11 @@ namespace Briraria.Delo96.Api
                 EntityBaseRef refEntity = refLinkRow.LINKED_Ref;
                 if (refEntity is DOC_RC_Ref)
                 {
-                    // A linked document needs its own helper for rights checks; this overwrites
-                    // _currentDocHlpr and is not reset afterwards.
+                    // A linked document needs its own helper for rights checks; it is reset
+                    // afterwards so that a later export in the same run may start.
                     _currentDocHlpr = new DOC_RC_Helper { DocRc = refLinkRow.LINKED_DOC_Ref.Entity, User = AccessibleToWho };
                     CreateDocument(refLinkRow.LINKED_DOC_Ref.Entity, false);
+                    _currentDocHlpr = null;
                 }
                 else if (refEntity is PRJ_RC_Ref)
                 {
@@ -1267,7 +1266,7 @@ namespace Briraria.Delo96.Api
             return result;
         }
 
-        protected static string TryGetUID(int? objectID, string objectName)
+        protected static string TryGetUID(long? objectID, string objectName)
         {
             string result = null;
             // Internal ISNs are looked up in the association table as "ISN#<number>", e.g. 123

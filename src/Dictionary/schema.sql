@@ -2120,6 +2120,7 @@ CREATE TABLE REF_LINK (
     UPD_DATE timestamp,
     UPD_WHO bigint,
     DELETED integer,
+    KIND_LINKED_DOC integer,
     PRIMARY KEY (ISN_REF_LINK)
 );
 

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
 using Briraria.Delo.Common;
 using Briraria.Delo96.Example;
 using Microsoft.Extensions.Configuration;
@@ -10,7 +12,9 @@ namespace Briraria.Delo96.Api.Tests
 {
     /// <summary>
     /// Starts the application once for the test run, as the example does, on a database of its
-    /// own made on the server that ConnectionStrings__Delo names, and drops it at the end.
+    /// own made on the server that ConnectionStrings__Delo names. Each test file then works on a
+    /// copy of that fresh database, so that what one class of tests stores cannot change another's;
+    /// all of them are dropped at the end.
     /// </summary>
     public sealed class DeloFixture : IDisposable
     {
@@ -24,26 +28,68 @@ namespace Briraria.Delo96.Api.Tests
             Database = "delo_test_" + Guid.NewGuid().ToString("N").Substring(0, 12);
             Exec(_adminConnection, $"CREATE DATABASE {Database}");
             builder.Database = Database;
-            ConnectionString = builder.ConnectionString;
             Configuration = new ConfigurationBuilder()
                 .AddConfiguration(baseConfig)
                 .AddInMemoryCollection(new Dictionary<string, string>
                 {
-                    ["ConnectionStrings:Delo"] = ConnectionString,
+                    ["ConnectionStrings:Delo"] = builder.ConnectionString,
                     ["Briraria:FdulzFolder"] = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Database + "_fdulz"),
                 })
                 .Build();
             Host.Start(Configuration).Dispose();
+            WorkContext.DropCurrent();
+            NpgsqlConnection.ClearAllPools();
+            Exec(_adminConnection, $"CREATE DATABASE {Database}_tpl TEMPLATE {Database}");
+            _created.Add(Database + "_tpl");
         }
+
+        private readonly List<string> _created = new();
+        private readonly object _lock = new();
+        private string _current;
 
         public string Database { get; }
 
-        public string ConnectionString { get; }
+        /// <summary>The database of the test file that is running (the one the last Open or
+        /// ConnectionStringFor switched to).</summary>
+        public string ConnectionString => Configuration.GetConnectionString("Delo");
 
         public IConfiguration Configuration { get; }
 
-        /// <summary>A work context of a user, current for the calling test.</summary>
-        public WorkContext Open(long userId = 0) => WorkContext.Open(userId);
+        /// <summary>A work context of a user, current for the calling test, on its file's database.</summary>
+        public WorkContext Open(long userId = 0, [CallerFilePath] string file = null)
+        {
+            UseDatabaseOf(file);
+            return WorkContext.Open(userId);
+        }
+
+        /// <summary>The connection string of the calling test file's database.</summary>
+        public string ConnectionStringFor([CallerFilePath] string file = null)
+        {
+            UseDatabaseOf(file);
+            return ConnectionString;
+        }
+
+        /// <summary>Switches the application to the database of a test file, made from the fresh
+        /// copy on first use; the caches of the other database are dropped.</summary>
+        private void UseDatabaseOf(string file)
+        {
+            string name = (Database + "_" + Path.GetFileNameWithoutExtension(file)).ToLowerInvariant();
+            lock (_lock)
+            {
+                if (name == _current)
+                    return;
+                if (!_created.Contains(name))
+                {
+                    Exec(_adminConnection, $"CREATE DATABASE {name} TEMPLATE {Database}_tpl");
+                    _created.Add(name);
+                }
+                var builder = new NpgsqlConnectionStringBuilder(_adminConnection) { Database = name };
+                Configuration["ConnectionStrings:Delo"] = builder.ConnectionString;
+                WorkCache.Shared.ClearAll();
+                EntityHelper.ForgetTableColumns(_ => true);
+                _current = name;
+            }
+        }
 
         private static void Exec(string connectionString, string sql)
         {
@@ -56,6 +102,8 @@ namespace Briraria.Delo96.Api.Tests
         public void Dispose()
         {
             NpgsqlConnection.ClearAllPools();
+            foreach (var name in _created)
+                Exec(_adminConnection, $"DROP DATABASE IF EXISTS {name} WITH (FORCE)");
             Exec(_adminConnection, $"DROP DATABASE IF EXISTS {Database} WITH (FORCE)");
         }
     }

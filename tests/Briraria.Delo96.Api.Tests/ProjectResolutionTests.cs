@@ -75,7 +75,7 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
 
         private void Sql(string sql)
         {
-            using var c = new NpgsqlConnection(_fixture.ConnectionString);
+            using var c = new NpgsqlConnection(_fixture.ConnectionStringFor());
             c.Open();
             using var cmd = new NpgsqlCommand(sql, c);
             cmd.ExecuteNonQuery();

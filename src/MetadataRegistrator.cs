@@ -7,20 +7,10 @@ using Briraria.Delo.Utils;
 
 using Briraria.Delo96.Api.Entities;
 using Briraria.Delo96.Api.Entities.Helpers;
-using Briraria.Delo96.Api.Entities.ProveOfTime;
-using Briraria.Delo96.Api.ExtProt;
 using Briraria.Delo96.Api.ServiceOperations;
-using Briraria.Delo96.Api.ServiceOperations.Mails;
-using Briraria.Delo96.Api.ServiceOperations.Mails.Model;
 using Briraria.Platform.AppCache;
-using Briraria.Platform.Cryptography;
 using Briraria.Platform.Fdulz.Abstractions.Model;
-using Briraria.Platform.Fdulz.Attachments;
-using Briraria.Platform.Fdulz.Infrastructure;
-using Briraria.Platform.Fdulz.Infrastructure.Control;
 using Briraria.Platform.Logging;
-using Briraria.Platform.Storage.Model;
-using Briraria.Platform.Storage.Model.Attachments;
 
 using System;
 using System.Collections.Generic;
@@ -33,10 +23,7 @@ using System.Security;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 
-using static Briraria.Platform.Fdulz.Abstractions.Model.CustomAttributeData;
-using static Briraria.Platform.Fdulz.Transfer.Infrastructure.TrxHelper;
 
-using Briraria.Delo96.Api.Entities.Helpers.Mails;
 
 namespace Briraria.Delo96.Api
 {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Briraria.Delo.Abstractions.DI;
+using Briraria.Delo.Abstractions.ExtProt;
 using Briraria.Delo.Abstractions.License;
 using Briraria.Delo.App;
 using Briraria.Delo.Common;
@@ -56,12 +57,14 @@ namespace Briraria.Delo96.Example
             services.AddSingleton<IOSIdentityChecker, LocalAccountChecker>();
             services.AddSingleton<ILogContext, LogContext>();
             services.AddSingleton<IVisitStoreCache, VisitStoreCache>();
+            services.AddSingleton<IExtProt, ExtProtJournalStandIn>();
             StaticServiceProvider.ServiceProvider = services.BuildServiceProvider();
 
             EnsureSchema(configuration.GetConnectionString("Delo"));
 
             Facade.Specific = new ExampleFacade();
             Startup.Init();
+            MetadataRegistrator.Init();
 
             var context = WorkContext.Open(configuration.GetValue<long>("Briraria:UserId", 0));
             Facade.Open(string.Empty);

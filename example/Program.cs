@@ -1,8 +1,11 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Briraria.Delo.Common;
 using Briraria.Delo.DB;
+using Briraria.Delo.Utils;
 using Briraria.Delo96.Api;
+using ServiceOperationStub = Briraria.Delo.Model.ServiceOperationStub;
 
 namespace Briraria.Delo96.Example
 {
@@ -11,6 +14,8 @@ namespace Briraria.Delo96.Example
     ///   (nothing)               what the start registered
     ///   cmd NAME key=value...   a named command, then its arguments with the outputs
     ///   save FILE.json          the save of a change set (see ChangeSetFile), then what it saved
+    ///   op NAME arg...          a service operation, its arguments in the order it declares
+    ///                           ("null" or a missing last one gives null), then its result as JSON
     /// </summary>
     public static class Program
     {
@@ -27,6 +32,9 @@ namespace Briraria.Delo96.Example
                         return RunCommand(args[1], args.Skip(2).ToArray());
                     case "save":
                         return Save(args[1]);
+                    case "op":
+                        Console.WriteLine(JsonConverter.Serialize(InvokeOperation(args[1], args.Skip(2).ToArray())));
+                        return 0;
                     default:
                         Console.Error.WriteLine($"Неизвестная команда: {args[0]}");
                         return 2;
@@ -59,6 +67,30 @@ namespace Briraria.Delo96.Example
             foreach (var e in changes.Entities)
                 Console.WriteLine(ChangeSetFile.Describe(EntityHelper.Load<EntityBase>(e.Ref, LoadOptions.Reload) ?? e));
             return 0;
+        }
+
+        /// <summary>The service operation of that name, as the host finds it.</summary>
+        public static ServiceOperationStub FindOperation(string name) =>
+            new MetadataRegistrator().GetServiceOperations().FirstOrDefault(o => o.Name == name)
+                ?? throw new ArgumentException($"Нет операции {name}.");
+
+        /// <summary>Runs a service operation as the host does, in the current context, with its
+        /// arguments given as text and converted to the types it declares.</summary>
+        public static object InvokeOperation(string name, params string[] args)
+        {
+            var op = FindOperation(name);
+            if (args.Length > op.Arguments.Count)
+                throw new ArgumentException($"Операция {name} ожидает аргументов: {op.Arguments.Count}.");
+            var values = op.Arguments.Select((a, i) => ConvertArgument(i < args.Length ? args[i] : null, a.Value)).ToArray();
+            return op.Invoke(WorkContext.Current, values);
+        }
+
+        private static object ConvertArgument(string text, Type type)
+        {
+            if (text == null || text == "null")
+                return null;
+            var target = Nullable.GetUnderlyingType(type) ?? type;
+            return target == typeof(string) ? text : Convert.ChangeType(text, target, CultureInfo.InvariantCulture);
         }
 
         private static int RunCommand(string name, string[] pairs)

@@ -32,6 +32,8 @@ namespace Briraria.Delo.Common
 
         public static Exception ErrEx(Exception inner, string format, params object[] args) => new AppException(Format(format, args), inner);
 
+        public static Exception ErrEx(string format, Exception inner, params object[] args) => new AppException(Format(format, args), inner);
+
         public static void Warn(string format, params object[] args) => Write(1, "WARN", format, args);
 
         public static void Info(string format, params object[] args) => Write(2, "INFO", format, args);

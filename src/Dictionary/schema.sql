@@ -4284,3 +4284,22 @@ BEGIN
     END IF;
     RETURN v_isn;
 END $$ LANGUAGE plpgsql;
+
+-- user operations
+-- The kind of a user audit event (UserAuditEventKindEnum).
+ALTER TABLE USER_AUDIT ADD COLUMN EVENT_KIND integer;
+-- Removes the database login (role) of a user, when there is one.
+CREATE FUNCTION sp_remove_user(p_login varchar) RETURNS void AS $$
+BEGIN
+    IF EXISTS (SELECT 1 FROM pg_roles WHERE rolname = p_login) THEN
+        EXECUTE format('DROP ROLE %I', p_login);
+    END IF;
+END $$ LANGUAGE plpgsql;
+-- Sets a new password of a user's database login (role).
+CREATE FUNCTION upd_pasw_by_id(p_login varchar, p_password varchar) RETURNS void AS $$
+BEGIN
+    IF NOT EXISTS (SELECT 1 FROM pg_roles WHERE rolname = p_login) THEN
+        RAISE EXCEPTION 'Логин % не найден в БД.', p_login;
+    END IF;
+    EXECUTE format('ALTER ROLE %I WITH PASSWORD %L', p_login, p_password);
+END $$ LANGUAGE plpgsql;

@@ -33,24 +33,125 @@ namespace Briraria.Delo96.Api.Tests
                 "VALUES (@l, nextval('SEQ_CLASSIF'), @s, 0, 0, 1, @d, 0, @d, @s, 'Инспектор', 1)", ("l", dueDl), ("d", dueDep), ("s", surname));
         }
 
+        private static USER_CL_Entity Reload(long isn) => EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(isn), LoadOptions.Reload);
+
         [Fact]
         public void Created_user_gets_password_role_rights_card_and_new_login()
         {
             using var ctx = _fixture.Open();
             NewOfficial("0.93.", "0.93.1.", "Петров П.П.");
+            NewOfficial("0.94.", "0.94.1.", "Ролев Р.Р.");
+            long role = UserOperationsHelper.CreateUserCl(ctx, "op_role", "0.94.1.", "Секретарь", 0, null, null);
+            Sql("UPDATE USER_CL SET DELO_RIGHTS = @r WHERE ISN_LCLASSIF = @u", ("r", "0120" + new string('0', 33)), ("u", role));
+
             long isn = UserOperationsHelper.CreateUserCl(ctx, "op_user", "0.93.1.", "Делопроизводитель", 0, null, null, 3);
-            var u = EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(isn), LoadOptions.Reload);
-            Assert.Equal(("op_user", "0.93.1.", "0.93."), (u.CLASSIF_NAME, u.DUE_DEP, u.TECH_DUE_DEP));
+            var u = Reload(isn);
+            Assert.Equal(("op_user", "0.93.1.", "0.93.", "Отдел Петров П.П."), (u.CLASSIF_NAME, u.DUE_DEP, u.TECH_DUE_DEP, u.NOTE));
             Assert.Equal("Делопроизводитель", u.Parms.CATEGORY);
             var card = Assert.Single(u.USERCARD_List);
             Assert.Equal(("0.93.", 1), (card.DUE, card.HOME_CARD));
-            Assert.Single(card.USER_CABINET_List);
+            Assert.Equal(1, Assert.Single(card.USER_CABINET_List).HOME_CABINET);
             Assert.True(u.Rights.HasExecProjectFor("0.93.1."));
 
             Assert.Equal(0, UserOperationsHelper.ChangeLogin(ctx, isn, 3, "op_user_new", "Пароль-1"));
-            u = EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(isn), LoadOptions.Reload);
+            u = Reload(isn);
             Assert.Equal(("op_user_new", "op_user_new", 1), (u.CLASSIF_NAME, u.ORACLE_ID, u.IS_PASSWORD));
             Assert.StartsWith("PBKDF2$", Scalar<string>("SELECT PWD_HASH FROM USER_CL WHERE ISN_LCLASSIF = @u", ("u", isn)));
+
+            Assert.Equal(1, UserOperationsHelper.AssignRole(ctx, isn, role));
+            u = Reload(isn);
+            Assert.StartsWith("0120", u.DELO_RIGHTS);
+            Assert.Equal("Секретарь", u.Parms.CATEGORY);
+            // The role's own card becomes the user's card.
+            Assert.Equal("0.93.", Assert.Single(u.USERCARD_List).DUE);
+        }
+
+        [Fact]
+        public void User_filled_from_a_donor_is_erased_with_its_rights()
+        {
+            using var ctx = _fixture.Open();
+            NewOfficial("0.95.", "0.95.1.", "Сидоров С.С.");
+            long donor = UserOperationsHelper.CreateUserCl(ctx, "op_donor", "0.95.1.", "Донор", 0, null, null);
+            Sql("UPDATE USER_CL SET DELO_RIGHTS = @r, STREAM_SCAN_RIGHTS = '101' WHERE ISN_LCLASSIF = @u", ("r", "2" + new string('0', 36)), ("u", donor));
+            long isn = UserOperationsHelper.CreateUserCl(ctx, "op_filled", null, null, 0, "0.95.", "Заметка", 3);
+            Sql("UPDATE USER_CL SET DUE_DEP = '0.95.1.', DELO_RIGHTS = @r WHERE ISN_LCLASSIF = @u", ("r", "1" + new string('0', 36)), ("u", isn));
+
+            Assert.Equal(0, UserOperationsHelper.FillUserCl(ctx, isn, "Исполнитель", donor, "12346"));
+            var u = Reload(isn);
+            // The donor's limited right ('2') replaces the full one, and the donor's role the one given.
+            Assert.Equal(('2', "101", "Донор"), (u.DELO_RIGHTS[0], u.STREAM_SCAN_RIGHTS, u.Parms.CATEGORY));
+            Assert.Equal("0.95.", Assert.Single(u.USERCARD_List).DUE);
+
+            Assert.Equal(0, UserOperationsHelper.EraseUser(ctx, isn));
+            u = Reload(isn);
+            Assert.Equal((" ", 1, null, 0), (u.CLASSIF_NAME, u.DELETED, u.DUE_DEP, u.IS_PASSWORD));
+            Assert.DoesNotContain('1', u.DELO_RIGHTS + u.STREAM_SCAN_RIGHTS);
+            Assert.Empty(u.USERCARD_List);
+            Assert.Equal(0L, Scalar<long>("SELECT count(*) FROM USERDEP WHERE ISN_LCLASSIF = @u", ("u", isn)));
+            Assert.Equal("Пользователь уже удалён.", Assert.ThrowsAny<AppException>(() => UserOperationsHelper.EraseUser(ctx, isn)).Message);
+        }
+
+        [Fact]
+        public void Os_login_is_checked_among_the_accounts_of_this_machine()
+        {
+            using var ctx = _fixture.Open();
+            Assert.Equal(0, UserOperationsHelper.TestUserDomain(ctx, "root"));
+            var e = Assert.ThrowsAny<AppException>(() => UserOperationsHelper.TestUserDomain(ctx, "no_such_account_42@example"));
+            Assert.Equal("Пользователь no_such_account_42@example не найден в домене.", e.Message);
+        }
+
+        [Fact]
+        public void A_user_without_the_admin_right_is_refused()
+        {
+            long plain, other;
+            using (var admin = _fixture.Open())
+            {
+                plain = UserOperationsHelper.CreateUserCl(admin, "op_plain", null, null, 0, null, null, 3);
+                other = UserOperationsHelper.CreateUserCl(admin, "op_other", null, null, 0, null, null, 3);
+            }
+            using var ctx = _fixture.Open(plain);
+            Assert.Equal("Недостаточно прав для создания пользователя.",
+                Assert.ThrowsAny<AppException>(() => UserOperationsHelper.CreateUserCl(ctx, "op_refused", null, null, 0, null, null)).Message);
+            Assert.Equal("Нет абсолютного права \"Системный технолог\" для редактирования пользователя.",
+                Assert.ThrowsAny<AppException>(() => UserOperationsHelper.ChangeLogin(ctx, other, 3, "op_stolen", "x")).Message);
+            Assert.Equal("Недостаточно прав для удаления пользователя.",
+                Assert.ThrowsAny<AppException>(() => UserOperationsHelper.EraseUser(ctx, other)).Message);
+            Assert.Equal(0L, Scalar<long>("SELECT count(*) FROM USER_CL WHERE CLASSIF_NAME IN ('op_refused', 'op_stolen')"));
+        }
+
+        private static USER_AUDIT_Entity NewAudit(Changes changes, long user, long who, UserAuditEventKindEnum kind)
+        {
+            var a = EntityUpdateHelper.CreateEmpty<USER_AUDIT_Entity>();
+            a.ISN_EVENT = changes.CreateTempISN();
+            a.ISN_USER = user;
+            a.ISN_WHO = who;
+            a.EVENT_KIND = kind;
+            a.DESCRIPTION = "Запись " + kind;
+            changes.Put(a);
+            return a;
+        }
+
+        [Fact]
+        public void User_audit_record_is_saved_by_the_caller_and_refused_in_another_name()
+        {
+            long plain;
+            using (var admin = _fixture.Open())
+            {
+                plain = UserOperationsHelper.CreateUserCl(admin, "op_audited", null, null, 0, null, null, 3);
+                var changes = new Changes();
+                var a = NewAudit(changes, plain, 0, UserAuditEventKindEnum.USER_CREATE);
+                changes.Save();
+                Assert.Equal("0:3", Scalar<string>("SELECT ISN_WHO || ':' || EVENT_KIND FROM USER_AUDIT WHERE ISN_EVENT = @e AND EVENT_DATE IS NOT NULL", ("e", a.ISN_EVENT)));
+
+                changes = new Changes();
+                NewAudit(changes, plain, plain, UserAuditEventKindEnum.USER_LOGIN_CHANGE);
+                Assert.Equal("Попытка записи протокола пользователя от чужого имени.", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
+            }
+            using var ctx = _fixture.Open(plain);
+            var own = new Changes();
+            NewAudit(own, plain, plain, UserAuditEventKindEnum.USER_DELO_CHANGE);
+            Assert.Equal("Нет абсолютного права \"Системный технолог\".", Assert.ThrowsAny<AppException>(() => own.Save()).Message);
+            Assert.Equal(1L, Scalar<long>("SELECT count(*) FROM USER_AUDIT WHERE ISN_USER = @u", ("u", plain)));
         }
     }
 }

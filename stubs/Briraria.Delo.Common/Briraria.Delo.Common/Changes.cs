@@ -73,7 +73,7 @@ namespace Briraria.Delo.Common
         private readonly List<EntityBase> _entities = new();
         private readonly List<SaveRule> _rules = new();
         private readonly Dictionary<EntityBaseRef, EntityBase> _originals = new();
-        private long _lastTemp;
+        private long _lastTemp = -1000000; // temporary keys stay clear of the small negative codes a field holds (USERTYPE -1, owner -99)
 
         public SequenceMap SequenceMap { get; } = new SequenceMap();
 

@@ -23,8 +23,11 @@ namespace Briraria.Delo.Common
             {
                 var defaults = EntityHelper.ColumnDefaults(Meta.Table);
                 foreach (var slot in Meta.ValueSlots)
-                    if (_values[slot] == null && defaults.TryGetValue(Meta.Names[slot], out var value))
+                    if ((_values[slot] == null || _unset != null && _unset.Contains(slot)) && defaults.TryGetValue(Meta.Names[slot], out var value))
+                    {
                         _values[slot] = EntityMetadata.ConvertTo(value, Meta.Types[slot]);
+                        _unset?.Remove(slot);
+                    }
             }
             foreach (var slot in Meta.DeclaredValueSlots)
                 if (_values[slot] == null)

@@ -35,6 +35,11 @@ namespace Briraria.Delo96.Api.Tests
         private static void Doc(long isn) =>
             Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, FREE_NUM, DOC_DATE) VALUES (@p0, 1, @p1, @p2)", isn, "К-" + isn, new DateTime(2026, 1, 10));
 
+        /// <summary>An outgoing card registered by the administrator in his card index, as the program
+        /// builds and saves it (a command's save of the card checks the user's rights on it).</summary>
+        private static DOC_RC_Entity SavedDoc(WorkContext ctx) =>
+            DocumentTests.Save(ctx, DocumentTests.Build(ctx, DocumentTests.NewGroup(ctx)));
+
         private static void Organiz(string due, string name) =>
             Sql("INSERT INTO ORGANIZ_CL (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED) VALUES (@p0, @p1, 1, '0.', @p2, 0)",
                 due, long.Parse(due.Split('.')[1]), name);
@@ -46,17 +51,17 @@ namespace Briraria.Delo96.Api.Tests
         public void ADD_SEV_REPORT_adds_the_report_row_of_a_saved_card()
         {
             using var ctx = _fixture.Open();
-            Doc(8000);
+            long isn = SavedDoc(ctx).ISN_DOC;
             Organiz("0.8001.", "Получатель");
 
-            int result = WorkContext.Current.Head.Execute("ADD_SEV_REPORT", Host("ISN_DOC=8000", "DUE_ORGANIZ=0.8001.",
+            int result = WorkContext.Current.Head.Execute("ADD_SEV_REPORT", Host("ISN_DOC=" + isn, "DUE_ORGANIZ=0.8001.",
                 "ISN_REPORT_EVENT=2", "RETURN_ID=R-8000", "EVENT_DATE=2026-01-11 10:30:00", "INFO=доставлено"));
 
             Assert.Equal(0, result);
             var q = new Query<SEV_REPORT_Entity>();
-            q.SetCriterion(r => r.ISN_DOC, 8000);
+            q.SetCriterion(r => r.ISN_DOC, isn);
             var row = Assert.Single(EntityHelper.Search(q));
-            Assert.Equal(("0.8001.", 2L, "R-8000", new DateTime(2026, 1, 11, 10, 30, 0), KIND_DOC.INP),
+            Assert.Equal(("0.8001.", 2L, "R-8000", new DateTime(2026, 1, 11, 10, 30, 0), KIND_DOC.OUT),
                 (row.DUE_ORGANIZ, row.ISN_REPORT_EVENT, row.RETURN_ID, row.EVENT_DATE, row.KIND_DOC));
             Assert.Equal("доставлено", row.INFO);
             Assert.False(WorkContext.Current.Head.InDbTran);
@@ -82,21 +87,26 @@ namespace Briraria.Delo96.Api.Tests
         public void EDIT_SEND_ANSWER_writes_the_answer_fields_and_refuses_an_addressee_of_another_card()
         {
             using var ctx = _fixture.Open();
-            Doc(8100);
+            Organiz("0.8102.", "Адресат");
+            Sql("INSERT INTO CONTACT (ISN_CONTACT, ISN_ORGANIZ, DUE, ORDERNUM, SURNAME, DELETED, IS_NODE) VALUES (8103, 8102, '0.8102.', 0, 'Иванов', 0, 1)");
+            var doc = DocumentTests.Build(ctx, DocumentTests.NewGroup(ctx));
+            new DOC_RC_Helper(ctx, doc).Append_REF_SEND(new CONTACT_Ref(8103));
+            doc = DocumentTests.Save(ctx, doc);
+            long isn = doc.ISN_DOC, isnSend = doc.REF_SEND_List.Single().ISN_REF_SEND;
             Doc(8110);
-            Sql("INSERT INTO REF_SEND (ISN_REF_SEND, ISN_REF_DOC, KIND_DOC, DUE_ORGANIZ, ANSWER, ORDERNUM) VALUES (8101, 8100, 1, '0.', -1, 1), (8111, 8110, 1, '0.', -1, 1)");
+            Sql("INSERT INTO REF_SEND (ISN_REF_SEND, ISN_REF_DOC, KIND_DOC, DUE_ORGANIZ, ANSWER, ORDERNUM) VALUES (8111, 8110, 1, '0.', 1, 1)");
 
-            WorkContext.Current.Head.Execute("EDIT_SEND_ANSWER", Host("ISN_DOC=8100", "ISN_REF_SEND=8101", "ANSWER=-2",
+            WorkContext.Current.Head.Execute("EDIT_SEND_ANSWER", Host("ISN_DOC=" + isn, "ISN_REF_SEND=" + isnSend, "ANSWER=2",
                 "ANSWER_DATE=2026-02-03 14:15:16", "DOC_REG_NUMBER=Исх-5", "DOC_REG_DATE=2026-02-02 09:00:00"));
 
-            var send = EntityHelper.Load<REF_SEND_Entity>(new REF_SEND_Ref(8101), LoadOptions.Reload);
-            Assert.Equal((-2, new DateTime(2026, 2, 3, 14, 15, 0), "Исх-5", new DateTime(2026, 2, 2)),
+            var send = EntityHelper.Load<REF_SEND_Entity>(new REF_SEND_Ref(isnSend), LoadOptions.Reload);
+            Assert.Equal((2, new DateTime(2026, 2, 3, 14, 15, 0), "Исх-5", new DateTime(2026, 2, 2)),
                 (send.ANSWER, send.ANSWER_DATE.Value, send.REG_N, send.REG_DATE.Value));
 
             var e = Assert.ThrowsAny<AppException>(() => WorkContext.Current.Head.Execute("EDIT_SEND_ANSWER",
-                new CmdArguments("ISN_DOC", 8100L, "ISN_REF_SEND", 8111L, "ANSWER", -3)));
+                new CmdArguments("ISN_DOC", isn, "ISN_REF_SEND", 8111L, "ANSWER", 3)));
             Assert.Contains("не найден адресат (ISN_REF_SEND = 8111)", e.Message);
-            Assert.Equal(-1, EntityHelper.Load<REF_SEND_Entity>(new REF_SEND_Ref(8111), LoadOptions.Reload).ANSWER);
+            Assert.Equal(1, EntityHelper.Load<REF_SEND_Entity>(new REF_SEND_Ref(8111), LoadOptions.Reload).ANSWER);
         }
 
         [Fact]

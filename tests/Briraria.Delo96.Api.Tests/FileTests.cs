@@ -69,12 +69,17 @@ namespace Briraria.Delo96.Api.Tests
             return isn;
         }
 
-        /// <summary>A file added to a card through SAVE_FILE_WF, as the workflow host does.</summary>
-        private long SaveFile(long card, string name, string text)
+        /// <summary>An outgoing card registered by the administrator in his card index, as the program
+        /// builds and saves it: a save of the card checks the user's rights on its files.</summary>
+        private static long RegisteredCard(WorkContext ctx) =>
+            DocumentTests.Save(ctx, DocumentTests.Build(ctx, DocumentTests.NewGroup(ctx))).ISN_DOC;
+
+        /// <summary>A file added to a card (of the given kind) through SAVE_FILE_WF, as the workflow host does.</summary>
+        private long SaveFile(long card, string name, string text, int kind = 1)
         {
             var args = new Dictionary<string, object>
             {
-                ["action"] = 1, ["aISN_RC"] = card, ["aKind_Doc"] = 1, ["aDescription"] = name,
+                ["action"] = 1, ["aISN_RC"] = card, ["aKind_Doc"] = kind, ["aDescription"] = name,
                 ["aSecur"] = 1, ["aLockFlag"] = 0, ["aFilename"] = TempFile(name, text),
             };
             WorkContext.Current.Head.Execute("SAVE_FILE_WF", args);
@@ -121,6 +126,8 @@ namespace Briraria.Delo96.Api.Tests
         {
             var rf = hlp.Append_REF_FILE(name, null);
             rf.SECURLEVEL = 1;
+            // The flags the client gives a new file (those SAVE_FILE gives it too).
+            (rf.LOCK_FLAG, rf.DONTDEL_FLAG, rf.IS_HIDDEN, rf.APPLY_EDS, rf.SEND_ENABLED) = (0, 0, 0, 1, 1);
             return rf;
         }
 
@@ -128,7 +135,7 @@ namespace Briraria.Delo96.Api.Tests
         public void Contents_set_by_the_operations_are_saved_with_the_card()
         {
             using var ctx = _fixture.Open();
-            long card = Card(9201);
+            long card = RegisteredCard(ctx);
             long source = SaveFile(Card(9202), "исходный.txt", "Содержимое источника");
 
             var hlp = Edit(ctx, card);
@@ -136,10 +143,8 @@ namespace Briraria.Delo96.Api.Tests
             var data = NewFile(hlp, "данные.txt");
             Op("REF_FILE_SetContents").Invoke(ctx, source, copy.ISN_REF_FILE);
             Op("REF_FILE_SetDataContents").Invoke(ctx, Convert.ToBase64String(Encoding.UTF8.GetBytes("Из base64")), data.ISN_REF_FILE);
-            ctx.Changes.Save();
             // The card's save rule writes the contents of its files after its rows are saved.
-            RefFileHelper.WriteContents(copy);
-            RefFileHelper.WriteContents(data);
+            ctx.Changes.Save();
 
             Assert.Equal("Содержимое источника", GetFile(copy.ISN_REF_FILE, TempPath("copy.txt")));
             Assert.Equal("Из base64", GetFile(data.ISN_REF_FILE, TempPath("data.txt")));
@@ -326,7 +331,7 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Equal("отчёт.txt", described["DESCRIPTION"].ToString());
             Assert.Equal("2", described["FILESIZE"].ToString());
             // The client then gives the gateway id as the content of a file of its card.
-            var hlp = Edit(ctx, Card(9701));
+            var hlp = Edit(ctx, RegisteredCard(ctx));
             var rf = NewFile(hlp, "отчёт.txt");
             Op("REF_FILE_SetFdulzContents").Invoke(ctx, "g1.txt", rf.ISN_REF_FILE);
             ctx.Changes.Save();
@@ -382,8 +387,8 @@ namespace Briraria.Delo96.Api.Tests
         {
             using var ctx = _fixture.Open();
             CardAccess(0);
-            long card = Card(9901);
-            long isn = SaveFile(card, "подписан.txt", "Подписанный текст");
+            long card = RegisteredCard(ctx);
+            long isn = SaveFile(card, "подписан.txt", "Подписанный текст", (int)KIND_DOC.OUT);
             using var key = RSA.Create(2048);
             using var cert = new CertificateRequest("CN=Подписант", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
                 .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
@@ -394,9 +399,12 @@ namespace Briraria.Delo96.Api.Tests
             var hlp = Edit(ctx, card);
             var first = hlp.Append_REF_FILE_EDS(new REF_FILE_Ref(isn));
             var second = hlp.Append_REF_FILE_EDS(new REF_FILE_Ref(isn));
+            // Simple signatures ("#SES"), which whoever may read the file adds: the licence of
+            // signatures is refused here.
+            first.ID_CERTIFICATE = second.ID_CERTIFICATE = "#SES";
             Op("REF_FILE_EDS_SetDataContents").Invoke(ctx, Convert.ToBase64String(sig), first.ISN_REF_FILE_EDS);
+            // The card's save rule writes the signature's body after its rows are saved.
             ctx.Changes.Save();
-            RefFileHelper.WriteContents(first);
             // A signature's body copied into another one of the change set.
             ctx.Changes = new Changes();
             var doc = EntityHelper.LoadForEdit<DOC_RC_Entity>(new DOC_RC_Ref(card));

@@ -186,14 +186,16 @@ namespace Briraria.Delo96.Api.Tests
         public void Typed_settings_are_read_and_written_through_the_parms_helpers()
         {
             using var ctx = _fixture.Open();
+            // A user of its own: the administrator's seeded parameters (VOL_FLAG a user one) stay as they are.
+            Sql("INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE) VALUES (7650, 'PARMS', 'Параметры', 0, 0, 0)");
             Sql("INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES " +
-                "(-99, 'VS_SELF', -99, 'N'), (-99, 'PASS_MINLEN', -99, '8'), (0, 'GPD_FLAG', 1, 'NO'), (0, 'VOL_FLAG', -99, 'YES') ON CONFLICT (ISN_USER_OWNER, PARM_NAME) DO UPDATE SET PARM_VALUE = EXCLUDED.PARM_VALUE");
+                "(-99, 'VS_SELF', -99, 'N'), (-99, 'PASS_MINLEN', -99, '8'), (7650, 'GPD_FLAG', 1, 'NO'), (7650, 'VOL_FLAG', -99, 'YES') ON CONFLICT (ISN_USER_OWNER, PARM_NAME) DO UPDATE SET PARM_VALUE = EXCLUDED.PARM_VALUE");
 
             var sys = EntityHelper.LoadForEdit<SYS_PARMS_Entity>(new SYS_PARMS_Ref());
             Assert.False(sys.SystemParms.SelfVisaSign);
             Assert.Equal(8, sys.SystemParms.PASS_MINLEN);
             sys.SystemParms.SelfVisaSign = true;
-            var user = EntityHelper.LoadForEdit<USER_CL_Entity>(new USER_CL_Ref(0));
+            var user = EntityHelper.LoadForEdit<USER_CL_Entity>(new USER_CL_Ref(7650));
             Assert.False(user.Parms.SaveToJournal);
             user.Parms.SaveToJournal = true;
             // A system parameter cannot be written as a user's one.
@@ -208,9 +210,14 @@ namespace Briraria.Delo96.Api.Tests
             var sys2 = EntityHelper.Load<SYS_PARMS_Entity>(new SYS_PARMS_Ref(), LoadOptions.Reload);
             Assert.True(sys2.SystemParms.SelfVisaSign);
             Assert.Equal("Y", sys2.USER_PARMS_List.Single(p => p.PARM_NAME == "VS_SELF").PARM_VALUE);
-            var user2 = EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(0), LoadOptions.Reload);
+            var user2 = EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(7650), LoadOptions.Reload);
             Assert.True(user2.Parms.SaveToJournal);
             Assert.Contains("неизвестный системный параметр", Assert.ThrowsAny<AppException>(() => sys2.SystemParms.PASS_NUM).Message);
+
+            // The system parameters as seeded again, for the other tests.
+            Sql("UPDATE USER_PARMS SET PARM_VALUE = CASE PARM_NAME WHEN 'VS_SELF' THEN 'NO' ELSE '0' END WHERE ISN_USER_OWNER = -99 AND PARM_NAME IN ('VS_SELF', 'PASS_MINLEN')");
+            Sql("INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES (-99, 'PASS_NUM', -99, '0')");
+            EntityHelper.RegisterChanged(new SYS_PARMS_Ref());
         }
 
         [Fact]

@@ -135,6 +135,7 @@ namespace Briraria.Delo96.Api.Tests
         public void Contents_set_by_the_operations_are_saved_with_the_card()
         {
             using var ctx = _fixture.Open();
+            CardAccess(0);
             long card = RegisteredCard(ctx);
             long source = SaveFile(Card(9202), "исходный.txt", "Содержимое источника");
 

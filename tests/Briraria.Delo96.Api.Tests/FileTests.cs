@@ -328,10 +328,9 @@ namespace Briraria.Delo96.Api.Tests
             string gate = _fixture.Configuration["Briraria:FdulzFolder"];
             Directory.CreateDirectory(gate);
             File.WriteAllText(Path.Combine(gate, "g1.txt"), new string('ш', 700));
-            var upload = typeof(FileService).Assembly.GetType("Briraria.Delo96.Api.UploadTempFile")
-                .GetMethod("UploadFromFdulz", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            var upload = new MetadataRegistrator().GetServiceOperations().Single(o => o.Name == "UploadFromFdulz");
 
-            string json = (string)upload.Invoke(null, new object[] { ctx, "\"[{\"id\":\"g1.txt\",\"name\":\"%D0%BE%D1%82%D1%87%D1%91%D1%82.txt\"}]\"", "[]", "1" });
+            string json = (string)upload.Invoke(ctx, "\"[{\"id\":\"g1.txt\",\"name\":\"%D0%BE%D1%82%D1%87%D1%91%D1%82.txt\"}]\"", "[]", "1");
 
             var described = Briraria.Delo.Utils.JsonConverter.Deserialize<Dictionary<string, object>[]>(json).Single();
             Assert.Equal("отчёт.txt", described["DESCRIPTION"].ToString());
@@ -344,7 +343,7 @@ namespace Briraria.Delo96.Api.Tests
             RefFileHelper.WriteContents(rf);
             Assert.Equal(new string('ш', 700), GetFile(rf.ISN_REF_FILE, TempPath("g1.txt")));
             // MODE without the files bit describes nothing.
-            Assert.Equal("[]", (string)upload.Invoke(null, new object[] { ctx, "[{\"id\":\"g1.txt\",\"name\":\"a.txt\"}]", "[]", "2" }));
+            Assert.Equal("[]", (string)upload.Invoke(ctx, "[{\"id\":\"g1.txt\",\"name\":\"a.txt\"}]", "[]", "2"));
         }
 
         [Fact]

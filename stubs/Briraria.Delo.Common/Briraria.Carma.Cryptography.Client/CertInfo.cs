@@ -13,10 +13,6 @@ namespace Briraria.Carma.Cryptography.Client
         {
             CertId = cert.Thumbprint;
             Subject = cert.Subject;
-            Issuer = cert.Issuer;
-            SerialNumber = cert.SerialNumber;
-            ValidFrom = cert.NotBefore;
-            ValidTo = cert.NotAfter;
         }
 
         /// <summary>The certificate's id: its thumbprint (SHA-1 of the certificate, hex).</summary>
@@ -24,15 +20,6 @@ namespace Briraria.Carma.Cryptography.Client
 
         /// <summary>The owner (distinguished name).</summary>
         public string Subject { get; }
-
-        /// <summary>The issuer (distinguished name).</summary>
-        public string Issuer { get; }
-
-        public string SerialNumber { get; }
-
-        public DateTime ValidFrom { get; }
-
-        public DateTime ValidTo { get; }
     }
 
     /// <summary>One signer of a signature: the certificate and the signing time it states.</summary>

@@ -13,10 +13,6 @@ namespace Briraria.Delo.CryptographyNew
         {
             CertId = info.CertId;
             Subject = info.Subject;
-            Issuer = info.Issuer;
-            SerialNumber = info.SerialNumber;
-            ValidFrom = info.ValidFrom;
-            ValidTo = info.ValidTo;
         }
 
         public StampInfo(SignInfo info) : this(info.SignCert)
@@ -29,14 +25,6 @@ namespace Briraria.Delo.CryptographyNew
 
         /// <summary>The certificate's owner.</summary>
         public string Subject { get; }
-
-        public string Issuer { get; }
-
-        public string SerialNumber { get; }
-
-        public DateTime ValidFrom { get; }
-
-        public DateTime ValidTo { get; }
 
         /// <summary>The signing time, when the stamp is of a signature that gives it.</summary>
         public DateTime? SignTime { get; }

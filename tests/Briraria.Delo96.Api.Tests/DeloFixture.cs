@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using Briraria.Delo.Common;
 using Briraria.Delo96.Example;
@@ -111,5 +112,31 @@ namespace Briraria.Delo96.Api.Tests
     [CollectionDefinition("db")]
     public class DbCollection : ICollectionFixture<DeloFixture>
     {
+    }
+
+    /// <summary>SQL of the tests on the current context's connection, its values named p0, p1, ….</summary>
+    internal static class PositionalSql
+    {
+        internal static void Sql(string sql, params object[] args)
+        {
+            var p = new Dictionary<string, object>();
+            for (int i = 0; i < args.Length; i++)
+                p["p" + i] = args[i];
+            WorkContext.Current.Head.NonQuery(sql, p);
+        }
+    }
+
+    /// <summary>SQL of the tests on the current context's connection, its values given with their names.</summary>
+    internal static class NamedSql
+    {
+        internal static T Scalar<T>(string sql, params (string, object)[] args)
+        {
+            object value = null;
+            WorkContext.Current.Head.Query(sql, args.ToDictionary(a => a.Item1, a => a.Item2), (r, n) => { if (r.Read()) value = r.GetValue(0); });
+            return value == null || value is DBNull ? default : (T)Convert.ChangeType(value, typeof(T));
+        }
+
+        internal static void Sql(string sql, params (string, object)[] args) =>
+            WorkContext.Current.Head.NonQuery(sql, args.ToDictionary(a => a.Item1, a => a.Item2));
     }
 }

@@ -7,6 +7,7 @@ using Briraria.Delo.Common;
 using Briraria.Delo.XSD;
 using Briraria.Delo96.Api.Entities;
 using Xunit;
+using static Briraria.Delo96.Api.Tests.PositionalSql;
 
 namespace Briraria.Delo96.Api.Tests
 {
@@ -17,14 +18,6 @@ namespace Briraria.Delo96.Api.Tests
         private readonly DeloFixture _fixture;
 
         public ExportTests(DeloFixture fixture) { _fixture = fixture; }
-
-        private static void Sql(string sql, params object[] args)
-        {
-            var p = new Dictionary<string, object>();
-            for (int i = 0; i < args.Length; i++)
-                p["p" + i] = args[i];
-            WorkContext.Current.Head.NonQuery(sql, p);
-        }
 
         private static string NewDir()
         {

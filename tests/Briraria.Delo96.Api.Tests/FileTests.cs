@@ -12,6 +12,7 @@ using Briraria.Delo96.Api.Eds;
 using Briraria.Delo96.Api.Entities;
 using Briraria.Delo96.Api.Entities.Helpers;
 using Xunit;
+using static Briraria.Delo96.Api.Tests.PositionalSql;
 
 namespace Briraria.Delo96.Api.Tests
 {
@@ -23,14 +24,6 @@ namespace Briraria.Delo96.Api.Tests
         private readonly DeloFixture _fixture;
 
         public FileTests(DeloFixture fixture) { _fixture = fixture; }
-
-        private static void Sql(string sql, params object[] args)
-        {
-            var p = new Dictionary<string, object>();
-            for (int i = 0; i < args.Length; i++)
-                p["p" + i] = args[i];
-            WorkContext.Current.Head.NonQuery(sql, p);
-        }
 
         private string TempPath(string name)
         {

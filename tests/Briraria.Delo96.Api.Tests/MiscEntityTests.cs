@@ -5,6 +5,7 @@ using Briraria.Delo.Common;
 using Briraria.Delo96.Api.Entities;
 using Briraria.Delo96.Api.Entities.Helpers;
 using Xunit;
+using static Briraria.Delo96.Api.Tests.PositionalSql;
 
 namespace Briraria.Delo96.Api.Tests
 {
@@ -16,14 +17,6 @@ namespace Briraria.Delo96.Api.Tests
         private readonly DeloFixture _fixture;
 
         public MiscEntityTests(DeloFixture fixture) { _fixture = fixture; }
-
-        private static void Sql(string sql, params object[] args)
-        {
-            var p = new Dictionary<string, object>();
-            for (int i = 0; i < args.Length; i++)
-                p["p" + i] = args[i];
-            WorkContext.Current.Head.NonQuery(sql, p);
-        }
 
         /// <summary>A numbering department (prefix = index) with one person under it, and the
         /// dossier rights of user 0 on the whole tree.</summary>
@@ -42,22 +35,29 @@ namespace Briraria.Delo96.Api.Tests
         private static void Doc(long isn, string freeNum) =>
             Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, FREE_NUM, ANNOTAT) VALUES (@p0, 1, @p1, 'о деле')", isn, freeNum);
 
+        /// <summary>A dossier of an official built on document isn+10, with document isn+11 added
+        /// with the given main flag; put into new changes, not saved.</summary>
+        private static DOSSIER_Entity DossierOfTwo(WorkContext ctx, long isn, string code, int secondMain, out string person)
+        {
+            ctx.Changes = new Changes();
+            person = Department(isn, code);
+            Doc(isn + 10, code.Substring(1) + "/1");
+            Doc(isn + 11, code.Substring(1) + "/2");
+            var dossier = DOSSIER_Builder.Create(ctx, new DOSSIER_Builder.DossierRegParams { due_owner = person, parentDOC_RC = (isn + 10).ToString() });
+            var second = EntityUpdateHelper.AppendChild<DOS_DOC_Entity>(dossier);
+            second.ISN_DOS_DOC = ctx.Changes.CreateTempISN();
+            second.ISN_DOC = isn + 11;
+            second.KIND_DOC = (KIND_DOC)1;
+            second.MAIN_FLAG = secondMain;
+            ctx.Changes.Put(dossier);
+            return dossier;
+        }
+
         [Fact]
         public void Dossier_with_two_documents_is_numbered_and_saved()
         {
             using var ctx = _fixture.Open();
-            ctx.Changes = new Changes();
-            string person = Department(7100, "Д1");
-            Doc(7110, "1/1");
-            Doc(7111, "1/2");
-
-            var dossier = DOSSIER_Builder.Create(ctx, new DOSSIER_Builder.DossierRegParams { due_owner = person, parentDOC_RC = "7110" });
-            var second = EntityUpdateHelper.AppendChild<DOS_DOC_Entity>(dossier);
-            second.ISN_DOS_DOC = ctx.Changes.CreateTempISN();
-            second.ISN_DOC = 7111;
-            second.KIND_DOC = (KIND_DOC)1;
-            second.MAIN_FLAG = 0;
-            ctx.Changes.Put(dossier);
+            var dossier = DossierOfTwo(ctx, 7100, "Д1", 0, out string person);
             ctx.Changes.Save();
 
             Assert.True(dossier.ISN_DOSSIER > 0);
@@ -74,18 +74,7 @@ namespace Briraria.Delo96.Api.Tests
         public void Dossier_with_two_main_documents_is_refused_and_nothing_saved()
         {
             using var ctx = _fixture.Open();
-            ctx.Changes = new Changes();
-            string person = Department(7200, "Д2");
-            Doc(7210, "2/1");
-            Doc(7211, "2/2");
-
-            var dossier = DOSSIER_Builder.Create(ctx, new DOSSIER_Builder.DossierRegParams { due_owner = person, parentDOC_RC = "7210" });
-            var second = EntityUpdateHelper.AppendChild<DOS_DOC_Entity>(dossier);
-            second.ISN_DOS_DOC = ctx.Changes.CreateTempISN();
-            second.ISN_DOC = 7211;
-            second.KIND_DOC = (KIND_DOC)1;
-            second.MAIN_FLAG = 1;
-            ctx.Changes.Put(dossier);
+            DossierOfTwo(ctx, 7200, "Д2", 1, out _);
 
             var e = Assert.ThrowsAny<LogicException>(() => ctx.Changes.Save());
             Assert.Contains("более одной главной РК", e.Message);

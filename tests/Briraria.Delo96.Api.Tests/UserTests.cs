@@ -3,6 +3,7 @@ using System.Linq;
 using Briraria.Delo.Common;
 using Briraria.Delo96.Api.Entities;
 using Xunit;
+using static Briraria.Delo96.Api.Tests.NamedSql;
 
 namespace Briraria.Delo96.Api.Tests
 {
@@ -31,17 +32,6 @@ namespace Briraria.Delo96.Api.Tests
             changes.Save();
             return u.ISN_LCLASSIF;
         }
-
-        private static T Scalar<T>(string sql, params (string, object)[] args)
-        {
-            object value = null;
-            WorkContext.Current.Head.Query(sql, args.ToDictionary(a => a.Item1, a => a.Item2), (r, n) => { if (r.Read()) value = r.GetValue(0); });
-            return value == null || value is DBNull ? default : (T)Convert.ChangeType(value, typeof(T));
-        }
-
-
-        private static void Sql(string sql, params (string, object)[] args) =>
-            WorkContext.Current.Head.NonQuery(sql, args.ToDictionary(a => a.Item1, a => a.Item2));
 
         /// <summary>A card (an official's department with a cabinet) made with SQL.</summary>
         private static void NewCard(string due, long isnCabinet, string name)

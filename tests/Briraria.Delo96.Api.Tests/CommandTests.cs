@@ -18,13 +18,6 @@ namespace Briraria.Delo96.Api.Tests
 
         public CommandTests(DeloFixture fixture) { _fixture = fixture; }
 
-        private static string Scalar(string sql)
-        {
-            string value = null;
-            WorkContext.Current.Head.Query(sql, null, (r, n) => { if (r.Read()) value = Convert.ToString(r.GetValue(0)); });
-            return value;
-        }
-
         private static void Doc(long isn) =>
             Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, FREE_NUM, DOC_DATE) VALUES (@p0, 1, @p1, @p2)", isn, "К-" + isn, new DateTime(2026, 1, 10));
 
@@ -72,7 +65,7 @@ namespace Briraria.Delo96.Api.Tests
             e = Assert.ThrowsAny<AppException>(() => WorkContext.Current.Head.Execute("ADD_SEV_REPORT",
                 Host("ISN_DOC=8019", "DUE_ORGANIZ=0.", "ISN_REPORT_EVENT=1", "RETURN_ID=R")));
             Assert.Contains("Документ не найден (ISN_DOC = 8019)", e.Message);
-            Assert.Equal("0", Scalar("SELECT count(*) FROM SEV_REPORT WHERE ISN_DOC = 8010"));
+            Assert.Equal("0", NamedSql.Scalar<string>("SELECT count(*) FROM SEV_REPORT WHERE ISN_DOC = 8010"));
             Assert.False(WorkContext.Current.Head.InDbTran);
         }
 
@@ -182,7 +175,7 @@ namespace Briraria.Delo96.Api.Tests
             var folder = EntityHelper.Load<BUF_FOLDER_Entity>(new BUF_FOLDER_Ref(8400), LoadOptions.Reload);
             var saved = Assert.Single(EntityHelper.Load<BUF_MESSAGE_Entity>(new BUF_MESSAGE_Ref(msg.ISN_MESSAGE), LoadOptions.Reload).BUF_MESSAGE_FIELDS_List);
             Assert.Equal("15-к", saved.CORRESP_NUM);
-            Assert.Equal("Тула|ул. Первая, 1|-", Scalar("SELECT VP_CITY || '|' || VP_ADDRESS || '|' || coalesce(VP_KIND, '-') FROM BUF_MESSAGE_FIELDS_SF WHERE ISN_MESSAGE = " + msg.ISN_MESSAGE));
+            Assert.Equal("Тула|ул. Первая, 1|-", NamedSql.Scalar<string>("SELECT VP_CITY || '|' || VP_ADDRESS || '|' || coalesce(VP_KIND, '-') FROM BUF_MESSAGE_FIELDS_SF WHERE ISN_MESSAGE = " + msg.ISN_MESSAGE));
             Assert.Equal("Входящие", folder.NAME);
         }
 
@@ -199,13 +192,13 @@ namespace Briraria.Delo96.Api.Tests
                 var changes = new Changes();
                 NewMessage(changes, 8501);
                 Assert.Equal("Папка концентратора не доступна пользователю на чтение.", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
-                Assert.Equal("0", Scalar("SELECT count(*) FROM BUF_MESSAGE WHERE ISN_FOLDER = 8501"));
+                Assert.Equal("0", NamedSql.Scalar<string>("SELECT count(*) FROM BUF_MESSAGE WHERE ISN_FOLDER = 8501"));
 
                 Sql("INSERT INTO BUF_USER_FOLDER (ISN_FOLDER, ISN_USER, ISDEFAULT) VALUES (8501, 8500, 1)");
                 changes = new Changes();
                 NewMessage(changes, 8501);
                 changes.Save();
-                Assert.Equal("1", Scalar("SELECT count(*) FROM BUF_MESSAGE WHERE ISN_FOLDER = 8501"));
+                Assert.Equal("1", NamedSql.Scalar<string>("SELECT count(*) FROM BUF_MESSAGE WHERE ISN_FOLDER = 8501"));
             }
         }
     }

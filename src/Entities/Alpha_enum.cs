@@ -26,12 +26,13 @@ public enum KIND_DOC
 
 	// The same stored codes under the names other callers give them.
 	Incoming = INP, RC = INP, DocRC = INP,
-	DOC = LET, INT = LET, File = LET, EMail = LET,
-	Outgoing = OUT, BufEIO = OUT,
+	// DOG and DOC_FROM_OWN, with RC and PRJ, are the kinds a project's link accepts
+	// (PRJ_RC_TRIT.Validate_REF_LINK): a linked card is internal, outgoing or incoming.
+	DOC = LET, INT = LET, File = LET, EMail = LET, DOG = LET,
+	Outgoing = OUT, BufEIO = OUT, DOC_FROM_OWN = OUT,
 	RESOLUTION = RES, DIARY = RES, Personal = RES,
-	PROJECT = PRJ, DOC_FROM_OWN = PRJ,
+	PROJECT = PRJ,
 	// Codes of the other owners of files and links.
-	DOG = 9,
 	USERAUDIT = 587,
 	TEMP_RC = 701, TEMP = TEMP_RC, DOC_TEMP_RC = TEMP_RC,
 	BUF_EMAIL = 702,

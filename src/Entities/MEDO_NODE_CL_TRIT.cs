@@ -72,7 +72,7 @@ namespace Briraria.Delo96.Api.Entities
                     q.SetCriterion(e => e.ISN_LCLASSIF, "^" + Classif.ISN_LCLASSIF.ToString());
                 }
 
-                q.TextCriterion(e => e.CLASSIF_NAME, Classif.CLASSIF_NAME, true);
+                q.TextCriterion(e => e.DIRECTORY, Classif.DIRECTORY, true);
 
                 EntityHelper.Search(q);
 

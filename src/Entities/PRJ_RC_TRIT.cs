@@ -2107,7 +2107,7 @@ namespace Briraria.Delo96.Api.Entities
                 // для записи первой версии - обходим ошибку
                 if (child._State == EntityStateEnum.Added)
                 {
-                    child.SetVal(kindFieldName, KIND_DOC.DOC_FROM_OWN);
+                    child.SetVal(kindFieldName, KIND_DOC.PRJ);
                     return;
 
                 }

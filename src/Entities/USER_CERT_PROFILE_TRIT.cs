@@ -44,9 +44,9 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         protected long ISN_USER
         {
-            // Added and Deleted rows take the user code from the original entity; any other state
-            // reads it from the current one, which the save checks keep equal to the original.
-            get { return (!Profile.IsState(E.Added, E.Deleted) ? Profile : ProfileOrig).ISN_USER; }
+            // A deleted row takes the user code from the original entity; any other state reads it
+            // from the current one, which the save checks keep equal to the original.
+            get { return (!Profile.IsState(E.Deleted) ? Profile : ProfileOrig).ISN_USER; }
         }
 
         /// <summary>

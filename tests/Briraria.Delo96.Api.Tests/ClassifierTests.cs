@@ -311,6 +311,26 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Medo_node_with_the_exchange_directory_of_another_is_refused()
+        {
+            using var ctx = _fixture.Open();
+            Changes Node(string name, string directory)
+            {
+                var changes = new Changes();
+                var node = EntityUpdateHelper.CreateEmpty<MEDO_NODE_CL_Entity>();
+                node.ISN_LCLASSIF = changes.CreateTempISN();
+                node.CLASSIF_NAME = name;
+                node.DIRECTORY = directory;
+                changes.Put(node);
+                changes.Put(new MEDO_NODE_CL_TRule { ObjectRef = node.Ref, SetPassword = true, NewPassword = "пароль" });
+                return changes;
+            }
+            Node("Узел А", "medo_a").Save();
+            Assert.Equal("Запись с таким именем каталога обмена уже существует.", Assert.ThrowsAny<LogicException>(() => Node("Узел Б", "medo_a").Save()).Message);
+            Node("Узел Б", "medo_b").Save();
+        }
+
+        [Fact]
         public void Holiday_saved_in_the_calendar_is_skipped_by_working_days_and_cannot_repeat()
         {
             using var ctx = _fixture.Open();

@@ -126,16 +126,7 @@ namespace Briraria.Delo96.Api.Tests
         [Fact]
         public void Directory_user_is_found_in_both_name_forms_and_no_other()
         {
-            var ldif = Path.Combine(Path.GetTempPath(), _fixture.Database + ".ldif");
-            File.WriteAllText(ldif, string.Join("\n",
-                "version: 1", "",
-                "dn: DC=corp,DC=example", "objectClass: top", "objectClass: domainDNS", "",
-                "dn: CN=Partitions,CN=Configuration,DC=corp,DC=example", "objectClass: crossRefContainer", "",
-                "dn: CN=CORP,CN=Partitions,CN=Configuration,DC=corp,DC=example", "objectClass: crossRef",
-                "nETBIOSName: CORP", "nCName: DC=corp,DC=example", "",
-                "dn: CN=Jane Doe,CN=Users,DC=corp,DC=example", "objectClass: user", "sAMAccountName: jdoe", ""));
-            _fixture.Configuration["Briraria:DirectoryLdif"] = ldif;
-
+            // The directory is the one the example's settings name (stubs/directory.ldif).
             const string path = "LDAP://CN=Jane Doe,CN=Users,DC=corp,DC=example";
             Assert.Equal(path, DirectoryUserFinder.Find("jdoe@corp.example"));
             Assert.Equal(path, DirectoryUserFinder.Find("CORP\\jdoe"));

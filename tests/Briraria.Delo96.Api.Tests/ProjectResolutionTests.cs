@@ -1,8 +1,10 @@
 using System;
 using System.Linq;
 using Briraria.Delo.Common;
+using Briraria.Delo.Utils;
 using Briraria.Delo96.Api.Entities;
 using Briraria.Delo96.Api.Entities.Helpers;
+using Briraria.Delo96.Example;
 using Npgsql;
 using Xunit;
 
@@ -61,8 +63,9 @@ INSERT INTO LINK_CL (ISN_LCLASSIF, WEIGHT, CLASSIF_NAME, PROTECTED, DELETED, LIN
 VALUES (93001, 1, 'Копия', 0, 0, 0, 0, 93001, 0) ON CONFLICT DO NOTHING;
 INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, DUE_DOCGROUP, DOC_DATE, DOC_YEAR, SECURLEVEL, FREE_NUM, ORDER_NUM, DUE_CARD_REG, ISN_CARD_REG,
     ACCESS_MODE, DELETED, E_DOCUMENT, ANNOTAT)
-VALUES (95001, 1, '0.INP1.', '2026-03-02', 2026, 1, 'ВХ-1', 1, '0.', 0, 0, 0, 0, 'Письмо о поставке') ON CONFLICT DO NOTHING;
-INSERT INTO REF_ACCESS_CARD (ISN_REF_DOC, DUE, KIND_DOC) VALUES (95001, '0.', 1) ON CONFLICT DO NOTHING;
+VALUES (95001, 1, '0.INP1.', '2026-03-02', 2026, 1, 'ВХ-1', 1, '0.', 0, 0, 0, 0, 'Письмо о поставке'),
+       (95002, 3, '0.PRJ1.', '2026-03-02', 2026, 1, 'ИС-1', 1, '0.', 0, 0, 0, 0, 'Ответ о поставке') ON CONFLICT DO NOTHING;
+INSERT INTO REF_ACCESS_CARD (ISN_REF_DOC, DUE, KIND_DOC) VALUES (95001, '0.', 1), (95002, '0.', 3) ON CONFLICT DO NOTHING;
 INSERT INTO USERCARD (ISN_LCLASSIF, DUE, HOME_CARD, FUNCLIST) VALUES (0, '0.', 1, '1111111111111111111111111111111111111111') ON CONFLICT DO NOTHING;
 INSERT INTO USER_CARD_DOCGROUP (ISN_LCLASSIF, DUE_CARD, DUE, FUNC_NUM, ALLOWED)
 SELECT 0, '0.', '0.', n, 1 FROM generate_series(1, 40) n ON CONFLICT DO NOTHING;
@@ -150,15 +153,24 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
             Assert.Single(copy.REF_LINK_List, l => l.ISN_LINKED_DOC == orig.ISN_PRJ && l.KIND_DOC == KIND_DOC.PRJ);
         }
 
-        /// <summary>The checks of the API_Build_PRJ_RC operation, then its build.</summary>
-        private static PRJ_RC_Entity ApiBuildPrjRc(RequestContextBase context, PRJ_RC_Builder.RegParams reg)
+        /// <summary>The registered API_Build_PRJ_RC operation, run as the example runs it.</summary>
+        private static PRJ_RC_Entity ApiBuildPrjRc(PRJ_RC_Builder.RegParams reg) =>
+            (PRJ_RC_Entity)Program.InvokeOperation("API_Build_PRJ_RC", JsonConverter.Serialize(reg));
+
+        [Fact]
+        public void Project_built_by_the_operation_from_an_outgoing_card_is_saved_with_its_link()
         {
-            var docgroup = new DOCGROUP_CL_Ref(reg.DUE_DOCGROUP).Entity;
-            if (docgroup == null || docgroup.PRJ_NUM_FLAG != 1)
-                throw LogicTrace.Err("Значение поля \"Группа документов\" должно указывать на запись с отмеченным флагом \"Проекты документов\".");
-            if (!context.User().Rights.HasAddProjectForDocgroup(docgroup.DUE))
-                throw LogicTrace.Err("Нет права \"Создание РКПД\" для данной группы документов.");
-            return PRJ_RC_Builder.Create(context, reg, null);
+            using var ctx = _fixture.Open();
+            var changes = ctx.Changes = new Changes();
+            var reg = Reg("0.PRJ1.");
+            reg.regPrjfromRc = 1;
+            reg.isn_linkDoc = 95002;
+            reg.linktype = 93001;
+            reg.Copy_shablon = "10000000000000";
+            var prj = ApiBuildPrjRc(reg);
+            changes.Save();
+            prj = EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload);
+            Assert.Single(prj.REF_LINK_List, l => l.ISN_LINKED_DOC == 95002 && l.KIND_LINKED_DOC == KIND_DOC.OUT);
         }
 
         [Fact]
@@ -166,7 +178,7 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
         {
             using var ctx = _fixture.Open();
             const string message = "должно указывать на запись с отмеченным флагом \"Проекты документов\"";
-            Assert.Contains(message, Assert.ThrowsAny<AppException>(() => ApiBuildPrjRc(ctx, Reg("0.PRJ2."))).Message);
+            Assert.Contains(message, Assert.ThrowsAny<AppException>(() => ApiBuildPrjRc(Reg("0.PRJ2."))).Message);
 
             // Built past the operation, the project is refused by its save rules with the same message.
             var changes = ctx.Changes = new Changes();

@@ -65,6 +65,20 @@ namespace Briraria.Delo96.Api.Tests
         }
     
         [Fact]
+        public void New_certificate_profile_of_a_user_is_saved()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var profile = EntityUpdateHelper.CreateEmpty<USER_CERT_PROFILE_Entity>();
+            profile.ISN_CERT_PROFILE = changes.CreateTempISN();
+            profile.ISN_USER = NewUser("CERTPROFILE", new string('0', 52));
+            profile.ID_CERTIFICATE = "CERT-1";
+            changes.Put(profile);
+            changes.Save();
+            Assert.Equal("CERT-1", EntityHelper.Load<USER_CERT_PROFILE_Entity>(profile.Ref, LoadOptions.Reload).ID_CERTIFICATE);
+        }
+
+        [Fact]
         public void RunCopy_copies_donor_rights_card_and_parameters_and_RunReset_clears_them()
         {
             using var ctx = _fixture.Open();

@@ -62,8 +62,8 @@ namespace Briraria.Delo96.Example
 
             EnsureSchema(configuration.GetConnectionString("Delo"));
 
-            Facade.Specific = new ExampleFacade();
             Startup.Init();
+            Facade.Specific = new ExampleFacade();
             MetadataRegistrator.Init();
 
             var context = WorkContext.Open(configuration.GetValue<long>("Briraria:UserId", 0));

@@ -12,7 +12,8 @@ namespace Briraria.Delo96.Example
     /// <summary>
     /// Starts the application as its host would and runs what the command line asks:
     ///   (nothing)               what the start registered
-    ///   cmd NAME key=value...   a named command, then its arguments with the outputs
+    ///   cmd NAME key=value...   a named command: its count (Execute) and the value it selects
+    ///                           (FetchScalar), then its arguments with the outputs
     ///   save FILE.json          the save of a change set (see ChangeSetFile), then what it saved
     ///   op NAME arg...          a service operation, its arguments in the order it declares
     ///                           ("null" or a missing last one gives null), then its result as JSON
@@ -93,7 +94,7 @@ namespace Briraria.Delo96.Example
             return target == typeof(string) ? text : Convert.ChangeType(text, target, CultureInfo.InvariantCulture);
         }
 
-        private static int RunCommand(string name, string[] pairs)
+        public static int RunCommand(string name, string[] pairs)
         {
             var arguments = new CmdArguments();
             foreach (var p in pairs)
@@ -101,8 +102,21 @@ namespace Briraria.Delo96.Example
                 int eq = p.IndexOf('=');
                 arguments[p.Substring(0, eq)] = eq < p.Length - 1 ? p.Substring(eq + 1) : null;
             }
-            int result = WorkContext.Current.Head.Execute(name, arguments);
-            Console.WriteLine($"{name}: {result}");
+            // The value the command selects, as a caller of FetchScalar reads it, in a transaction
+            // undone before the command runs.
+            var head = WorkContext.Current.Head;
+            object value;
+            head.BeginDbTran();
+            try
+            {
+                value = head.FetchScalar(name, new CmdArguments(arguments));
+            }
+            finally
+            {
+                head.Rollback();
+            }
+            int result = head.Execute(name, arguments);
+            Console.WriteLine($"{name}: {result}, значение: {value}");
             foreach (var kv in arguments)
                 Console.WriteLine($"  {kv.Key} = {kv.Value}");
             return 0;

@@ -58,7 +58,7 @@ namespace Briraria.Delo96.Api
             // Init sets the manager to null, so this line relies on base.Open having assigned a
             // new one first.
             OneForAll<ArDictionaryManager>.Current.UseTimeOut = false;
-            // Read-only mode is driven by the licence check for the Enterprise subsystem.
+            // Read-only connections may be used under the licence of the Enterprise subsystem.
             this.SetUseROByLicense(() => LicenseHelper.IsSystemAvailable(DeloSubSystem.DeloEnterprise));
         }
     }

@@ -163,9 +163,9 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Empty(Statistic.GetSystems());
             Assert.True(Statistic.Calculate()[1] >= 1);
             Assert.True(Statistic.GetUserCount().NotBlocked >= 1);
-            // Open decided the read-only mode by the Enterprise licence, which is refused.
+            // Open allows read-only connections by the Enterprise licence, which is refused.
             Facade.Open(string.Empty);
-            Assert.True(Facade.Specific.ReadOnly);
+            Assert.False(Facade.Specific.UseRO);
         }
 
         [Fact]

@@ -12,15 +12,15 @@ namespace Briraria.Delo.App
         /// <summary>The alias of the database this facade serves.</summary>
         public string AliasName { get; private set; }
 
-        /// <summary>Whether the application runs read-only: true when the licence check set by the
-        /// application fails.</summary>
-        public bool ReadOnly => _useRO != null && !_useRO();
+        /// <summary>Whether the application may use read-only connections: the licence check set by
+        /// the application, as it gives it (false when none is set).</summary>
+        public bool UseRO => _useRO != null && _useRO();
 
         protected abstract void Init();
 
         protected virtual void Open(string aliasName) => AliasName = aliasName;
 
-        /// <summary>Sets the check that keeps the application writable.</summary>
+        /// <summary>Sets the check that allows the use of read-only connections.</summary>
         protected void SetUseROByLicense(Func<bool> licensed) => _useRO = licensed;
 
         /// <summary>Called by the host once, before any alias is opened.</summary>

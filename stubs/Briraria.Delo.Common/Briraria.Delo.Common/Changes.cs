@@ -2,8 +2,8 @@
 // a change set and its save. Changes keeps the entities put into it (with their changed
 // children) and the save rules that go with them; Save runs, in one transaction, the save rule
 // (TRIT) of each entity: BeforeSave, keys (temporary ISNs become sequence values), Save,
-// AfterSave; then commits and runs AfterCommit and the post-change actions. Any failure rolls
-// the whole set back.
+// AfterSave; then commits, writes the audit records, runs AfterCommit and the post-change
+// actions. Any failure rolls the whole set back.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -212,6 +212,7 @@ namespace Briraria.Delo.Common
                 throw;
             }
             var afterCommit = til.Select(i => (i, i.AfterCommit)).ToList(); // read while the states still tell what was saved
+            ExtProtOfSave(context)?.Write(context.ExtProt, null);
             foreach (var e in saved)
             {
                 if (e._State == EntityStateEnum.Deleted)

@@ -3,6 +3,8 @@
 // keeps them in the database (table FILE_CONTENTS); every other group keeps them on this
 // machine's file system, in the folder of a storage library (LIB_LIBRARY with its LIB_PARAM
 // DIRECTORY, else LIBRARY): the library given, else the library of the group ("GRStorage<N>").
+// Groups 11, 12 and 14 asked for without a library write through file links: the application's
+// FileLinkContentStorage, found by name in the assembly of its entities.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,8 +43,13 @@ namespace Briraria.Delo.Common
         {
             if (grStorage == 0)
                 return new DbContentsStorage();
+            if (isnLib == null && grStorage is 11 or 12 or 14)
+                return (IContentStorage)Activator.CreateInstance(_fileLinkStorage.Value, true);
             return new FileSystemContentsStorage(LibraryFolder(grStorage, isnLib));
         }
+
+        private static readonly Lazy<Type> _fileLinkStorage = new(() => EntitiesFactory.EntityTypes.Select(t => t.Assembly).Distinct()
+            .SelectMany(a => a.GetTypes()).First(t => t.Name == "FileLinkContentStorage" && typeof(IContentStorage).IsAssignableFrom(t)));
 
         /// <summary>The storage group of new files: the setting, else 2 when a library "GRStorage2" exists, else 0 (database).</summary>
         public int GetCurrentGrStorage()

@@ -235,6 +235,12 @@ namespace Briraria.Delo.Common
             return copy;
         }
 
+        /// <summary>Entities are equal when they are the same object or of one type with the same key.</summary>
+        public override bool Equals(object obj) => obj is EntityBase other && SameAs(other);
+
+        public override int GetHashCode() =>
+            Changes.SafeRef(this) is EntityBaseRef r ? HashCode.Combine(GetType(), r) : System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
+
         public override string ToString() => $"{GetType().Name}[{Ref}]";
     }
 

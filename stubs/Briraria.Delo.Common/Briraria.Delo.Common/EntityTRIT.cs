@@ -190,13 +190,14 @@ namespace Briraria.Delo.Common
 
         #region Changes
 
-        /// <summary>Whether any of the fields changed: added entities count as changed.</summary>
+        /// <summary>Whether any of the fields changed: a field of an added entity counts as changed
+        /// when it holds a value.</summary>
         public bool IsFieldModified(EntityBase entity, params string[] fields)
         {
             if (entity == null)
                 return false;
             if (entity._State == EntityStateEnum.New)
-                return true;
+                return fields.Any(f => entity[f] != null);
             return fields.Any(entity.IsDirty);
         }
 

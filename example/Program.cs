@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using Briraria.Delo.Abstractions.ExtProt;
 using Briraria.Delo.Common;
 using Briraria.Delo.DB;
 using Briraria.Delo.Utils;
@@ -15,6 +16,7 @@ namespace Briraria.Delo96.Example
     ///   cmd NAME key=value...   a named command: its count (Execute) and the value it selects
     ///                           (FetchScalar), then its arguments with the outputs
     ///   save FILE.json          the save of a change set (see ChangeSetFile), then what it saved
+    ///                           and the audit records the save wrote
     ///   op NAME arg...          a service operation, its arguments in the order it declares
     ///                           ("null" or a missing last one gives null), then its result as JSON
     /// </summary>
@@ -67,6 +69,9 @@ namespace Briraria.Delo96.Example
             changes.Save();
             foreach (var e in changes.Entities)
                 Console.WriteLine(ChangeSetFile.Describe(EntityHelper.Load<EntityBase>(e.Ref, LoadOptions.Reload) ?? e));
+            if (WorkContext.Current.ExtProt is ExtProtJournalStandIn journal)
+                foreach (var r in journal.Records)
+                    Console.WriteLine($"Протокол: {r.Info}");
             return 0;
         }
 

@@ -152,6 +152,37 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Technologist_of_departments_without_the_cabinets_right_adds_a_department_with_no_cabinet_only()
+        {
+            using (var ctx = _fixture.Open())
+            {
+                ctx.Head.NonQuery("INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE, DELO_RIGHTS, TECH_RIGHTS) "
+                    + "VALUES (77002, 'DEPTECH', 'Технолог подразделений', 0, 0, 0, @d, @t); INSERT INTO USER_TECH (ISN_LCLASSIF, FUNC_NUM, DUE, ALLOWED) VALUES (77002, 10, '0.', 1)",
+                    new Dictionary<string, object> { ["d"] = "1" + new string('0', 51), ["t"] = new string('0', 9) + "1" + new string('0', 51) });
+            }
+            using (var ctx = _fixture.Open(77002))
+            {
+                DEPARTMENT_Entity NewDepartment(Changes changes, string name)
+                {
+                    var dep = EntityUpdateHelper.CreateEmpty<DEPARTMENT_Entity>();
+                    dep.DUE = ClassifTree.CreateDue(changes.CreateTempISN(), "0.");
+                    dep.IS_NODE = 0;
+                    dep.CLASSIF_NAME = name;
+                    changes.Put(dep);
+                    return dep;
+                }
+                var changes = new Changes();
+                var dep = NewDepartment(changes, "Отдел без кабинета");
+                changes.Save();
+                Assert.NotNull(EntityHelper.Load<DEPARTMENT_Entity>(new DEPARTMENT_Ref(dep.DUE), LoadOptions.Reload));
+
+                changes = new Changes();
+                NewDepartment(changes, "Отдел с кабинетом").ISN_CABINET = 1;
+                Assert.Equal("Нет права редактирования справочника \"Кабинеты\".", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
+            }
+        }
+
+        [Fact]
         public void Organization_with_two_contacts_saves_and_joining_them_leaves_one()
         {
             using var ctx = _fixture.Open();

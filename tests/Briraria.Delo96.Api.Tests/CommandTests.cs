@@ -117,6 +117,34 @@ namespace Briraria.Delo96.Api.Tests
             WorkContext.Current.Head.Execute("Reserve_Dos_Num", args);
 
             Assert.Equal(2, Convert.ToInt32(args["aOrderNum"]));
+            // The example's cmd runs it once more and prints its outputs.
+            Assert.Contains("aOrderNum = 3", Cmd("Reserve_Dos_Num", "aOper=N", "aDueDep=0.8200.", "aYear=2003", "aSessionId=s"));
+        }
+
+        private static string Cmd(string name, params string[] pairs)
+        {
+            var output = new System.IO.StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                Briraria.Delo96.Example.Program.RunCommand(name, pairs);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
+        [Fact]
+        public void Example_cmd_prints_the_value_the_command_selects()
+        {
+            using var ctx = _fixture.Open();
+            EVNT_QUEUE_ITEM_Helper.SaveSingle<CITIZEN_Entity>("ISN#778", null, EVNT_QUEUE_KIND.Change);
+            var last = ctx.Head.FetchScalar("last_ISL_EVENT");
+            Assert.NotNull(last);
+            Assert.StartsWith($"last_ISL_EVENT: -1, значение: {last}", Cmd("last_ISL_EVENT"));
         }
 
         [Fact]

@@ -187,6 +187,25 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Committed_save_of_a_citizen_writes_its_audit_record_and_a_refused_one_none()
+        {
+            using var ctx = _fixture.Open();
+            var journal = new ExtProtJournalStandIn();
+            ctx.ExtProt = journal;
+            var cit = SaveCitizen("Протоколов");
+            var rec = Assert.Single(journal.Records);
+            Assert.Equal((ExtProtOperation.Create, 109, (long?)cit.ISN_CITIZEN, true), (rec.Info.Oper, rec.Info.kind, rec.Info.isn, rec.Success));
+
+            var changes = new Changes();
+            var edit = EntityHelper.LoadForEdit<CITIZEN_Entity>(new CITIZEN_Ref(cit.ISN_CITIZEN));
+            EntityUpdateHelper.AppendChild<AR_CITIZEN_VALUE_Entity>(edit);
+            EntityUpdateHelper.AppendChild<AR_CITIZEN_VALUE_Entity>(edit);
+            changes.Put(edit);
+            Assert.ThrowsAny<AppException>(() => changes.Save());
+            Assert.Single(journal.Records);
+        }
+
+        [Fact]
         public void Signature_audit_record_has_the_signature_kind_and_its_file_as_parent()
         {
             using var ctx = _fixture.Open();

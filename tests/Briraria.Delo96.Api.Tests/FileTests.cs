@@ -194,29 +194,30 @@ namespace Briraria.Delo96.Api.Tests
                 Assert.Equal("В файловой системе", GetFile(isn, TempPath("gr2.txt")));
             }
 
-            // Group 14 writes through a link into the library the settings name (in any case);
+            // Group 12 writes through a link into the library the settings name, whatever its name;
             // equal contents share one link and one stored copy.
-            _fixture.Configuration["AppSettings:FilesCfg:Default:EdmsParm"] = "GRStorage14";
-            using (var lib = new Library(9303, "GRStorage14", "FS", Path.Combine(root, "gr14")))
+            _fixture.Configuration["AppSettings:FilesCfg:Default:EdmsParm"] = "GRStorage12";
+            _fixture.Configuration["AppSettings:FilesCfg:Default:Library:Name"] = "Том 12";
+            _fixture.Configuration["Briraria:GrStorage"] = "12";
+            using (var lib = new Library(9303, "Том 12", "FS", Path.Combine(root, "gr12")))
             {
-                long a = SaveFile(card, "а.txt", "Общее содержимое");
-                long b = SaveFile(card, "б.txt", "Другое");
-                Sql("UPDATE REF_FILE SET GR_STORAGE = 14 WHERE ISN_REF_FILE IN (@p0, @p1)", a, b);
-                using (var s = new MemoryStream(Encoding.UTF8.GetBytes("Общее содержимое")))
-                {
-                    RefFileHelper.LoadFile(new REF_FILE_Ref(a), s);
-                    s.Position = 0;
-                    RefFileHelper.LoadFile(new REF_FILE_Ref(b), s);
-                }
+                CardAccess(0);
+                var hlp = Edit(ctx, RegisteredCard(ctx));
+                long a = NewFile(hlp, "а.txt").ISN_REF_FILE, b = NewFile(hlp, "б.txt").ISN_REF_FILE;
+                foreach (var f in new[] { a, b })
+                    Op("REF_FILE_SetDataContents").Invoke(ctx, Convert.ToBase64String(Encoding.UTF8.GetBytes("Общее содержимое")), f);
+                ctx.Changes.Save();
+                _fixture.Configuration["Briraria:GrStorage"] = null;
                 var fa = EntityHelper.Load<REF_FILE_Entity>(new REF_FILE_Ref(a), LoadOptions.Reload);
                 var fb = EntityHelper.Load<REF_FILE_Entity>(new REF_FILE_Ref(b), LoadOptions.Reload);
+                Assert.Equal(12, fa.GR_STORAGE);
                 Assert.NotNull(fa.ISN_FILELINK);
                 Assert.Equal(fa.ISN_FILELINK, fb.ISN_FILELINK);
                 var link = EntityHelper.Load<LIB_FILELINK_Entity>(new LIB_FILELINK_Ref(fa.ISN_FILELINK.Value), LoadOptions.Reload);
                 Assert.Equal(lib.Isn, link.ISN_LIBRARY);
                 Assert.Equal("txt", link.FILE_EXTENSION);
                 Assert.Single(Directory.GetFiles(lib.Folder, "*", SearchOption.AllDirectories));
-                Assert.Equal("Общее содержимое", GetFile(b, TempPath("gr14.txt")));
+                Assert.Equal("Общее содержимое", GetFile(b, TempPath("gr12.txt")));
             }
 
             // A library of contents keeps each linked content under the link's key.

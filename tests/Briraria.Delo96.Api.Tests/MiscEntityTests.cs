@@ -228,6 +228,28 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Registry_type_of_the_senders_expedition_is_found_for_an_addressee_of_its_category()
+        {
+            using (var ctx = _fixture.Open())
+            {
+                Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED, EXPEDITION_FLAG) VALUES " +
+                    "('0.7950.', 7950, 0, '0.', 'Экспедиция реестров', 0, 1), ('0.7950.7951.', 7951, 1, '0.7950.', 'Отправитель', 0, 0)");
+                Sql("INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE, DUE_DEP) VALUES (7952, 'REESTR', 'Отправитель', 0, 0, 0, '0.7950.7951.')");
+                Sql("INSERT INTO REESTRTYPE_CL (ISN_LCLASSIF, CLASSIF_NAME, ISN_ADDR_CATEGORY, DELETED) VALUES (7953, 'Заказные', 7954, 0), (7955, 'Простые', 7954, 0)");
+                Sql("INSERT INTO DEP_REESTR_TYPE (DUE_DEP, ISN_REESTR_TYPE) VALUES ('0.7950.', 7953)");
+                Sql("INSERT INTO CITIZEN (ISN_CITIZEN, CITIZEN_SURNAME, ISN_ADDR_CATEGORY) VALUES (7956, 'Адресатов', 7954)");
+                Sql("INSERT INTO REF_SEND (ISN_REF_SEND, ISN_CITIZEN, ISN_REESTR) VALUES (7957, 7956, 0)");
+            }
+            using (var ctx = _fixture.Open(7952))
+            {
+                var helper = new REESTR_NEW_Helper(ctx);
+                Assert.True(helper.CheckReestrType(7957, 7953));
+                // A type of the addressee's category that the expedition does not send is not offered.
+                Assert.False(helper.CheckReestrType(7957, 7955));
+            }
+        }
+
+        [Fact]
         public void Forum_theme_with_a_message_is_saved()
         {
             using var ctx = _fixture.Open();

@@ -92,8 +92,8 @@ namespace Briraria.Delo96.Api.Entities.Helpers
               }
               foreach (DEPARTMENT_Entity dep in card_dep)
               {
-                  // Contains relies on DEPARTMENT_Entity equality, so a department found by both
-                  // queries is added once only if equality matches those two instances.
+                  // Contains compares departments by key, so a department found by both queries
+                  // is added once.
                   if (!cb_deps.Contains(dep))
                   {
                       cb_deps.Add(dep);

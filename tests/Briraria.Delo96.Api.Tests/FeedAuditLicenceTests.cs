@@ -154,9 +154,9 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Empty(Statistic.GetSystems());
             Assert.True(Statistic.Calculate()[1] >= 1);
             Assert.True(Statistic.GetUserCount().NotBlocked >= 1);
-            // Open decided the read-only mode by the Enterprise licence, which is refused.
+            // Open allows read-only connections by the Enterprise licence, which is refused.
             Facade.Open(string.Empty);
-            Assert.True(Facade.Specific.ReadOnly);
+            Assert.False(Facade.Specific.UseRO);
         }
 
         [Fact]
@@ -175,6 +175,25 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Equal(new object[] { "C", "U", "I", "TAG", 0L },
                 ctx.Head.Query1("SELECT TABLE_ID, OPER_ID, SUBOPER_ID, OPER_DESCRIBE, USER_ISN FROM PROT WHERE REF_ISN = @id",
                     ("id", cit.ISN_CITIZEN)));
+        }
+
+        [Fact]
+        public void Committed_save_of_a_citizen_writes_its_audit_record_and_a_refused_one_none()
+        {
+            using var ctx = _fixture.Open();
+            var journal = new ExtProtJournalStandIn();
+            ctx.ExtProt = journal;
+            var cit = SaveCitizen("Протоколов");
+            var rec = Assert.Single(journal.Records);
+            Assert.Equal((ExtProtOperation.Create, 109, (long?)cit.ISN_CITIZEN, true), (rec.Info.Oper, rec.Info.kind, rec.Info.isn, rec.Success));
+
+            var changes = new Changes();
+            var edit = EntityHelper.LoadForEdit<CITIZEN_Entity>(new CITIZEN_Ref(cit.ISN_CITIZEN));
+            EntityUpdateHelper.AppendChild<AR_CITIZEN_VALUE_Entity>(edit);
+            EntityUpdateHelper.AppendChild<AR_CITIZEN_VALUE_Entity>(edit);
+            changes.Put(edit);
+            Assert.ThrowsAny<AppException>(() => changes.Save());
+            Assert.Single(journal.Records);
         }
 
         [Fact]

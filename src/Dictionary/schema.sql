@@ -1815,10 +1815,11 @@ CREATE TABLE PRJ_STAGE_CL (
 );
 
 CREATE TABLE PRJ_VERSION (
+    ISN_OWNER bigint NOT NULL,
     ISN_PRJ bigint NOT NULL,
     CURRENT_FLAG integer,
     PRJ_VERSION integer,
-    PRIMARY KEY (ISN_PRJ)
+    PRIMARY KEY (ISN_OWNER, ISN_PRJ)
 );
 
 CREATE TABLE PRJ_VISA_SIGN (
@@ -1987,7 +1988,10 @@ CREATE TABLE REF_ACCESS_CARD (
 );
 
 CREATE TABLE REF_CONTEXT (
-
+    ISN_REF_CONTEXT bigint NOT NULL,
+    ISN_REF_DOC bigint,
+    KIND_DOC integer,
+    PRIMARY KEY (ISN_REF_CONTEXT)
 );
 
 CREATE TABLE REF_CORRESP (
@@ -2908,6 +2912,7 @@ CREATE TABLE USER_CL (
     IS_PASSWORD integer,
     LOGIN_ATTEMPTS integer,
     UNRESTRICTED_ACCESS integer,
+    WEIGHT bigint,
     PRIMARY KEY (ISN_LCLASSIF)
 );
 
@@ -3173,9 +3178,22 @@ CREATE SEQUENCE SEQ_USER_CL START 1000;
 -- administrator (user 0).
 INSERT INTO SYS_PARMS (ISN_USER_OWNER, DBMS) VALUES (-99, 'POSTGRESQL');
 INSERT INTO DELO_OWNER (ISN_DELO_OWNER) VALUES (1);
-INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE,
+INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE, IS_PASSWORD, WEIGHT,
         DELO_RIGHTS, TECH_RIGHTS, AV_SYSTEMS, IS_SECUR_ADM)
-    VALUES (0, 'ADMIN', 'Администратор', 1, 0, 0, repeat('1', 52), repeat('1', 61), repeat('1', 58), 1);
+    VALUES (0, 'ADMIN', 'Администратор', 1, 0, 3, 0, 0, repeat('1', 52), repeat('1', 61), repeat('1', 58), 1);
+
+-- The events of SEV reports the code names (1 starts a delivery chain, 101 and 102 are those of a
+-- resolution) and the collisions of SEV messages with their ways of resolving (1 refuse the
+-- registration, 2 register the message, 3 go on registering, 4 link to a document not registered,
+-- 5 allow editing).
+INSERT INTO SEV_REPORT_EVENT (ISN_LCLASSIF, WEIGHT, CLASSIF_NAME, PROTECTED, DELETED) VALUES
+    (1, 1, 'Документ отправлен', 1, 0),
+    (101, 101, 'Резолюция получена', 1, 0),
+    (102, 102, 'Резолюция исполнена', 1, 0);
+INSERT INTO SEV_COLLISION (COLLISION_CODE, REASON_NUM, COLLISION_NAME, RESOLVE_TYPE, DEFAULT_RESOLVE_TYPE, ALLOWED_RESOLVE_TYPES) VALUES
+    (1, 1, 'Документ уже зарегистрирован', 1, 1, '1,2,3'),
+    (2, 2, 'Не найден документ, на который ссылается сообщение', 4, 4, '1,4'),
+    (3, 3, 'Сообщение изменяет зарегистрированный документ', 5, 5, '1,5');
 
 -- misc: dossier numbers, system object kinds
 
@@ -3421,13 +3439,15 @@ ON CONFLICT DO NOTHING;
 
 -- classif: classifier saves (flat and tree), their named commands and the rows they start from.
 
--- The key column of a classifier table: ISN_NODE for a tree, ISN_LCLASSIF for a flat one, else
--- the table's primary key.
+-- The key column of a classifier table: ISN_NODE for a tree, ISN_LCLASSIF for a flat one (when it
+-- is in the primary key, not an owner's column as in USER_LISTS), else the table's primary key.
 CREATE FUNCTION classif_key_column(a_table text) RETURNS text LANGUAGE sql STABLE AS $$
     SELECT COALESCE(
         (SELECT c.column_name::text FROM information_schema.columns c
           WHERE c.table_schema = current_schema() AND c.table_name = lower(a_table)
-            AND c.column_name IN ('isn_node', 'isn_lclassif')
+            AND (c.column_name = 'isn_node' OR c.column_name = 'isn_lclassif' AND EXISTS (SELECT 1 FROM pg_index i
+                 JOIN pg_attribute a ON a.attrelid = i.indrelid AND a.attnum = ANY (i.indkey)
+                WHERE i.indrelid = to_regclass(lower(a_table)) AND i.indisprimary AND a.attname = 'isn_lclassif'))
           ORDER BY c.column_name DESC LIMIT 1),
         (SELECT a.attname::text FROM pg_index i
            JOIN pg_attribute a ON a.attrelid = i.indrelid AND a.attnum = ANY (i.indkey)
@@ -3440,8 +3460,9 @@ CREATE FUNCTION classif_has_column(a_table text, a_column text) RETURNS boolean 
                       AND c.column_name = lower(a_column))
 $$;
 
--- Deletes a classifier entry (a tree entry with its subtree, a cabinet with its folders, an
--- organisation with its contacts). A contact still named by a department is only marked deleted
+-- Deletes a classifier entry with its own rows (a tree entry with its subtree, a cabinet with its
+-- folders, an organisation with its contacts, addresses and bank details, a document group with its
+-- default values and file limits, a list with its items). A contact still named by a department is only marked deleted
 -- ("del_logic"). DEPARTMENT_LIST with a DUE takes an official out of its cabinet.
 CREATE FUNCTION delete_classif(a_table text, a_isn text, a_direct text)
     RETURNS TABLE (aanswer text, atext text) LANGUAGE plpgsql AS $$
@@ -3473,11 +3494,18 @@ BEGIN
         END IF;
         IF t = 'organiz_cl' THEN
             DELETE FROM contact WHERE isn_organiz IN (SELECT o.isn_node FROM organiz_cl o WHERE o.due LIKE v_due || '%');
+            DELETE FROM address WHERE kind_owner = 106 AND due_organiz LIKE v_due || '%';
+            DELETE FROM bank_recvisit WHERE due LIKE v_due || '%';
+        ELSIF t = 'docgroup_cl' THEN
+            DELETE FROM doc_default_value WHERE due LIKE v_due || '%';
+            DELETE FROM dg_file_constraint WHERE due LIKE v_due || '%';
         END IF;
         EXECUTE format('DELETE FROM %I WHERE due LIKE $1', t) USING v_due || '%';
     ELSE
         IF t = 'cabinet' THEN
             DELETE FROM folder WHERE isn_cabinet = a_isn::bigint;
+        ELSIF t = 'user_lists' THEN
+            DELETE FROM list_items WHERE isn_list = a_isn::bigint;
         END IF;
         EXECUTE format('DELETE FROM %I WHERE %I::text = $1', t, k) USING a_isn;
     END IF;
@@ -3485,7 +3513,8 @@ BEGIN
 END $$;
 
 -- Joins entry a_isn (tree: a_due) into a_new_isn (a_new_due): the references of other tables that
--- name the entry by its key column move to the kept entry, then the joined entry is deleted.
+-- name the entry by its key column (a flat classifier X_CL: by ISN_X) move to the kept entry, then
+-- the joined entry is deleted.
 CREATE FUNCTION join_classif(a_table text, a_new_due text, a_due text, a_new_isn text, a_isn text)
     RETURNS TABLE (lanswer text, atext text) LANGUAGE plpgsql AS $$
 DECLARE
@@ -3508,13 +3537,11 @@ BEGIN
         EXECUTE format('UPDATE %I SET isn_high_node = $1 WHERE isn_high_node = $2', t) USING a_new_isn::bigint, a_isn::bigint;
         EXECUTE format('DELETE FROM %I WHERE due = $1', t) USING a_due;
     ELSE
-        IF k <> 'isn_lclassif' THEN
-            FOR r IN SELECT c.table_name::text AS tn FROM information_schema.columns c
-                      WHERE c.table_schema = current_schema() AND c.column_name = k
-                        AND c.table_name <> t AND c.data_type = 'bigint' LOOP
-                EXECUTE format('UPDATE %I SET %I = $1 WHERE %I = $2', r.tn, k, k) USING a_new_isn::bigint, a_isn::bigint;
-            END LOOP;
-        END IF;
+        FOR r IN SELECT c.table_name::text AS tn, c.column_name::text AS cn FROM information_schema.columns c
+                  WHERE c.table_schema = current_schema() AND c.table_name <> t AND c.data_type = 'bigint'
+                    AND c.column_name = CASE WHEN k = 'isn_lclassif' THEN 'isn_' || regexp_replace(t, '_cl$', '') ELSE k END LOOP
+            EXECUTE format('UPDATE %I SET %I = $1 WHERE %I = $2', r.tn, r.cn, r.cn) USING a_new_isn::bigint, a_isn::bigint;
+        END LOOP;
         EXECUTE format('DELETE FROM %I WHERE %I::text = $1', t, k) USING a_isn;
     END IF;
     RETURN QUERY SELECT 'join_ok'::text, NULL::text;
@@ -3600,6 +3627,17 @@ BEGIN
 END $$;
 
 CREATE TRIGGER contact_organiz BEFORE INSERT ON contact FOR EACH ROW EXECUTE FUNCTION contact_organiz();
+
+-- The extra-attribute values of an organisation take its ISN from its DUE when not given.
+CREATE FUNCTION ar_organiz_value_node() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    IF NEW.isn_node IS NULL AND NEW.due IS NOT NULL THEN
+        SELECT o.isn_node INTO NEW.isn_node FROM organiz_cl o WHERE o.due = NEW.due;
+    END IF;
+    RETURN NEW;
+END $$;
+
+CREATE TRIGGER ar_organiz_value_node BEFORE INSERT ON ar_organiz_value FOR EACH ROW EXECUTE FUNCTION ar_organiz_value_node();
 
 -- Adds (cr_ar_field) or drops (drop_ar_field, with the description) the column of an extra
 -- attribute in the value tables of its kind: R documents and projects, O organisations,
@@ -3873,8 +3911,8 @@ BEGIN
     RETURN n;
 END $$ LANGUAGE plpgsql;
 
--- Logical deletion of a card: the card is listed in DOC_DELETED (its number, date, group,
--- content, files, who deleted it and when); its rows stay until the final deletion
+-- Logical deletion of a card: the card is marked DELETED and listed in DOC_DELETED (its number,
+-- date, group, content, files, who deleted it and when); its rows stay until the final deletion
 -- (delo_doc_real_delete).
 CREATE OR REPLACE FUNCTION delo_doc_deleted(p_doc bigint, p_who bigint) RETURNS integer AS $$
 BEGIN
@@ -3883,6 +3921,7 @@ BEGIN
            (SELECT count(*) FROM REF_FILE f WHERE f.ISN_REF_DOC = d.ISN_DOC), d.DUE_DOCGROUP, p_who, now()
       FROM DOC_RC d WHERE d.ISN_DOC = p_doc
     ON CONFLICT (ISN_DOC) DO NOTHING;
+    UPDATE DOC_RC SET DELETED = 1 WHERE ISN_DOC = p_doc;
     RETURN 1;
 END $$ LANGUAGE plpgsql;
 
@@ -3909,9 +3948,9 @@ BEGIN
 END $$ LANGUAGE plpgsql;
 
 -- Parameters of the administrator (user 0): every parameter USER_PARMS_Helper reads, at its
--- empty value (NO, 0 or none).
+-- empty value (NO, 0 or none; the search index INDEXKIND at its default, lucene).
 INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES
-    (0, 'INDEXKIND', 0, NULL),
+    (0, 'INDEXKIND', 0, 'lucene'),
     (0, 'INDEXHOST', 0, NULL),
     (0, 'INDEXCFG', 0, NULL),
     (0, 'CRYPTO_ACTIVEX', 0, NULL),
@@ -4079,8 +4118,9 @@ INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUE
     (0, 'TESTRAPID_USECORRESP', 0, 'NO')
 ON CONFLICT DO NOTHING;
 
--- The other system parameters SYSTEM_PARMS_Helper reads, at their empty value; the period in which
--- a registration may still be edited is one day (REG_UNIT 3 = days, REG_PERIOD 1).
+-- The other system parameters SYSTEM_PARMS_Helper reads, at their empty value (INDEXKIND at its
+-- default, lucene); the period in which a registration may still be edited is one day (REG_UNIT 3
+-- = days, REG_PERIOD 1).
 INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES
     (-99, 'VS_SELF', -99, 'NO'),
     (-99, 'CHANGE_PASS', -99, 'NO'),
@@ -4127,7 +4167,7 @@ INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUE
     (-99, 'REP_SELF', -99, 'NO'),
     (-99, 'MEDO_ISN_DELIVERY', -99, '0'),
     (-99, 'VIPNET_ISN_DELIVERY', -99, '0'),
-    (-99, 'INDEXKIND', -99, NULL),
+    (-99, 'INDEXKIND', -99, 'lucene'),
     (-99, 'INDEXTIMEOUT', -99, NULL),
     (-99, 'INDEX_URL', -99, NULL),
     (-99, 'ES_SETTINGS', -99, NULL),
@@ -4160,7 +4200,16 @@ INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUE
     (-99, 'SUPPORTED_USER_TYPES', -99, NULL),
     (-99, 'STREAMSCAN_FUNCTIONS', -99, 'NO'),
     (-99, 'EDS_HTTPS', -99, 'NO'),
-    (-99, 'CB_FUNCTIONS', -99, 'NO')
+    (-99, 'CB_FUNCTIONS', -99, 'NO'),
+    (-99, 'СЕРВЕР ПРИЛОЖЕНИЙ', -99, NULL),
+    (-99, 'MAIL_EXTENTION.ORDER', -99, NULL),
+    (-99, 'ArhStoreUrl', -99, NULL),
+    (-99, 'ArhExportPath', -99, NULL)
+ON CONFLICT DO NOTHING;
+
+-- The default user parameters (owner -99, beside its system ones): those of the administrator.
+INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE)
+    SELECT -99, PARM_NAME, PARM_GROUP, PARM_VALUE FROM USER_PARMS WHERE ISN_USER_OWNER = 0
 ON CONFLICT DO NOTHING;
 
 -- After a card is saved: the card indexes that hold it (REF_ACCESS_CARD) are its registration card
@@ -4223,10 +4272,12 @@ END $$ LANGUAGE plpgsql;
 -- Where a file's content is found: the id in its storage group, or the link into a storage
 -- library (PATH and ID of LIB_FILELINK).
 ALTER TABLE REF_FILE ADD COLUMN PATH varchar;
--- The storage group of new files: 2 (the file system, in the folder of the library "GRStorage2")
--- when that library exists, else 0 (the database).
+-- The storage group of new files: the one the setting Briraria:GrStorage names (the session's
+-- briraria.gr_storage), else 2 (the file system, in the folder of the library "GRStorage2") when
+-- that library exists, else 0 (the database).
 CREATE FUNCTION current_gr_storage() RETURNS integer AS $$
-    SELECT CASE WHEN EXISTS (SELECT 1 FROM LIB_LIBRARY WHERE NAME = 'GRStorage2') THEN 2 ELSE 0 END
+    SELECT COALESCE(NULLIF(current_setting('briraria.gr_storage', true), '')::integer,
+        CASE WHEN EXISTS (SELECT 1 FROM LIB_LIBRARY WHERE NAME = 'GRStorage2') THEN 2 ELSE 0 END)
 $$ LANGUAGE sql STABLE;
 ALTER TABLE REF_FILE ALTER COLUMN GR_STORAGE SET DEFAULT current_gr_storage();
 -- Signature bodies are kept in the database.
@@ -4429,9 +4480,10 @@ BEGIN
     IF v_current = 1 THEN
         UPDATE PRJ_RC SET CURRENT_FLAG = 0 WHERE ISN_PRJ_BATCH = v_batch AND ISN_PRJ <> a_isn_prj AND CURRENT_FLAG <> 0;
     END IF;
-    DELETE FROM PRJ_VERSION WHERE ISN_PRJ IN (SELECT ISN_PRJ FROM PRJ_RC WHERE ISN_PRJ_BATCH = v_batch);
-    INSERT INTO PRJ_VERSION (ISN_PRJ, CURRENT_FLAG, PRJ_VERSION)
-        SELECT ISN_PRJ, CURRENT_FLAG, PRJ_VERSION FROM PRJ_RC WHERE ISN_PRJ_BATCH = v_batch;
+    DELETE FROM PRJ_VERSION WHERE ISN_OWNER IN (SELECT ISN_PRJ FROM PRJ_RC WHERE ISN_PRJ_BATCH = v_batch);
+    INSERT INTO PRJ_VERSION (ISN_OWNER, ISN_PRJ, CURRENT_FLAG, PRJ_VERSION)
+        SELECT o.ISN_PRJ, p.ISN_PRJ, p.CURRENT_FLAG, p.PRJ_VERSION FROM PRJ_RC o
+          JOIN PRJ_RC p ON p.ISN_PRJ_BATCH = o.ISN_PRJ_BATCH WHERE o.ISN_PRJ_BATCH = v_batch;
 END $$ LANGUAGE plpgsql;
 
 -- Deletes every version of a project batch with the rows that belong to them.

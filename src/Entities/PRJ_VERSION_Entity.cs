@@ -41,6 +41,15 @@ namespace Briraria.Delo96.Api.Entities
 		}
 
 		/// <summary>
+		/// The project whose list of versions holds this row (ISN_OWNER); every version of a batch
+		/// is in the list of each of them.
+		/// </summary>
+		public override EntityBaseRef OwnerRef
+		{
+			get { return new PRJ_RC_Ref(this.ISN_OWNER); }
+		}
+
+		/// <summary>
 		/// Владелец - проект
 		/// </summary>
 		public PRJ_RC_Ref PRJ_Ref
@@ -87,8 +96,8 @@ namespace Briraria.Delo96.Api.Entities
 		}
 
 		/// <summary>
-		/// Read through the string indexer because the column is not in Fld. The setter is limited
-		/// to the assembly and subclasses, and the long cast throws on null.
+		/// The project whose list holds the version. The setter is limited to the assembly and
+		/// subclasses, and the long cast throws on null.
 		/// </summary>
 		public long ISN_OWNER
 		{
@@ -112,6 +121,7 @@ namespace Briraria.Delo96.Api.Entities
 			ISN_PRJ = 2,
 			CURRENT_FLAG = 3,
 			PRJ_VERSION = 4,
+			ISN_OWNER = 5,
 		}
     }
 }

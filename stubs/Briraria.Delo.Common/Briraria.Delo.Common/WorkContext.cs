@@ -85,14 +85,18 @@ namespace Briraria.Delo.Common
             return ctx;
         }
 
-        /// <summary>The connection string of the database: the setting ConnectionStrings:Delo.</summary>
+        /// <summary>The connection string of the database: the setting ConnectionStrings:Delo; the
+        /// storage group of Briraria:GrStorage goes to the session (briraria.gr_storage), where the
+        /// database's current_gr_storage() reads it.</summary>
         public static string ConnectionString
         {
             get
             {
                 var cfg = StaticServiceProvider.GetService<IConfiguration>();
-                return cfg?.GetConnectionString("Delo") ?? Environment.GetEnvironmentVariable("ConnectionStrings__Delo")
+                var cs = cfg?.GetConnectionString("Delo") ?? Environment.GetEnvironmentVariable("ConnectionStrings__Delo")
                     ?? throw AppTrace.Err("Не задана строка соединения ConnectionStrings:Delo.");
+                return int.TryParse(cfg?[ContentStorageFactory.GrStorageSetting], out int gr)
+                    ? new Npgsql.NpgsqlConnectionStringBuilder(cs) { Options = "-c briraria.gr_storage=" + gr }.ConnectionString : cs;
             }
         }
 

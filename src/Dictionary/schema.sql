@@ -3178,16 +3178,17 @@ CREATE SEQUENCE SEQ_USER_CL START 1000;
 -- administrator (user 0).
 INSERT INTO SYS_PARMS (ISN_USER_OWNER, DBMS) VALUES (-99, 'POSTGRESQL');
 INSERT INTO DELO_OWNER (ISN_DELO_OWNER) VALUES (1);
-INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE, IS_PASSWORD, WEIGHT,
+INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE, IS_PASSWORD, WEIGHT, ORACLE_ID,
         DELO_RIGHTS, TECH_RIGHTS, AV_SYSTEMS, IS_SECUR_ADM)
-    VALUES (0, 'ADMIN', 'Администратор', 1, 0, 3, 0, 0, repeat('1', 52), repeat('1', 61), repeat('1', 58), 1);
+    VALUES (0, 'ADMIN', 'Администратор', 1, 0, 3, 0, 0, 'ADMIN', repeat('1', 52), repeat('1', 61), repeat('1', 58), 1);
 
--- The events of SEV reports the code names (1 starts a delivery chain, 101 and 102 are those of a
--- resolution) and the collisions of SEV messages with their ways of resolving (1 refuse the
+-- The events of SEV reports the code names (1 starts a delivery chain, 2 its delivery, 101 and 102
+-- are those of a resolution) and the collisions of SEV messages with their ways of resolving (1 refuse the
 -- registration, 2 register the message, 3 go on registering, 4 link to a document not registered,
 -- 5 allow editing).
 INSERT INTO SEV_REPORT_EVENT (ISN_LCLASSIF, WEIGHT, CLASSIF_NAME, PROTECTED, DELETED) VALUES
     (1, 1, 'Документ отправлен', 1, 0),
+    (2, 2, 'Документ доставлен', 1, 0),
     (101, 101, 'Резолюция получена', 1, 0),
     (102, 102, 'Резолюция исполнена', 1, 0);
 INSERT INTO SEV_COLLISION (COLLISION_CODE, REASON_NUM, COLLISION_NAME, RESOLVE_TYPE, DEFAULT_RESOLVE_TYPE, ALLOWED_RESOLVE_TYPES) VALUES

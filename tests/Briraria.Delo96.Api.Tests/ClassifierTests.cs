@@ -161,6 +161,11 @@ namespace Briraria.Delo96.Api.Tests
             org.CLASSIF_NAME = "ООО Ромашка";
             ClassifHelper.AppendContact(org, changes).SURNAME = "Петров П.П.";
             ClassifHelper.AppendContact(org, changes).SURNAME = "Петров Пётр";
+            var address = EntityUpdateHelper.AppendChild<ADDRESS_Entity>(org);
+            (address.ISN_ADDRESS, address.ADDRES) = (changes.CreateTempISN(), "ул. Садовая, 1");
+            var bank = EntityUpdateHelper.AppendChild<BANK_RECVISIT_Entity>(org);
+            bank.SetVal("ISN_BANK_RECV", changes.CreateTempISN());
+            bank.SetVal("CLASSIF_NAME", "Расчётный счёт");
             changes.Save();
 
             var saved = EntityHelper.Load<ORGANIZ_CL_Entity>(new ORGANIZ_CL_Ref(org.DUE), LoadOptions.Reload);
@@ -176,6 +181,14 @@ namespace Briraria.Delo96.Api.Tests
 
             var joined = EntityHelper.Load<ORGANIZ_CL_Entity>(saved.Ref, LoadOptions.Reload).CONTACT_List.Where(c => c.ORDERNUM > 0).ToList();
             Assert.Equal(contacts[0].ISN_CONTACT, Assert.Single(joined).ISN_CONTACT);
+
+            // A deleted organisation takes its addresses and bank details along.
+            edit = EntityHelper.LoadForEdit<ORGANIZ_CL_Entity>(saved.Ref);
+            edit._State = EntityStateEnum.Deleted;
+            changes = new Changes();
+            changes.Put(edit);
+            changes.Save();
+            Assert.Equal(0L, NamedSql.Scalar<long>("SELECT (SELECT count(*) FROM ADDRESS WHERE DUE_ORGANIZ = @d) + (SELECT count(*) FROM BANK_RECVISIT WHERE DUE = @d)", ("d", org.DUE)));
         }
 
         private static List<long> NewStatuses(params string[] names)
@@ -226,16 +239,18 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
-        public void Joining_a_flat_entry_removes_the_joined_one_and_delete_removes_the_row()
+        public void Joining_a_flat_entry_moves_its_references_and_removes_it_and_delete_removes_the_row()
         {
             using var ctx = _fixture.Open();
             var isns = NewStatuses("Объед-1", "Объед-2");
+            NamedSql.Sql("INSERT INTO REPLY (ISN_REPLY, ISN_STATUS_REPLY) VALUES (99101, @s)", ("s", isns[1]));
             var keep = EntityHelper.LoadForEdit<STATUS_REPLY_CL_Entity>(new STATUS_REPLY_CL_Ref(isns[0]));
             var changes = new Changes();
             changes.Put(keep);
             changes.Put(new ClassifJoin_TRule { ObjectRef = keep.Ref, Ids = isns[1].ToString() });
             changes.Save();
             Assert.Equal(new[] { "Объед-1" }, StatusesByWeight(isns));
+            Assert.Equal(isns[0], NamedSql.Scalar<long>("SELECT ISN_STATUS_REPLY FROM REPLY WHERE ISN_REPLY = 99101"));
 
             keep = EntityHelper.LoadForEdit<STATUS_REPLY_CL_Entity>(new STATUS_REPLY_CL_Ref(isns[0]));
             keep._State = EntityStateEnum.Deleted;
@@ -280,6 +295,23 @@ namespace Briraria.Delo96.Api.Tests
             changes.Save();
             OneForAll<ArDictionaryManager>.Current.Refresh(true);
             Assert.Contains("TEST_OKVED", EntityHelper.TableColumns("AR_ORGANIZ_VALUE"));
+
+            // An organisation's value takes its ISN from the organisation; a second record is refused.
+            changes = new Changes();
+            var org = ClassifHelper.CreateEmptyOrganization(EntityHelper.Load<ORGANIZ_CL_Entity>(new ORGANIZ_CL_Ref("0.")), changes);
+            (org.IS_NODE, org.CLASSIF_NAME) = (1, "ООО Программы");
+            changes.Save();
+            var saved = EntityHelper.LoadForEdit<ORGANIZ_CL_Entity>(org.Ref);
+            EntityUpdateHelper.AppendChild<AR_ORGANIZ_VALUE_Entity>(saved).SetVal("TEST_OKVED", "62.01");
+            changes = new Changes();
+            changes.Put(saved);
+            changes.Save();
+            Assert.Equal("62.01", EntityHelper.Load<ORGANIZ_CL_Entity>(org.Ref, LoadOptions.Reload).AR_ORGANIZ_VALUE_List.Single()["TEST_OKVED"]);
+            saved = EntityHelper.LoadForEdit<ORGANIZ_CL_Entity>(org.Ref);
+            EntityUpdateHelper.AppendChild<AR_ORGANIZ_VALUE_Entity>(saved);
+            changes = new Changes();
+            changes.Put(saved);
+            Assert.Contains("больше одной записи", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
 
             var edit = EntityHelper.LoadForEdit<AR_DESCRIPT_Entity>(ar.Ref);
             edit._State = EntityStateEnum.Deleted;
@@ -356,6 +388,9 @@ namespace Briraria.Delo96.Api.Tests
             var empty = EntityUpdateHelper.AppendChild<DOC_DEFAULT_VALUE_Entity>(group);
             empty.SetVal("DEFAULT_ID", "ANNOTAT");
             empty.SetVal("VALUE", "");
+            var kept = EntityUpdateHelper.AppendChild<DOC_DEFAULT_VALUE_Entity>(group);
+            kept.SetVal("DEFAULT_ID", "SECURLEVEL");
+            kept.SetVal("VALUE", "1");
             changes.Put(group);
             changes.Save();
 
@@ -370,6 +405,14 @@ namespace Briraria.Delo96.Api.Tests
             changes.Put(new DocGroupCascade_TRule { ObjectRef = edit.Ref, CascadeUpdate_REG_DATE_PROTECTED = true });
             changes.Save();
             Assert.Equal(1, EntityHelper.Load<DOCGROUP_CL_Entity>(new DOCGROUP_CL_Ref(group.DUE), LoadOptions.Reload)["REG_DATE_PROTECTED"]);
+
+            // A deleted group takes its default values and file limits along.
+            edit = EntityHelper.LoadForEdit<DOCGROUP_CL_Entity>(new DOCGROUP_CL_Ref(group.DUE));
+            edit._State = EntityStateEnum.Deleted;
+            changes = new Changes();
+            changes.Put(edit);
+            changes.Save();
+            Assert.Equal(0L, NamedSql.Scalar<long>("SELECT (SELECT count(*) FROM DOC_DEFAULT_VALUE WHERE DUE = @d) + (SELECT count(*) FROM DG_FILE_CONSTRAINT WHERE DUE = @d)", ("d", group.DUE)));
         }
 
         [Fact]

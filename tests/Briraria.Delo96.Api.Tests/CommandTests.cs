@@ -126,7 +126,6 @@ namespace Briraria.Delo96.Api.Tests
             Doc(8300);
             Organiz("0.8301.", "Альфа");
             Organiz("0.8302.", "Бета");
-            Sql("INSERT INTO SEV_REPORT_EVENT (ISN_LCLASSIF, WEIGHT, CLASSIF_NAME, DELETED) VALUES (1, 1, 'Отправлено', 0), (2, 2, 'Доставлено', 0), (101, 3, 'Исполнено', 0) ON CONFLICT DO NOTHING");
             Sql(@"INSERT INTO SEV_REPORT (ISN_REPORT, ISN_DOC, KIND_DOC, DUE_ORGANIZ, ISN_REPORT_EVENT, EVENT_DATE, RETURN_ID, ISN_RESOLUTION) VALUES
                 (8311, 8300, 1, '0.8301.', 2, '2026-01-02', 'A2', NULL),
                 (8312, 8300, 1, '0.8301.', 1, '2026-01-05', 'A2', NULL),

@@ -231,6 +231,14 @@ namespace Briraria.Delo96.Api.Tests
                 Assert.True(File.Exists(Path.Combine(lib.Folder, fc.ISN_FILELINK.ToString())));
                 Assert.Equal("Содержимое библиотеки", GetFile(c, TempPath("gr11.txt")));
             }
+
+            // New files go to the group the setting Briraria:GrStorage names.
+            _fixture.Configuration["Briraria:GrStorage"] = "14";
+            _fixture.Configuration["AppSettings:FilesCfg:Default:EdmsParm"] = "GRStorage14";
+            using (_fixture.Open())
+            using (var lib = new Library(9307, "GRStorage14", "FS", Path.Combine(root, "gr14b")))
+                Assert.Equal(14, EntityHelper.Load<REF_FILE_Entity>(new REF_FILE_Ref(SaveFile(card, "г.txt", "Четвёртое")), LoadOptions.Reload).GR_STORAGE);
+            _fixture.Configuration["Briraria:GrStorage"] = null;
         }
 
         /// <summary>A document group with limits on the files of its projects (sizes in KB).</summary>

@@ -172,6 +172,47 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Fresh_database_gives_every_setting_read_and_the_administrator_saves_his_own()
+        {
+            using var ctx = _fixture.Open();
+            var sys = EntityHelper.Load<SYS_PARMS_Entity>(new SYS_PARMS_Ref(), LoadOptions.Reload);
+            foreach (var p in typeof(SYSTEM_PARMS_Helper).GetProperties().Where(p => p.Name != "MAIL_EXTENTION"))
+                p.GetValue(sys.SystemParms);
+            Assert.Equal("lucene", sys.SystemParms.INDEXKIND);
+            Assert.False(sys.DefaultParms.SaveToJournal);
+
+            var admin = EntityHelper.LoadForEdit<USER_CL_Entity>(new USER_CL_Ref(0));
+            admin.Parms.SaveToJournal = true;
+            var changes = new Changes();
+            changes.Put(admin);
+            changes.Save();
+            Assert.True(EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(0), LoadOptions.Reload).Parms.SaveToJournal);
+            admin = EntityHelper.LoadForEdit<USER_CL_Entity>(new USER_CL_Ref(0));
+            admin.USERTYPE = 5;
+            changes = new Changes();
+            changes.Put(admin);
+            Assert.Equal("Неверное значение поля \"Тип пользователя\".", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
+        }
+
+        [Fact]
+        public void Sev_collision_changes_only_its_way_of_resolving_to_an_allowed_one()
+        {
+            using var ctx = _fixture.Open();
+            SEV_COLLISION_Entity Resolve(int type)
+            {
+                var c = EntityHelper.LoadForEdit<SEV_COLLISION_Entity>(new SEV_COLLISION_Ref(1));
+                c.RESOLVE_TYPE = type;
+                var changes = new Changes();
+                changes.Put(c);
+                changes.Save();
+                return c;
+            }
+            Resolve(3);
+            Assert.Equal(3, EntityHelper.Load<SEV_COLLISION_Entity>(new SEV_COLLISION_Ref(1), LoadOptions.Reload).RESOLVE_TYPE);
+            Assert.Contains("Способ разрешения", Assert.ThrowsAny<LogicException>(() => Resolve(4)).Message);
+        }
+
+        [Fact]
         public void Typed_settings_are_read_and_written_through_the_parms_helpers()
         {
             using var ctx = _fixture.Open();

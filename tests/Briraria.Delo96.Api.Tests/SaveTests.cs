@@ -84,7 +84,11 @@ namespace Briraria.Delo96.Api.Tests
                 p.SetVal("PARM_VALUE", name.ToLower());
                 changes.Put(p);
             }
+            var context = EntityUpdateHelper.CreateEmpty<REF_CONTEXT_Entity>();
+            (context.ISN_REF_CONTEXT, context.ISN_REF_DOC, context.KIND_DOC) = (77, 4201, KIND_DOC.DocRC);
+            changes.Put(context);
             changes.Save();
+            Assert.Equal(4201L, NamedSql.Scalar<long>("SELECT ISN_REF_DOC FROM REF_CONTEXT WHERE ISN_REF_CONTEXT = 77"));
 
             var q = new Query<USER_PARMS_Entity>();
             q.SetCriterion(p => p.ISN_USER_OWNER, 555L);

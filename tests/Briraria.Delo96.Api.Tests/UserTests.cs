@@ -181,6 +181,14 @@ namespace Briraria.Delo96.Api.Tests
             changes.Put(list);
             changes.Save();
             Assert.Equal("Переименованный,Переименованный", Copies());
+
+            // A deleted list goes with its copies and items.
+            list = EntityHelper.LoadForEdit<USER_LISTS_Entity>(list.Ref);
+            list._State = EntityStateEnum.Deleted;
+            changes = new Changes();
+            changes.Put(list);
+            changes.Save();
+            Assert.Equal(0L, Scalar<long>("SELECT (SELECT count(*) FROM USER_LISTS WHERE @l IN (ISN_LIST, REF_ISN_LIST)) + (SELECT count(*) FROM LIST_ITEMS WHERE ISN_LIST = @l)", ("l", list.ISN_LIST)));
         }
 
         [Fact]

@@ -3183,9 +3183,9 @@ INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELE
     VALUES (0, 'ADMIN', 'Администратор', 1, 0, 3, 0, 0, 'ADMIN', repeat('1', 52), repeat('1', 61), repeat('1', 58), 1);
 
 -- The events of SEV reports the code names (1 starts a delivery chain, 2 its delivery, 101 and 102
--- are those of a resolution) and the collisions of SEV messages with their ways of resolving (1 refuse the
--- registration, 2 register the message, 3 go on registering, 4 link to a document not registered,
--- 5 allow editing).
+-- are those of a resolution) and the collisions of SEV messages with their ways of resolving
+-- (1 refuse the registration, 2 register the message, 3 go on registering, 4 link to a document not
+-- registered, 5 allow editing).
 INSERT INTO SEV_REPORT_EVENT (ISN_LCLASSIF, WEIGHT, CLASSIF_NAME, PROTECTED, DELETED) VALUES
     (1, 1, 'Документ отправлен', 1, 0),
     (2, 2, 'Документ доставлен', 1, 0),
@@ -3463,8 +3463,8 @@ $$;
 
 -- Deletes a classifier entry with its own rows (a tree entry with its subtree, a cabinet with its
 -- folders, an organisation with its contacts, addresses and bank details, a document group with its
--- default values and file limits, a list with its items). A contact still named by a department is only marked deleted
--- ("del_logic"). DEPARTMENT_LIST with a DUE takes an official out of its cabinet.
+-- default values and file limits, a list with its items). A contact still named by a department is
+-- only marked deleted ("del_logic"). DEPARTMENT_LIST with a DUE takes an official out of its cabinet.
 CREATE FUNCTION delete_classif(a_table text, a_isn text, a_direct text)
     RETURNS TABLE (aanswer text, atext text) LANGUAGE plpgsql AS $$
 DECLARE

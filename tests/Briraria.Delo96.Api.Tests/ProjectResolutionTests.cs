@@ -135,8 +135,9 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
             // The first version lists the batch: it knows the current one, and the next version is the third.
             var old = EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(orig.ISN_PRJ), LoadOptions.Reload);
             Assert.Equal(version.ISN_PRJ, new PRJ_RC_Helper(ctx, old).GetCurrentVersionRef().ISN_PRJ);
-            ctx.Changes = new Changes();
+            changes = ctx.Changes = new Changes();
             Assert.Equal(3, PRJ_RC_Builder.CreateVersion(ctx, new PRJ_RC_Builder.VersionParams { FromISN_PRJ = orig.ISN_PRJ }, null).PRJ_VERSION);
+            changes.Save();
 
             changes = ctx.Changes = new Changes();
             var reg = Reg("0.PRJ1.");

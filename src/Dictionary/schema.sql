@@ -3713,26 +3713,65 @@ BEGIN
     RETURN own;
 END $$ LANGUAGE plpgsql;
 
--- The organisation linked to a card (department): the nearest department up the tree with
--- DUE_LINK_ORGANIZ, as the ISN of that organisation; -1 when there is none.
-CREATE OR REPLACE FUNCTION delo_card_org(p_due varchar) RETURNS bigint AS $$
+-- The department of a card that stands for its organisation: the nearest department up the
+-- tree with DUE_LINK_ORGANIZ (its DUE); NULL when there is none.
+CREATE OR REPLACE FUNCTION delo_card_org_dep(p_due varchar) RETURNS varchar AS $$
 DECLARE
     d record;
     cur varchar := p_due;
-    org bigint;
 BEGIN
     LOOP
         SELECT DUE_LINK_ORGANIZ, PARENT_DUE INTO d FROM DEPARTMENT WHERE DUE = cur;
         EXIT WHEN NOT FOUND;
         IF d.DUE_LINK_ORGANIZ IS NOT NULL THEN
-            SELECT ISN_NODE INTO org FROM ORGANIZ_CL WHERE DUE = d.DUE_LINK_ORGANIZ;
-            RETURN COALESCE(org, -1);
+            RETURN cur;
         END IF;
         EXIT WHEN d.PARENT_DUE IS NULL OR d.PARENT_DUE = cur;
         cur := d.PARENT_DUE;
     END LOOP;
-    RETURN -1;
+    RETURN NULL;
 END $$ LANGUAGE plpgsql;
+
+-- The organisation linked to a card (department): the one of delo_card_org_dep, as the ISN of
+-- that organisation; -1 when there is none.
+CREATE OR REPLACE FUNCTION delo_card_org(p_due varchar) RETURNS bigint AS $$
+    SELECT COALESCE((SELECT o.ISN_NODE FROM DEPARTMENT d JOIN ORGANIZ_CL o ON o.DUE = d.DUE_LINK_ORGANIZ
+                      WHERE d.DUE = delo_card_org_dep(p_due)), -1)
+$$ LANGUAGE sql;
+
+-- A card the user may read (SecurityHelper.CanViewNoDB): one he registered; one whose security
+-- level is among his (USERSECUR) and whose group is allowed to him (USER_DOCGROUP_ACCESS, the
+-- longest DUE prefix decides), when the card goes by its card indexes (ACCESS_MODE 0) and he may
+-- search in all of them (DELO_RIGHTS position 2) or in one of the card's (FUNCLIST position 2),
+-- or when it is confidential (ACCESS_MODE 1) and he may view such cards from the root ("0.",
+-- DELO_RIGHTS position 25 with its USERDEP row); or one in a cabinet of his.
+CREATE OR REPLACE FUNCTION delo_user_can_read_doc(p_user bigint, p_doc bigint) RETURNS boolean AS $$
+SELECT EXISTS (SELECT 1 FROM DOC_RC t JOIN USER_CL u ON u.ISN_LCLASSIF = p_user WHERE t.ISN_DOC = p_doc AND (
+    t.INS_WHO = p_user
+    OR (EXISTS (SELECT 1 FROM USERSECUR us WHERE us.ISN_LCLASSIF = p_user AND us.SECURLEVEL = t.SECURLEVEL)
+        AND (SELECT a.ALLOWED FROM USER_DOCGROUP_ACCESS a WHERE a.ISN_LCLASSIF = p_user AND t.DUE_DOCGROUP LIKE a.DUE || '%'
+             ORDER BY length(a.DUE) DESC LIMIT 1) = 1
+        AND ((t.ACCESS_MODE = 0 AND (substr(u.DELO_RIGHTS, 2, 1) NOT IN ('', '0', ' ')
+                OR EXISTS (SELECT 1 FROM REF_ACCESS_CARD rac JOIN USERCARD uc ON uc.DUE = rac.DUE
+                            WHERE rac.ISN_REF_DOC = t.ISN_DOC AND uc.ISN_LCLASSIF = p_user
+                              AND substr(COALESCE(uc.FUNCLIST, ''), 2, 1) NOT IN ('', ' ', '0'))))
+          OR (t.ACCESS_MODE = 1 AND substr(u.DELO_RIGHTS, 25, 1) NOT IN ('', '0', ' ')
+              AND EXISTS (SELECT 1 FROM USERDEP ud WHERE ud.ISN_LCLASSIF = p_user AND ud.FUNC_NUM = 25 AND ud.DUE = '0.'))))
+    OR EXISTS (SELECT 1 FROM DOC_FOLDER_ITEM fi JOIN USER_CABINET ucab ON ucab.ISN_CABINET = fi.ISN_CABINET
+                WHERE fi.ISN_DOC = t.ISN_DOC AND ucab.ISN_LCLASSIF = p_user)))
+$$ LANGUAGE sql STABLE;
+
+-- A project the user may read outside its own figurant rules: its security level is among the
+-- user's (USERSECUR), its group is allowed to the user (USER_DOCGROUP_ACCESS, the longest DUE
+-- prefix decides), and the user may search in all cards (DELO_RIGHTS position 2).
+CREATE OR REPLACE FUNCTION delo_user_can_read_prj(p_user bigint, p_prj bigint) RETURNS boolean AS $$
+SELECT EXISTS (SELECT 1 FROM PRJ_RC t WHERE t.ISN_PRJ = p_prj
+    AND EXISTS (SELECT 1 FROM USERSECUR us WHERE us.ISN_LCLASSIF = p_user AND us.SECURLEVEL = t.SECURLEVEL)
+    AND (SELECT a.ALLOWED FROM USER_DOCGROUP_ACCESS a
+          WHERE a.ISN_LCLASSIF = p_user AND t.DUE_DOCGROUP LIKE a.DUE || '%'
+          ORDER BY length(a.DUE) DESC LIMIT 1) = 1
+    AND EXISTS (SELECT 1 FROM USER_CL u WHERE u.ISN_LCLASSIF = p_user AND substr(u.DELO_RIGHTS, 2, 1) NOT IN ('', '0', ' ')))
+$$ LANGUAGE sql STABLE;
 
 -- Gives the next number of a counter: the smallest returned number, else one past the greatest.
 -- With a session the number is reserved for it; without one it is taken for good.

@@ -67,13 +67,13 @@ namespace Briraria.Delo96.Api.Tests
         private static long RegisteredCard(WorkContext ctx) =>
             DocumentTests.Save(ctx, DocumentTests.Build(ctx, DocumentTests.NewGroup(ctx))).ISN_DOC;
 
-        /// <summary>A file added to a card (of the given kind) through SAVE_FILE_WF, as the workflow host does.</summary>
+        /// <summary>A file added to a card (of the given kind) through SAVE_FILE_WF, with text arguments as the host gives them.</summary>
         private long SaveFile(long card, string name, string text, int kind = 1)
         {
             var args = new Dictionary<string, object>
             {
-                ["action"] = 1, ["aISN_RC"] = card, ["aKind_Doc"] = kind, ["aDescription"] = name,
-                ["aSecur"] = 1, ["aLockFlag"] = 0, ["aFilename"] = TempFile(name, text),
+                ["action"] = "1", ["aISN_RC"] = card.ToString(), ["aKind_Doc"] = kind.ToString(), ["aDescription"] = name,
+                ["aSecur"] = "1", ["aLockFlag"] = "0", ["aFilename"] = TempFile(name, text),
             };
             WorkContext.Current.Head.Execute("SAVE_FILE_WF", args);
             return Convert.ToInt64(args["aISN_REF_FILE"]);
@@ -81,7 +81,7 @@ namespace Briraria.Delo96.Api.Tests
 
         private static string GetFile(long isn, string path)
         {
-            WorkContext.Current.Head.Execute("GET_FILE_WF", (int)isn, path);
+            WorkContext.Current.Head.Execute("GET_FILE_WF", isn.ToString(), path);
             return File.ReadAllText(path);
         }
 
@@ -412,7 +412,7 @@ namespace Briraria.Delo96.Api.Tests
             RefFileHelper.WriteContents(target);
 
             string path = TempPath("sig.p7s");
-            ctx.Head.Execute("GET_FILE_EDS_WF", (int)second.ISN_REF_FILE_EDS, path);
+            ctx.Head.Execute("GET_FILE_EDS_WF", second.ISN_REF_FILE_EDS.ToString(), path);
             Assert.Equal(sig, File.ReadAllBytes(path));
             Assert.Equal(cert.Subject, CertInfoHelper.LoadCertInfo(target).Subject);
             var e = Assert.ThrowsAny<Exception>(() => ctx.Head.Execute("GET_FILE_EDS_WF", 999999, TempPath("none.p7s")));

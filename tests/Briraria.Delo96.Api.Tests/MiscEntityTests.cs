@@ -68,6 +68,11 @@ namespace Briraria.Delo96.Api.Tests
             var owner = Assert.Single(loaded.DOS_ACL_List);
             Assert.Equal(person, owner.DUE_DEP);
             Assert.Equal(1, owner.OWNER_FLAG);
+            // The user's department right 14 on the tree lets him find it with the criteria of his context.
+            var sa = new SearchArguments { Result = "DOSSIER" };
+            sa["ISN_DOSSIER"] = dossier.ISN_DOSSIER.ToString();
+            SearchArguments.SetContextCriteria(sa);
+            Assert.Single(EntityHelper.Search<DOSSIER_Entity>(sa));
         }
 
         [Fact]
@@ -263,6 +268,34 @@ namespace Briraria.Delo96.Api.Tests
 
             var bad = new CmdArguments("aOper", "N", "aDueDep", "0.НЕТ.", "aYear", 2001, "aOrderNum", 0, "aSessionId", "s");
             Assert.Contains("Не найдено подразделение", Assert.ThrowsAny<Exception>(() => ProcHelper.Execute("Reserve_Dos_Num", bad)).Message);
+        }
+
+        [Fact]
+        public void Second_root_certificate_of_a_category_and_second_owner_of_a_gateway_are_refused()
+        {
+            using var ctx = _fixture.Open();
+            void Save(EntityBase e) { var changes = new Changes(); changes.Put(e); changes.Save(); }
+            CA_CATEGORY_Entity Cert(string serial)
+            {
+                var c = EntityUpdateHelper.CreateEmpty<CA_CATEGORY_Entity>();
+                (c.ISN_CA_CATEGORY, c.CA_SERIAL, c.CA_SUBJECT, c.ISN_EDS_CATEGORY) = (-1, serial, "CN=Корневой УЦ", 1);
+                return c;
+            }
+            Save(Cert("01AB"));
+            Save(Cert("01AC"));
+            Assert.Equal("Сертификат для данной категории уже зарегистрирован.", Assert.ThrowsAny<LogicException>(() => Save(Cert("01AB"))).Message);
+
+            Sql("INSERT INTO ORGANIZ_CL (DUE, ISN_NODE, IS_NODE, ISN_HIGH_NODE, PARENT_DUE, CLASSIF_NAME, DELETED, PROTECTED, WEIGHT) " +
+                "VALUES ('0.M1.', 7501, 1, 0, '0.', 'Участник 1', 0, 0, 1), ('0.M2.', 7502, 1, 0, '0.', 'Участник 2', 0, 0, 2)");
+            MEDO_PARTICIPANT_Entity Participant(long org)
+            {
+                var p = EntityUpdateHelper.CreateEmpty<MEDO_PARTICIPANT_Entity>();
+                (p.ISN_ORGANIZ, p.GATE_ID, p.GATE_OWNER) = (org, "ШЛЮЗ-1", 1);
+                return p;
+            }
+            Save(Participant(7501));
+            var e = Assert.ThrowsAny<LogicException>(() => Save(Participant(7502)));
+            Assert.Equal("Флаг \"Владелец шлюза\" может быть взведён лишь у одной организации группы с одинаковым идентификатором шлюза.", e.Message);
         }
     }
 }

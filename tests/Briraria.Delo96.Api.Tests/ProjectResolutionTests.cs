@@ -310,5 +310,45 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
             docHelper.ResolutionTreeHelper.DeleteResolution(rootLoaded, true);
             Assert.Empty(EntityHelper.Search(saved));
         }
+
+        [Fact]
+        public void Signed_project_is_registered_as_a_card_and_its_queued_notifications_follow_the_card()
+        {
+            using var ctx = _fixture.Open();
+            // The administrator signs for the whole tree and registers in the card index "0.K9.".
+            Sql(@"INSERT INTO USERDEP (ISN_LCLASSIF, DUE, FUNC_NUM, WEIGHT, DEEP, ALLOWED) VALUES (0, '0.', 12, 1, 1, 1);
+INSERT INTO DEPARTMENT (DUE, ISN_NODE, ISN_HIGH_NODE, PARENT_DUE, IS_NODE, CLASSIF_NAME, DELETED, PROTECTED, WEIGHT, DEPARTMENT_DUE, CARD_FLAG, POST_H)
+VALUES ('0.K9.', 92009, 0, '0.', 0, 'Канцелярия', 0, 0, 9, '0.K9.', 1, 0);
+INSERT INTO USERCARD (ISN_LCLASSIF, DUE, HOME_CARD, FUNCLIST) VALUES (0, '0.K9.', 0, repeat('1', 40));
+INSERT INTO USER_CARD_DOCGROUP (ISN_LCLASSIF, DUE_CARD, DUE, FUNC_NUM, ALLOWED) SELECT 0, '0.K9.', '0.', n, 1 FROM generate_series(1, 40) n;");
+            EntityHelper.RegisterChanged(new USER_CL_Ref(0));
+            ctx.ViewContext().CURRENT_CARD = "0.K9.";
+            var prj = EntityHelper.LoadForEdit<PRJ_RC_Entity>(SaveProject(ctx, "0.PRJ1.").Ref);
+            var sign = prj.PRJ_VISA_SIGN_List.Single(v => v.KIND == VisaSignKind.SIGN);
+            (sign.SIGN_TYPE, sign.REP_DATE, prj.PRJ_STAGE) = (1, DateTime.Now, PrjStage.Approved);
+            ctx.Changes = new Changes();
+            ctx.Changes.Put(prj);
+            ctx.Changes.Save();
+            Sql($"INSERT INTO EVNT_QUEUE_ITEM (ISN_SUBSCRIPTION, ISN_EVENT, KIND_OBJECT, OBJECT_ID) VALUES (1, 1, 7, '{prj.ISN_PRJ}')");
+
+            ctx.Changes = new Changes();
+            long isnDoc = DOC_RC_Builder.AutoRegFromPrj(ctx, prj.ISN_PRJ);
+            Assert.True(isnDoc > 0, isnDoc.ToString());
+            Assert.StartsWith("ПП-", EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(isnDoc), LoadOptions.Reload).FREE_NUM);
+            Assert.Equal("1:" + isnDoc, NamedSql.Scalar<string>("SELECT KIND_OBJECT || ':' || OBJECT_ID FROM EVNT_QUEUE_ITEM WHERE ISN_SUBSCRIPTION = 1"));
+        }
+
+        [Fact]
+        public void Project_of_a_group_with_unique_numbers_is_refused_a_number_another_project_has()
+        {
+            using var ctx = _fixture.Open();
+            Sql(@"INSERT INTO DOCGROUP_CL (DUE, ISN_NODE, ISN_HIGH_NODE, PARENT_DUE, IS_NODE, CLASSIF_NAME, DELETED, PROTECTED, WEIGHT, RC_TYPE, DOCGROUP_INDEX,
+    PRJ_NUM_FLAG, PRJ_SHABLON, SHABLON, E_DOCUMENT, PRJ_AUTO_REG, PRJ_DEL_AFTER_REG, PRJ_APPLY_EDS, PRJ_APPLY2_EDS, PRJ_APPLY_EXEC_EDS, PRJ_TEST_UNIQ_FLAG)
+VALUES ('0.PRJ3.', 91004, 0, '0.', 1, 'Уникальные', 0, 0, 4, 3, 'ПУ', 1, '{1}', '{1}-{2}', 0, 0, 0, 0, 0, 0, 1)");
+            var first = SaveProject(ctx, "0.PRJ3.");
+            Assert.Equal("ПУ", first.FREE_NUM);
+            var e = Assert.ThrowsAny<LogicException>(() => SaveProject(ctx, "0.PRJ3."));
+            Assert.Equal($"Документ с № ПУ от {first.PRJ_DATE:dd.MM.yyyy} уже зарегистрирован в системе.", e.Message);
+        }
     }
 }

@@ -174,6 +174,9 @@ namespace Briraria.Delo96.Api.Tests
                 ("l", list.ISN_LIST), ("a", before), ("b", after));
             Assert.Equal("Общий список,Общий список", Copies());
             Assert.Equal(1L, Scalar<long>("SELECT count(*) FROM LIST_ITEMS WHERE ISN_LIST = @l AND REF_ISN = 4242", ("l", list.ISN_LIST)));
+            Assert.False(Entities.Helpers.USER_LISTS_Helper.HasDeleted(list));
+            Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED) VALUES ('0.4242.', 4242, 1, '0.', 'Упразднённый', 1)");
+            Assert.True(Entities.Helpers.USER_LISTS_Helper.HasDeleted(list));
 
             changes = new Changes();
             list = EntityHelper.LoadForEdit<USER_LISTS_Entity>(list.Ref);

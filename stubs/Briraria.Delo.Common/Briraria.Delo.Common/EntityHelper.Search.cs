@@ -88,7 +88,9 @@ namespace Briraria.Delo.Common
                 {
                     if (NotCriteria.Contains(kv.Key) || kv.Value == null)
                         continue;
-                    conds.Add(Path(type, alias, SplitPath(kv.Key), 0, new Leaf(kv.Value, null)));
+                    // A criterion declared under the whole dotted name ("Rc.RegFreeNumExact") is no path.
+                    var parts = CriteriesManager.Find(EntityMetadata.Of(type).Table, kv.Key) != null ? new[] { kv.Key } : SplitPath(kv.Key);
+                    conds.Add(Path(type, alias, parts, 0, new Leaf(kv.Value, null)));
                 }
                 foreach (var (path, text, exact) in sa.TextCriteria)
                 {

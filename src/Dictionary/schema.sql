@@ -3739,6 +3739,20 @@ CREATE OR REPLACE FUNCTION delo_card_org(p_due varchar) RETURNS bigint AS $$
                       WHERE d.DUE = delo_card_org_dep(p_due)), -1)
 $$ LANGUAGE sql;
 
+-- The export data of mailings of cards (EXPORTDATA_ADD under the central-bank functions): one row
+-- a mailing that got its send date (STATE 1) or lost it (STATE 2), with what the export names.
+CREATE TABLE EXPORTDATA (
+    ISN_EXPORTDATA bigserial PRIMARY KEY,
+    STATE integer, ISN_REF_SEND bigint, DELIVERY_NAME varchar, ISN_DELIVERY bigint, SEND_DATE timestamp,
+    SEND_NOTE varchar, SEND_CONSISTS varchar, ISN_DOC bigint, FREE_NUM varchar, DOC_DATE timestamp,
+    INS_DATE timestamp, DOCGROUP_NAME varchar, DOCGROUP_INDEX varchar, DUE_DOCGROUP varchar, GRIF_NAME varchar,
+    CONSISTS varchar, SIGNER_NAME varchar, SIGNER_ISN varchar, SIGNER_DEP_NAME varchar, EXEC_NAME varchar,
+    EXEC_DEP_NAME varchar, ISN_ADDRESSEE bigint, ADDRESSEE_FULLNAME varchar, ZIPCODE varchar, ADDRESS varchar,
+    SETTLEMENT varchar, REGION_PATH varchar, COUNTRY varchar, SEND_PERSON varchar, ADDRESSEE_NAME varchar,
+    ISN_SENDING_ORG bigint, SENDING_ORG_NAME varchar, GLOBAL_ID varchar,
+    CREATED timestamp DEFAULT localtimestamp
+);
+
 -- A card the user may read (SecurityHelper.CanViewNoDB): one he registered; one whose security
 -- level is among his (USERSECUR) and whose group is allowed to him (USER_DOCGROUP_ACCESS, the
 -- longest DUE prefix decides), when the card goes by its card indexes (ACCESS_MODE 0) and he may

@@ -73,7 +73,7 @@ namespace Briraria.Delo.Common
         private readonly List<EntityBase> _entities = new();
         private readonly List<SaveRule> _rules = new();
         private readonly Dictionary<EntityBaseRef, EntityBase> _originals = new();
-        private long _lastTemp = -1000000; // temporary keys stay clear of the small negative codes a field holds (USERTYPE -1, owner -99)
+        private static long _lastTemp = -1000000; // temporary keys stay clear of the small negative codes a field holds (USERTYPE -1, owner -99); one counter for every set and every new entity
 
         public SequenceMap SequenceMap { get; } = new SequenceMap();
 
@@ -143,7 +143,9 @@ namespace Briraria.Delo.Common
         }
 
         /// <summary>A new temporary (negative) ISN; the save replaces it with a sequence value.</summary>
-        public long CreateTempISN() => --_lastTemp;
+        public long CreateTempISN() => NextTempISN();
+
+        internal static long NextTempISN() => System.Threading.Interlocked.Decrement(ref _lastTemp);
 
         /// <summary>A new ISN from a database sequence.</summary>
         public long CreateISN(string sequence) => WorkContext.Current.Head.GetSeq(sequence);
@@ -188,13 +190,50 @@ namespace Briraria.Delo.Common
             {
                 foreach (var item in til.ToList())
                     item.BeforeSave();
+                // Changed children that the owner's TRIT leaves out (USER_CL's folders) are saved by their own TRIT.
+                foreach (var trit in trits.ToList())
+                    foreach (var child in trit.Entity.Children<EntityBase>(true).Where(c => c._State != EntityStateEnum.Unmodified
+                        && !trits.Any(x => x.EntitiesToSave.Any(s => ReferenceEquals(s, c))) && EntitiesFactory.GetTritType(c.GetType()) != null).ToList())
+                    {
+                        var childTrit = EntityTRIT.Create(child, child._State == EntityStateEnum.New ? null : Original<EntityBase>(SafeRef(child)));
+                        trits.Add(childTrit);
+                        til.Add(childTrit);
+                        childTrit.BeforeSave();
+                    }
                 var all = trits.SelectMany(t => t.EntitiesToSave.Select(e => (t, e))).ToList();
-                foreach (var (t, e) in all)
-                    t.FixPrimaryKey(e, SequenceMap);
-                foreach (var (t, e) in all)
-                    t.FixForeignKeys(e, SequenceMap);
-                foreach (var item in til.ToList())
-                    item.Save();
+                // Each TRIT gives its entities their keys right before it writes them (a key read from
+                // the table sees the rows written before); a temporary key of a later entity that is
+                // needed first is given then.
+                var pending = new Dictionary<string, (EntityTRIT, EntityBase)>();
+                foreach (var (t, e) in all.Where(p => p.e._State == EntityStateEnum.New))
+                    foreach (var k in e.Meta.KeyColumns.Select(k => e[k]).Where(SequenceMap.IsTemp))
+                        foreach (var part in k is string due ? due.Split('.').Where(p => p.StartsWith("-")).Append(due) : new[] { EntityMetadata.KeyText(k) })
+                            pending.TryAdd(part, (t, e));
+                var keyed = new HashSet<EntityBase>(ReferenceEqualityComparer.Instance);
+                void FixKey(EntityTRIT t, EntityBase e)
+                {
+                    if (keyed.Add(e))
+                        t.FixPrimaryKey(e, SequenceMap);
+                }
+                SequenceMap.FixPending = k => { if (pending.Remove(k, out var p)) FixKey(p.Item1, p.Item2); };
+                try
+                {
+                    foreach (var item in til.ToList())
+                    {
+                        if (item is EntityTRIT trit)
+                        {
+                            foreach (var e in trit.EntitiesToSave)
+                                FixKey(trit, e);
+                            foreach (var e in trit.EntitiesToSave)
+                                trit.FixForeignKeys(e, SequenceMap);
+                        }
+                        item.Save();
+                    }
+                }
+                finally
+                {
+                    SequenceMap.FixPending = null;
+                }
                 foreach (var item in til.ToList())
                     item.AfterSave();
                 foreach (var (t, e) in all)

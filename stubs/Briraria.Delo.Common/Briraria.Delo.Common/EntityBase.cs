@@ -105,10 +105,29 @@ namespace Briraria.Delo.Common
                 _state = EntityStateEnum.Modified;
         }
 
+        [ThreadStatic] private static List<string> _namesRead;
+
+        internal static bool ReadingNames => _namesRead != null;
+
+        /// <summary>The names a call reads by name (this["NAME"]) on an entity with no values yet.</summary>
+        internal static List<string> NamesRead(Action read)
+        {
+            var names = _namesRead = new List<string>();
+            try { read(); }
+            catch (Exception) { }
+            finally { _namesRead = null; }
+            return names;
+        }
+
         public object this[string name]
         {
             get
             {
+                if (_namesRead != null)
+                {
+                    _namesRead.Add(name);
+                    return null;
+                }
                 if (Meta.TryGetSlot(name, out int slot))
                 {
                     if (Meta.IsList(slot) && _values[slot] == null)

@@ -16,7 +16,8 @@ namespace Briraria.Delo.Common
     {
         private static readonly ConcurrentDictionary<Type, EntityMetadata> _all = new();
 
-        public static EntityMetadata Of(Type type) => _all.GetOrAdd(type, t => new EntityMetadata(t));
+        public static EntityMetadata Of(Type type) =>
+            EntityBase.ReadingNames ? throw new InvalidOperationException() : _all.GetOrAdd(type, t => new EntityMetadata(t));
 
         public Type Type { get; }
         public string Table { get; }
@@ -73,6 +74,15 @@ namespace Briraria.Delo.Common
                     }
                 }
             }
+            // Entities with no Fld enum (WF_LIBRARY, PROT…), and child lists declared with no slot
+            // (USER_CL's UFOLDER_List): a slot for each name their properties read, of the property's type.
+            int next = names.Count == 0 ? 2 : names.Keys.Max() + 1;
+            foreach (var (name, propType) in NamedProperties(type, names.Count == 0))
+                if (!names.ContainsValue(name))
+                {
+                    types[next] = propType;
+                    names[next++] = name;
+                }
             SlotCount = names.Count == 0 ? 2 : Math.Max(2, names.Keys.Max() + 1);
             Names = new string[SlotCount];
             Types = new Type[SlotCount];
@@ -95,6 +105,28 @@ namespace Briraria.Delo.Common
                     _aliases.Add((other, slot));
                 else
                     _index[name] = slot;
+            }
+        }
+
+        /// <summary>The names the properties of a type read by name (this["NAME"]), with the types the
+        /// properties declare: of every property when <paramref name="all"/>, else of the child lists.</summary>
+        private static IEnumerable<(string, Type)> NamedProperties(Type type, bool all)
+        {
+            if (type.IsAbstract || !typeof(EntityBase).IsAssignableFrom(type))
+                yield break;
+            var e = (EntityBase)RuntimeHelpers.GetUninitializedObject(type);
+            foreach (var p in type.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (p.GetIndexParameters().Length > 0 || p.GetMethod == null || p.DeclaringType == typeof(EntityBase)
+                    || typeof(EntityBaseRef).IsAssignableFrom(p.PropertyType))
+                    continue;
+                var pt = p.PropertyType;
+                bool list = pt.IsGenericType && pt.GetGenericTypeDefinition() == typeof(List<>) && typeof(EntityBase).IsAssignableFrom(pt.GetGenericArguments()[0]);
+                if (!all && !list)
+                    continue;
+                var read = EntityBase.NamesRead(() => p.GetValue(e));
+                if (read.Count == 1 && (list || p.SetMethod != null || read[0] == p.Name))
+                    yield return (read[0], pt);
             }
         }
 
@@ -202,11 +234,51 @@ namespace Briraria.Delo.Common
                 var discriminated = DiscriminatedOwner(ot);
                 if (discriminated != null)
                     return discriminated.Item1;
+                // Rows that name their owner by KIND_OWNER and ISN_OWNER (the tags of a citizen): the
+                // owner's kind of object (BRIRARIA_OBJECTS), whose key is its one number.
+                if (_index.ContainsKey("KIND_OWNER") && _index.ContainsKey("ISN_OWNER") && ObjectKind(ot) is int objectKind)
+                {
+                    _ownerKinds[ot] = ("KIND_OWNER", new[] { objectKind });
+                    return new[] { "ISN_OWNER" };
+                }
                 // No reference to the owner: the columns named as the owner's key columns (USER_PARMS.ISN_USER_OWNER of SYS_PARMS).
                 var ownerKeys = EntityMetadata.Of(ot).KeyColumns;
                 return ownerKeys != null && ownerKeys.Length > 0 && ownerKeys.All(k => Names.Contains(k, StringComparer.OrdinalIgnoreCase)) ? ownerKeys : null;
             });
         }
+
+        /// <summary>The kind of object (BRIRARIA_OBJECTS) of an entity type keyed by one number, or null.</summary>
+        private static int? ObjectKind(Type type)
+        {
+            var meta = Of(type);
+            var head = WorkContext.Current?.Head;
+            if (head == null || meta.KeyColumns.Length != 1 || !meta.TryGetSlot(meta.KeyColumns[0], out int slot)
+                || !(Nullable.GetUnderlyingType(meta.Types[slot]) ?? meta.Types[slot]).IsPrimitive)
+                return null;
+            int? kind = null;
+            head.Query("SELECT ISN_BRIRARIA_OBJECTS FROM BRIRARIA_OBJECTS WHERE NAME = @name AND KEY_COLUMN = @key",
+                new Dictionary<string, object> { ["name"] = meta.Table, ["key"] = meta.KeyColumns[0] },
+                (r, n) => { if (r.Read()) kind = Convert.ToInt32(r.GetValue(0)); });
+            return kind;
+        }
+
+        /// <summary>Whether a column holds a key: the entity's own, one that a reference property (the
+        /// owner's among them) is built from, or an internal code (ISN_…, …_ISN).</summary>
+        public bool IsReferenceColumn(string name)
+        {
+            if (_referenceColumns == null)
+            {
+                var set = new HashSet<string>(KeyColumns, StringComparer.OrdinalIgnoreCase);
+                foreach (var p in Type.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+                    if (p.GetIndexParameters().Length == 0 && typeof(EntityBaseRef).IsAssignableFrom(p.PropertyType))
+                        set.UnionWith(RefColumns(p) ?? Array.Empty<string>());
+                _referenceColumns = set;
+            }
+            return _referenceColumns.Contains(name) || name.StartsWith("ISN_", StringComparison.OrdinalIgnoreCase)
+                || name.EndsWith("_ISN", StringComparison.OrdinalIgnoreCase);
+        }
+
+        private HashSet<string> _referenceColumns;
 
         /// <summary>The columns a reference property of this entity is built from, or null.</summary>
         public string[] RefColumns(PropertyInfo property) =>

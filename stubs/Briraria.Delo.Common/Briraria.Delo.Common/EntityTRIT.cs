@@ -80,7 +80,35 @@ namespace Briraria.Delo.Common
         public T GetOriginal<T>(EntityBaseRef reference) where T : EntityBase => TIL.Changes.Original<T>(reference);
 
         /// <summary>The sequence that gives keys to new entities of this TRIT.</summary>
-        protected virtual string SequenceName => "SEQ_CLASSIF";
+        protected virtual string SequenceName => SequenceOf(Entity.Meta.Table);
+
+        /// <summary>Sequences the code names for a table other than SEQ_&lt;table&gt;.</summary>
+        private static readonly Dictionary<string, string> _codeSequences = new(StringComparer.OrdinalIgnoreCase)
+        {
+            ["DOC_RC"] = "SEQ_DOCPRJ_RC", ["PRJ_RC"] = "SEQ_DOCPRJ_RC", ["REPLY"] = "SEQ_RESOLUTION",
+            ["REPEAT_RES"] = "SEQ_RESOLUTION", ["BUF_RULE"] = "SEQ_BUF", ["PRJ_FORUM"] = "SEQ_FORUM",
+        };
+
+        private static readonly System.Collections.Concurrent.ConcurrentDictionary<string, string> _sequences = new(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The sequence that gives the keys of a table: the one the code names for it, else the
+        /// one its key column defaults to, else SEQ_&lt;table&gt; when the schema has it, else SEQ_CLASSIF.</summary>
+        internal static string SequenceOf(string table)
+        {
+            if (_codeSequences.TryGetValue(table, out var named))
+                return named;
+            return _sequences.GetOrAdd(table, t =>
+            {
+                string found = null;
+                WorkContext.Current.Head.Query(
+                    "SELECT substring(column_default from 'nextval\\(''([^'']+)''') FROM information_schema.columns " +
+                    "WHERE table_schema = current_schema() AND table_name = lower(@t) AND column_default LIKE 'nextval(%' " +
+                    "UNION ALL SELECT relname::text FROM pg_class WHERE relkind = 'S' AND relname = lower(@s)",
+                    new Dictionary<string, object> { ["t"] = t, ["s"] = "SEQ_" + t },
+                    (r, n) => { if (r.Read() && !r.IsDBNull(0)) found = r.GetString(0); });
+                return found ?? "SEQ_CLASSIF";
+            });
+        }
 
         /// <summary>The next value of this TRIT's sequence.</summary>
         public virtual long GetSeq() => WorkContext.Current.Head.GetSeq(SequenceName);
@@ -112,28 +140,33 @@ namespace Briraria.Delo.Common
                 result.Add(e);
         }
 
-        /// <summary>Gives the entity's temporary key columns their sequence values.</summary>
+        /// <summary>Gives the entity's temporary key its value from the sequence of its table; the parts
+        /// of a key of several columns take the keys given to the entities of the save they name.</summary>
         public virtual void FixPrimaryKey(EntityBase entity, SequenceMap map)
         {
             if (entity._State != EntityStateEnum.New)
                 return;
-            foreach (var col in entity.Meta.KeyColumns)
+            var keys = entity.Meta.KeyColumns;
+            foreach (var col in keys)
             {
                 var v = entity[col];
-                if (map.IsTemp(v) && !(v is string))
-                    entity.SetVal(col, map.GetOrFix(v, () => GetSeq()));
-                else if (v is string due)
+                if (v is string due)
                     FixDueSegments(due, map);
+                else if (keys.Length == 1 && map.IsTemp(v))
+                    entity.SetVal(col, map.GetOrFix(v, () => entity == Entity ? GetSeq() : WorkContext.Current.Head.GetSeq(SequenceOf(entity.Meta.Table))));
+                else if (map.TryGetFixed(v, out var f))
+                    entity.SetVal(col, f);
             }
         }
 
-        /// <summary>Replaces the temporary keys the entity holds in its other columns.</summary>
+        /// <summary>Replaces the temporary keys of the entities of the save that the entity holds in its
+        /// key and reference columns (and the temporary DUE codes it holds).</summary>
         public virtual void FixForeignKeys(EntityBase entity, SequenceMap map)
         {
             foreach (var name in entity.FieldNames.ToList())
             {
                 var v = entity[name];
-                if (v != null && !(v is IList) && map.TryGetFixed(v, out var f))
+                if (v != null && !(v is IList) && (v is string || entity.Meta.IsReferenceColumn(name)) && map.TryGetFixed(v, out var f))
                     entity.SetVal(name, f);
             }
         }

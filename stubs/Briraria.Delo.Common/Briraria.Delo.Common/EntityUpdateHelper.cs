@@ -10,11 +10,15 @@ namespace Briraria.Delo.Common
 {
     public static class EntityUpdateHelper
     {
-        /// <summary>A new, empty entity (state New).</summary>
+        /// <summary>A new, empty entity (state New); a key of one number gets a temporary value.</summary>
         public static T CreateEmpty<T>() where T : EntityBase
         {
             var e = ((T)Activator.CreateInstance(typeof(T), true)).WithDeclaredDefaults<T>();
             e.InitDefaults();
+            var keys = e.Meta.KeyColumns;
+            if (keys.Length == 1 && e.Meta.TryGetSlot(keys[0], out int slot) && e[keys[0]] == null
+                && (Nullable.GetUnderlyingType(e.Meta.Types[slot]) ?? e.Meta.Types[slot]) is var t && (t == typeof(long) || t == typeof(int) || t == typeof(decimal)))
+                e.SetVal(keys[0], Changes.NextTempISN());
             return e;
         }
 
@@ -27,6 +31,8 @@ namespace Briraria.Delo.Common
             if (cols != null && key != null && key.Length == cols.Length)
                 for (int i = 0; i < cols.Length; i++)
                     child.SetVal(cols[i], key[i]);
+            if (EntityMetadata.Of(typeof(T)).OwnerKind(owner.GetType()) is { Values.Length: 1 } kind && child[kind.Column] == null)
+                child.SetVal(kind.Column, kind.Values[0]);
             ListOf(owner, typeof(T)).Add(child);
             return child;
         }

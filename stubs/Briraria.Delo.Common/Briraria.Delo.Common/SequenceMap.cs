@@ -52,9 +52,15 @@ namespace Briraria.Delo.Common
             return fixedValue;
         }
 
+        /// <summary>During a save: gives the key of the entity of the set that a temporary value is
+        /// the key of, when that entity's key is not fixed yet.</summary>
+        internal Action<string> FixPending { get; set; }
+
         public bool TryGetFixed(object temp, out object fixedValue)
         {
             fixedValue = null;
+            if (temp != null && FixPending != null && !_fixed.ContainsKey(Key(temp)))
+                FixPending(Key(temp));
             if (temp == null || !_fixed.TryGetValue(Key(temp), out var e))
                 return false;
             fixedValue = e.Fixed;
@@ -74,16 +80,19 @@ namespace Briraria.Delo.Common
 
         /// <summary>The fixed value of a temporary key, fixing it with <paramref name="create"/>
         /// the first time; a value that is no temporary key is given back as it is.</summary>
-        public object GetOrFix(object temp, Func<object> create)
+        public object GetOrFix(object temp, Func<object> create) => GetOrFix<object>(temp, create);
+
+        /// <summary>The fixed value of a temporary key as the type <paramref name="create"/> gives.</summary>
+        public T GetOrFix<T>(object temp, Func<T> create)
         {
             if (!IsTemp(temp))
-                return temp;
+                return (T)EntityMetadata.ConvertTo(temp, typeof(T));
             if (!TryGetFixed(temp, out var f))
             {
                 f = create();
                 Fix(temp, f);
             }
-            return f;
+            return (T)EntityMetadata.ConvertTo(f, typeof(T));
         }
 
         /// <summary>Whether two values are the same key, either of them temporary or fixed.</summary>

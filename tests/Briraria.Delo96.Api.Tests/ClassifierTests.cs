@@ -401,5 +401,31 @@ namespace Briraria.Delo96.Api.Tests
             lone.LINK_TYPE = 2;
             Assert.Equal("Парный элемент отсутствует или не ссылается на текущий.", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
         }
+
+        [Fact]
+        public void Two_new_formats_in_one_save_get_keys_of_their_own()
+        {
+            using var ctx = _fixture.Open();
+            var sys = EntityHelper.LoadForEdit<SYS_PARMS_Entity>(new SYS_PARMS_Ref());
+            var scan = sys.USER_PARMS_List.Single(p => p.PARM_NAME == "STREAMSCAN_FUNCTIONS");
+            scan.PARM_VALUE = "YES";
+            var changes = new Changes();
+            changes.Put(scan);
+            changes.Save();
+            FORMAT_CL_Entity Format(string graphic, string text)
+            {
+                var f = EntityUpdateHelper.CreateEmpty<FORMAT_CL_Entity>();
+                f.CLASSIF_NAME = graphic + "/" + text;
+                f.FORMAT_GNAME = graphic;
+                f.FORMAT_TNAME = text;
+                changes.Put(f);
+                return f;
+            }
+            changes = new Changes();
+            var pdf = Format("pdf", "no");
+            var txt = Format("no", "txt");
+            changes.Save();
+            Assert.True(pdf.ISN_LCLASSIF > 0 && txt.ISN_LCLASSIF > 0 && pdf.ISN_LCLASSIF != txt.ISN_LCLASSIF);
+        }
     }
 }

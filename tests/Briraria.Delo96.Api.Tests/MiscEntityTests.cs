@@ -104,6 +104,50 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Dossier_saved_without_an_owner_row_gets_one_with_a_key()
+        {
+            using var ctx = _fixture.Open();
+            string person = Department(6100, "ДВ");
+            var dossier = EntityUpdateHelper.CreateEmpty<DOSSIER_Entity>();
+            dossier.DUE_OWNER = person;
+            dossier.ORDER_NUM = 1;
+            dossier.FREE_NUM = "ДВ-1";
+            dossier.ISN_DOS_STATUS = 1;
+            var changes = new Changes();
+            changes.Put(dossier);
+            changes.Save();
+
+            var owner = Assert.Single(EntityHelper.Load<DOSSIER_Entity>(new DOSSIER_Ref(dossier.ISN_DOSSIER), LoadOptions.Reload).DOS_ACL_List);
+            Assert.True(owner.ISN_DOS_ACL > 0 && owner.OWNER_FLAG == 1 && owner.DUE_DEP == person);
+        }
+
+        [Fact]
+        public void Dossier_rows_take_their_keys_from_the_sequence_of_their_table()
+        {
+            using var ctx = _fixture.Open();
+            foreach (var (isn, code) in new[] { (6200L, "Д8"), (6300L, "Д9") })
+            {
+                var dossier = DossierOfTwo(ctx, isn, code, 0, out _);
+                ctx.Changes.Save();
+                var keys = EntityHelper.Load<DOSSIER_Entity>(new DOSSIER_Ref(dossier.ISN_DOSSIER), LoadOptions.Reload).DOS_DOC_List.Select(d => d.ISN_DOS_DOC).OrderBy(k => k);
+                long last = NamedSql.Scalar<long>("SELECT last_value FROM seq_dos_doc");
+                Assert.Equal(new[] { last - 1, last }, keys);
+            }
+        }
+
+        [Fact]
+        public void Bar_code_settings_with_a_temporary_key_are_saved_as_the_one_record()
+        {
+            using var ctx = _fixture.Open();
+            var bar = EntityUpdateHelper.CreateEmpty<BAR_CODE_SUPPORT_Entity>();
+            bar.POST_INDEX = "101000";
+            var changes = new Changes();
+            changes.Put(bar);
+            changes.Save();
+            Assert.Equal("101000", EntityHelper.Load<BAR_CODE_SUPPORT_Entity>(new BAR_CODE_SUPPORT_Ref(1), LoadOptions.Reload).POST_INDEX);
+        }
+
+        [Fact]
         public void Sev_subscription_is_saved_and_read_from_the_documents_list()
         {
             using var ctx = _fixture.Open();

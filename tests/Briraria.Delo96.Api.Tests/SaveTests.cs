@@ -72,6 +72,46 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Only_keys_are_remapped_a_user_type_and_a_counter_base_of_minus_one_stay()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var user = EntityUpdateHelper.CreateEmpty<USER_CL_Entity>();
+            user.ISN_LCLASSIF = -1; // a client's temporary key, the same as the default user type
+            user.CLASSIF_NAME = "MINUS";
+            user.SURNAME_PATRON = "Минусов";
+            changes.Put(user);
+            changes.Save();
+            Assert.Equal(-1, EntityHelper.Load<USER_CL_Entity>(user.Ref, LoadOptions.Reload).USERTYPE);
+
+            var dg = DocumentTests.NewGroup(ctx);
+            var counter = EntityUpdateHelper.CreateEmpty<NUMCREATION_Entity>();
+            counter.ISN_DOCGROUP = EntityHelper.Load<DOCGROUP_CL_Entity>(new DOCGROUP_CL_Ref(dg)).ISN_NODE;
+            counter.YEAR_NUMBER = System.DateTime.Today.Year;
+            counter.CURRENT_NUMBER = 10;
+            counter.FLAG_MAX = 1;
+            changes = new Changes();
+            changes.Put(counter);
+            changes.Save();
+            Assert.Equal("ИСХ-11", DocumentTests.Save(ctx, DocumentTests.Build(ctx, dg)).FREE_NUM);
+        }
+
+        [Fact]
+        public void Citizen_tags_are_stored_with_their_owner_and_load_back()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var cit = NewCitizen(changes, "Теговый");
+            foreach (var tag in new[] { 11L, 12L })
+                EntityUpdateHelper.AppendChild<CLASSIF_ITEM_TAG_Entity>(cit).ISN_CLASSIF_TAG = tag;
+            changes.Save();
+
+            var tags = EntityHelper.Load<CITIZEN_Entity>(new CITIZEN_Ref(cit.ISN_CITIZEN), LoadOptions.Reload).CLASSIF_ITEM_TAG_List;
+            Assert.Equal(new[] { 11L, 12L }, tags.Select(t => t.ISN_CLASSIF_TAG).OrderBy(t => t));
+            Assert.All(tags, t => Assert.True(t.KIND_OWNER == 109 && t.ISN_OWNER == cit.ISN_CITIZEN && t.ISN_CLASSIF_ITEM_TAG > 0));
+        }
+
+        [Fact]
         public void Entity_without_rules_saves_by_default_and_searches_in_its_default_order()
         {
             using var ctx = _fixture.Open();

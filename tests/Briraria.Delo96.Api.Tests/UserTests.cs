@@ -239,14 +239,11 @@ namespace Briraria.Delo96.Api.Tests
             isn = NewUser("folder_user", new string('0', 52));
             Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, DUE_DOCGROUP, FREE_NUM, DELETED) VALUES (8301, 2, '0.', '2-П', 0)");
 
-            var changes = new Changes();
-            var folder = EntityUpdateHelper.CreateEmpty<UFOLDER_Entity>();
-            folder.ISN_REF_UFOLDER = changes.CreateTempISN();
-            folder.ISN_USER = isn;
-            folder.FOLDER_KIND = (int)UFOLDER_FOLDER_KIND.Doc;
+            var folders = new Entities.Helpers.UFOLDER_Helper { User = EntityHelper.LoadForEdit<USER_CL_Entity>(new USER_CL_Ref(isn)), Changes = new Changes() };
+            var folder = folders.CreateUFOLDER((int)UFOLDER_FOLDER_KIND.Doc);
             folder.FOLDER_NAME = "Моя папка";
-            changes.Put(folder);
-            changes.Save();
+            folders.Changes.Save();
+            Assert.Equal("Моя папка", Assert.Single(EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(isn), LoadOptions.Reload).UFOLDER_List).FOLDER_NAME);
 
             var links = new Entities.Helpers.REF_UFOLDER_Helper { UFolder = folder };
             links.Append(8301, 1);

@@ -36,6 +36,8 @@ namespace Briraria.Delo96.Api.Tests
 
         private static byte[] _baseLibrary;
 
+        private static int _libraryIsn;
+
         /// <summary>A library built for the test, with resources given as name and text.</summary>
         private static byte[] Compile(string name, string code, Dictionary<string, string> resources, params MetadataReference[] refs)
         {
@@ -72,12 +74,12 @@ namespace Briraria.Delo96.Api.Tests
                 {
                     var changes = new Changes();
                     var lib = EntityUpdateHelper.CreateEmpty<WF_LIBRARY_Entity>();
-                    lib.ISN_LIBRARY = 1;
                     lib.STRONG_NAME = "WfCheck.Base";
                     lib.LIBRARY_CONTENTS = _baseLibrary;
                     lib.STATE = (WF_LIBRARY_STATE)1;
                     changes.Put(lib);
                     changes.Save();
+                    _libraryIsn = lib.ISN_LIBRARY;
                 }
                 using (var ctx = _fixture.Open())
                     _analyzer = new AssemblyAnalyzer();
@@ -112,6 +114,17 @@ namespace Briraria.Delo96.Api.Tests
             // A workflow type without metadata is listed under its own name.
             Assert.Equal("WfCheck.Routing", rows[1]["process_type_description"]);
             Assert.Equal(DBNull.Value, rows[1]["meta_data"]);
+        }
+
+        [Fact]
+        public void Stored_library_gets_a_key_and_reads_back_in_the_types_of_its_properties()
+        {
+            Analyzer();
+            using var ctx = _fixture.Open();
+            var lib = EntityHelper.Load<WF_LIBRARY_Entity>(new WF_LIBRARY_Ref(_libraryIsn), LoadOptions.Reload);
+            Assert.True(_libraryIsn > 0);
+            Assert.Equal("WfCheck.Base", lib.STRONG_NAME);
+            Assert.Equal((WF_LIBRARY_STATE)1, lib.STATE);
         }
 
         [Fact]

@@ -415,6 +415,7 @@ namespace Briraria.Delo96.Api.Tests
             FORMAT_CL_Entity Format(string graphic, string text)
             {
                 var f = EntityUpdateHelper.CreateEmpty<FORMAT_CL_Entity>();
+                f.ISN_LCLASSIF = changes.CreateTempISN();
                 f.CLASSIF_NAME = graphic + "/" + text;
                 f.FORMAT_GNAME = graphic;
                 f.FORMAT_TNAME = text;

@@ -108,12 +108,13 @@ namespace Briraria.Delo96.Api.Tests
         {
             using var ctx = _fixture.Open();
             string person = Department(6100, "ДВ");
+            var changes = new Changes();
             var dossier = EntityUpdateHelper.CreateEmpty<DOSSIER_Entity>();
+            dossier.ISN_DOSSIER = changes.CreateTempISN();
             dossier.DUE_OWNER = person;
             dossier.ORDER_NUM = 1;
             dossier.FREE_NUM = "ДВ-1";
             dossier.ISN_DOS_STATUS = 1;
-            var changes = new Changes();
             changes.Put(dossier);
             changes.Save();
 
@@ -139,9 +140,10 @@ namespace Briraria.Delo96.Api.Tests
         public void Bar_code_settings_with_a_temporary_key_are_saved_as_the_one_record()
         {
             using var ctx = _fixture.Open();
-            var bar = EntityUpdateHelper.CreateEmpty<BAR_CODE_SUPPORT_Entity>();
-            bar.POST_INDEX = "101000";
             var changes = new Changes();
+            var bar = EntityUpdateHelper.CreateEmpty<BAR_CODE_SUPPORT_Entity>();
+            bar.ISN_BAR_CODE_SUPPORT = changes.CreateTempISN();
+            bar.POST_INDEX = "101000";
             changes.Put(bar);
             changes.Save();
             Assert.Equal("101000", EntityHelper.Load<BAR_CODE_SUPPORT_Entity>(new BAR_CODE_SUPPORT_Ref(1), LoadOptions.Reload).POST_INDEX);
@@ -219,16 +221,32 @@ namespace Briraria.Delo96.Api.Tests
         public void Typed_settings_are_read_and_written_through_the_parms_helpers()
         {
             using var ctx = _fixture.Open();
-            // A user of its own: the administrator's seeded parameters (VOL_FLAG a user one) stay as they are.
-            Sql("INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE) VALUES (7650, 'PARMS', 'Параметры', 0, 0, 0)");
-            Sql("INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES " +
-                "(-99, 'VS_SELF', -99, 'N'), (-99, 'PASS_MINLEN', -99, '8'), (7650, 'GPD_FLAG', 1, 'NO'), (7650, 'VOL_FLAG', -99, 'YES') ON CONFLICT (ISN_USER_OWNER, PARM_NAME) DO UPDATE SET PARM_VALUE = EXCLUDED.PARM_VALUE");
+            // A user of its own, saved with its parameters (VOL_FLAG a system one for it), and system
+            // parameters saved with other values: the administrator's seeded parameters stay as they are.
+            var setup = new Changes();
+            var parmsUser = EntityUpdateHelper.CreateEmpty<USER_CL_Entity>();
+            parmsUser.CLASSIF_NAME = "PARMS";
+            parmsUser.SURNAME_PATRON = "Параметры";
+            foreach (var (name, group, value) in new[] { ("GPD_FLAG", 1, "NO"), ("VOL_FLAG", -99, "YES") })
+            {
+                var p = EntityUpdateHelper.AppendChild<USER_PARMS_Entity>(parmsUser);
+                p.PARM_NAME = name;
+                p.PARM_GROUP = group;
+                p.PARM_VALUE = value;
+            }
+            setup.Put(parmsUser);
+            var seeded = EntityHelper.LoadForEdit<SYS_PARMS_Entity>(new SYS_PARMS_Ref()).USER_PARMS_List;
+            seeded.Single(p => p.PARM_NAME == "VS_SELF").PARM_VALUE = "N";
+            seeded.Single(p => p.PARM_NAME == "PASS_MINLEN").PARM_VALUE = "8";
+            seeded.ForEach(setup.Put);
+            setup.Save();
+            long isnUser = parmsUser.ISN_LCLASSIF;
 
             var sys = EntityHelper.LoadForEdit<SYS_PARMS_Entity>(new SYS_PARMS_Ref());
             Assert.False(sys.SystemParms.SelfVisaSign);
             Assert.Equal(8, sys.SystemParms.PASS_MINLEN);
             sys.SystemParms.SelfVisaSign = true;
-            var user = EntityHelper.LoadForEdit<USER_CL_Entity>(new USER_CL_Ref(7650));
+            var user = EntityHelper.LoadForEdit<USER_CL_Entity>(new USER_CL_Ref(isnUser));
             Assert.False(user.Parms.SaveToJournal);
             user.Parms.SaveToJournal = true;
             // A system parameter cannot be written as a user's one.
@@ -237,19 +255,29 @@ namespace Briraria.Delo96.Api.Tests
             var changes = new Changes();
             changes.Put(sys.USER_PARMS_List.Single(p => p.PARM_NAME == "VS_SELF"));
             changes.Put(user.USER_PARMS_List.Single(p => p.PARM_NAME == "GPD_FLAG"));
+            var passNum = sys.USER_PARMS_List.Single(p => p.PARM_NAME == "PASS_NUM");
+            passNum._State = EntityStateEnum.Deleted;
+            changes.Put(passNum);
             changes.Save();
 
-            Sql("DELETE FROM USER_PARMS WHERE ISN_USER_OWNER = -99 AND PARM_NAME = 'PASS_NUM'");
             var sys2 = EntityHelper.Load<SYS_PARMS_Entity>(new SYS_PARMS_Ref(), LoadOptions.Reload);
             Assert.True(sys2.SystemParms.SelfVisaSign);
             Assert.Equal("Y", sys2.USER_PARMS_List.Single(p => p.PARM_NAME == "VS_SELF").PARM_VALUE);
-            var user2 = EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(7650), LoadOptions.Reload);
+            var user2 = EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(isnUser), LoadOptions.Reload);
             Assert.True(user2.Parms.SaveToJournal);
             Assert.Contains("неизвестный системный параметр", Assert.ThrowsAny<AppException>(() => sys2.SystemParms.PASS_NUM).Message);
 
             // The system parameters as seeded again, for the other tests.
-            Sql("UPDATE USER_PARMS SET PARM_VALUE = CASE PARM_NAME WHEN 'VS_SELF' THEN 'NO' ELSE '0' END WHERE ISN_USER_OWNER = -99 AND PARM_NAME IN ('VS_SELF', 'PASS_MINLEN')");
-            Sql("INSERT INTO USER_PARMS (ISN_USER_OWNER, PARM_NAME, PARM_GROUP, PARM_VALUE) VALUES (-99, 'PASS_NUM', -99, '0')");
+            var again = EntityHelper.LoadForEdit<SYS_PARMS_Entity>(new SYS_PARMS_Ref());
+            again.USER_PARMS_List.Single(p => p.PARM_NAME == "VS_SELF").PARM_VALUE = "NO";
+            again.USER_PARMS_List.Single(p => p.PARM_NAME == "PASS_MINLEN").PARM_VALUE = "0";
+            var restored = EntityUpdateHelper.AppendChild<USER_PARMS_Entity>(again);
+            restored.PARM_NAME = "PASS_NUM";
+            restored.PARM_GROUP = -99;
+            restored.PARM_VALUE = "0";
+            changes = new Changes();
+            again.USER_PARMS_List.ForEach(changes.Put);
+            changes.Save();
             EntityHelper.RegisterChanged(new SYS_PARMS_Ref());
         }
 

@@ -190,10 +190,12 @@ namespace Briraria.Delo.Common
             {
                 foreach (var item in til.ToList())
                     item.BeforeSave();
-                // Changed children that the owner's TRIT leaves out (USER_CL's folders) are saved by their own TRIT.
-                foreach (var trit in trits.ToList())
-                    foreach (var child in trit.Entity.Children<EntityBase>(true).Where(c => c._State != EntityStateEnum.Unmodified
-                        && !trits.Any(x => x.EntitiesToSave.Any(s => ReferenceEquals(s, c))) && EntitiesFactory.GetTritType(c.GetType()) != null).ToList())
+                // Changed children that the owner's TRIT leaves out (USER_CL's folders) are saved by their own
+                // TRIT; not those marked deleted only with their deleted owner.
+                var leftOut = trits.SelectMany(t => t.Entity.Children<EntityBase>(true))
+                    .Where(c => c._State != EntityStateEnum.Unmodified && EntitiesFactory.GetTritType(c.GetType()) != null).ToList();
+                foreach (var child in leftOut)
+                    if (!trits.Any(x => x.EntitiesToSave.Any(s => ReferenceEquals(s, child))))
                     {
                         var childTrit = EntityTRIT.Create(child, child._State == EntityStateEnum.New ? null : Original<EntityBase>(SafeRef(child)));
                         trits.Add(childTrit);

@@ -153,7 +153,7 @@ namespace Briraria.Delo.Common
                 if (v is string due)
                     FixDueSegments(due, map);
                 else if (keys.Length == 1 && map.IsTemp(v))
-                    entity.SetVal(col, map.GetOrFix(v, () => entity == Entity ? GetSeq() : WorkContext.Current.Head.GetSeq(SequenceOf(entity.Meta.Table))));
+                    entity.SetVal(col, map.GetOrFix(v, () => ReferenceEquals(entity, Entity) ? GetSeq() : WorkContext.Current.Head.GetSeq(SequenceOf(entity.Meta.Table))));
                 else if (map.TryGetFixed(v, out var f))
                     entity.SetVal(col, f);
             }

@@ -1,7 +1,8 @@
 // Replacement for the framework library Briraria.Delo.Common (not served by any registry):
 // the layout of an entity type, read from the private Fld enums of the type and its bases.
 // A slot's name is its Fld member's name and is the column of the same name; the table is the
-// type name less "_Entity", or EntityMeta.Table.
+// type name less "_Entity", or EntityMeta.Table. A type with no Fld enum takes a slot for each
+// name its properties read, of the property's type.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

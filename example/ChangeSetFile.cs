@@ -91,7 +91,14 @@ namespace Briraria.Delo96.Example
             if (values.ValueKind != JsonValueKind.Object)
                 return;
             foreach (var p in values.EnumerateObject())
-                entity.SetVal(p.Name, Value(p.Value));
+            {
+                // A name with no slot is kept as its property's setter stores it (REF_LINK's KIND_LINKED_DOC).
+                var prop = entity.Meta.TryGetSlot(p.Name, out _) ? null : entity.GetType().GetProperty(p.Name);
+                if (prop?.SetMethod != null)
+                    prop.SetValue(entity, EntityMetadata.ConvertTo(Value(p.Value), prop.PropertyType));
+                else
+                    entity.SetVal(p.Name, Value(p.Value));
+            }
         }
 
         private static SaveRule ReadRule(JsonElement r)
@@ -115,7 +122,7 @@ namespace Briraria.Delo96.Example
             JsonValueKind.String => v.GetString(),
             JsonValueKind.True => true,
             JsonValueKind.False => false,
-            JsonValueKind.Number => v.TryGetInt64(out var l) ? l : v.GetDecimal(),
+            JsonValueKind.Number => v.TryGetInt64(out var l) ? (object)l : v.GetDecimal(),
             _ => v.GetRawText(),
         };
 

@@ -136,5 +136,19 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Equal(new[] { "A_PARM", "B_PARM", "C_PARM" }, found.Select(p => (string)p["PARM_NAME"]));
             Assert.Equal(3, q.SA.TotalRecords);
         }
+
+        [Fact]
+        public void Change_set_file_puts_numbers_in_the_types_the_properties_declare()
+        {
+            using var ctx = _fixture.Open();
+            var path = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(path, @"{ ""entities"": [ { ""entity"": ""REF_LINK"", ""values"": { ""ISN_REF_LINK"": -1, ""ISN_REF_DOC"": 4202,
+                ""KIND_DOC"": 3, ""ISN_CLLINK"": 1, ""ISN_LINKED_DOC"": 4203, ""TRANSPARENT"": 0, ""KIND_LINKED_DOC"": 3 } } ] }");
+            var changes = Briraria.Delo96.Example.ChangeSetFile.Read(path);
+            changes.Save();
+            var link = (REF_LINK_Entity)changes.Entities.Single();
+            Assert.Equal(KIND_DOC.OUT, link.KIND_LINKED_DOC);
+            Assert.Equal(KIND_DOC.OUT, EntityHelper.Load<REF_LINK_Entity>(link.Ref, LoadOptions.Reload).KIND_LINKED_DOC);
+        }
     }
 }

@@ -222,10 +222,11 @@ namespace Briraria.Delo96.Api.Tests
 
             // A library of contents keeps each linked content under the link's key.
             _fixture.Configuration["AppSettings:FilesCfg:Default:EdmsParm"] = "grstorage11";
+            _fixture.Configuration["Briraria:GrStorage"] = "11";
+            using (_fixture.Open())
             using (var lib = new Library(9305, "GRStorage11", "FILE_CONTENTS", Path.Combine(root, "gr11")))
             {
                 long c = SaveFile(card, "в.txt", "Третье");
-                Sql("UPDATE REF_FILE SET GR_STORAGE = 11 WHERE ISN_REF_FILE = @p0", c);
                 using (var s = new MemoryStream(Encoding.UTF8.GetBytes("Содержимое библиотеки")))
                     RefFileHelper.LoadFile(new REF_FILE_Ref(c), s);
                 var fc = EntityHelper.Load<REF_FILE_Entity>(new REF_FILE_Ref(c), LoadOptions.Reload);

@@ -346,7 +346,7 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
-        public void Registry_type_of_the_senders_expedition_is_found_for_an_addressee_of_its_category()
+        public void Registry_type_of_the_senders_expedition_is_found_for_an_addressee_of_its_category_who_is_included()
         {
             using (var ctx = _fixture.Open())
             {
@@ -356,7 +356,9 @@ namespace Briraria.Delo96.Api.Tests
                 Sql("INSERT INTO REESTRTYPE_CL (ISN_LCLASSIF, CLASSIF_NAME, ISN_ADDR_CATEGORY, DELETED) VALUES (7953, 'Заказные', 7954, 0), (7955, 'Простые', 7954, 0)");
                 Sql("INSERT INTO DEP_REESTR_TYPE (DUE_DEP, ISN_REESTR_TYPE) VALUES ('0.7950.', 7953)");
                 Sql("INSERT INTO CITIZEN (ISN_CITIZEN, CITIZEN_SURNAME, ISN_ADDR_CATEGORY) VALUES (7956, 'Адресатов', 7954)");
-                Sql("INSERT INTO REF_SEND (ISN_REF_SEND, ISN_CITIZEN, ISN_REESTR) VALUES (7957, 7956, 0)");
+                Sql("INSERT INTO ADDRESS (ISN_ADDRESS, ISN_OWNER, KIND_OWNER, ADDRES, DELETED) VALUES (7959, 7956, 109, 'ул. Почтовая, 1', 0)");
+                Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, FREE_NUM, ANNOTAT, DUE_DOCGROUP) VALUES (7958, 1, 'Р-1', 'о деле', '0.')");
+                Sql("INSERT INTO REF_SEND (ISN_REF_SEND, ISN_REF_DOC, KIND_DOC, ISN_CITIZEN, ISN_REESTR, SENDING_TYPE) VALUES (7957, 7958, 1, 7956, 0, 1), (7960, 7958, 1, 7956, 0, 1)");
             }
             using (var ctx = _fixture.Open(7952))
             {
@@ -364,6 +366,15 @@ namespace Briraria.Delo96.Api.Tests
                 Assert.True(helper.CheckReestrType(7957, 7953));
                 // A type of the addressee's category that the expedition does not send is not offered.
                 Assert.False(helper.CheckReestrType(7957, 7955));
+
+                // Addressees are included with the type given or found, each into the envelope by a keyed item.
+                Assert.Contains("Тип реестра не соответствует подразделению отправки.",
+                    Assert.ThrowsAny<AppException>(() => new REESTR_NEW_Helper(ctx).ReestrIncludeAddr(7957, null, null, 7955)).Message);
+                long ree = new REESTR_NEW_Helper(ctx).ReestrIncludeAddr(7957, null, null, 7953);
+                Assert.Equal(ree, new REESTR_NEW_Helper(ctx).ReestrIncludeAddr(7960, null, null, null));
+                var items = EntityHelper.Load<REESTR_NEW_Entity>(new REESTR_NEW_Ref(ree), LoadOptions.Reload).SEND_PACKAGE_List.Single().PACK_ITEMS_List;
+                Assert.Equal(new long?[] { 7957, 7960 }, items.Select(i => i.ISN_REF_SEND).OrderBy(i => i));
+                Assert.All(items, i => Assert.True(i.ISN_PACKITEM > 0 && EntityHelper.Load<REF_SEND_Entity>(new REF_SEND_Ref(i.ISN_REF_SEND.Value), LoadOptions.Reload).ISN_REESTR == ree));
             }
         }
 

@@ -331,7 +331,7 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
         }
 
         [Fact]
-        public void Signed_project_is_registered_as_a_card_and_its_queued_notifications_follow_the_card()
+        public void Signed_project_is_registered_as_a_card_once_and_its_queued_notifications_follow_the_card()
         {
             using var ctx = _fixture.Open();
             // The administrator signs for the whole tree and registers in the card index "0.K9.".
@@ -355,6 +355,12 @@ INSERT INTO USER_CARD_DOCGROUP (ISN_LCLASSIF, DUE_CARD, DUE, FUNC_NUM, ALLOWED) 
             Assert.True(isnDoc > 0, isnDoc.ToString());
             Assert.StartsWith("ПП-", EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(isnDoc), LoadOptions.Reload).FREE_NUM);
             Assert.Equal("1:" + isnDoc, NamedSql.Scalar<string>("SELECT KIND_OBJECT || ':' || OBJECT_ID FROM EVNT_QUEUE_ITEM WHERE ISN_SUBSCRIPTION = 1"));
+
+            // The save made the project registered, and no card is registered from it again.
+            Assert.Equal(PrjStage.Registered, EntityHelper.Load<PRJ_RC_Entity>(prj.Ref, LoadOptions.Reload).PRJ_STAGE);
+            var again = new DOC_RC_Builder.RegParams { DUE_DOCGROUP = "0.PRJ1.", DOC_DATE = DateTime.Today, regfromprj = 1, isn_prj = prj.ISN_PRJ };
+            Assert.Equal("Проект, из которого регистрируется РК, уже зарегистрирован",
+                Assert.ThrowsAny<LogicException>(() => Program.InvokeOperation("API_Build_DOC_RC", JsonConverter.Serialize(again), "0.K9.")).Message);
         }
 
         [Fact]

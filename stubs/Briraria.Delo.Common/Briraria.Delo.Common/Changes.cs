@@ -218,6 +218,7 @@ namespace Briraria.Delo.Common
                         t.FixPrimaryKey(e, SequenceMap);
                 }
                 SequenceMap.FixPending = k => { if (pending.Remove(k, out var p)) FixKey(p.Item1, p.Item2); };
+                var written = new List<(EntityTRIT t, EntityBase e)>(); // what each TRIT wrote, as its Save left it
                 try
                 {
                     foreach (var item in til.ToList())
@@ -230,6 +231,8 @@ namespace Briraria.Delo.Common
                                 trit.FixForeignKeys(e, SequenceMap);
                         }
                         item.Save();
+                        if (item is EntityTRIT saver)
+                            written.AddRange(saver.EntitiesToSave.Select(e => (saver, e)));
                     }
                 }
                 finally
@@ -238,9 +241,9 @@ namespace Briraria.Delo.Common
                 }
                 foreach (var item in til.ToList())
                     item.AfterSave();
-                foreach (var (t, e) in all)
+                foreach (var (t, e) in written)
                     t.FixOutput(e, SequenceMap);
-                saved = all.Select(p => p.e).ToList();
+                saved = written.Select(p => p.e).ToList();
                 head.Commit();
             }
             catch

@@ -122,9 +122,9 @@ namespace Briraria.Delo.Common
             return result;
         }
 
-        /// <summary>The entities this TRIT writes (EntitiesForSave of its entity), listed once.</summary>
-        internal IReadOnlyList<EntityBase> EntitiesToSave => _entitiesToSave ??= EntitiesForSave(Entity).ToList();
-        private IReadOnlyList<EntityBase> _entitiesToSave;
+        /// <summary>The entities this TRIT writes (EntitiesForSave of its entity) as they stand now, with
+        /// what the rules have changed during the save.</summary>
+        internal IReadOnlyList<EntityBase> EntitiesToSave => EntitiesForSave(Entity).ToList();
 
         private static void Collect(EntityBase e, bool parentDeleted, List<EntityBase> result)
         {

@@ -108,19 +108,23 @@ namespace Briraria.Delo96.Example
                 arguments[p.Substring(0, eq)] = eq < p.Length - 1 ? p.Substring(eq + 1) : null;
             }
             // The value the command selects, as a caller of FetchScalar reads it, in a transaction
-            // undone before the command runs.
+            // undone before the command runs. A command class gives FetchScalar what its Execute
+            // gives, and what it writes outside the database no rollback undoes: it runs once.
             var head = WorkContext.Current.Head;
+            bool clr = CmdDescManager.Find(name)?.ClrType != null;
             object value;
             head.BeginDbTran();
             try
             {
-                value = head.FetchScalar(name, new CmdArguments(arguments));
+                value = clr ? null : head.FetchScalar(name, new CmdArguments(arguments));
             }
             finally
             {
                 head.Rollback();
             }
             int result = head.Execute(name, arguments);
+            if (clr)
+                value = result;
             Console.WriteLine($"{name}: {result}, значение: {value}");
             foreach (var kv in arguments)
                 Console.WriteLine($"  {kv.Key} = {kv.Value}");

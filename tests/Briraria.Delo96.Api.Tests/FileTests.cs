@@ -103,6 +103,10 @@ namespace Briraria.Delo96.Api.Tests
             Assert.ThrowsAny<IOException>(() => GetFile(isn, target));
             var e = Assert.ThrowsAny<Exception>(() => GetFile(999999, TempPath("none.txt")));
             Assert.Contains("999999", e.Message);
+            // The example's cmd runs a command class once: its target is written, not refused as existing.
+            string viaCmd = TempPath("cmd.txt");
+            Briraria.Delo96.Example.Program.RunCommand("GET_FILE_WF", new[] { "aISN_REF_FILE=" + isn, "aFilename=" + viaCmd });
+            Assert.Equal("Текст письма", File.ReadAllText(viaCmd));
         }
 
         /// <summary>A card of the context's change set, as the web client edits it.</summary>

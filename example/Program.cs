@@ -108,13 +108,14 @@ namespace Briraria.Delo96.Example
                 arguments[p.Substring(0, eq)] = eq < p.Length - 1 ? p.Substring(eq + 1) : null;
             }
             // The value the command selects, as a caller of FetchScalar reads it, in a transaction
-            // undone before the command runs.
+            // undone before the command runs (a CLR command, which runs on FetchScalar too and may
+            // write files, runs only once).
             var head = WorkContext.Current.Head;
             object value;
             head.BeginDbTran();
             try
             {
-                value = head.FetchScalar(name, new CmdArguments(arguments));
+                value = CmdDescManager.Find(name)?.ClrType != null ? null : head.FetchScalar(name, new CmdArguments(arguments));
             }
             finally
             {

@@ -338,6 +338,13 @@ namespace Briraria.Delo96.Api.Tests
             changes.Put(saved);
             changes.Save();
             Assert.Equal("62.01", EntityHelper.Load<ORGANIZ_CL_Entity>(org.Ref, LoadOptions.Reload).AR_ORGANIZ_VALUE_List.Single()["TEST_OKVED"]);
+            // The stored record is changed in place.
+            saved = EntityHelper.LoadForEdit<ORGANIZ_CL_Entity>(org.Ref);
+            saved.AR_ORGANIZ_VALUE_List.Single().SetVal("TEST_OKVED", "62.02");
+            changes = new Changes();
+            changes.Put(saved);
+            changes.Save();
+            Assert.Equal("62.02", EntityHelper.Load<ORGANIZ_CL_Entity>(org.Ref, LoadOptions.Reload).AR_ORGANIZ_VALUE_List.Single()["TEST_OKVED"]);
             saved = EntityHelper.LoadForEdit<ORGANIZ_CL_Entity>(org.Ref);
             EntityUpdateHelper.AppendChild<AR_ORGANIZ_VALUE_Entity>(saved);
             changes = new Changes();

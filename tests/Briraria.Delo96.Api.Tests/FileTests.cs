@@ -98,6 +98,10 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Equal(1, rf.FILESIZE);
             string target = TempPath("out.txt");
             Assert.Equal("Текст письма", GetFile(isn, target));
+            // The example's cmd runs a CLR command once, with its arguments given as text.
+            string byCmd = TempPath("cmd.txt");
+            Briraria.Delo96.Example.Program.RunCommand("GET_FILE_WF", new[] { "aISN_REF_FILE=" + isn, "aFilename=" + byCmd });
+            Assert.Equal("Текст письма", File.ReadAllText(byCmd));
 
             // An existing target is not overwritten; an unknown file gives its own message.
             Assert.ThrowsAny<IOException>(() => GetFile(isn, target));

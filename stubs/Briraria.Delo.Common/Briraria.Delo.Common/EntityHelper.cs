@@ -227,8 +227,9 @@ namespace Briraria.Delo.Common
             var e = (EntityBase)Activator.CreateInstance(type, true);
             for (int i = 0; i < names.Length; i++)
                 e.LoadValue(names[i].ToUpperInvariant(), r.IsDBNull(i) ? null : r.GetValue(i));
-            // A composite key keeps its stored values as REAL_<column> (the owner before a rename).
-            if (e is CompositePKEntityBase)
+            // A composite key keeps its stored values as REAL_<column> (the owner before a rename), and so
+            // does a key that its entity declares a REAL_<column> for (the stored row of extra attributes).
+            if (e is CompositePKEntityBase || e.Meta.KeyColumns.Any(k => type.GetProperty("REAL_" + k) != null))
                 foreach (var col in e.Meta.KeyColumns)
                     e.LoadValue("REAL_" + col, e[col]);
             e.AcceptChanges();

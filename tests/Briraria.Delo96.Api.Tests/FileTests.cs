@@ -98,15 +98,15 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Equal(1, rf.FILESIZE);
             string target = TempPath("out.txt");
             Assert.Equal("Текст письма", GetFile(isn, target));
+            // The example's cmd runs a CLR command once, with its arguments given as text.
+            string byCmd = TempPath("cmd.txt");
+            Briraria.Delo96.Example.Program.RunCommand("GET_FILE_WF", new[] { "aISN_REF_FILE=" + isn, "aFilename=" + byCmd });
+            Assert.Equal("Текст письма", File.ReadAllText(byCmd));
 
             // An existing target is not overwritten; an unknown file gives its own message.
             Assert.ThrowsAny<IOException>(() => GetFile(isn, target));
             var e = Assert.ThrowsAny<Exception>(() => GetFile(999999, TempPath("none.txt")));
             Assert.Contains("999999", e.Message);
-            // The example's cmd runs a command class once: its target is written, not refused as existing.
-            string viaCmd = TempPath("cmd.txt");
-            Briraria.Delo96.Example.Program.RunCommand("GET_FILE_WF", new[] { "aISN_REF_FILE=" + isn, "aFilename=" + viaCmd });
-            Assert.Equal("Текст письма", File.ReadAllText(viaCmd));
         }
 
         /// <summary>A card of the context's change set, as the web client edits it.</summary>

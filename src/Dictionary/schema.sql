@@ -3636,17 +3636,6 @@ END $$;
 
 CREATE TRIGGER contact_organiz BEFORE INSERT ON contact FOR EACH ROW EXECUTE FUNCTION contact_organiz();
 
--- The extra-attribute values of an organisation take its ISN from its DUE when not given.
-CREATE FUNCTION ar_organiz_value_node() RETURNS trigger LANGUAGE plpgsql AS $$
-BEGIN
-    IF NEW.isn_node IS NULL AND NEW.due IS NOT NULL THEN
-        SELECT o.isn_node INTO NEW.isn_node FROM organiz_cl o WHERE o.due = NEW.due;
-    END IF;
-    RETURN NEW;
-END $$;
-
-CREATE TRIGGER ar_organiz_value_node BEFORE INSERT ON ar_organiz_value FOR EACH ROW EXECUTE FUNCTION ar_organiz_value_node();
-
 -- Adds (cr_ar_field) or drops (drop_ar_field, with the description) the column of an extra
 -- attribute in the value tables of its kind: R documents and projects, O organisations,
 -- C citizens, T rubrics. Returns 0 when done.

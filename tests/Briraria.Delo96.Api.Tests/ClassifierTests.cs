@@ -337,7 +337,9 @@ namespace Briraria.Delo96.Api.Tests
             changes = new Changes();
             changes.Put(saved);
             changes.Save();
-            Assert.Equal("62.01", EntityHelper.Load<ORGANIZ_CL_Entity>(org.Ref, LoadOptions.Reload).AR_ORGANIZ_VALUE_List.Single()["TEST_OKVED"]);
+            var stored = EntityHelper.Load<ORGANIZ_CL_Entity>(org.Ref, LoadOptions.Reload);
+            Assert.Equal("62.01", stored.AR_ORGANIZ_VALUE_List.Single()["TEST_OKVED"]);
+            Assert.Equal(stored.ISN_NODE, stored.AR_ORGANIZ_VALUE_List.Single().ISN_NODE);
             // The stored record is changed in place.
             saved = EntityHelper.LoadForEdit<ORGANIZ_CL_Entity>(org.Ref);
             saved.AR_ORGANIZ_VALUE_List.Single().SetVal("TEST_OKVED", "62.02");

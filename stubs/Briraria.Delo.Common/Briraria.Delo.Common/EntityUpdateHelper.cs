@@ -31,6 +31,10 @@ namespace Briraria.Delo.Common
             if (cols != null && key != null && key.Length == cols.Length)
                 for (int i = 0; i < cols.Length; i++)
                     child.SetVal(cols[i], key[i]);
+            // A row that extends its owner (its one key column is a column of the owner) shares the owner's value.
+            var childKeys = child.Meta.KeyColumns;
+            if (childKeys.Length == 1 && owner.Meta.TryGetSlot(childKeys[0], out _) && owner[childKeys[0]] != null)
+                child.SetVal(childKeys[0], owner[childKeys[0]]);
             if (EntityMetadata.Of(typeof(T)).OwnerKind(owner.GetType()) is { Values.Length: 1 } kind && child[kind.Column] == null)
                 child.SetVal(kind.Column, kind.Values[0]);
             ListOf(owner, typeof(T)).Add(child);

@@ -3504,6 +3504,7 @@ BEGIN
             DELETE FROM contact WHERE isn_organiz IN (SELECT o.isn_node FROM organiz_cl o WHERE o.due LIKE v_due || '%');
             DELETE FROM address WHERE kind_owner = 106 AND due_organiz LIKE v_due || '%';
             DELETE FROM bank_recvisit WHERE due LIKE v_due || '%';
+            DELETE FROM ar_organiz_value WHERE due LIKE v_due || '%';
         ELSIF t = 'docgroup_cl' THEN
             DELETE FROM doc_default_value WHERE due LIKE v_due || '%';
             DELETE FROM dg_file_constraint WHERE due LIKE v_due || '%';

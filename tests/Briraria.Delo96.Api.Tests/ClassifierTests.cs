@@ -352,6 +352,13 @@ namespace Briraria.Delo96.Api.Tests
             changes = new Changes();
             changes.Put(saved);
             Assert.Contains("больше одной записи", Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
+            // A deleted organisation takes its values along.
+            saved = EntityHelper.LoadForEdit<ORGANIZ_CL_Entity>(org.Ref);
+            saved._State = EntityStateEnum.Deleted;
+            changes = new Changes();
+            changes.Put(saved);
+            changes.Save();
+            Assert.Equal(0L, NamedSql.Scalar<long>("SELECT count(*) FROM AR_ORGANIZ_VALUE WHERE DUE = @d", ("d", org.DUE)));
 
             var edit = EntityHelper.LoadForEdit<AR_DESCRIPT_Entity>(ar.Ref);
             edit._State = EntityStateEnum.Deleted;

@@ -20,13 +20,13 @@ public class FileService : IFileService
 		return rf;
 	}
 
-	public async Task ReadToStream(long isnFile, Stream output)
+	public Task ReadToStream(long isnFile, Stream output)
 	{
 		REF_FILE_Entity rf = LoadFile(isnFile);
 		if (rf.ISN_FILELINK != null)
-			await FileLink.ReadToStream(rf, output);
-		else
-			RefFileHelper.GetStorage(rf.GR_STORAGE).ReadToStream(rf.ISN_REF_FILE.ToString(), output);
+			return FileLink.ReadToStream(rf, output);
+		RefFileHelper.GetStorage(rf.GR_STORAGE).ReadToStream(rf.ISN_REF_FILE.ToString(), output);
+		return Task.CompletedTask;
 	}
 
 	public Task<Stream> GetStream(long isnFile)

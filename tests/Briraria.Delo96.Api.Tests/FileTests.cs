@@ -105,8 +105,8 @@ namespace Briraria.Delo96.Api.Tests
 
             // An existing target is not overwritten; an unknown file gives its own message.
             Assert.ThrowsAny<IOException>(() => GetFile(isn, target));
-            var e = Assert.ThrowsAny<Exception>(() => GetFile(999999, TempPath("none.txt")));
-            Assert.Contains("999999", e.Message);
+            var e = Assert.ThrowsAny<AppException>(() => GetFile(999999, TempPath("none.txt")));
+            Assert.Equal("Не найден файл с ISN_REF_FILE = 999999.", e.Message);
         }
 
         /// <summary>A card of the context's change set, as the web client edits it.</summary>

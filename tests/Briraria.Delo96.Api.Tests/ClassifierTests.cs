@@ -292,6 +292,21 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void A_new_entry_joins_the_entry_its_rule_names_by_the_new_entry_s_temporary_key()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var old = NewDelivery(changes, "Присоединяемая доставка");
+            changes.Save();
+            changes = new Changes();
+            var keep = NewDelivery(changes, "Остающаяся доставка");
+            changes.Put(new ClassifJoin_TRule { ObjectRef = keep.Ref, Ids = old.ISN_LCLASSIF.ToString() });
+            changes.Save();
+            Assert.Null(LoadDelivery(old.ISN_LCLASSIF));
+            Assert.NotNull(LoadDelivery(keep.ISN_LCLASSIF));
+        }
+
+        [Fact]
         public void Library_with_a_missing_or_malformed_folder_is_refused()
         {
             using var ctx = _fixture.Open();

@@ -214,8 +214,13 @@ namespace Briraria.Delo.Common
                 var keyed = new HashSet<EntityBase>(ReferenceEqualityComparer.Instance);
                 void FixKey(EntityTRIT t, EntityBase e)
                 {
-                    if (keyed.Add(e))
-                        t.FixPrimaryKey(e, SequenceMap);
+                    if (!keyed.Add(e))
+                        return;
+                    var temp = SafeRef(e);
+                    t.FixPrimaryKey(e, SequenceMap);
+                    // A rule given for the entity by its temporary key follows it to its final key.
+                    foreach (var rule in _rules.Where(r => r.ObjectRef != null && r.ObjectRef == temp))
+                        rule.ObjectRef = SafeRef(e);
                 }
                 SequenceMap.FixPending = k => { if (pending.Remove(k, out var p)) FixKey(p.Item1, p.Item2); };
                 var written = new List<(EntityTRIT t, EntityBase e)>(); // what each TRIT wrote, as its Save left it

@@ -257,6 +257,9 @@ namespace Briraria.Delo96.Api.Tests
 
             ClassifHelper.ChangeWeight("STATUS_REPLY_CL", isns[2].ToString(), true, isns[1].ToString());
             Assert.Equal(new[] { "Вес-А", "Вес-Б", "Вес-В" }, StatusesByWeight(isns));
+            // Without swapping, the entries shifted to make room are written again in the order given.
+            ClassifHelper.ChangeWeight("STATUS_REPLY_CL", $"{isns[0]},{isns[2]}", false, null, false);
+            Assert.Equal(new[] { "Вес-А", "Вес-В", "Вес-Б" }, StatusesByWeight(isns));
 
             // Tree siblings, moved without an anchor: up goes after the heaviest sibling.
             var changes = new Changes();

@@ -988,8 +988,8 @@ namespace Briraria.Delo96.Api.Entities.Helpers
                 foreach (var item in ordered)
                 {
                     // An item that already holds the target weight is skipped, but the counter
-                    // still advances.
-                    if (item.WEIGHT != null && item.WEIGHT == startW) { startW++; continue; }
+                    // still advances; one the shift above moved (from rangeEnd on) no longer holds it.
+                    if (item.WEIGHT != null && item.WEIGHT == startW && (rangeShift == 0 || item.WEIGHT < rangeEnd)) { startW++; continue; }
                     // Only the first changed item goes through the regular Changes save. The rest
                     // are written by the WeightModified procedure, which receives the first item's
                     // key.

@@ -3470,7 +3470,8 @@ $$;
 
 -- Deletes a classifier entry with its own rows (a tree entry with its subtree, a cabinet with its
 -- folders, an organisation with its contacts, addresses and bank details, a document group with its
--- default values and file limits, a list with its items). A contact still named by a department is
+-- default values and file limits, a list with its items, a citizen with its addresses, statuses,
+-- e-mails and extra attributes). A contact still named by a department is
 -- only marked deleted ("del_logic"). DEPARTMENT_LIST with a DUE takes an official out of its cabinet.
 CREATE FUNCTION delete_classif(a_table text, a_isn text, a_direct text)
     RETURNS TABLE (aanswer text, atext text) LANGUAGE plpgsql AS $$
@@ -3515,6 +3516,11 @@ BEGIN
             DELETE FROM folder WHERE isn_cabinet = a_isn::bigint;
         ELSIF t = 'user_lists' THEN
             DELETE FROM list_items WHERE isn_list = a_isn::bigint;
+        ELSIF t = 'citizen' THEN
+            DELETE FROM address WHERE kind_owner = 109 AND isn_owner = a_isn::bigint;
+            DELETE FROM citizen_status WHERE isn_citizen = a_isn::bigint;
+            DELETE FROM citizen_email WHERE isn_citizen = a_isn::bigint;
+            DELETE FROM ar_citizen_value WHERE isn_citizen = a_isn::bigint;
         END IF;
         EXECUTE format('DELETE FROM %I WHERE %I::text = $1', t, k) USING a_isn;
     END IF;

@@ -52,6 +52,14 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Equal("Москва", loaded.CITIZEN_CITY);
             Assert.Equal(2, loaded.ADDRESS_List.Count);
             Assert.All(loaded.ADDRESS_List, a => Assert.True(a.ISN_ADDRESS > 0 && a.ISN_OWNER == cit.ISN_CITIZEN && a.KIND_OWNER == 109));
+
+            // A deleted citizen takes its addresses along.
+            loaded = EntityHelper.LoadForEdit<CITIZEN_Entity>(loaded.Ref);
+            loaded._State = EntityStateEnum.Deleted;
+            changes = new Changes();
+            changes.Put(loaded);
+            changes.Save();
+            Assert.Equal(0L, NamedSql.Scalar<long>("SELECT count(*) FROM ADDRESS WHERE KIND_OWNER = 109 AND ISN_OWNER = @c", ("c", cit.ISN_CITIZEN)));
         }
 
         [Fact]

@@ -257,6 +257,9 @@ namespace Briraria.Delo96.Api.Tests
 
             ClassifHelper.ChangeWeight("STATUS_REPLY_CL", isns[2].ToString(), true, isns[1].ToString());
             Assert.Equal(new[] { "Вес-А", "Вес-Б", "Вес-В" }, StatusesByWeight(isns));
+            // Without swapping, the entries shifted to make room are written again in the order given.
+            ClassifHelper.ChangeWeight("STATUS_REPLY_CL", $"{isns[0]},{isns[2]}", false, null, false);
+            Assert.Equal(new[] { "Вес-А", "Вес-В", "Вес-Б" }, StatusesByWeight(isns));
 
             // Tree siblings, moved without an anchor: up goes after the heaviest sibling.
             var changes = new Changes();
@@ -289,6 +292,21 @@ namespace Briraria.Delo96.Api.Tests
             changes.Put(keep);
             changes.Save();
             Assert.Empty(StatusesByWeight(isns));
+        }
+
+        [Fact]
+        public void A_new_entry_joins_the_entry_its_rule_names_by_the_new_entry_s_temporary_key()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var old = NewDelivery(changes, "Присоединяемая доставка");
+            changes.Save();
+            changes = new Changes();
+            var keep = NewDelivery(changes, "Остающаяся доставка");
+            changes.Put(new ClassifJoin_TRule { ObjectRef = keep.Ref, Ids = old.ISN_LCLASSIF.ToString() });
+            changes.Save();
+            Assert.Null(LoadDelivery(old.ISN_LCLASSIF));
+            Assert.NotNull(LoadDelivery(keep.ISN_LCLASSIF));
         }
 
         [Fact]

@@ -3917,13 +3917,12 @@ BEGIN
     IF NOT FOUND THEN
         INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX) VALUES (dg, p_year, p_num, p_base, 0);
     END IF;
-    -- the greatest number itself is free now: the free row of a smaller one stays, the counter goes back
+    -- the greatest number itself is free now: the counter goes back, the next number drawn is it
     DELETE FROM NUMCREATION WHERE ISN_DOCGROUP = dg AND YEAR_NUMBER = p_year AND ISN_NUM_BASE = p_base AND CURRENT_NUMBER = p_num AND FLAG_MAX = 1;
     IF FOUND THEN
         INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX)
             SELECT dg, p_year, p_num - 1, p_base, 1 WHERE p_num > 1
             ON CONFLICT (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE) DO UPDATE SET FLAG_MAX = 1;
-        INSERT INTO NUMCREATION (ISN_DOCGROUP, YEAR_NUMBER, CURRENT_NUMBER, ISN_NUM_BASE, FLAG_MAX) VALUES (dg, p_year, p_num, p_base, 0);
     END IF;
     RETURN p_num;
 END $$ LANGUAGE plpgsql;

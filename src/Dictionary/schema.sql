@@ -3656,7 +3656,7 @@ BEGIN
     END IF;
     FOREACH t IN ARRAY ar_value_tables(COALESCE(NULLIF(d.owner, '_'), d.status)) LOOP
         EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS %I %s', t, lower(d.api_name),
-            CASE lower(d.ar_type) WHEN 'date' THEN 'timestamp' WHEN 'datetime' THEN 'timestamp' WHEN 'decimal' THEN 'numeric'
+            CASE lower(d.ar_type) WHEN 'date' THEN 'timestamp' WHEN 'datetime' THEN 'timestamp' WHEN 'decimal' THEN 'numeric' WHEN 'flag' THEN 'integer'
                                   WHEN 'int' THEN 'bigint' WHEN 'integer' THEN 'bigint' WHEN 'number' THEN 'bigint' ELSE 'varchar' END);
     END LOOP;
     RETURN 0;

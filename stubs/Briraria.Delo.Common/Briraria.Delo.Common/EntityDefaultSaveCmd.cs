@@ -3,6 +3,7 @@
 // entity X from the command's arguments the default way (the columns of its table among them).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Briraria.Delo.Common
 {
@@ -19,12 +20,15 @@ namespace Briraria.Delo.Common
         public int Execute(IHead head, IDictionary<string, object> args)
         {
             int i = CommandName?.IndexOf('$') ?? -1;
-            var type = i > 0 ? EntitiesFactory.GetEntityType(CommandName.Substring(0, i)) : null;
+            var type = i > 0 ? EntitiesFactory.EntityTypes.FirstOrDefault(t => t.Name == CommandName.Substring(0, i)) : null;
             if (type == null)
                 throw AppTrace.Err("Команда {0}: не найдена сущность.", CommandName);
             var entity = (EntityBase)Activator.CreateInstance(type, true);
             foreach (var kv in args)
                 entity.SetVal(kv.Key, kv.Value);
+            // A new row's temporary (negative) key is no key to store: the table's default gives it one.
+            if (CommandName.EndsWith("$Added") && entity.Meta.KeyColumns is { Length: 1 } keys && entity[keys[0]] is long key && key < 0)
+                entity.SetVal(keys[0], null);
             switch (CommandName.Substring(i + 1))
             {
                 case "Added": entity._State = EntityStateEnum.New; break;

@@ -3203,6 +3203,9 @@ INSERT INTO SEV_COLLISION (COLLISION_CODE, REASON_NUM, COLLISION_NAME, RESOLVE_T
     (2, 2, 'Не найден документ, на который ссылается сообщение', 4, 4, '1,4'),
     (3, 3, 'Сообщение изменяет зарегистрированный документ', 5, 5, '1,5');
 
+-- The security level of a card that none is given (DOC_RC_Helper takes the first one in use).
+INSERT INTO SECURITY_CL (SECURLEVEL, GRIF_NAME, WEIGHT, PROTECTED, DELETED, EDS_FLAG, ENCRYPT_FLAG, CONFIDENTIONAL) VALUES (1, 'Общий', 1, 1, 0, 0, 0, 0);
+
 -- misc: dossier numbers, system object kinds
 
 -- Dossier numbers of a numbering department (BASE_ID is its ISN_NODE) and year: the row with

@@ -40,7 +40,6 @@ namespace Briraria.Delo96.Api.Tests
         {
             string group = "0.E" + b + ".";
             Sql("INSERT INTO DOCGROUP_CL (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED) VALUES (@p0, @p1, 1, '0.', @p2, 0)", group, b, "Выгрузка " + b);
-            Sql("INSERT INTO SECURITY_CL (SECURLEVEL, GRIF_NAME, DELETED) VALUES (@p0, 'Общий', 0) ON CONFLICT DO NOTHING", 1L);
             // The administrator reads every group of the common level.
             Sql("INSERT INTO USERSECUR (SECURLEVEL, ISN_LCLASSIF) VALUES (1, 0) ON CONFLICT DO NOTHING");
             Sql("INSERT INTO USER_DOCGROUP_ACCESS (ISN_LCLASSIF, DUE, ALLOWED) VALUES (0, '0.', 1) ON CONFLICT DO NOTHING");

@@ -48,7 +48,6 @@ namespace Briraria.Delo96.Api.Tests
         /// <summary>Access of a user to the cards of group "0." and to files of security level 1.</summary>
         private static void CardAccess(long user)
         {
-            Sql("INSERT INTO SECURITY_CL (SECURLEVEL, GRIF_NAME, DELETED, CONFIDENTIONAL) VALUES (1, 'Общий', 0, 0) ON CONFLICT DO NOTHING");
             Sql("INSERT INTO USERSECUR (SECURLEVEL, ISN_LCLASSIF) VALUES (1, @p0) ON CONFLICT DO NOTHING", user);
             Sql("INSERT INTO USER_DOCGROUP_ACCESS (ISN_LCLASSIF, DUE, ALLOWED) VALUES (@p0, '0.', 1) ON CONFLICT DO NOTHING", user);
             Sql("INSERT INTO USER_FILESECUR (SECURLEVEL, ISN_LCLASSIF) VALUES (1, @p0) ON CONFLICT DO NOTHING", user);

@@ -1073,6 +1073,7 @@ public class UserRightsCopy
                             var newCab = new USER_CABINET_Entity
                             {
                                 ISN_CABINET = cabinetListToCopy[j].ISN_CABINET,
+                                DEPARTMENT_DUE = card.DUE,
                                 ISN_LCLASSIF = u.ISN_LCLASSIF,
                                 FOLDERS_AVAILABLE = cabinetListToCopy[j].FOLDERS_AVAILABLE,
                                 ORDER_WORK = cabinetListToCopy[j].ORDER_WORK,

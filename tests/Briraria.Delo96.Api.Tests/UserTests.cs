@@ -134,6 +134,27 @@ namespace Briraria.Delo96.Api.Tests
         }
     
         [Fact]
+        public void RunCopy_puts_the_donor_cabinet_on_the_target_home_card_once()
+        {
+            using var ctx = _fixture.Open();
+            Sql("INSERT INTO CABINET (ISN_CABINET, DUE, CABINET_NAME) VALUES (7801, '0.78.', 'Кабинет донора')");
+            Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, CLASSIF_NAME, PROTECTED, DELETED, IS_NODE, PARENT_DUE, CARD_FLAG, DEPARTMENT_DUE, WEIGHT) VALUES ('0.78.', nextval('SEQ_CLASSIF'), 'Картотека', 0, 0, 0, '0.', 1, '0.78.', 1)");
+            foreach (var (due, cab) in new[] { ("0.78.1.", (long?)7801), ("0.78.2.", null) })
+                Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, CLASSIF_NAME, PROTECTED, DELETED, IS_NODE, PARENT_DUE, CARD_FLAG, ISN_CABINET, DEPARTMENT_DUE, SURNAME, DUTY, WEIGHT) " +
+                    "VALUES (@d, nextval('SEQ_CLASSIF'), @d, 0, 0, 1, '0.78.', 0, @c, '0.78.', @d, 'Инспектор', 1)", ("d", due), ("c", (object)cab ?? DBNull.Value));
+            long donor = UserOperationsHelper.CreateUserCl(ctx, "cab_donor", "0.78.1.", "Роль", 0, null, null, 3);
+            long target = UserOperationsHelper.CreateUserCl(ctx, "cab_target", "0.78.2.", "Роль", 0, null, null, 3);
+
+            // The target's own home card 0.78. gets the donor's cabinet beside its own; a second copy finds it there.
+            Assert.Equal("ok", new UserRightsCopy(ctx, target.ToString(), donor, "00110000").RunCopy());
+            Assert.Equal("ok", new UserRightsCopy(ctx, target.ToString(), donor, "00110000").RunCopy());
+            var cabinets = Assert.Single(EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(target), LoadOptions.Reload).USERCARD_List).USER_CABINET_List;
+            Assert.Equal(2, cabinets.Count);
+            Assert.Contains(cabinets, c => c.ISN_CABINET == 7801 && c.HOME_CABINET == 0);
+            Assert.Equal(0L, Scalar<long>("SELECT count(*) FROM USER_CABINET WHERE ISN_LCLASSIF = @u AND DEPARTMENT_DUE IS NULL", ("u", target)));
+        }
+
+        [Fact]
         public void ChangeDl_moves_a_document_and_a_project_to_another_official()
         {
             using var ctx = _fixture.Open();

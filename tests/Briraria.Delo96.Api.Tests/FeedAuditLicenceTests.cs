@@ -124,6 +124,20 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Custom_storage_saved_as_an_entity_changes_and_deletes_only_the_value_edited()
+        {
+            using var ctx = _fixture.Open();
+            CUSTOM_STORAGE_Helper.Save("list", new[] { "a", "b", "c" }, 104, "0.1.");
+            var edit = EntityHelper.LoadForEdit<CUSTOM_STORAGE_ID_Entity>(new CUSTOM_STORAGE_ID_Ref("list"));
+            edit.CUSTOM_STORAGE_List[1].VALUE = "b2";
+            edit.CUSTOM_STORAGE_List[2]._State = EntityStateEnum.Deleted;
+            var changes = new Changes();
+            changes.Put(edit);
+            changes.Save();
+            Assert.Equal(new[] { "a", "b2" }, CUSTOM_STORAGE_Helper.Load("list"));
+        }
+
+        [Fact]
         public void Directory_user_is_found_in_both_name_forms_and_no_other()
         {
             // The directory is the one the example's settings name (stubs/directory.ldif).

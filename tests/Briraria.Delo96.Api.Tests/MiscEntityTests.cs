@@ -375,6 +375,12 @@ namespace Briraria.Delo96.Api.Tests
                 var items = EntityHelper.Load<REESTR_NEW_Entity>(new REESTR_NEW_Ref(ree), LoadOptions.Reload).SEND_PACKAGE_List.Single().PACK_ITEMS_List;
                 Assert.Equal(new long?[] { 7957, 7960 }, items.Select(i => i.ISN_REF_SEND).OrderBy(i => i));
                 Assert.All(items, i => Assert.True(i.ISN_PACKITEM > 0 && EntityHelper.Load<REF_SEND_Entity>(new REF_SEND_Ref(i.ISN_REF_SEND.Value), LoadOptions.Reload).ISN_REESTR == ree));
+
+                // An excluded envelope is deleted with its items; the registry's counts are taken anew.
+                Assert.Equal(0, new REESTR_NEW_Helper(ctx).ReestrExcludeSP(items[0].ISN_PACKAGE));
+                var left = EntityHelper.Load<REESTR_NEW_Entity>(new REESTR_NEW_Ref(ree), LoadOptions.Reload);
+                Assert.Equal((0, 0, 0, 0L), (left.SEND_PACKAGE_List.Count, left.PACKAGE_CNT, left.DOC_CNT,
+                    NamedSql.Scalar<long>("SELECT count(*) FROM PACK_ITEMS WHERE ISN_PACKAGE = @p", ("p", items[0].ISN_PACKAGE))));
             }
         }
 

@@ -202,6 +202,18 @@ namespace Briraria.Delo.Common
                         til.Add(childTrit);
                         childTrit.BeforeSave();
                     }
+                // A stored child taken out of a loaded list of an entity of the set (its original's list
+                // holds it) and found in no list of the set is deleted.
+                var inSet = trits.SelectMany(t => t.Entity.Children<EntityBase>(true).Append(t.Entity)).ToHashSet();
+                foreach (var t in trits.Where(t => t.Original != null).ToList())
+                    foreach (var child in t.Entity.LoadedListNames.SelectMany(n => ((IList)t.Original[n]).Cast<EntityBase>()).Where(c => c._State != EntityStateEnum.New && !inSet.Contains(c)).ToList())
+                    {
+                        child._State = EntityStateEnum.Deleted;
+                        var removedTrit = EntityTRIT.Create(child, child);
+                        trits.Add(removedTrit);
+                        til.Add(removedTrit);
+                        removedTrit.BeforeSave();
+                    }
                 var all = trits.SelectMany(t => t.EntitiesToSave.Select(e => (t, e))).ToList();
                 // Each TRIT gives its entities their keys right before it writes them (a key read from
                 // the table sees the rows written before); a temporary key of a later entity that is

@@ -213,6 +213,9 @@ namespace Briraria.Delo.Common
             }
         }
 
+        /// <summary>The names of the child lists loaded so far.</summary>
+        internal IEnumerable<string> LoadedListNames => Meta.ListSlots.Keys.Where(s => _values[s] != null).Select(s => Meta.Names[s]).ToList();
+
         /// <summary>Child entities of type T: the loaded ones, or every level when <paramref name="deep"/>.</summary>
         public IEnumerable<T> Children<T>(bool deep) where T : EntityBase => Children<T>(deep, false);
 

@@ -190,18 +190,21 @@ namespace Briraria.Delo.Common
             {
                 foreach (var item in til.ToList())
                     item.BeforeSave();
+                // A child the save adds to the set is saved by a TRIT of its own, made ready like the others.
+                void AddTrit(EntityBase child, EntityBase original)
+                {
+                    var childTrit = EntityTRIT.Create(child, original);
+                    trits.Add(childTrit);
+                    til.Add(childTrit);
+                    childTrit.BeforeSave();
+                }
                 // Changed children that the owner's TRIT leaves out (USER_CL's folders) are saved by their own
                 // TRIT; not those marked deleted only with their deleted owner.
                 var leftOut = trits.SelectMany(t => t.Entity.Children<EntityBase>(true))
                     .Where(c => c._State != EntityStateEnum.Unmodified && EntitiesFactory.GetTritType(c.GetType()) != null).ToList();
                 foreach (var child in leftOut)
                     if (!trits.Any(x => x.EntitiesToSave.Any(s => ReferenceEquals(s, child))))
-                    {
-                        var childTrit = EntityTRIT.Create(child, child._State == EntityStateEnum.New ? null : Original<EntityBase>(SafeRef(child)));
-                        trits.Add(childTrit);
-                        til.Add(childTrit);
-                        childTrit.BeforeSave();
-                    }
+                        AddTrit(child, child._State == EntityStateEnum.New ? null : Original<EntityBase>(SafeRef(child)));
                 // A stored child taken out of a loaded list of an entity of the set (its original's list
                 // holds it) and found in no list of the set is deleted.
                 var inSet = trits.SelectMany(t => t.Entity.Children<EntityBase>(true).Append(t.Entity)).ToHashSet();
@@ -209,10 +212,7 @@ namespace Briraria.Delo.Common
                     foreach (var child in t.Entity.LoadedListNames.SelectMany(n => ((IList)t.Original[n]).Cast<EntityBase>()).Where(c => c._State != EntityStateEnum.New && !inSet.Contains(c)).ToList())
                     {
                         child._State = EntityStateEnum.Deleted;
-                        var removedTrit = EntityTRIT.Create(child, child);
-                        trits.Add(removedTrit);
-                        til.Add(removedTrit);
-                        removedTrit.BeforeSave();
+                        AddTrit(child, child);
                     }
                 var all = trits.SelectMany(t => t.EntitiesToSave.Select(e => (t, e))).ToList();
                 // Each TRIT gives its entities their keys right before it writes them (a key read from

@@ -3472,7 +3472,7 @@ CREATE FUNCTION classif_has_column(a_table text, a_column text) RETURNS boolean 
 $$;
 
 -- Deletes a classifier entry with its own rows (a tree entry with its subtree, a cabinet with its
--- folders, an organisation with its contacts, addresses and bank details, a document group with its
+-- folders (refused while an official or a user's rights name it), an organisation with its contacts, addresses and bank details, a document group with its
 -- default values and file limits, a list with its items, a citizen with its addresses, statuses,
 -- e-mails and extra attributes). A contact still named by a department is
 -- only marked deleted ("del_logic"). DEPARTMENT_LIST with a DUE takes an official out of its cabinet.
@@ -3516,6 +3516,11 @@ BEGIN
         EXECUTE format('DELETE FROM %I WHERE due LIKE $1', t) USING v_due || '%';
     ELSE
         IF t = 'cabinet' THEN
+            IF EXISTS (SELECT 1 FROM department WHERE isn_cabinet = a_isn::bigint)
+               OR EXISTS (SELECT 1 FROM user_cabinet WHERE isn_cabinet = a_isn::bigint) THEN
+                RETURN QUERY SELECT 'del_abort'::text, 'Кабинет используется.'::text;
+                RETURN;
+            END IF;
             DELETE FROM folder WHERE isn_cabinet = a_isn::bigint;
         ELSIF t = 'user_lists' THEN
             DELETE FROM list_items WHERE isn_list = a_isn::bigint;
@@ -3530,15 +3535,39 @@ BEGIN
     RETURN QUERY SELECT 'del_pfysic'::text, NULL::text;
 END $$;
 
+-- Points column a_cn of table a_tn from a_old to a_new. Where the column is in the table's key, a
+-- row of a_old that would repeat a row of a_new under that key goes: the kept entry keeps its own.
+CREATE FUNCTION classif_move_ref(a_tn text, a_cn text, a_new text, a_old text) RETURNS void LANGUAGE plpgsql AS $$
+DECLARE
+    pk text[];
+    cond text;
+    typ text;
+BEGIN
+    SELECT array_agg(a.attname::text) INTO pk FROM pg_index i
+      JOIN pg_attribute a ON a.attrelid = i.indrelid AND a.attnum = ANY (i.indkey)
+     WHERE i.indrelid = to_regclass(a_tn) AND i.indisprimary;
+    IF a_cn = ANY (pk) THEN
+        SELECT COALESCE(string_agg(format(' AND n.%I = o.%I', c, c), ''), '') INTO cond FROM unnest(pk) c WHERE c <> a_cn;
+        EXECUTE format('DELETE FROM %I o WHERE o.%I::text = $2 AND EXISTS (SELECT 1 FROM %I n WHERE n.%I::text = $1%s)',
+                       a_tn, a_cn, a_tn, a_cn, cond) USING a_new, a_old;
+    END IF;
+    SELECT format_type(a.atttypid, a.atttypmod) INTO typ FROM pg_attribute a WHERE a.attrelid = to_regclass(a_tn) AND a.attname = a_cn;
+    EXECUTE format('UPDATE %I SET %I = $1::%s WHERE %I::text = $2', a_tn, a_cn, typ, a_cn) USING a_new, a_old;
+END $$;
+
 -- Joins entry a_isn (tree: a_due) into a_new_isn (a_new_due): the references of other tables that
--- name the entry by its key column (a flat classifier X_CL: by ISN_X) move to the kept entry, then
--- the joined entry is deleted.
+-- name the entry by its ISN (a classifier X_CL: by ISN_X) move to the kept entry; for a tree its
+-- children and the columns holding its DUE (DUE_X, DUE_..._X) follow, and a joined organisation's
+-- contacts (after the kept one's), addresses, bank details and extra values pass to the kept one.
+-- Then the joined entry is deleted with what is left of its own rows.
 CREATE FUNCTION join_classif(a_table text, a_new_due text, a_due text, a_new_isn text, a_isn text)
     RETURNS TABLE (lanswer text, atext text) LANGUAGE plpgsql AS $$
 DECLARE
     k text;
     t text := lower(a_table);
+    b text := regexp_replace(lower(a_table), '_cl$', '');
     r record;
+    n integer;
 BEGIN
     k := classif_key_column(t);
     IF k IS NULL THEN
@@ -3553,15 +3582,28 @@ BEGIN
         EXECUTE format('UPDATE %I SET due = $1 || substr(due, length($2) + 1), parent_due = $1 || substr(parent_due, length($2) + 1) WHERE due LIKE $2 || ''%%'' AND due <> $2', t)
             USING a_new_due, a_due;
         EXECUTE format('UPDATE %I SET isn_high_node = $1 WHERE isn_high_node = $2', t) USING a_new_isn::bigint, a_isn::bigint;
-        EXECUTE format('DELETE FROM %I WHERE due = $1', t) USING a_due;
-    ELSE
         FOR r IN SELECT c.table_name::text AS tn, c.column_name::text AS cn FROM information_schema.columns c
-                  WHERE c.table_schema = current_schema() AND c.table_name <> t AND c.data_type = 'bigint'
-                    AND c.column_name = CASE WHEN k = 'isn_lclassif' THEN 'isn_' || regexp_replace(t, '_cl$', '') ELSE k END LOOP
-            EXECUTE format('UPDATE %I SET %I = $1 WHERE %I = $2', r.tn, r.cn, r.cn) USING a_new_isn::bigint, a_isn::bigint;
+                  WHERE c.table_schema = current_schema() AND c.table_name <> t AND c.data_type = 'character varying'
+                    AND (c.column_name ~ ('^due_(.+_)?' || b || '$')
+                         OR t = 'organiz_cl' AND c.column_name = 'due' AND c.table_name IN ('contact', 'bank_recvisit', 'ar_organiz_value')) LOOP
+            PERFORM classif_move_ref(r.tn, r.cn, a_new_due, a_due);
+            EXECUTE format('UPDATE %I SET %I = $1 || substr(%I, length($2) + 1) WHERE %I LIKE $2 || ''%%''', r.tn, r.cn, r.cn, r.cn)
+                USING a_new_due, a_due;
         END LOOP;
-        EXECUTE format('DELETE FROM %I WHERE %I::text = $1', t, k) USING a_isn;
+        IF t = 'organiz_cl' THEN
+            SELECT COALESCE(max(ordernum) + 1, 0) INTO n FROM contact WHERE isn_organiz = a_new_isn::bigint;
+            UPDATE contact SET ordernum = COALESCE(ordernum, 0) + n WHERE isn_organiz = a_isn::bigint;
+            PERFORM classif_move_ref('ar_organiz_value', 'isn_node', a_new_isn, a_isn);
+        END IF;
+    ELSIF t = 'citizen' THEN
+        UPDATE address SET isn_owner = a_new_isn::bigint WHERE kind_owner = 109 AND isn_owner = a_isn::bigint;
     END IF;
+    FOR r IN SELECT c.table_name::text AS tn, c.column_name::text AS cn FROM information_schema.columns c
+              WHERE c.table_schema = current_schema() AND c.table_name <> t AND c.data_type = 'bigint'
+                AND c.column_name = CASE WHEN k IN ('isn_lclassif', 'isn_node') THEN 'isn_' || b ELSE k END LOOP
+        PERFORM classif_move_ref(r.tn, r.cn, a_new_isn, a_isn);
+    END LOOP;
+    PERFORM * FROM delete_classif(t, a_isn, NULL);
     RETURN QUERY SELECT 'join_ok'::text, NULL::text;
 END $$;
 
@@ -4666,3 +4708,15 @@ BEGIN
     END IF;
     EXECUTE format('ALTER ROLE %I WITH PASSWORD %L', p_login, p_password);
 END $$ LANGUAGE plpgsql;
+
+-- registries
+-- An addressee whose item leaves its registry's package, and is in no other package, is in no
+-- registry any more (ISN_REESTR 0), so it can be included again.
+CREATE FUNCTION pack_items_deleted() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    UPDATE ref_send SET isn_reestr = 0
+     WHERE isn_ref_send = OLD.isn_ref_send AND NOT EXISTS (SELECT 1 FROM pack_items p WHERE p.isn_ref_send = OLD.isn_ref_send);
+    RETURN OLD;
+END $$;
+
+CREATE TRIGGER pack_items_deleted AFTER DELETE ON pack_items FOR EACH ROW EXECUTE FUNCTION pack_items_deleted();

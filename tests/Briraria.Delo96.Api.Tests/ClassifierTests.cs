@@ -120,6 +120,9 @@ namespace Briraria.Delo96.Api.Tests
             cab.DUE = dep.DUE;
             cab.CABINET_NAME = "Кабинет кадров";
             changes.Put(cab);
+            var spare = EntityUpdateHelper.CreateEmpty<CABINET_Entity>();
+            (spare.ISN_CABINET, spare.DUE, spare.CABINET_NAME) = (changes.CreateTempISN(), dep.DUE, "Пустой кабинет");
+            changes.Put(spare);
             var man = EntityUpdateHelper.CreateEmpty<DEPARTMENT_Entity>();
             man.DUE = ClassifTree.CreateDue(changes.CreateTempISN(), dep.DUE);
             man.IS_NODE = 1;
@@ -149,6 +152,21 @@ namespace Briraria.Delo96.Api.Tests
             savedMan = EntityHelper.Load<DEPARTMENT_Entity>(new DEPARTMENT_Ref(man.DUE), LoadOptions.Reload);
             Assert.Equal(new System.DateTime(2026, 1, 1), savedMan.START_DATE);
             Assert.Equal(new System.DateTime(2026, 12, 31), savedMan.END_DATE);
+
+            // A cabinet that an official names stays; one that nothing names goes with its folders.
+            foreach (var c in new[] { savedCab, spare })
+            {
+                var del = EntityHelper.LoadForEdit<CABINET_Entity>(c.Ref);
+                del._State = EntityStateEnum.Deleted;
+                changes = new Changes();
+                changes.Put(del);
+                if (c == savedCab)
+                    Assert.Equal("Кабинет не может быть удалён.", Assert.ThrowsAny<LogicException>(() => changes.Save()).Message);
+                else
+                    changes.Save();
+            }
+            Assert.NotNull(EntityHelper.Load<CABINET_Entity>(savedCab.Ref, LoadOptions.Reload));
+            Assert.Equal(0L, NamedSql.Scalar<long>("SELECT (SELECT count(*) FROM CABINET WHERE ISN_CABINET = @c) + (SELECT count(*) FROM FOLDER WHERE ISN_CABINET = @c)", ("c", spare.ISN_CABINET)));
         }
 
         [Fact]
@@ -220,6 +238,37 @@ namespace Briraria.Delo96.Api.Tests
             changes.Put(edit);
             changes.Save();
             Assert.Equal(0L, NamedSql.Scalar<long>("SELECT (SELECT count(*) FROM ADDRESS WHERE DUE_ORGANIZ = @d) + (SELECT count(*) FROM BANK_RECVISIT WHERE DUE = @d)", ("d", org.DUE)));
+        }
+
+        [Fact]
+        public void Joining_an_organisation_points_its_references_at_the_kept_one_and_passes_its_contacts()
+        {
+            using var ctx = _fixture.Open();
+            var root = EntityHelper.Load<ORGANIZ_CL_Entity>(new ORGANIZ_CL_Ref("0."));
+            var changes = new Changes();
+            var keep = ClassifHelper.CreateEmptyOrganization(root, changes);
+            (keep.IS_NODE, keep.CLASSIF_NAME) = (1, "ООО Первое");
+            var gone = ClassifHelper.CreateEmptyOrganization(root, changes);
+            (gone.IS_NODE, gone.CLASSIF_NAME) = (1, "ООО Второе");
+            ClassifHelper.AppendContact(gone, changes).SURNAME = "Контакт Второго";
+            changes.Save();
+            changes = new Changes();
+            var dep = EntityUpdateHelper.CreateEmpty<DEPARTMENT_Entity>();
+            dep.DUE = ClassifTree.CreateDue(changes.CreateTempISN(), "0.");
+            (dep.IS_NODE, dep.CLASSIF_NAME, dep.CARD_FLAG, dep.CARD_NAME, dep.DUE_LINK_ORGANIZ) = (0, "Картотека связи", 1, "Картотека связи", gone.DUE);
+            changes.Put(dep);
+            changes.Save();
+
+            changes = new Changes();
+            changes.Put(EntityHelper.LoadForEdit<ORGANIZ_CL_Entity>(keep.Ref));
+            changes.Put(new ClassifJoin_TRule { ObjectRef = keep.Ref, Ids = gone.DUE });
+            changes.Save();
+
+            Assert.Null(EntityHelper.Load<ORGANIZ_CL_Entity>(gone.Ref, LoadOptions.Reload));
+            Assert.Equal(keep.DUE, EntityHelper.Load<DEPARTMENT_Entity>(dep.Ref, LoadOptions.Reload).DUE_LINK_ORGANIZ);
+            var contacts = EntityHelper.Load<ORGANIZ_CL_Entity>(keep.Ref, LoadOptions.Reload).CONTACT_List;
+            Assert.Equal(keep.ISN_NODE, Assert.Single(contacts, c => c.ORDERNUM == 0).ISN_CONTACT);
+            Assert.Contains(contacts, c => c.SURNAME == "Контакт Второго" && c.DUE == keep.DUE);
         }
 
         private static List<long> NewStatuses(params string[] names)

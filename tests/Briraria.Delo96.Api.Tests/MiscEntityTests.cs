@@ -381,6 +381,10 @@ namespace Briraria.Delo96.Api.Tests
                 var left = EntityHelper.Load<REESTR_NEW_Entity>(new REESTR_NEW_Ref(ree), LoadOptions.Reload);
                 Assert.Equal((0, 0, 0, 0L), (left.SEND_PACKAGE_List.Count, left.PACKAGE_CNT, left.DOC_CNT,
                     NamedSql.Scalar<long>("SELECT count(*) FROM PACK_ITEMS WHERE ISN_PACKAGE = @p", ("p", items[0].ISN_PACKAGE))));
+                // Its addressees are in no registry any more, so they are included again.
+                long again = new REESTR_NEW_Helper(ctx).ReestrIncludeAddr(7957, null, null, 7953);
+                Assert.True(again > 0);
+                Assert.Equal(again, EntityHelper.Load<REF_SEND_Entity>(new REF_SEND_Ref(7957), LoadOptions.Reload).ISN_REESTR);
             }
         }
 

@@ -80,6 +80,37 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Joining_two_citizens_with_extra_values_keeps_the_kept_one_s_row_and_moves_the_addresses()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var ar = EntityUpdateHelper.CreateEmpty<AR_DESCRIPT_Entity>();
+            ar.SetVal("ISN_AR_DESCRIPT", changes.CreateTempISN());
+            foreach (var (name, value) in new[] { ("OWNER", "C"), ("STATUS", "C"), ("API_NAME", "test_snils"), ("UI_NAME", "СНИЛС"), ("AR_TYPE", "string") })
+                ar.SetVal(name, value);
+            changes.Put(ar);
+            changes.Save();
+            OneForAll<ArDictionaryManager>.Current.Refresh(true);
+            changes = new Changes();
+            var keep = NewCitizen(changes, "Остающийся");
+            var gone = NewCitizen(changes, "Присоединяемый");
+            AddAddress(changes, gone, 1, "100000", "ул. Четвёртая, 4", "Тула");
+            EntityUpdateHelper.AppendChild<AR_CITIZEN_VALUE_Entity>(keep).SetVal("TEST_SNILS", "1");
+            EntityUpdateHelper.AppendChild<AR_CITIZEN_VALUE_Entity>(gone).SetVal("TEST_SNILS", "2");
+            changes.Save();
+
+            changes = new Changes();
+            changes.Put(EntityHelper.LoadForEdit<CITIZEN_Entity>(new CITIZEN_Ref(keep.ISN_CITIZEN)));
+            changes.Put(new ClassifJoin_TRule { ObjectRef = keep.Ref, Ids = gone.ISN_CITIZEN.ToString() });
+            changes.Save();
+
+            Assert.Null(EntityHelper.Load<CITIZEN_Entity>(new CITIZEN_Ref(gone.ISN_CITIZEN), LoadOptions.Reload));
+            Assert.Equal("1/0/1", NamedSql.Scalar<string>("SELECT concat_ws('/', (SELECT string_agg(TEST_SNILS, ',') FROM AR_CITIZEN_VALUE WHERE ISN_CITIZEN = @k), " +
+                "(SELECT count(*) FROM AR_CITIZEN_VALUE WHERE ISN_CITIZEN = @g), (SELECT count(*) FROM ADDRESS WHERE KIND_OWNER = 109 AND ISN_OWNER = @k))",
+                ("k", keep.ISN_CITIZEN), ("g", gone.ISN_CITIZEN)));
+        }
+
+        [Fact]
         public void Only_keys_are_remapped_a_user_type_and_a_counter_base_of_minus_one_stay()
         {
             using var ctx = _fixture.Open();

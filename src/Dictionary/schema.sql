@@ -3472,10 +3472,10 @@ CREATE FUNCTION classif_has_column(a_table text, a_column text) RETURNS boolean 
 $$;
 
 -- Deletes a classifier entry with its own rows (a tree entry with its subtree, a cabinet with its
--- folders (refused while an official or a user's rights name it), an organisation with its contacts, addresses and bank details, a document group with its
--- default values and file limits, a list with its items, a citizen with its addresses, statuses,
--- e-mails and extra attributes). A contact still named by a department is
--- only marked deleted ("del_logic"). DEPARTMENT_LIST with a DUE takes an official out of its cabinet.
+-- folders (refused while an official or a user's rights name it), an organisation with its
+-- contacts, addresses and bank details, a document group with its default values and file limits,
+-- a list with its items, a citizen with its addresses, statuses, e-mails and extra attributes). A
+-- contact still named by a department is only marked deleted ("del_logic"). DEPARTMENT_LIST with a DUE takes an official out of its cabinet.
 CREATE FUNCTION delete_classif(a_table text, a_isn text, a_direct text)
     RETURNS TABLE (aanswer text, atext text) LANGUAGE plpgsql AS $$
 DECLARE

@@ -381,21 +381,11 @@ namespace Briraria.Delo96.Api.Tests
         public void Extra_attribute_description_adds_and_drops_its_column()
         {
             using var ctx = _fixture.Open();
-            var changes = new Changes();
-            var ar = EntityUpdateHelper.CreateEmpty<AR_DESCRIPT_Entity>();
-            ar.SetVal("ISN_AR_DESCRIPT", changes.CreateTempISN());
-            ar.SetVal("OWNER", "O");
-            ar.SetVal("STATUS", "O");
-            ar.SetVal("API_NAME", "test_okved");
-            ar.SetVal("UI_NAME", "ОКВЭД");
-            ar.SetVal("AR_TYPE", "string");
-            changes.Put(ar);
-            changes.Save();
-            OneForAll<ArDictionaryManager>.Current.Refresh(true);
+            var ar = DeloFixture.AddExtraAttribute("O", "test_okved", "ОКВЭД");
             Assert.Contains("TEST_OKVED", EntityHelper.TableColumns("AR_ORGANIZ_VALUE"));
 
             // An organisation's value takes its ISN from the organisation; a second record is refused.
-            changes = new Changes();
+            var changes = new Changes();
             var org = ClassifHelper.CreateEmptyOrganization(EntityHelper.Load<ORGANIZ_CL_Entity>(new ORGANIZ_CL_Ref("0.")), changes);
             (org.IS_NODE, org.CLASSIF_NAME) = (1, "ООО Программы");
             changes.Save();

@@ -100,6 +100,19 @@ namespace Briraria.Delo96.Api.Tests
             cmd.ExecuteNonQuery();
         }
 
+        /// <summary>Saves an active extra attribute of the given owner kind, which adds its column, and reloads the attributes.</summary>
+        internal static Briraria.Delo96.Api.Entities.AR_DESCRIPT_Entity AddExtraAttribute(string owner, string apiName, string uiName, string type = "string")
+        {
+            var changes = new Changes();
+            var ar = EntityUpdateHelper.CreateEmpty<Briraria.Delo96.Api.Entities.AR_DESCRIPT_Entity>();
+            ar.SetVal("ISN_AR_DESCRIPT", changes.CreateTempISN());
+            (ar.OWNER, ar.STATUS, ar.API_NAME, ar.UI_NAME, ar.AR_TYPE) = (owner, owner, apiName, uiName, type);
+            changes.Put(ar);
+            changes.Save();
+            OneForAll<ArDictionaryManager>.Current.Refresh(true);
+            return ar;
+        }
+
         public void Dispose()
         {
             NpgsqlConnection.ClearAllPools();

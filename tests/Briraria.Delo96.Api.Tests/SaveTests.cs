@@ -83,15 +83,8 @@ namespace Briraria.Delo96.Api.Tests
         public void Joining_two_citizens_with_extra_values_keeps_the_kept_one_s_row_and_moves_the_addresses()
         {
             using var ctx = _fixture.Open();
+            DeloFixture.AddExtraAttribute("C", "test_snils", "СНИЛС");
             var changes = new Changes();
-            var ar = EntityUpdateHelper.CreateEmpty<AR_DESCRIPT_Entity>();
-            ar.SetVal("ISN_AR_DESCRIPT", changes.CreateTempISN());
-            foreach (var (name, value) in new[] { ("OWNER", "C"), ("STATUS", "C"), ("API_NAME", "test_snils"), ("UI_NAME", "СНИЛС"), ("AR_TYPE", "string") })
-                ar.SetVal(name, value);
-            changes.Put(ar);
-            changes.Save();
-            OneForAll<ArDictionaryManager>.Current.Refresh(true);
-            changes = new Changes();
             var keep = NewCitizen(changes, "Остающийся");
             var gone = NewCitizen(changes, "Присоединяемый");
             AddAddress(changes, gone, 1, "100000", "ул. Четвёртая, 4", "Тула");

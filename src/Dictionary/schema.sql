@@ -599,6 +599,7 @@ CREATE TABLE DELIVERY_CL (
 CREATE TABLE DELO_BLOB (
     ISN_BLOB bigint NOT NULL,
     EXTENSION varchar,
+    CONTENTS bytea,
     PRIMARY KEY (ISN_BLOB)
 );
 
@@ -3688,7 +3689,7 @@ END $$;
 
 CREATE TRIGGER contact_organiz BEFORE INSERT ON contact FOR EACH ROW EXECUTE FUNCTION contact_organiz();
 
--- Adds (cr_ar_field) or drops (drop_ar_field, with the description) the column of an extra
+-- Adds (cr_ar_field) or drops (drop_ar_field, with its description and category) the column of an extra
 -- attribute in the value tables of its kind: R documents and projects, O organisations,
 -- C citizens, T rubrics. Returns 0 when done.
 CREATE FUNCTION ar_value_tables(a_owner text) RETURNS text[] LANGUAGE sql IMMUTABLE AS $$
@@ -3728,6 +3729,7 @@ BEGIN
         END LOOP;
     END IF;
     DELETE FROM ar_value_list WHERE isn_ar_descript = a_isn;
+    DELETE FROM ar_category WHERE isn_ar_descript = a_isn;
     DELETE FROM ar_descript WHERE isn_ar_descript = a_isn;
     RETURN 0;
 END $$;

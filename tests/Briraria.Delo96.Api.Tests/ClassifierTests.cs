@@ -428,6 +428,64 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Extra_attribute_category_is_added_and_changed_and_a_linked_one_goes_with_its_description()
+        {
+            using var ctx = _fixture.Open();
+            // The root of the categories: no save adds a category without a parent.
+            NamedSql.Sql("INSERT INTO AR_CATEGORY (ISN_NODE, DUE, IS_NODE, CLASSIF_NAME, PROTECTED, DELETED, WEIGHT) VALUES (100, '100.', 0, 'Категории', 0, 0, 100)");
+            var node = EntityUpdateHelper.CreateEmpty<AR_CATEGORY_Entity>();
+            (node.IS_NODE, node.ISN_HIGH_NODE, node.CLASSIF_NAME) = (0, 100, "Реквизиты организаций");
+            var changes = new Changes();
+            changes.Put(node);
+            changes.Save();
+            var edit = EntityHelper.LoadForEdit<AR_CATEGORY_Entity>(node.Ref);
+            edit.CLASSIF_NAME = "Реквизиты";
+            changes = new Changes();
+            changes.Put(edit);
+            changes.Save();
+            Assert.Equal("Реквизиты", EntityHelper.Load<AR_CATEGORY_Entity>(node.Ref, LoadOptions.Reload).CLASSIF_NAME);
+
+            var ar = DeloFixture.AddExtraAttribute("O", "test_kpp", "КПП");
+            var linked = EntityUpdateHelper.CreateEmpty<AR_CATEGORY_Entity>();
+            (linked.IS_NODE, linked.ISN_HIGH_NODE, linked.CLASSIF_NAME, linked.ISN_AR_DESCRIPT) = (1, node.ISN_NODE, "КПП", ar.ISN_AR_DESCRIPT);
+            changes = new Changes();
+            changes.Put(linked);
+            changes.Save();
+            changes = new Changes();
+            foreach (var e in new EntityBase[] { EntityHelper.LoadForEdit<AR_DESCRIPT_Entity>(ar.Ref), EntityHelper.LoadForEdit<AR_CATEGORY_Entity>(linked.Ref) })
+            {
+                e._State = EntityStateEnum.Deleted;
+                changes.Put(e);
+            }
+            changes.Save();
+            OneForAll<ArDictionaryManager>.Current.Refresh(true);
+            Assert.Null(EntityHelper.Load<AR_CATEGORY_Entity>(linked.Ref, LoadOptions.Reload));
+        }
+
+        [Fact]
+        public void Organization_tags_name_it_by_its_isn_node_and_are_changed_and_deleted()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var org = ClassifHelper.CreateEmptyOrganization(EntityHelper.Load<ORGANIZ_CL_Entity>(new ORGANIZ_CL_Ref("0.")), changes);
+            (org.IS_NODE, org.CLASSIF_NAME) = (1, "ООО Метка");
+            changes.Save();
+            List<CLASSIF_ITEM_TAG_Entity> Saved(System.Action<ORGANIZ_CL_Entity> change)
+            {
+                var edit = EntityHelper.LoadForEdit<ORGANIZ_CL_Entity>(org.Ref);
+                change(edit);
+                changes = new Changes();
+                changes.Put(edit);
+                changes.Save();
+                return EntityHelper.Load<ORGANIZ_CL_Entity>(org.Ref, LoadOptions.Reload).CLASSIF_ITEM_TAG_List;
+            }
+            var tag = Assert.Single(Saved(e => EntityUpdateHelper.AppendChild<CLASSIF_ITEM_TAG_Entity>(e).ISN_CLASSIF_TAG = 21));
+            Assert.True(tag.KIND_OWNER == 106 && tag.ISN_OWNER == org.ISN_NODE);
+            Assert.Equal(22, Assert.Single(Saved(e => e.CLASSIF_ITEM_TAG_List.Single().ISN_CLASSIF_TAG = 22)).ISN_CLASSIF_TAG);
+            Assert.Empty(Saved(e => e.CLASSIF_ITEM_TAG_List.Single()._State = EntityStateEnum.Deleted));
+        }
+
+        [Fact]
         public void Medo_node_keeps_a_hash_of_its_password_and_needs_one()
         {
             using var ctx = _fixture.Open();
@@ -570,7 +628,7 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
-        public void Two_new_formats_in_one_save_get_keys_of_their_own()
+        public void Two_new_formats_in_one_save_get_keys_of_their_own_and_a_stored_one_is_changed()
         {
             using var ctx = _fixture.Open();
             var sys = EntityHelper.LoadForEdit<SYS_PARMS_Entity>(new SYS_PARMS_Ref());
@@ -594,6 +652,12 @@ namespace Briraria.Delo96.Api.Tests
             var txt = Format("no", "txt");
             changes.Save();
             Assert.True(pdf.ISN_LCLASSIF > 0 && txt.ISN_LCLASSIF > 0 && pdf.ISN_LCLASSIF != txt.ISN_LCLASSIF);
+            var edit = EntityHelper.LoadForEdit<FORMAT_CL_Entity>(pdf.Ref);
+            (edit.NOTE, edit.FORMAT_TNAME) = ("PDF с текстом", "pdf");
+            changes = new Changes();
+            changes.Put(edit);
+            changes.Save();
+            Assert.Equal("pdf", EntityHelper.Load<FORMAT_CL_Entity>(pdf.Ref, LoadOptions.Reload).FORMAT_TNAME);
         }
     }
 }

@@ -151,6 +151,18 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Contains("Не найден targetFile", e.Message);
         }
 
+        [Fact]
+        public void Object_file_keeps_its_contents()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var blob = EntityUpdateHelper.CreateEmpty<DELO_BLOB_Entity>();
+            (blob.EXTENSION, blob.CONTENTS) = ("png", new byte[] { 137, 80, 78, 71 });
+            changes.Put(blob);
+            changes.Save();
+            Assert.Equal(new byte[] { 137, 80, 78, 71 }, EntityHelper.Load<DELO_BLOB_Entity>(blob.Ref, LoadOptions.Reload).CONTENTS);
+        }
+
         /// <summary>A storage library with its folder (and type), forgotten by the library cache
         /// when the test ends.</summary>
         private sealed class Library : IDisposable

@@ -128,6 +128,29 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Instance_state_is_loaded_changed_and_deleted_by_its_bytea_key()
+        {
+            using var ctx = _fixture.Open();
+            var state = EntityUpdateHelper.CreateEmpty<WF_INSTANCE_STATE_Entity>();
+            (state.STATE_ID, state.ISN_INSTANCE, state.STATE_DATA) = (Guid.NewGuid().ToByteArray(), 1, new byte[] { 1 });
+            var changes = new Changes();
+            changes.Put(state);
+            changes.Save();
+            var edit = EntityHelper.LoadForEdit<WF_INSTANCE_STATE_Entity>(state.Ref);
+            edit.ERR_MESSAGE = "сбой";
+            changes = new Changes();
+            changes.Put(edit);
+            changes.Save();
+            Assert.Equal("сбой", EntityHelper.Load<WF_INSTANCE_STATE_Entity>(state.Ref, LoadOptions.Reload).ERR_MESSAGE);
+            edit = EntityHelper.LoadForEdit<WF_INSTANCE_STATE_Entity>(state.Ref);
+            edit._State = EntityStateEnum.Deleted;
+            changes = new Changes();
+            changes.Put(edit);
+            changes.Save();
+            Assert.Null(EntityHelper.Load<WF_INSTANCE_STATE_Entity>(state.Ref, LoadOptions.Reload));
+        }
+
+        [Fact]
         public void Library_without_workflow_types_lists_nothing()
         {
             byte[] plain = Compile("WfCheck.Plain", "namespace WfCheck { public class Plain { } }",

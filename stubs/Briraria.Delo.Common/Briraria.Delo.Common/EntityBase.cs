@@ -128,7 +128,7 @@ namespace Briraria.Delo.Common
                     _namesRead.Add(name);
                     return null;
                 }
-                if (Meta.TryGetSlot(name, out int slot))
+                if (Meta.TryGetSlot(Meta.StoredName(name), out int slot))
                 {
                     if (Meta.IsList(slot) && _values[slot] == null)
                         _values[slot] = EntityHelper.LoadChildren(this, Meta.ListSlots[slot]);

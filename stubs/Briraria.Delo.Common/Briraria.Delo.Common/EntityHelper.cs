@@ -154,10 +154,9 @@ namespace Briraria.Delo.Common
             if (owner._State == EntityStateEnum.New || WorkContext.Current == null)
                 return list;
             var cols = EntityMetadata.Of(childType).OwnerColumns(owner.GetType());
-            var ownerRef = owner.Ref;
-            if (cols == null || ownerRef == null)
+            var values = EntityMetadata.Of(childType).OwnerValues(owner);
+            if (cols == null || values == null)
                 return list;
-            var values = ownerRef.KeyValues;
             if (values.Length != cols.Length || values.Any(v => v == null))
                 return list;
             var where = new Dictionary<string, object>();
@@ -183,7 +182,7 @@ namespace Briraria.Delo.Common
             foreach (var kv in where)
             {
                 string p = "w" + n++;
-                conds.Add(kv.Value is Array ? $"{Ident(kv.Key)} = ANY(@{p})" : $"{Ident(kv.Key)} = @{p}");
+                conds.Add(kv.Value is Array and not byte[] ? $"{Ident(kv.Key)} = ANY(@{p})" : $"{Ident(kv.Key)} = @{p}");
                 parameters[p] = kv.Value;
             }
             string sql = $"SELECT * FROM {Ident(meta.Table)}" + (conds.Count > 0 ? " WHERE " + string.Join(" AND ", conds) : "")

@@ -155,7 +155,10 @@ namespace Briraria.Delo.Common
 
         /// <summary>The stored field a property reads: NAME for MEDO_NODE_CL's CLASSIF_NAME,
         /// ISN_CITIZEN for CITIZEN's ISN_LCLASSIF; the name itself for any other.</summary>
-        public string StoredName(string name) => Displaced != null && _storedAs.TryGetValue(name, out var stored) ? stored : name;
+        public string StoredName(string name) => !_probingDisplaced && Displaced != null && _storedAs.TryGetValue(name, out var stored) ? stored : name;
+
+        // Set while Displaced reads the properties of a probe, whose reads by name take each name as it is.
+        [ThreadStatic] private static bool _probingDisplaced;
 
         /// <summary>Slots whose same-named property reads another slot (CITIZEN's ISN_LCLASSIF is
         /// ISN_CITIZEN), and the slots that a Substitute property names.</summary>
@@ -173,6 +176,8 @@ namespace Briraria.Delo.Common
                     for (int i = 0; i < SlotCount; i++)
                         values[i] = Names[i] == null || IsList(i) ? null : ProbeValue(Types[i], i);
                     e.InitProbe(values);
+                    bool outer = _probingDisplaced;
+                    _probingDisplaced = true;
                     for (int i = 0; i < SlotCount; i++)
                     {
                         if (Names[i] == null || IsList(i) || values[i] == null)
@@ -193,6 +198,7 @@ namespace Briraria.Delo.Common
                         {
                         }
                     }
+                    _probingDisplaced = outer;
                 }
                 return _displaced = result;
             }
@@ -235,11 +241,12 @@ namespace Briraria.Delo.Common
                 var discriminated = DiscriminatedOwner(ot);
                 if (discriminated != null)
                     return discriminated.Item1;
-                // Rows that name their owner by KIND_OWNER and ISN_OWNER (the tags of a citizen): the
-                // owner's kind of object (BRIRARIA_OBJECTS), whose key is its one number.
-                if (_index.ContainsKey("KIND_OWNER") && _index.ContainsKey("ISN_OWNER") && ObjectKind(ot) is int objectKind)
+                // Rows that name their owner by KIND_OWNER and ISN_OWNER (the tags of a citizen, of an
+                // organisation): the owner's kind of object (BRIRARIA_OBJECTS) and its one number.
+                if (_index.ContainsKey("KIND_OWNER") && _index.ContainsKey("ISN_OWNER") && ObjectKind(ot) is var (objectKind, number))
                 {
                     _ownerKinds[ot] = ("KIND_OWNER", new[] { objectKind });
+                    _ownerNumbers[ot] = number;
                     return new[] { "ISN_OWNER" };
                 }
                 // No reference to the owner: the columns named as the owner's key columns (USER_PARMS.ISN_USER_OWNER of SYS_PARMS).
@@ -248,19 +255,28 @@ namespace Briraria.Delo.Common
             });
         }
 
-        /// <summary>The kind of object (BRIRARIA_OBJECTS) of an entity type keyed by one number, or null.</summary>
-        private static int? ObjectKind(Type type)
+        private readonly ConcurrentDictionary<Type, string> _ownerNumbers = new();
+
+        /// <summary>The values of an owner that this entity's owner columns hold: the owner's key, or the
+        /// number a row of KIND_OWNER and ISN_OWNER names it by (ISN_NODE of a tree entry keyed by DUE).</summary>
+        public object[] OwnerValues(EntityBase owner) =>
+            OwnerColumns(owner.GetType()) != null && _ownerNumbers.TryGetValue(owner.GetType(), out var number) ? new[] { owner[number] } : owner.Ref?.KeyValues;
+
+        /// <summary>The kind of object (BRIRARIA_OBJECTS) of an entity type and the column of its one number
+        /// (its key, or ISN_NODE of a tree entry keyed by DUE), or null.</summary>
+        private static (int, string)? ObjectKind(Type type)
         {
             var meta = Of(type);
             var head = WorkContext.Current?.Head;
-            if (head == null || meta.KeyColumns.Length != 1 || !meta.TryGetSlot(meta.KeyColumns[0], out int slot)
+            var number = meta.KeyColumns.Length != 1 ? null : meta.KeyColumns[0] == "DUE" ? "ISN_NODE" : meta.KeyColumns[0];
+            if (head == null || number == null || !meta.TryGetSlot(number, out int slot)
                 || !(Nullable.GetUnderlyingType(meta.Types[slot]) ?? meta.Types[slot]).IsPrimitive)
                 return null;
             int? kind = null;
             head.Query("SELECT ISN_BRIRARIA_OBJECTS FROM BRIRARIA_OBJECTS WHERE NAME = @name AND KEY_COLUMN = @key",
                 new Dictionary<string, object> { ["name"] = meta.Table, ["key"] = meta.KeyColumns[0] },
                 (r, n) => { if (r.Read()) kind = Convert.ToInt32(r.GetValue(0)); });
-            return kind;
+            return kind == null ? null : (kind.Value, number);
         }
 
         /// <summary>Whether a column holds a key: the entity's own, one that a reference property (the

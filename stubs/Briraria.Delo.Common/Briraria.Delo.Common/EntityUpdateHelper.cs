@@ -27,7 +27,7 @@ namespace Briraria.Delo.Common
         {
             var child = CreateEmpty<T>();
             var cols = EntityMetadata.Of(typeof(T)).OwnerColumns(owner.GetType());
-            var key = owner.Ref?.KeyValues;
+            var key = EntityMetadata.Of(typeof(T)).OwnerValues(owner);
             if (cols != null && key != null && key.Length == cols.Length)
                 for (int i = 0; i < cols.Length; i++)
                     child.SetVal(cols[i], key[i]);

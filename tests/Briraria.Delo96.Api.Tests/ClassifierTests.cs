@@ -431,10 +431,8 @@ namespace Briraria.Delo96.Api.Tests
         public void Extra_attribute_category_is_added_and_changed_and_a_linked_one_goes_with_its_description()
         {
             using var ctx = _fixture.Open();
-            // The root of the categories: no save adds a category without a parent.
-            NamedSql.Sql("INSERT INTO AR_CATEGORY (ISN_NODE, DUE, IS_NODE, CLASSIF_NAME, PROTECTED, DELETED, WEIGHT) VALUES (100, '100.', 0, 'Категории', 0, 0, 100)");
             var node = EntityUpdateHelper.CreateEmpty<AR_CATEGORY_Entity>();
-            (node.IS_NODE, node.ISN_HIGH_NODE, node.CLASSIF_NAME) = (0, 100, "Реквизиты организаций");
+            (node.IS_NODE, node.ISN_HIGH_NODE, node.CLASSIF_NAME) = (0, 0, "Реквизиты организаций");
             var changes = new Changes();
             changes.Put(node);
             changes.Save();

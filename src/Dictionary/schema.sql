@@ -3285,6 +3285,13 @@ CREATE TABLE FILE_CONTENTS (
     CONTENTS bytea,
     PRIMARY KEY (ID)
 );
+-- A stored card names its card index by ISN (ISN_CARD_REG, the department's ISN_NODE) as by DUE (DUE_CARD_REG).
+CREATE FUNCTION doc_rc_card_reg() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    NEW.isn_card_reg := (SELECT d.isn_node FROM department d WHERE d.due = NEW.due_card_reg);
+    RETURN NEW;
+END $$;
+CREATE TRIGGER doc_rc_card_reg BEFORE INSERT OR UPDATE ON doc_rc FOR EACH ROW EXECUTE FUNCTION doc_rc_card_reg();
 
 -- Event feed, audit protocol and custom storage (wapi)
 -- The kinds of objects (EVNT_FEED.KIND_OBJECT) and the entities they are; KEY_COLUMN names the
@@ -3761,6 +3768,9 @@ INSERT INTO RUBRIC_CL (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, RUBRIC_CODE, PROTEC
 INSERT INTO REGION_CL (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, PROTECTED, DELETED, WEIGHT) VALUES ('0.', 0, 0, 'Регионы', 1, 0, 0);
 INSERT INTO CITSTATUS_CL (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, PROTECTED, DELETED, WEIGHT) VALUES ('0.', 0, 0, 'Категории граждан', 1, 0, 0);
 INSERT INTO DOCGROUP_CL (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, PROTECTED, DELETED, WEIGHT, RC_TYPE, DOCNUMBER_FLAG, PRJ_NUM_FLAG, E_DOCUMENT) VALUES ('0.', 0, 0, 'Группы документов', 1, 0, 0, 0, 0, 0, 0);
+-- The system file limits (group "0."), one row a category, with no limits: a group's empty row falls back to them.
+INSERT INTO DG_FILE_CONSTRAINT (DUE, CATEGORY, ISN_DOCGROUP, ONE_FILE)
+    SELECT '0.', c, 0, 0 FROM unnest(ARRAY['DOC_RC', 'RESOLUTION', 'REPLY', 'PRJ_RC', 'PRJ_VISA_SIGN']) AS c;
 INSERT INTO DEPARTMENT (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, PROTECTED, DELETED, WEIGHT, DEPARTMENT_DUE, CARD_FLAG, POST_H) VALUES ('0.', 0, 0, 'Подразделения', 1, 0, 0, '0.', 0, 0);
 INSERT INTO ORGANIZ_CL (DUE, ISN_NODE, IS_NODE, CLASSIF_NAME, PROTECTED, DELETED, WEIGHT, NEW_RECORD) VALUES ('0.', 0, 0, 'Организации', 1, 0, 0, 0);
 INSERT INTO USER_TECH (ISN_LCLASSIF, FUNC_NUM, DUE, ALLOWED)

@@ -307,6 +307,26 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void A_group_saved_under_the_root_without_limits_of_its_own_passes_files_by_the_system_ones()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var group = EntityUpdateHelper.CreateEmpty<DOCGROUP_CL_Entity>();
+            (group.DUE, group.IS_NODE, group.CLASSIF_NAME) = (ClassifTree.CreateDue(changes.CreateTempISN(), "0."), 1, "Без ограничений");
+            foreach (var (name, value) in new (string, object)[] { ("RC_TYPE", 1), ("SHABLON", "{2}"), ("DOCGROUP_INDEX", "Б") })
+                group.SetVal(name, value);
+            changes.Put(group);
+            changes.Save();
+            var cons = new DGFileConstraintHelper
+            {
+                Category = DGFileConstraintHelper.GetCategory(1),
+                SourceList = new List<FileItem> { new FileItem { Isn = 1, Name = "письмо.pdf", Size = 4096, isNew = true }, new FileItem { Isn = 2, Name = "скан.tif", Size = 8192, isNew = true } },
+                DueDocGroup = group.DUE,
+            };
+            Assert.Empty(cons.GetSkipFiles());
+        }
+
+        [Fact]
         public void REF_FILE_CanView_gives_the_files_a_user_may_read()
         {
             long card, isn;

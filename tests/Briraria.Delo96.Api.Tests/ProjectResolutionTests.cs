@@ -117,6 +117,31 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
         }
 
         [Fact]
+        public void A_visa_of_an_official_standing_for_an_organisation_may_view_the_organisations_report()
+        {
+            using var ctx = _fixture.Open();
+            Sql(@"INSERT INTO ORGANIZ_CL (DUE, ISN_NODE, IS_NODE, ISN_HIGH_NODE, PARENT_DUE, CLASSIF_NAME, DELETED, PROTECTED, WEIGHT) VALUES ('0.OR5.', 92105, 1, 0, '0.', 'Партнёр', 0, 0, 5);
+INSERT INTO CONTACT (ISN_CONTACT, ISN_ORGANIZ, DUE, ORDERNUM, SURNAME, DELETED, IS_NODE) VALUES (92205, 92105, '0.OR5.', 0, 'Партнёров', 0, 1);
+INSERT INTO DEPARTMENT (DUE, ISN_NODE, ISN_HIGH_NODE, PARENT_DUE, IS_NODE, CLASSIF_NAME, DELETED, PROTECTED, WEIGHT, DEPARTMENT_DUE, ISN_CABINET, SURNAME, DUTY, POST_H, ISN_CONTACT, DUE_ORGANIZ)
+VALUES ('0.D5.', 92005, 0, '0.', 1, 'Партнёров Д.Д.', 0, 0, 5, '0.', 1, 'Партнёров', 'Представитель', 0, 92205, '0.OR5.');");
+            var changes = ctx.Changes = new Changes();
+            var prj = PRJ_RC_Builder.Create(ctx, Reg("0.PRJ1."), null);
+            var helper = new PRJ_RC_Helper(ctx, prj) { UseTempIsn = true };
+            helper.Append_PRJ_VISA_SIGN(new DEPARTMENT_Ref("0.D5."), null, VisaSignKind.VISA);
+            helper.Append_PRJ_VISA_SIGN(new DEPARTMENT_Ref("0.D2."), null, VisaSignKind.VISA);
+            prj.ANNOTAT = "О партнёрстве";
+            changes.Save();
+            helper = new PRJ_RC_Helper(ctx, EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload)) { Changes = new Changes() };
+            string Visa(string due) => helper.PrjRc.PRJ_VISA_SIGN_List.Single(v => v.DUE_PERSON == due).ISN_PRJ_VISA_SIGN.ToString();
+            Assert.False(helper.CanViewReport(Visa("0.D5.")));
+
+            helper.Append_SEV_REPORT(new ORGANIZ_CL_Ref("0.OR5."));
+            helper.Changes.Save();
+            Assert.True(helper.CanViewReport(Visa("0.D5.")));
+            Assert.False(helper.CanViewReport(Visa("0.D2.")));
+        }
+
+        [Fact]
         public void New_version_keeps_batch_number_and_visas_and_copy_starts_a_batch_of_its_own()
         {
             using var ctx = _fixture.Open();

@@ -331,5 +331,41 @@ namespace Briraria.Delo96.Api.Tests
             Entities.Helpers.USER_HISTORY_Helper.AddRecent(8301, 2, "open");
             Assert.Equal(8301L, Assert.Single(Entities.Helpers.USER_HISTORY_Helper.Recent("open", 2)).ISN_OBJ);
         }
+
+        [Fact]
+        public void Clearing_a_stored_search_request_clears_a_criterion_just_added_with_the_stored_one()
+        {
+            using var ctx = _fixture.Open();
+            var requests = new Entities.Helpers.SRCH_REQUEST_Helper { Changes = new Changes() };
+            requests.Create("docs.search").REQUEST_NAME = "Очищаемый";
+            void Criterion(string name) => requests.Append_SRCH_REQ_DESC(new SRCH_REQ_DESC_Entity { CRITERY_NAME = name, VALUE = "1" });
+            Criterion("DOC_RC.FREE_NUM");
+            requests.Changes.Save();
+            requests = new Entities.Helpers.SRCH_REQUEST_Helper { SrchReq = EntityHelper.LoadForEdit<SRCH_REQUEST_Entity>(requests.SrchReq.Ref), Changes = new Changes() };
+            Criterion("DOC_RC.ANNOTAT");
+            requests.ClearCriteries();
+            requests.Changes.Save();
+            Assert.Equal(0L, Scalar<long>("SELECT count(*) FROM SRCH_REQ_DESC WHERE ISN_REQUEST = @r", ("r", requests.SrchReq.ISN_REQUEST)));
+        }
+
+        [Fact]
+        public void After_a_meta_column_of_a_view_is_removed_the_others_are_numbered_from_one()
+        {
+            using var ctx = _fixture.Open();
+            var views = new Entities.Helpers.SRCH_VIEW_Helper { User = EntityHelper.LoadForEdit<USER_CL_Entity>(new USER_CL_Ref(0)), Changes = new Changes() };
+            views.Create("docs.search").VIEW_NAME = "Три колонки";
+            foreach (var block in new[] { "A", "B", "C" })
+                views.Append_SRCH_VIEW_DESC(0, block);
+            views.Append_USER_VIEW();
+            views.Changes.Put(views.User);
+            views.Changes.Save();
+            var view = EntityHelper.LoadForEdit<SRCH_VIEW_Entity>(views.View.Ref);
+            views = new Entities.Helpers.SRCH_VIEW_Helper { View = view, Changes = new Changes() };
+            EntityUpdateHelper.DeleteChildren<EntityBaseRef>(view, view.SRCH_VIEW_DESC_List.Single(c => c.BLOCK_ID == "A").Ref);
+            views.AdjustColumnNum();
+            views.Changes.Put(view);
+            views.Changes.Save();
+            Assert.Equal("B=1,C=2", Scalar<string>("SELECT string_agg(BLOCK_ID || '=' || COLUMN_NUM, ',' ORDER BY BLOCK_ID) FROM SRCH_VIEW_DESC WHERE ISN_VIEW = @v", ("v", view.ISN_VIEW)));
+        }
     }
 }

@@ -516,9 +516,9 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			query.SetCriterion(r => r.ISN_DOC, PrjRc.ISN_PRJ);
 			query.SetCriterion(r => r.DUE_ORGANIZ, vs.PERSON_Ref.Entity.DUE_ORGANIZ);
 			EntityHelper.Search(query);
-			// With LoadMode.CountOnly the number of matches comes back in StartRowIndex, so a
+			// With LoadMode.CountOnly the number of matches comes back in TotalRecords, so a
 			// value above zero means a report exists.
-			return query.SA.StartRowIndex > 0;
+			return query.SA.TotalRecords > 0;
 		}
 
 		public bool CanEditSign(string isn_vs)

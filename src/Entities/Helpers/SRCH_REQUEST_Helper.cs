@@ -160,7 +160,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 		{
 			// Each criterion is deleted through its parent request, and the request is then put
 			// into Changes once.
-			foreach (var item in SrchReq.SRCH_REQ_DESC_List)
+			foreach (var item in SrchReq.SRCH_REQ_DESC_List.ToArray())
 			{
 				EntityUpdateHelper.DeleteChildren<EntityBaseRef>(SrchReq, item.Ref);
 			}

@@ -106,9 +106,8 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 		/// </summary>
 		public void AdjustColumnNum()
 		{
-			// Numbering starts at 1 in ORDERNUM order; deleted rows are counted too, because they
-			// are not filtered here.
-			var srch_view_desc = View.SRCH_VIEW_DESC_List.Where(col => col.ROW_NUM == 0).OrderBy(col => col.ORDERNUM);
+			// Numbering starts at 1 in ORDERNUM order; rows marked deleted are left out.
+			var srch_view_desc = View.SRCH_VIEW_DESC_List.Where(col => col.ROW_NUM == 0 && col._State != EntityStateEnum.Deleted).OrderBy(col => col.ORDERNUM);
 			var i = 0;
 			foreach (var item in srch_view_desc) item.COLUMN_NUM = ++i;
 		}

@@ -65,7 +65,9 @@ namespace Briraria.Delo.Common
 
         public static string GetEntityName(EntityBase entity) => GetEntityName(entity.GetType());
 
-        public static string GetEntityName(Type entityType) => EntityMetadata.Of(entityType).Table;
+        /// <summary>The entity's name; for a reference type, the name of the entity it points at.</summary>
+        public static string GetEntityName(Type entityType) =>
+            EntityMetadata.Of(typeof(EntityBaseRef).IsAssignableFrom(entityType) ? GetEntityTypeByRef(entityType) ?? entityType : entityType).Table;
 
         public static Type GetEntityType(string entityName) => _entities.TryGetValue(entityName, out var t) ? t : null;
 

@@ -10,9 +10,9 @@ public enum SendingState : long
 {
 	NoMark = 0,
 	/// <summary>Готово к отправке, карточка в кабинете реестров</summary>
-	ReadyWithCardInReestrCabinet = -1,
+	ReadyWithCardInReestrCabinet = -2,
 	/// <summary>Отправлено без реестра</summary>
-	WasSent = -2
+	WasSent = -1
 }
 
 /// <summary>
@@ -20,7 +20,7 @@ public enum SendingState : long
 /// </summary>
 public enum SendingKind
 {
-	Fragment = 4
+	Fragment = 3
 }
 
 /// <summary>

@@ -378,6 +378,24 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Blank_extra_value_rows_of_the_citizen_and_organisation_helpers_belong_to_their_owner()
+        {
+            using var ctx = _fixture.Open();
+            var citizens = new CITIZEN_Helper { Changes = new Changes() };
+            citizens.Create().CITIZEN_SURNAME = "Помощников";
+            citizens.Changes.Save();
+            Assert.Equal("Помощников", EntityHelper.Load<CITIZEN_Entity>(citizens.Citizen.Ref, LoadOptions.Reload).CITIZEN_SURNAME);
+
+            DeloFixture.AddExtraAttribute("O", "test_kpp", "КПП");
+            var orgs = new ORGANIZ_CL_Helper { Changes = new Changes() };
+            orgs.Create(0).CLASSIF_NAME = "ООО Помощник";
+            orgs.Organiz.AR_ORGANIZ_VALUE_List.Single().SetVal("TEST_KPP", "770101001");
+            orgs.Changes.Save();
+            var value = EntityHelper.Load<ORGANIZ_CL_Entity>(orgs.Organiz.Ref, LoadOptions.Reload).AR_ORGANIZ_VALUE_List.Single();
+            Assert.Equal((orgs.Organiz.ISN_NODE, "770101001"), (value.ISN_NODE, value["TEST_KPP"]));
+        }
+
+        [Fact]
         public void Extra_attribute_description_adds_and_drops_its_column()
         {
             using var ctx = _fixture.Open();

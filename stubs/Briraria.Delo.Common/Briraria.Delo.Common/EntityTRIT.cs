@@ -141,7 +141,8 @@ namespace Briraria.Delo.Common
         }
 
         /// <summary>Gives the entity's temporary key its value from the sequence of its table; the parts
-        /// of a key of several columns take the keys given to the entities of the save they name.</summary>
+        /// of a key of several columns take the keys given to the entities of the save they name; a row
+        /// of the entity's list that extends it (its empty key column is a column of the entity) takes the entity's value.</summary>
         public virtual void FixPrimaryKey(EntityBase entity, SequenceMap map)
         {
             if (entity._State != EntityStateEnum.New)
@@ -154,6 +155,8 @@ namespace Briraria.Delo.Common
                     FixDueSegments(due, map);
                 else if (keys.Length == 1 && map.IsTemp(v))
                     entity.SetVal(col, map.GetOrFix(v, () => ReferenceEquals(entity, Entity) ? GetSeq() : WorkContext.Current.Head.GetSeq(SequenceOf(entity.Meta.Table))));
+                else if (keys.Length == 1 && v == null && Entity.Meta.ListSlots.Values.Contains(entity.GetType()) && Entity.Meta.TryGetSlot(col, out _))
+                    entity.SetVal(col, Entity[col]);
                 else if (map.TryGetFixed(v, out var f))
                     entity.SetVal(col, f);
             }

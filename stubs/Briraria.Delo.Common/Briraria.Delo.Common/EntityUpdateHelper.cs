@@ -10,17 +10,22 @@ namespace Briraria.Delo.Common
 {
     public static class EntityUpdateHelper
     {
-        /// <summary>A new, empty entity (state New); a key of one number gets a temporary value.</summary>
+        /// <summary>A new, empty entity (state New); a key of one number gets a temporary value, unless it is the key of an owner the entity extends.</summary>
         public static T CreateEmpty<T>() where T : EntityBase
         {
             var e = ((T)Activator.CreateInstance(typeof(T), true)).WithDeclaredDefaults<T>();
             e.InitDefaults();
             var keys = e.Meta.KeyColumns;
             if (keys.Length == 1 && e.Meta.TryGetSlot(keys[0], out int slot) && e[keys[0]] == null
-                && (Nullable.GetUnderlyingType(e.Meta.Types[slot]) ?? e.Meta.Types[slot]) is var t && (t == typeof(long) || t == typeof(int) || t == typeof(decimal)))
+                && (Nullable.GetUnderlyingType(e.Meta.Types[slot]) ?? e.Meta.Types[slot]) is var t && (t == typeof(long) || t == typeof(int) || t == typeof(decimal))
+                && !ExtendsOwner(typeof(T), keys[0]))
                 e.SetVal(keys[0], Changes.NextTempISN());
             return e;
         }
+
+        /// <summary>Whether rows of the type extend an owner that lists them: their one key column is a column of that owner.</summary>
+        private static bool ExtendsOwner(Type type, string key) =>
+            EntitiesFactory.EntityTypes.Any(o => o != type && EntityMetadata.Of(o).ListSlots.Values.Contains(type) && EntityMetadata.Of(o).TryGetSlot(key, out _));
 
         /// <summary>A new child of type T added to its owner's list, with its owner's key set.</summary>
         public static T AppendChild<T>(EntityBase owner) where T : EntityBase

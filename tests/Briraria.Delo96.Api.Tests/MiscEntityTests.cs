@@ -376,6 +376,12 @@ namespace Briraria.Delo96.Api.Tests
                 Assert.Equal(new long?[] { 7957, 7960 }, items.Select(i => i.ISN_REF_SEND).OrderBy(i => i));
                 Assert.All(items, i => Assert.True(i.ISN_PACKITEM > 0 && EntityHelper.Load<REF_SEND_Entity>(new REF_SEND_Ref(i.ISN_REF_SEND.Value), LoadOptions.Reload).ISN_REESTR == ree));
 
+                // An excluded item leaves the envelope: its addressee is in no registry, the other stays.
+                Assert.Equal(0L, new REESTR_NEW_Helper(ctx).ReestrExcludePI(items.Single(i => i.ISN_REF_SEND == 7957).ISN_PACKITEM));
+                var kept = EntityHelper.Load<REESTR_NEW_Entity>(new REESTR_NEW_Ref(ree), LoadOptions.Reload);
+                Assert.Equal(new long?[] { 7960 }, kept.SEND_PACKAGE_List.Single().PACK_ITEMS_List.Select(i => i.ISN_REF_SEND));
+                Assert.Equal((1, 0L), (kept.DOC_CNT, EntityHelper.Load<REF_SEND_Entity>(new REF_SEND_Ref(7957), LoadOptions.Reload).ISN_REESTR));
+
                 // An excluded envelope is deleted with its items; the registry's counts are taken anew.
                 Assert.Equal(0, new REESTR_NEW_Helper(ctx).ReestrExcludeSP(items[0].ISN_PACKAGE));
                 var left = EntityHelper.Load<REESTR_NEW_Entity>(new REESTR_NEW_Ref(ree), LoadOptions.Reload);

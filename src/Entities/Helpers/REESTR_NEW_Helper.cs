@@ -159,7 +159,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			PACK_ITEMS_Entity pi = EntityHelper.LoadForEdit<PACK_ITEMS_Entity>(new PACK_ITEMS_Ref(aisn_pi));
 			SEND_PACKAGE_Entity sp = EntityHelper.LoadForEdit<SEND_PACKAGE_Entity>(new SEND_PACKAGE_Ref(pi.ISN_PACKAGE));
 			InitRee(sp.ISN_REESTR);
-			sp.PACK_ITEMS_List.RemoveAll(s => s.ISN_PACKITEM == aisn_pi);
+			Ree.SEND_PACKAGE_List.Single(s => s.ISN_PACKAGE == pi.ISN_PACKAGE).PACK_ITEMS_List.RemoveAll(s => s.ISN_PACKITEM == aisn_pi);
 			Changes.Save();
 
 			return 0;

@@ -205,15 +205,25 @@ namespace Briraria.Delo.Common
                 foreach (var child in leftOut)
                     if (!trits.Any(x => x.EntitiesToSave.Any(s => ReferenceEquals(s, child))))
                         AddTrit(child, child._State == EntityStateEnum.New ? null : Original<EntityBase>(SafeRef(child)));
-                // A stored child taken out of a loaded list of an entity of the set (its original's list
-                // holds it) and found in no list of the set is deleted.
+                // A stored child taken out of a loaded list of an entity of the set, at any level (its
+                // original's list holds it), and found in no list of the set is deleted.
                 var inSet = trits.SelectMany(t => t.Entity.Children<EntityBase>(true).Append(t.Entity)).ToHashSet();
-                foreach (var t in trits.Where(t => t.Original != null).ToList())
-                    foreach (var child in t.Entity.LoadedListNames.SelectMany(n => ((IList)t.Original[n]).Cast<EntityBase>()).Where(c => c._State != EntityStateEnum.New && !inSet.Contains(c)).ToList())
+                void DeleteTakenOut(EntityBase entity, EntityBase original)
+                {
+                    foreach (var child in entity.LoadedListNames.SelectMany(n => ((IList)original[n]).Cast<EntityBase>()).Where(c => c._State != EntityStateEnum.New).ToList())
                     {
+                        if (inSet.TryGetValue(child, out var kept))
+                        {
+                            if (kept._State != EntityStateEnum.Deleted)
+                                DeleteTakenOut(kept, child);
+                            continue;
+                        }
                         child._State = EntityStateEnum.Deleted;
                         AddTrit(child, child);
                     }
+                }
+                foreach (var t in trits.Where(t => t.Original != null).ToList())
+                    DeleteTakenOut(t.Entity, t.Original);
                 var all = trits.SelectMany(t => t.EntitiesToSave.Select(e => (t, e))).ToList();
                 // Each TRIT gives its entities their keys right before it writes them (a key read from
                 // the table sees the rows written before); a temporary key of a later entity that is

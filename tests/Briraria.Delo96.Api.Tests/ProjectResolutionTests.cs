@@ -330,6 +330,23 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
         }
 
         [Fact]
+        public void Outside_executor_of_a_new_resolution_becomes_an_addressee_of_the_card_once()
+        {
+            using var ctx = _fixture.Open();
+            Sql("INSERT INTO ORGANIZ_CL (DUE, ISN_NODE, IS_NODE, ISN_HIGH_NODE, PARENT_DUE, CLASSIF_NAME, DELETED, PROTECTED, WEIGHT) VALUES ('0.O95.', 95101, 1, 0, '0.', 'Поставщик', 0, 0, 95) ON CONFLICT DO NOTHING;" +
+                "INSERT INTO CONTACT (ISN_CONTACT, ISN_ORGANIZ, DUE, ORDERNUM, SURNAME, DELETED, IS_NODE) VALUES (95201, 95101, '0.O95.', 0, 'Снабженцев', 0, 1) ON CONFLICT DO NOTHING");
+            ctx.Changes = new Changes();
+            var docHelper = new DOC_RC_Helper(ctx, EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95001)));
+            var helper = docHelper.CreateResolutionHelper(NewResolution(docHelper, null, "Ответить поставщику"));
+            helper.Append_REPLY_Contact(new CONTACT_Ref(95201));
+            Assert.True(helper.UpdateRcAddressee());
+            Assert.Equal(95201L, Assert.Single(docHelper.DocRc.REF_SEND_List).ISN_CONTACT);
+            // The contact is an unsent addressee now: nothing more is added.
+            Assert.False(helper.UpdateRcAddressee());
+            ctx.Changes = null;
+        }
+
+        [Fact]
         public void Signed_project_is_registered_as_a_card_once_and_its_queued_notifications_follow_the_card()
         {
             using var ctx = _fixture.Open();

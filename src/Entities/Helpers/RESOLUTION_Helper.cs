@@ -844,11 +844,10 @@ namespace Briraria.Delo96.Api.Entities.Helpers
                 .Select(s => s.ISN_CONTACT.Value);
 
             // External executors become addressees of the document unless already listed as unsent
-            // addressees. The query is lazy and is evaluated again by Any below, after the loop
-            // has already added them.
+            // addressees.
             var mergeList = Res.REPLY_List.Where(r => r.PERSON_Ref.Entity.ISN_CONTACT != null)
                 .Select(r => r.PERSON_Ref.Entity.ISN_CONTACT.Value)
-                .Except(namedSendersList);
+                .Except(namedSendersList).ToList();
 
             foreach (var contact in mergeList)
             {

@@ -247,6 +247,32 @@ INSERT INTO USER_RIGHT_DOCGROUP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (0
         }
 
         [Fact]
+        public void Stored_addressee_of_a_project_keeps_its_kind_and_is_changed_checked_and_deleted()
+        {
+            using var ctx = _fixture.Open();
+            var changes = ctx.Changes = new Changes();
+            var prj = PRJ_RC_Builder.Create(ctx, Reg("0.PRJ1."), null);
+            new PRJ_RC_Helper(ctx, prj) { UseTempIsn = true }.Append_PRJ_REF_SEND(new DEPARTMENT_Ref("0.D2."));
+            prj.ANNOTAT = "Адресату";
+            changes.Save();
+            PRJ_RC_Entity Edit(Action<PRJ_REF_SEND_Entity> change)
+            {
+                var edit = EntityHelper.LoadForEdit<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ));
+                change(edit.PRJ_REF_SEND_List.Single());
+                changes = ctx.Changes = new Changes();
+                changes.Put(edit);
+                changes.Save();
+                return EntityHelper.Load<PRJ_RC_Entity>(edit.Ref, LoadOptions.Reload);
+            }
+
+            var send = Edit(s => s.NOTE = "Срочно").PRJ_REF_SEND_List.Single();
+            Assert.Equal((7, "Срочно"), (send.KIND_DOC, send.NOTE));
+            Assert.Contains("\"Подразделение\" не может быть заполнено если заполнено поле \"Гражданин\"",
+                Assert.ThrowsAny<AppException>(() => Edit(s => s.ISN_CITIZEN = 1)).Message);
+            Assert.Empty(Edit(s => s._State = EntityStateEnum.Deleted).PRJ_REF_SEND_List);
+        }
+
+        [Fact]
         public void Security_level_loads_and_saves_through_its_substituted_names()
         {
             using var ctx = _fixture.Open();

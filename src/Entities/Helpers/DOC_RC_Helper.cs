@@ -2753,6 +2753,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			if (dfiList.Count == 0)
 			{
 				DOC_FOLDER_ITEM_Entity dfi = EntityUpdateHelper.CreateEmpty<DOC_FOLDER_ITEM_Entity>();
+				dfi.ISN_CABINET = fold.ISN_CABINET;
 				dfi.ISN_FOLDER = fold.ISN_FOLDER;
 				dfi.ISN_DOC = DocRc.ISN_DOC;
 				dfi.HOLD = (int)Hold.Yes;

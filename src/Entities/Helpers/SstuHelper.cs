@@ -160,7 +160,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			ar.TryGetValue(SSTU_ORGANIZ, out val);
 			arOrig.TryGetValue(SSTU_ORGANIZ, out valOrig);
 			// Null and empty count as equal, so going from null to "" is not a change.
-			if ((val ?? string.Empty) == (valOrig ?? string.Empty))
+			if (Equals(val ?? string.Empty, valOrig ?? string.Empty))
 			{
 				return;
 			}
@@ -173,7 +173,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			arOrig.TryGetValue(SSTU_LINK, out isnDocOrig);
 			// The link is cleared only when the organisation changed but the link still holds the
 			// saved value; a link that was also edited is kept.
-			if (isnDoc != isnDocOrig)
+			if (!Equals(isnDoc, isnDocOrig))
 			{
 				return;
 			}
@@ -190,7 +190,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			arOrig.TryGetValue(SSTU_ORGANIZ, out valOrig);
 
 			// Выставить SEND_REPORT и BATCH в null (если изменилось значения поля ORGANIZ)
-			if (val == valOrig) { return; }
+			if (Equals(val, valOrig)) { return; }
 			ar.SetVal(SSTU_SEND_REPORT, null);
 			ar.SetVal(SSTU_BATCH, null);
 		}
@@ -211,9 +211,9 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			arOrig.TryGetValue(SSTU_ORGANIZ, out valOrig);
 			// With neither status nor organisation changed (null equal to empty), the flag is not
 			// raised.
-			if ((ar[SSTU_STATUS] ?? string.Empty) == (arOrig[SSTU_STATUS] ?? string.Empty))
+			if (Equals(ar[SSTU_STATUS] ?? string.Empty, arOrig[SSTU_STATUS] ?? string.Empty))
 			{
-				if ((val ?? string.Empty) == (valOrig ?? string.Empty))
+				if (Equals(val ?? string.Empty, valOrig ?? string.Empty))
 				{
 					return;
 				}

@@ -26,6 +26,10 @@ namespace Briraria.Delo.Common
             var entity = (EntityBase)Activator.CreateInstance(type, true);
             foreach (var kv in args)
                 entity.SetVal(kv.Key, kv.Value);
+            // A null on a changed row is written too: the fresh entity does not count it changed.
+            if (CommandName.EndsWith("$Modified"))
+                foreach (var kv in args.Where(a => a.Value == null))
+                    entity._DirtyFields.Add(kv.Key);
             // A new row's temporary (negative) key is no key to store: the table's default gives it one.
             if (CommandName.EndsWith("$Added") && entity.Meta.KeyColumns is { Length: 1 } keys && entity[keys[0]] is long key && key < 0)
                 entity.SetVal(keys[0], null);

@@ -205,6 +205,24 @@ VALUES ('0.D5.', 92005, 0, '0.', 1, 'Партнёров Д.Д.', 0, 0, 5, '0.', 
         }
 
         [Fact]
+        public void Project_built_by_the_operation_from_a_resolution_takes_its_executors_without_rights()
+        {
+            using var ctx = _fixture.Open();
+            var res = OutgoingCardResolution(ctx, "Подготовить проект");
+            res.Append_REPLY_Department(new DEPARTMENT_Ref("0.D3."));
+            ctx.Changes.Save();
+
+            var changes = ctx.Changes = new Changes();
+            var reg = Reg("0.PRJ1.");
+            (reg.regPrjfromRc, reg.isn_linkDoc, reg.res_id, reg.linktype) = (1, 95002, res.Res.ISN_RESOLUTION, 93001);
+            reg.Copy_shablon = "10000000000010";
+            var prj = ApiBuildPrjRc(reg);
+            changes.Save();
+            var exec = EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload).PRJ_EXEC_List.Single(e => e.DUE_PERSON == "0.D3.");
+            Assert.Equal((0, 0, 0, 0), (exec.CAN_MANAGE_EXEC, exec.CAN_WORK_WITH_PRJ, exec.CAN_WORK_WITH_FILES, exec.CAN_MANAGE_APPROVAL));
+        }
+
+        [Fact]
         public void Project_of_group_without_projects_flag_is_refused_by_the_operation_and_the_rules()
         {
             using var ctx = _fixture.Open();
@@ -327,6 +345,23 @@ VALUES ('0.D5.', 92005, 0, '0.', 1, 'Партнёров Д.Д.', 0, 0, 5, '0.', 
             return res;
         }
 
+        /// <summary>The helper of a new resolution of the stored outgoing card, in a new change set of the context.</summary>
+        private static RESOLUTION_Helper OutgoingCardResolution(WorkContext ctx, string text)
+        {
+            ctx.Changes = new Changes();
+            var docHelper = new DOC_RC_Helper(ctx, EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95002)));
+            return docHelper.CreateResolutionHelper(NewResolution(docHelper, null, text));
+        }
+
+        /// <summary>A file of the resolution with its content, of security level 1 and the given access.</summary>
+        private static REF_FILE_Entity NewFile(RESOLUTION_Helper res, string name, KIND_ACCESS_Values access)
+        {
+            var rf = res.Append_REF_FILE(name, null);
+            (rf.SECURLEVEL, rf.ACCESS_MODE) = (1, (int)access);
+            rf.SetContents(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(name)));
+            return rf;
+        }
+
         [Fact]
         public void Resolution_tree_saves_moves_refuses_a_cycle_and_deletes_a_subtree()
         {
@@ -378,6 +413,48 @@ VALUES ('0.D5.', 92005, 0, '0.', 1, 'Партнёров Д.Д.', 0, 0, 5, '0.', 
             var rootLoaded = docHelper.ResolutionTreeHelper.GetResolution(new RESOLUTION_Ref(root.ISN_RESOLUTION));
             docHelper.ResolutionTreeHelper.DeleteResolution(rootLoaded, true);
             Assert.Empty(EntityHelper.Search(saved));
+        }
+
+        [Fact]
+        public void Resolution_with_a_file_saves_the_file_under_the_resolutions_key()
+        {
+            using var ctx = _fixture.Open();
+            var res = OutgoingCardResolution(ctx, "Ознакомиться с приложением");
+            var rf = NewFile(res, "приложение.txt", KIND_ACCESS_Values.FULL);
+            ctx.Changes.Save();
+            Assert.Equal(res.Res.ISN_RESOLUTION, EntityHelper.Load<REF_FILE_Entity>(rf.Ref, LoadOptions.Reload).ISN_REF_DOC);
+        }
+
+        [Fact]
+        public void Resolution_file_with_an_access_list_saves_with_its_row_and_is_refused_without_one()
+        {
+            using var ctx = _fixture.Open();
+            var res = OutgoingCardResolution(ctx, "Только для юриста");
+            var file = NewFile(res, "договор.txt", KIND_ACCESS_Values.LEVEL_EXCEPT);
+            res.Append_REF_FILE_ACCESS((REF_FILE_Ref)file.Ref, new DEPARTMENT_Ref("0.D2."));
+            ctx.Changes.Save();
+            Assert.Equal("0.D2.", Assert.Single(EntityHelper.Load<REF_FILE_Entity>(file.Ref, LoadOptions.Reload).REF_FILE_ACCESS_List).DUE_DEP);
+
+            NewFile(OutgoingCardResolution(ctx, "Только для бухгалтера"), "смета.txt", KIND_ACCESS_Values.LEVEL_EXCEPT);
+            Assert.Contains("Не заполнено поле \"REF_FILE_ACCESS_List\"", Assert.ThrowsAny<LogicException>(() => ctx.Changes.Save()).Message);
+        }
+
+        [Fact]
+        public void File_of_a_project_version_is_read_through_the_versions_helper()
+        {
+            using var ctx = _fixture.Open();
+            var prj = SaveProject(ctx, "0.PRJ1.");
+            var changes = new Changes();
+            var version = EntityUpdateHelper.CreateEmpty<REF_FILE_VERSION_Entity>();
+            version.ISN_REF_DOC = prj.ISN_PRJ;
+            var rf = EntityUpdateHelper.AppendChild<REF_FILE_Entity>(version);
+            (rf.DESCRIPTION, rf.NAME, rf.SECURLEVEL, rf.ACCESS_MODE) = ("версия.txt", "-?irf?.txt", 1, 1);
+            changes.Put(version);
+            changes.Save();
+
+            rf = EntityHelper.Load<REF_FILE_Entity>(rf.Ref, LoadOptions.Reload);
+            Assert.IsType<RefFileVersionHelper>(RefFileHelper.GetFileHelper(rf, ctx));
+            Assert.IsType<REF_FILE_VERSION_Ref>(rf.OwnerRef);
         }
 
         [Fact]

@@ -51,8 +51,8 @@ namespace Briraria.Delo.Common
             var parentKey = Changes.SafeRef(parent)?.KeyValues ?? Array.Empty<object>();
             for (int i = 0; i < parentCols.Length; i++)
             {
-                object expected = parent.FieldNames.Contains(parentCols[i], StringComparer.OrdinalIgnoreCase) ? parent[parentCols[i]]
-                    : i < parentKey.Length ? parentKey[i] : null;
+                object expected = i < parentKey.Length ? parentKey[i]
+                    : parent.FieldNames.Contains(parentCols[i], StringComparer.OrdinalIgnoreCase) ? parent[parentCols[i]] : null;
                 if (child[parentCols[i]] == null && child._State == EntityStateEnum.New)
                     child.SetVal(parentCols[i], expected);
                 if (!ValuesEqual(child[parentCols[i]], expected))

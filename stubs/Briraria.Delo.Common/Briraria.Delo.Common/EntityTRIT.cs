@@ -293,13 +293,21 @@ namespace Briraria.Delo.Common
         public static string VRekvizite(string section) =>
             string.IsNullOrEmpty(section) ? string.Empty : $" в реквизите \"{section}\"";
 
-        /// <summary>Refuses an empty value: null, an empty text, or one of <paramref name="emptyValues"/>.</summary>
+        /// <summary>Refuses an empty value: null, an empty text, a list without rows (deleted ones aside), or one of <paramref name="emptyValues"/>.</summary>
         public static void ValidateValueRequired(object value, string name, string section = null, params object[] emptyValues)
         {
             bool empty = value == null || (value is string s && s.Length == 0)
-                || (emptyValues != null && emptyValues.Any(e => ValuesEqual(e, value)));
+                || (value is IEnumerable<EntityBase> rows ? !rows.Any(r => r._State != EntityStateEnum.Deleted)
+                    : emptyValues != null && emptyValues.Any(e => ValuesEqual(e, value)));
             if (empty)
                 throw LogicTrace.Err("Не заполнено поле \"" + name + "\"" + VRekvizite(section) + ".");
+        }
+
+        /// <summary>Refuses an empty value, as above, where <paramref name="required"/> holds.</summary>
+        public static void ValidateValueRequired(object value, string name, string section, bool required, params object[] emptyValues)
+        {
+            if (required)
+                ValidateValueRequired(value, name, section, emptyValues);
         }
 
         /// <summary>Refuses a value that is not one of <paramref name="allowed"/> (null passes).</summary>

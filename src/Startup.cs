@@ -50,6 +50,7 @@ namespace Briraria.Delo96.Api {
 			EntitiesFactory.RegisterDefaultOrderBy(typeof(USERCARD_Entity), "HOME_CARD DESC|DUE");
 			EntitiesFactory.RegisterDefaultOrderBy(typeof(USER_CABINET_Entity), "HOME_CABINET DESC|ISN_CABINET");
 			EntitiesFactory.RegisterDefaultOrderBy(typeof(USER_PARMS_Entity), "PARM_NAME");
+			EntitiesFactory.RegisterDefaultOrderBy(typeof(USER_TECH_Entity), "DUE");
 			EntitiesFactory.RegisterDefaultOrderBy(typeof(USER_AUDIT_Entity), "EVENT_DATE|ISN_EVENT");
 			EntitiesFactory.RegisterDefaultOrderBy(typeof(BANK_RECVISIT_Entity), "CLASSIF_NAME|ISN_BANK_RECV");
 			EntitiesFactory.RegisterDefaultOrderBy(typeof(AR_DESCRIPT_Entity), "TAB_ORDER");

@@ -2857,6 +2857,13 @@ CREATE TABLE UFOLDER_ACCESS (
     CAN_ADMIN integer,
     PRIMARY KEY (ISN_UFOLDER_ACCESS)
 );
+-- A stored access row carries its folder's owner (UFOLDER.ISN_USER) in ISN_USER.
+CREATE FUNCTION ufolder_access_user() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    NEW.isn_user := (SELECT u.isn_user FROM ufolder u WHERE u.isn_ref_ufolder = NEW.isn_ufolder);
+    RETURN NEW;
+END $$;
+CREATE TRIGGER ufolder_access_user BEFORE INSERT ON ufolder_access FOR EACH ROW EXECUTE FUNCTION ufolder_access_user();
 
 CREATE TABLE USERCARD (
     ISN_LCLASSIF bigint NOT NULL,

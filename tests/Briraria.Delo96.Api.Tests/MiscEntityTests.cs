@@ -394,6 +394,52 @@ namespace Briraria.Delo96.Api.Tests
             }
         }
 
+        /// <summary>An expedition department isn with a sender isn+1 under it, the sender as user
+        /// isn+2 and a registry type isn+3.</summary>
+        private static void RegistrySender(long isn)
+        {
+            string due = "0." + isn + ".";
+            Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED, EXPEDITION_FLAG) VALUES " +
+                "(@p0, @p1, 0, '0.', 'Экспедиция', 0, 1), (@p2, @p3, 1, @p0, 'Отправитель', 0, 0)", due, isn, due + (isn + 1) + ".", isn + 1);
+            Sql("INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE, DUE_DEP) VALUES (@p0, @p1, 'Отправитель', 0, 0, 0, @p2)",
+                isn + 2, "REESTR" + isn, due + (isn + 1) + ".");
+            Sql("INSERT INTO REESTRTYPE_CL (ISN_LCLASSIF, CLASSIF_NAME, DELETED) VALUES (@p0, 'Заказные', 0)", isn + 3);
+        }
+
+        /// <summary>Saves a new registry of the sender isn+2 of type isn+3 this year, in status "created".</summary>
+        private static REESTR_NEW_Entity SaveRegistry(long isn, string num)
+        {
+            var changes = new Changes();
+            var ree = EntityUpdateHelper.CreateEmpty<REESTR_NEW_Entity>();
+            ree.ISN_REESTR = changes.CreateTempISN();
+            (ree.ISN_REESTR_TYPE, ree.ISN_USER, ree.FREE_NUM, ree.REESTR_YEAR, ree.STATUS) = (isn + 3, isn + 2, num, DateTime.Today.Year, 1);
+            changes.Put(ree);
+            changes.Save();
+            return ree;
+        }
+
+        [Fact]
+        public void Registries_of_the_type_created_by_the_user_are_offered()
+        {
+            using (_fixture.Open())
+                RegistrySender(7970);
+            using var ctx = _fixture.Open(7972);
+            var ree = SaveRegistry(7970, "Р-7");
+            Assert.Equal(ree.ISN_REESTR + ":Р-7", new REESTR_NEW_Helper(ctx).GetReesters(7973));
+        }
+
+        [Fact]
+        public void Registry_numbered_by_a_document_number_already_taken_gets_the_next_suffix()
+        {
+            using (_fixture.Open())
+                RegistrySender(7980);
+            using var ctx = _fixture.Open(7982);
+            SaveRegistry(7980, "ИСХ-1");
+            Assert.Equal("ИСХ-1/1", new REESTR_NEW_Helper(ctx).GetReeNum(7983, DateTime.Today.Year, "ИСХ-1", 0));
+            SaveRegistry(7980, "ИСХ-1/1");
+            Assert.Equal("ИСХ-1/2", new REESTR_NEW_Helper(ctx).GetReeNum(7983, DateTime.Today.Year, "ИСХ-1", 0));
+        }
+
         [Fact]
         public void Forum_theme_with_a_message_is_saved()
         {

@@ -41,6 +41,17 @@ namespace Briraria.Delo96.Api.Tests
                 "VALUES (@d, @n, 0, 0, 1, '0.', 1, @c, @d, @n, 1)", ("d", due), ("n", name), ("c", isnCabinet));
         }
 
+        /// <summary>Changes a stored user, saves it and gives the rights of the user reloaded.</summary>
+        private static Entities.Helpers.USER_Rights_Helper SavedRights(long isn, Action<USER_CL_Entity> change)
+        {
+            var changes = new Changes();
+            var user = EntityHelper.LoadForEdit<USER_CL_Entity>(new USER_CL_Ref(isn));
+            change(user);
+            changes.Put(user);
+            changes.Save();
+            return EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(isn), LoadOptions.Reload).Rights;
+        }
+
         [Fact]
         public void New_user_gets_password_hash_rights_and_parameters_and_changes_login()
         {
@@ -330,6 +341,64 @@ namespace Briraria.Delo96.Api.Tests
             Entities.Helpers.USER_HISTORY_Helper.AddRecent(8301, 2, "open");
             Entities.Helpers.USER_HISTORY_Helper.AddRecent(8301, 2, "open");
             Assert.Equal(8301L, Assert.Single(Entities.Helpers.USER_HISTORY_Helper.Recent("open", 2)).ISN_OBJ);
+        }
+
+        [Fact]
+        public void Access_rows_of_a_folder_are_found_again_by_its_owner_to_take_a_grantee_out_and_clear()
+        {
+            using var ctx = _fixture.Open();
+            long[] grantees = { NewUser("grantee_a", new string('0', 52)), NewUser("grantee_b", new string('0', 52)), NewUser("grantee_c", new string('0', 52)) };
+            long owner = NewUser("ufolder_owner", new string('0', 52));
+            var folders = new Entities.Helpers.UFOLDER_Helper { User = EntityHelper.LoadForEdit<USER_CL_Entity>(new USER_CL_Ref(owner)), Changes = new Changes() };
+            var folder = folders.CreateUFOLDER((int)UFOLDER_FOLDER_KIND.Doc);
+            folder.FOLDER_NAME = "Общая";
+            folders.Changes.Save();
+            Assert.NotEqual(owner, folder.ISN_REF_UFOLDER);
+            Entities.Helpers.UFOLDER_ACCESS_Helper Access() => new() { User = (int)owner, Ufolder = (int)folder.ISN_REF_UFOLDER, Changes = new Changes() };
+            string Grantees() => Scalar<string>("SELECT string_agg(ISN_GRANTEE::text, ',' ORDER BY ISN_GRANTEE) FROM UFOLDER_ACCESS WHERE ISN_UFOLDER = @f", ("f", folder.ISN_REF_UFOLDER));
+
+            var access = Access();
+            foreach (var g in grantees)
+                access.Append((int)g);
+            access.Save();
+            access = Access();
+            Assert.Null(access.Append((int)grantees[0]));
+            access.Subtract((int)grantees[1]);
+            access.Save();
+            Assert.Equal(grantees[0] + "," + grantees[2], Grantees());
+            access = Access();
+            access.Clear();
+            access.Save();
+            Assert.Null(Grantees());
+        }
+
+        [Fact]
+        public void Send_registry_rows_of_a_user_keep_the_permission_given_and_default_to_denied()
+        {
+            using var ctx = _fixture.Open();
+            var rights = SavedRights(NewUser("send_registry", "001" + new string('0', 49)), user =>
+            {
+                var allowed = EntityUpdateHelper.AppendChild<USERDEP_Entity>(user);
+                (allowed.DUE, allowed.FUNC_NUM, allowed.ALLOWED) = ("0.RS.", (int)AbsoluteRight.SendRegistry, 1);
+                var unsaid = EntityUpdateHelper.AppendChild<USERDEP_Entity>(user);
+                (unsaid.DUE, unsaid.FUNC_NUM) = ("0.RS.RT.", (int)AbsoluteRight.SendRegistry);
+            });
+            Assert.True(rights.HasSendRegistryFor("0.RS.R1."));
+            Assert.False(rights.HasSendRegistryFor("0.RS.RT.R2."));
+        }
+
+        [Fact]
+        public void A_technologist_allowed_a_subtree_of_document_groups_has_it_and_no_other()
+        {
+            using var ctx = _fixture.Open();
+            var rights = SavedRights(NewUser("tech_docgroups", "1" + new string('0', 51)), user =>
+            {
+                user.TECH_RIGHTS = new string('0', (int)TechRight.Docgroups - 1) + "1";
+                var row = EntityUpdateHelper.AppendChild<USER_TECH_Entity>(user);
+                (row.DUE, row.FUNC_NUM, row.ALLOWED) = ("0.A1.", (int)TechRight.Docgroups, 1);
+            });
+            Assert.True(rights.HasTechRightFor(TechRight.Docgroups, "0.A1.B2."));
+            Assert.False(rights.HasTechRightFor(TechRight.Docgroups, "0.B1."));
         }
 
         [Fact]

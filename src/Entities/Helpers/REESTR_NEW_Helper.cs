@@ -503,7 +503,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			}
 
 			// в противном случае формируем номер на основе переданного номера
-			if (rsl.Count(r => r.FREE_NUM.Contains(num+" ")) == 0)
+			if (rsl.Count(r => r.FREE_NUM == num) == 0)
 				return num;
 
 			Int32 i = 1;
@@ -855,7 +855,8 @@ namespace Briraria.Delo96.Api.Entities.Helpers
         List<string> reestrs = new List<string>();
 
         Query<REESTR_NEW_Entity> q = new Query<REESTR_NEW_Entity>();
-        q.SetCriterion(d => d.STATUS, aisn_reetype);// Статус = создан
+        q.SetCriterion(d => d.ISN_REESTR_TYPE, aisn_reetype);// Тип реестра
+        q.SetCriterion(d => d.STATUS, 1);// Статус = создан
         String due_dep = GetExpDep(User);
         q.SetCriterion(d => d.DUE_EXPEDITION, due_dep); //Дополнительная метка выдачи - тоже пользователь может только свою
         q.SetCriterion(d => d.ISN_USER, User.ISN_LCLASSIF);// Создатель - только сам пользователь

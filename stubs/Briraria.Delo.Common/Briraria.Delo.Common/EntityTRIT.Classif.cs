@@ -18,14 +18,15 @@ namespace Briraria.Delo.Common
                     map.GetOrFix(temp, () => GetSeq());
         }
 
-        /// <summary>Sets a field that has no value; with <paramref name="force"/> sets it in any case.</summary>
+        /// <summary>Sets a field that has no value; with <paramref name="force"/> also one whose value
+        /// this save does not give (a stored one), so that a value given is kept.</summary>
         public static void SetDefaultVal(EntityBase entity, string field, object value, bool force)
         {
-            if (entity != null && (force || entity[field] == null))
+            if (entity != null && (entity[field] == null || force && !entity.IsDirty(field)))
                 entity.SetVal(field, value);
         }
 
-        /// <summary>Sets a field of an entity of type T that has no value (with <paramref name="force"/>: in any case).</summary>
+        /// <summary>Sets a field of an entity of type T that has no value (with <paramref name="force"/>: also one this save does not give).</summary>
         public static void SetDefaultVal<T>(T entity, string field, object value, bool force = false) where T : EntityBase =>
             SetDefaultVal((EntityBase)entity, field, value, force);
 

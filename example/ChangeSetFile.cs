@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using Briraria.Delo.Common;
+using Briraria.Delo.Model;
 using Briraria.Delo96.Api;
 
 namespace Briraria.Delo96.Example
@@ -92,9 +93,12 @@ namespace Briraria.Delo96.Example
                 return;
             foreach (var p in values.EnumerateObject())
             {
-                // A name with no slot is kept as its property's setter stores it (REF_LINK's KIND_LINKED_DOC).
-                var prop = entity.Meta.TryGetSlot(p.Name, out _) ? null : entity.GetType().GetProperty(p.Name);
-                if (prop?.SetMethod != null)
+                // A name with no slot is kept as its property's setter stores it (REF_LINK's KIND_LINKED_DOC),
+                // an extra attribute as the registered metadata types it.
+                var prop = entity.Meta.TryGetSlot(p.Name, out _) ? null : entity.GetType().GetProperty(p.Name)
+                    ?? MetaDataRegistrators.Registrators.SelectMany(r => r.PrimitiveProperties(entity.GetType()))
+                        .FirstOrDefault(x => string.Equals(x.Name, p.Name, StringComparison.OrdinalIgnoreCase));
+                if (prop?.SetMethod != null || prop is CustomPropertyInfo)
                     prop.SetValue(entity, EntityMetadata.ConvertTo(Value(p.Value), prop.PropertyType));
                 else
                     entity.SetVal(p.Name, Value(p.Value));

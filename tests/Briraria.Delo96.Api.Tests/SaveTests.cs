@@ -181,6 +181,14 @@ namespace Briraria.Delo96.Api.Tests
             var link = (REF_LINK_Entity)changes.Entities.Single();
             Assert.Equal(KIND_DOC.OUT, link.KIND_LINKED_DOC);
             Assert.Equal(KIND_DOC.OUT, EntityHelper.Load<REF_LINK_Entity>(link.Ref, LoadOptions.Reload).KIND_LINKED_DOC);
+
+            // An extra attribute's value takes the type of its AR_TYPE, as the card's rules read it.
+            DeloFixture.AddExtraAttribute("C", "test_flag", "Флаг", "flag");
+            System.IO.File.WriteAllText(path, @"{ ""entities"": [ { ""entity"": ""CITIZEN"", ""values"": { ""ISN_CITIZEN"": -1, ""CITIZEN_SURNAME"": ""Флагов"", ""NEW"": 1 },
+                ""lists"": { ""AR_CITIZEN_VALUE_List"": [ { ""values"": { ""TEST_FLAG"": 1 } } ] } } ] }");
+            changes = Briraria.Delo96.Example.ChangeSetFile.Read(path);
+            Assert.Equal(1, (int?)((CITIZEN_Entity)changes.Entities.Single()).AR_CITIZEN_VALUE_List.Single()["TEST_FLAG"]);
+            changes.Save();
         }
     }
 }

@@ -101,7 +101,7 @@ namespace Briraria.Delo.Common
             }
 
             private static string[] SplitPath(string path) =>
-                path.Replace("[0]", "").Split('.', StringSplitOptions.RemoveEmptyEntries);
+                path.Replace("[0]", "").Replace("_Ref.Entity.", "_Ref.").Split('.', StringSplitOptions.RemoveEmptyEntries);
 
             /// <summary>The condition for a path from the row <paramref name="alias"/> of <paramref name="type"/>.</summary>
             private string Path(Type type, string alias, string[] parts, int i, Leaf leaf)

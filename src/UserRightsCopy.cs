@@ -234,7 +234,7 @@ public class UserRightsCopy
     {
         var coordinationRights = _depCbx.Select(a => (int) a - 1).ToArray(); // Карточки пришли с базы в 0к
         donorRights = donorRights.Trim('"');
-        char[] newRightsDonor = donorRights.ToCharArray();
+        char[] newRightsDonor = donorRights.PadRight(DELO_RIGHTS_MAX_LENGTH, '0').ToCharArray();
         char[] curChars = targetUser.DELO_RIGHTS.ToCharArray();
         var newRights = new char[Math.Max(newRightsDonor.Length, curChars.Length)];
         // The target's current value is the starting point, so every position skipped below keeps
@@ -264,9 +264,7 @@ public class UserRightsCopy
         // therefore agree, whatever the donor's flag says.
         foreach (AbsoluteRight right in _depCbx.Union([AbsoluteRight.SendRegistry, AbsoluteRight.SSTU]))
         {
-            // Enum values are one-based and string positions zero-based. This indexes
-            // newRightsDonor directly, so it assumes the donor string covers every one of these
-            // rights.
+            // Enum values are one-based and string positions zero-based.
             int num = (int) right - 1;
             if (isAdmRight(num) && !HasTechRightFor())
                 continue;

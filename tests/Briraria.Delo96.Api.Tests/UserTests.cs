@@ -166,6 +166,23 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void RunCopy_copies_absolute_rights_from_a_donor_whose_rights_string_ends_at_its_last_right()
+        {
+            using var ctx = _fixture.Open();
+            Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, CLASSIF_NAME, PROTECTED, DELETED, IS_NODE, PARENT_DUE, CARD_FLAG, DEPARTMENT_DUE, WEIGHT) VALUES ('0.79.', nextval('SEQ_CLASSIF'), 'Картотека', 0, 0, 0, '0.', 1, '0.79.', 1)");
+            foreach (var due in new[] { "0.79.1.", "0.79.2." })
+                Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, CLASSIF_NAME, PROTECTED, DELETED, IS_NODE, PARENT_DUE, CARD_FLAG, DEPARTMENT_DUE, SURNAME, DUTY, WEIGHT) " +
+                    "VALUES (@d, nextval('SEQ_CLASSIF'), @d, 0, 0, 1, '0.79.', 0, '0.79.', @d, 'Инспектор', 1)", ("d", due));
+            long donor = UserOperationsHelper.CreateUserCl(ctx, "abs_donor", "0.79.1.", "Роль", 0, null, null, 3);
+            long target = UserOperationsHelper.CreateUserCl(ctx, "abs_target", "0.79.2.", "Роль", 0, null, null, 3);
+            // The donor's string ends at its last right given (34), before the event rights 35 and 36.
+            SavedRights(donor, u => u.DELO_RIGHTS = "01" + u.DELO_RIGHTS.Substring(2));
+
+            Assert.Equal("ok", new UserRightsCopy(ctx, target.ToString(), donor, "10000000").RunCopy());
+            Assert.True(EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(target), LoadOptions.Reload).Rights.HasDeloRight(AbsoluteRight.SearchInAllCards));
+        }
+
+        [Fact]
         public void ChangeDl_moves_a_document_and_a_project_to_another_official()
         {
             using var ctx = _fixture.Open();

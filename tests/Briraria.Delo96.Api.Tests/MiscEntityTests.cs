@@ -155,6 +155,24 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void View_context_saved_with_a_card_gives_its_official_to_the_cards_rules()
+        {
+            using var ctx = _fixture.Open();
+            string person = Department(6400, "ВК");
+            Sql("INSERT INTO ORGANIZ_CL (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED) VALUES ('0.6410.', 6410, 1, '0.', 'Адресат', 0)");
+            Sql("INSERT INTO CONTACT (ISN_CONTACT, ISN_ORGANIZ, DUE, ORDERNUM, SURNAME, DELETED, IS_NODE) VALUES (6411, 6410, '0.6410.', 0, 'Петров', 0, 1)");
+            var doc = DocumentTests.Build(ctx, DocumentTests.NewGroup(ctx));
+            var send = new DOC_RC_Helper(ctx, doc).Append_REF_SEND(new CONTACT_Ref(6411));
+            var view = EntityUpdateHelper.CreateEmpty<Briraria.Delo96.Api.Update.Context_Entity>();
+            (view.CURRENT_CARD, view.CURRENT_PERSON) = ("0.K1.", person);
+            ctx.Changes.Put(view);
+            doc = DocumentTests.Save(ctx, doc);
+
+            // The external addressee is sent from the department of the context's official.
+            Assert.Equal("0.6400.", doc.REF_SEND_List.Single(s => s.ISN_REF_SEND == send.ISN_REF_SEND).DUE_SENDING_DEP);
+        }
+
+        [Fact]
         public void Sev_subscription_is_saved_and_read_from_the_documents_list()
         {
             using var ctx = _fixture.Open();

@@ -177,7 +177,7 @@ namespace Briraria.Delo.Common
                 var trit = EntityTRIT.Create(e, e._State == EntityStateEnum.New ? null : Original<EntityBase>(SafeRef(e)));
                 trits.Add(trit);
             }
-            foreach (var item in trits.Cast<TransactionItem>().Concat(_rules).OrderBy(i => i is SaveRule ? 0 : 1).ThenBy(i => i.OrderKey, StringComparer.Ordinal))
+            foreach (var item in trits.Cast<TransactionItem>().Concat(_rules).OrderBy(i => i is SaveRule ? 0 : 1).ThenBy(i => i.OrderKey, StringComparer.OrdinalIgnoreCase))
                 til.Add(item);
 
             var previous = context.Changes;

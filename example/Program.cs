@@ -67,8 +67,9 @@ namespace Briraria.Delo96.Example
         {
             var changes = ChangeSetFile.Read(path);
             changes.Save();
+            // A view context has no key: it is printed as it was given.
             foreach (var e in changes.Entities)
-                Console.WriteLine(ChangeSetFile.Describe(EntityHelper.Load<EntityBase>(e.Ref, LoadOptions.Reload) ?? e));
+                Console.WriteLine(ChangeSetFile.Describe((e.Meta.KeyColumns.Length > 0 ? EntityHelper.Load<EntityBase>(e.Ref, LoadOptions.Reload) : null) ?? e));
             if (WorkContext.Current.ExtProt is ExtProtJournalStandIn journal)
                 foreach (var r in journal.Records)
                     Console.WriteLine($"Протокол: {r.Info}");

@@ -4090,11 +4090,13 @@ BEGIN
     RETURN 1;
 END $$ LANGUAGE plpgsql;
 
--- Final deletion of a card: its rows and those of its parts, then its DOC_DELETED entry.
+-- Final deletion of a card: its rows and those of its parts (its resolutions with theirs), then its
+-- DOC_DELETED entry.
 CREATE OR REPLACE FUNCTION delo_doc_real_delete(p_doc bigint) RETURNS integer AS $$
 DECLARE
     t record;
 BEGIN
+    PERFORM delete_resolution_rows(ISN_RESOLUTION) FROM RESOLUTION WHERE ISN_REF_DOC = p_doc;
     DELETE FROM REF_FILE_EDS WHERE ISN_REF_FILE IN (SELECT ISN_REF_FILE FROM REF_FILE WHERE ISN_REF_DOC = p_doc);
     DELETE FROM REF_FILE_ACCESS WHERE ISN_REF_FILE IN (SELECT ISN_REF_FILE FROM REF_FILE WHERE ISN_REF_DOC = p_doc);
     DELETE FROM REF_FILE WHERE ISN_REF_DOC = p_doc;

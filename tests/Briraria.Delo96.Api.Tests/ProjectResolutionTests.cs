@@ -416,6 +416,42 @@ VALUES ('0.D5.', 92005, 0, '0.', 1, 'Партнёров Д.Д.', 0, 0, 5, '0.', 
         }
 
         [Fact]
+        public void Final_delete_of_a_deleted_card_removes_it_with_its_resolution_and_the_resolutions_reply()
+        {
+            using var ctx = _fixture.Open();
+            // The administrator registers in the card index "0.K8.".
+            Sql(@"INSERT INTO DEPARTMENT (DUE, ISN_NODE, ISN_HIGH_NODE, PARENT_DUE, IS_NODE, CLASSIF_NAME, DELETED, PROTECTED, WEIGHT, DEPARTMENT_DUE, CARD_FLAG, POST_H)
+VALUES ('0.K8.', 92008, 0, '0.', 0, 'Экспедиция', 0, 0, 8, '0.K8.', 1, 0);
+INSERT INTO USERCARD (ISN_LCLASSIF, DUE, HOME_CARD, FUNCLIST) VALUES (0, '0.K8.', 0, repeat('1', 40));
+INSERT INTO USER_CARD_DOCGROUP (ISN_LCLASSIF, DUE_CARD, DUE, FUNC_NUM, ALLOWED) SELECT 0, '0.K8.', '0.', n, 1 FROM generate_series(1, 40) n;");
+            EntityHelper.RegisterChanged(new USER_CL_Ref(0));
+            ctx.ViewContext().CURRENT_CARD = "0.K8.";
+            ctx.Changes = new Changes();
+            var doc = DOC_RC_Builder.Create(ctx, new DOC_RC_Builder.RegParams { DUE_DOCGROUP = "0.PRJ1.", DOC_DATE = DateTime.Today });
+            doc.ANNOTAT = "Удаляемое письмо";
+            ctx.Changes.Save();
+            var changes = ctx.Changes = new Changes();
+            var docHelper = new DOC_RC_Helper(ctx, EntityHelper.Load<DOC_RC_Entity>(doc.Ref, LoadOptions.Reload));
+            var res = NewResolution(docHelper, null, "Исполнить");
+            docHelper.CreateResolutionHelper(res).Append_REPLY_Department(new DEPARTMENT_Ref("0.D2."));
+            changes.Save();
+
+            foreach (var stored in new EntityBase[] { EntityHelper.LoadForEdit<DOC_RC_Entity>(doc.Ref), null })
+            {
+                var del = stored ?? EntityHelper.LoadForEdit<DOC_DELETED_Entity>(new DOC_DELETED_Ref(doc.ISN_DOC));
+                del._State = EntityStateEnum.Deleted;
+                changes = ctx.Changes = new Changes();
+                changes.Put(del);
+                changes.Put(new DOC_RC_TRule { ObjectRef = del.Ref });
+                changes.Save();
+            }
+
+            Assert.Null(EntityHelper.Load<DOC_RC_Entity>(doc.Ref, LoadOptions.Reload));
+            Assert.Equal(0L, NamedSql.Scalar<long>("SELECT (SELECT count(*) FROM RESOLUTION WHERE ISN_REF_DOC = @d) + (SELECT count(*) FROM REPLY WHERE ISN_RESOLUTION = @r)",
+                ("d", doc.ISN_DOC), ("r", res.ISN_RESOLUTION)));
+        }
+
+        [Fact]
         public void Resolution_with_a_file_saves_the_file_under_the_resolutions_key()
         {
             using var ctx = _fixture.Open();

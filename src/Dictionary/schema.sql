@@ -1514,6 +1514,8 @@ CREATE TABLE OBJ_TEMPLATE (
     NAME varchar,
     WEIGHT bigint,
     FORMAT varchar,
+    REF_ISN_OBJ_TEMPLATE bigint,
+    BODY bytea,
     PRIMARY KEY (ISN_OBJ_TEMPLATE)
 );
 
@@ -2700,6 +2702,7 @@ CREATE TABLE SRCH_REQUEST (
     CUSTOMIZATION integer,
     PARAMS varchar,
     AUTO_DISTRIBUTE integer,
+    BASE_CONTROL varchar,
     PRIMARY KEY (ISN_REQUEST)
 );
 

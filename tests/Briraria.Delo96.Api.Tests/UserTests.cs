@@ -453,5 +453,40 @@ namespace Briraria.Delo96.Api.Tests
             views.Changes.Save();
             Assert.Equal("B=1,C=2", Scalar<string>("SELECT string_agg(BLOCK_ID || '=' || COLUMN_NUM, ',' ORDER BY BLOCK_ID) FROM SRCH_VIEW_DESC WHERE ISN_VIEW = @v", ("v", view.ISN_VIEW)));
         }
+
+        [Fact]
+        public void Report_group_saved_with_a_new_request_holds_the_request_s_key()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var group = EntityUpdateHelper.CreateEmpty<SRCH_GROUP_Entity>();
+            (group.ISN_GROUP, group.NAME, group.ALLOWED_FOR_ALL) = (changes.CreateTempISN(), "Отчёты группы", 0);
+            changes.Put(group);
+            var request = EntityUpdateHelper.CreateEmpty<SRCH_REQUEST_Entity>();
+            (request.ISN_REQUEST, request.SRCH_KIND_NAME, request.REQUEST_NAME) = (changes.CreateTempISN(), "wrep.test", "Отчёт группы");
+            changes.Put(request);
+            EntityUpdateHelper.AppendChild<SRCH_GROUP_ITEM_Entity>(group).ISN_REQUEST = request.ISN_REQUEST;
+            changes.Save();
+            Assert.Equal("Отчёт группы", Scalar<string>("SELECT r.REQUEST_NAME FROM SRCH_GROUP_ITEM i JOIN SRCH_REQUEST r ON r.ISN_REQUEST = i.ISN_REQUEST WHERE i.ISN_GROUP = @g", ("g", group.ISN_GROUP)));
+        }
+
+        [Fact]
+        public void Template_keeps_its_body_and_parent_and_a_request_its_base_control()
+        {
+            using var ctx = _fixture.Open();
+            var templates = new Entities.Helpers.OBJ_TEMPLATE_Helper { Context = ctx, Changes = new Changes() };
+            var parent = templates.Create();
+            parent.NAME = "Родительский шаблон";
+            templates.Changes.Save();
+            var child = templates.Create();
+            (child.NAME, child.BODY, child.REF_ISN_OBJ_TEMPLATE) = ("Дочерний шаблон", new byte[] { 1, 2, 3 }, parent.ISN_OBJ_TEMPLATE);
+            var requests = new Entities.Helpers.SRCH_REQUEST_Helper { Changes = templates.Changes };
+            requests.Create("docs.search").BASE_CONTROL = "grid";
+            templates.Changes.Save();
+            var saved = EntityHelper.Load<OBJ_TEMPLATE_Entity>(child.Ref, LoadOptions.Reload);
+            Assert.Equal(new byte[] { 1, 2, 3 }, saved.BODY);
+            Assert.Equal(parent.ISN_OBJ_TEMPLATE, saved.REF_ISN_OBJ_TEMPLATE);
+            Assert.Equal("grid", EntityHelper.Load<SRCH_REQUEST_Entity>(requests.SrchReq.Ref, LoadOptions.Reload).BASE_CONTROL);
+        }
     }
 }

@@ -227,10 +227,11 @@ namespace Briraria.Delo.Common
                 var all = trits.SelectMany(t => t.EntitiesToSave.Select(e => (t, e))).ToList();
                 // Each TRIT gives its entities their keys right before it writes them (a key read from
                 // the table sees the rows written before); a temporary key of a later entity that is
-                // needed first is given then.
+                // needed first is given then (by the entity whose own key it is: a number in a key of several
+                // columns names another entity's key).
                 var pending = new Dictionary<string, (EntityTRIT, EntityBase)>();
                 foreach (var (t, e) in all.Where(p => p.e._State == EntityStateEnum.New))
-                    foreach (var k in e.Meta.KeyColumns.Select(k => e[k]).Where(SequenceMap.IsTemp))
+                    foreach (var k in e.Meta.KeyColumns.Select(k => e[k]).Where(k => SequenceMap.IsTemp(k) && (k is string || e.Meta.KeyColumns.Length == 1)))
                         foreach (var part in k is string due ? due.Split('.').Where(p => p.StartsWith("-")).Append(due) : new[] { EntityMetadata.KeyText(k) })
                             pending.TryAdd(part, (t, e));
                 var keyed = new HashSet<EntityBase>(ReferenceEqualityComparer.Instance);

@@ -167,6 +167,8 @@ namespace Briraria.Delo96.Api
                                 {
                                     long isn = Convert.ToInt64(row["isn"]);
                                     int notify = Convert.ToInt32(row["notify"]);
+                                    isn_cab_res = 0;
+                                    isn_cab_res_contr = 0;
                                     // Если выбраны папки Резолюции-Исполнение-Контроль
                                     if (folders.Contains("3") || folders.Contains("4") || folders.Contains("5"))
                                     {
@@ -190,9 +192,8 @@ namespace Briraria.Delo96.Api
                                         }
                                         if (ChangeResol)
                                         {
-                                            // isn_cab_res and isn_cab_res_contr are declared
-                                            // outside the folder loop and keep their values across
-                                            // rows and folders; when both equal the target
+                                            // isn_cab_res and isn_cab_res_contr are reset for
+                                            // each row; when both equal the target
                                             // cabinet, notify is cleared to 0.
                                             notify = (isn_cab_res == isn_cab_res_contr) ? 0 : notify;
                                             head.Execute("ChangeDLResolution", new object[] { isn, (due == "") ? null : due, (due_controller == "") ? null : due_controller, notify });

@@ -214,6 +214,23 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Equal("1|2=0 2=0 3=0 4|5=0 5=0 7=0 8=0 9=0 all=0 0=0", Folders("0.81."));
             Assert.Equal("1|2=1 2=1 3=1 4|5=1 5=1 7=1 8=1 9=0 all=2 0=1", Folders("0.82."));
         }
+
+        [Fact]
+        public void ChangeDl_keeps_the_notify_flag_of_a_resolution_whose_controller_stays()
+        {
+            using var ctx = _fixture.Open();
+            NewCard("0.85.", 8401, "ДЛ передающее");
+            NewCard("0.86.", 8402, "ДЛ принимающее");
+            Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, DUE_DOCGROUP, DOC_DATE, FREE_NUM, DELETED) VALUES (8401, 1, '0.', now(), '2-ПД', 0)");
+            // The first resolution moves its controller (folder 3), the second only its executor (folder 4).
+            Sql("INSERT INTO RESOLUTION (ISN_RESOLUTION, ISN_REF_DOC, KIND_DOC, DUE, DUE_CONTROLLER, NOTIFY_AUTHOR) VALUES (8402, 8401, 1, '0.85.', '0.85.', 1)");
+            Sql("INSERT INTO RESOLUTION (ISN_RESOLUTION, ISN_REF_DOC, KIND_DOC, DUE, DUE_CONTROLLER, NOTIFY_AUTHOR) VALUES (8403, 8401, 1, '0.85.', NULL, 1)");
+
+            Assert.Equal("ok", ChangeDL.ChangeDl_RC(8401, "*34*", "*0.85.*", "*0.86.*", 0));
+
+            Assert.Equal("0.86.|0.86.|0", Scalar<string>("SELECT DUE || '|' || DUE_CONTROLLER || '|' || NOTIFY_AUTHOR FROM RESOLUTION WHERE ISN_RESOLUTION = 8402"));
+            Assert.Equal("0.86.|1", Scalar<string>("SELECT DUE || '|' || NOTIFY_AUTHOR FROM RESOLUTION WHERE ISN_RESOLUTION = 8403"));
+        }
     
         [Fact]
         public void Common_list_goes_to_every_user_and_its_new_name_with_it()

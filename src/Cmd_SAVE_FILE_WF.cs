@@ -107,7 +107,7 @@ namespace Briraria.Delo96.Api
                     "aISN_REF_FILE", args["aISN_REF_FILE"],
                     "aISN_RC", args["aISN_RC"],
                     "aKind_Doc", args["aKind_Doc"],
-                    "aFileExt", fileExt,
+                    "aFileExt", loadFileUsingClrApi || !args.ContainsKey("aFileExt") ? fileExt : args["aFileExt"],
                     "aDescription", args["aDescription"],
                     "aCategory", args["aCategory"],
                     "aSecur", args["aSecur"],

@@ -42,9 +42,8 @@ namespace Briraria.Delo96.Api.Eds;
 				return null;
 			}
 			StampInfo stamp = null;
-			// A cache hit skips checkValidity, so a cached entry comes back without any validity
-			// check.
-			if (_stampInfos.TryGetValue(certId, out stamp)) return stamp;
+			// The cache is used only when no validity check is asked for.
+			if (!checkValidity && _stampInfos.TryGetValue(certId, out stamp)) return stamp;
 			try
 			{
 				// The result of this lookup is not added to the cache.

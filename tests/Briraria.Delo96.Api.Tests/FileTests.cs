@@ -465,6 +465,31 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void An_expired_certificate_read_from_a_stored_signature_is_not_given_when_validity_is_asked()
+        {
+            using var ctx = _fixture.Open();
+            CardAccess(0);
+            long card = RegisteredCard(ctx);
+            long isn = SaveFile(card, "просрочен.txt", "Текст", (int)KIND_DOC.OUT);
+            using var key = RSA.Create(2048);
+            using var cert = new CertificateRequest("CN=Просроченный", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+                .CreateSelfSigned(DateTimeOffset.Now.AddDays(-30), DateTimeOffset.Now.AddDays(-1));
+            var cms = new SignedCms(new ContentInfo(Encoding.UTF8.GetBytes("Текст")), false);
+            cms.ComputeSignature(new CmsSigner(cert));
+            var eds = Edit(ctx, card).Append_REF_FILE_EDS(new REF_FILE_Ref(isn));
+            eds.ID_CERTIFICATE = "#SES";
+            Op("REF_FILE_EDS_SetDataContents").Invoke(ctx, Convert.ToBase64String(cms.Encode()), eds.ISN_REF_FILE_EDS);
+            ctx.Changes.Save();
+            Assert.Equal(cert.Subject, CertInfoHelper.LoadCertInfo(eds).Subject);
+
+            string folder = TempPath("certs");
+            Directory.CreateDirectory(folder);
+            File.WriteAllBytes(Path.Combine(folder, "expired.cer"), cert.Export(X509ContentType.Cert));
+            _fixture.Configuration["Briraria:CertFolder"] = folder;
+            Assert.Null(CertInfoHelper.GetCertInfo(cert.Thumbprint, true));
+        }
+
+        [Fact]
         public void A_file_storage_library_writes_under_a_new_name_and_links_it_with_the_extension()
         {
             using var ctx = _fixture.Open();

@@ -98,12 +98,12 @@ namespace Briraria.Delo96.Api.Entities
 
             base.BeforeSave();
 
-            // Defaults to 0 when the template contains "{2}" and to 1 otherwise, including a null
+            // Defaults to 0 when the template contains "{2}" or "{E}" and to 1 otherwise, including a null
             // or empty template. This matches the rule below that forbids uniqueness checking with
             // "{2}" or "{E}".
             EntityTRIT.SetDefaultVal(
                 DocGroup, "TEST_UNIQ_FLAG",
-                !string.IsNullOrEmpty(DocGroup.SHABLON) && DocGroup.SHABLON.Contains("{2}") ? 0 : 1, false);
+                !string.IsNullOrEmpty(DocGroup.SHABLON) && (DocGroup.SHABLON.Contains("{2}") || DocGroup.SHABLON.Contains("{E}")) ? 0 : 1, false);
 
             EntityTRIT.SetDefaultVal(DocGroup, "PRJ_APPLY_EXEC_EDS", 0, false);
             EntityTRIT.SetDefaultVal(DocGroup, "E_DOCUMENT", 0, false);
@@ -167,9 +167,8 @@ namespace Briraria.Delo96.Api.Entities
                 (DocGroup.PRJ_SHABLON == null || !DocGroup.PRJ_SHABLON.Contains("{@}"))) {
                 DocGroup.COPY_NUMBER_FLAG_PRJ = 0;
             }
-            // Raises an error when the flag is non-zero with a "{2}" or "{E}" template. If the
-            // template has "{E}" but no "{2}", the default above yields 1, so the caller must set
-            // 0 explicitly.
+            // Raises an error when the flag is non-zero with a "{2}" or "{E}" template. The
+            // default above yields 0 for such templates, so only an explicit non-zero value fails.
             if (DocGroup.TEST_UNIQ_FLAG != 0 && 
                 !string.IsNullOrEmpty(DocGroup.SHABLON) &&
                 (DocGroup.SHABLON.Contains("{2}") || DocGroup.SHABLON.Contains("{E}"))) {

@@ -614,6 +614,24 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Document_group_with_an_order_number_template_saves_without_uniqueness_checking()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            var group = EntityUpdateHelper.CreateEmpty<DOCGROUP_CL_Entity>();
+            group.DUE = ClassifTree.CreateDue(changes.CreateTempISN(), "0.");
+            group.IS_NODE = 1;
+            group.CLASSIF_NAME = "Приказы";
+            group.SetVal("RC_TYPE", 1);
+            group.SetVal("SHABLON", "{E}");
+            group.SetVal("DOCGROUP_INDEX", "Пр");
+            changes.Put(group);
+            changes.Save();
+
+            Assert.Equal(0, EntityHelper.Load<DOCGROUP_CL_Entity>(new DOCGROUP_CL_Ref(group.DUE), LoadOptions.Reload).TEST_UNIQ_FLAG);
+        }
+
+        [Fact]
         public void Link_pair_saves_pointing_at_each_other_and_a_one_sided_pair_is_refused()
         {
             using var ctx = _fixture.Open();

@@ -726,9 +726,9 @@ namespace Briraria.Delo96.Api.Entities {
         {
             get
             {
-                // Unlike the other references, this one has no null check, so a reference is built
-                // even when DUE_CARD_REG (VARCHAR(16) NULL) is null.
-                return new DEPARTMENT_Ref(DUE_CARD_REG);
+                // Like the other references, this one returns null when DUE_CARD_REG
+                // (VARCHAR(16) NULL) is null.
+                return (DUE_CARD_REG == null ? null : new DEPARTMENT_Ref(DUE_CARD_REG));
             }
         }
         #endregion // CARD_REG

@@ -174,9 +174,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 		public bool CanRegister(DOCGROUP_CL_Ref dgRef, DEPARTMENT_Ref cardRef)
 		{
 			bool result;
-			// The cache key is built before the null checks below, so a null dgRef or cardRef
-			// fails here with a NullReferenceException rather than the intended error message.
-			var key = "CanRegister" + dgRef.DUE + cardRef.DUE;
+			var key = "CanRegister" + dgRef?.DUE + cardRef?.DUE;
 			// Answers are cached per group and card pair; Known/RegisterAnswer keep one answer per
 			// key for the life of this helper, so a rights change during its life is not seen.
 			if (Known(key, out result))

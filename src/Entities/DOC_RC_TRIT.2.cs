@@ -435,7 +435,7 @@ namespace Briraria.Delo96.Api.Entities
                         || journalRecordW._State == EntityStateEnum.Edited && IsFieldModified(journalRecordW, origJouRecord, nameof(JOURNAL_Entity.DUE_ADRESAT)))
                     {
                         var cardEntity = adresatEntity.CARD_Ref?.Entity;
-                        if (!ContextUserRights.HasCardRight(CardRight.W_DELO, cardEntity.DUE))
+                        if (cardEntity != null && !ContextUserRights.HasCardRight(CardRight.W_DELO, cardEntity.DUE))
                         {
                             throw LogicTrace.Err("Нет права \"Списание в дело и уничтожение документов\" для картотеки \"{0}\".", cardEntity.CARD_NAME);
                         }

@@ -72,7 +72,7 @@ namespace Briraria.Delo96.Api.Entities
 				// Type 0 may omit them.
 				EntityTRIT.ValidateValueRequiredAndExistsByKind(jou.SEND_DATE, "Дата передачи", "Журнал передачи документа", true, false, jou.REC_TYPE,
 					1, 2, 3);
-				EntityTRIT.ValidateValueRequiredAndExistsByKind(jou.ORIG_FLAG, "Флаг оригинала", "Журнал передачи документа", false, false, jou.REC_TYPE,
+				EntityTRIT.ValidateValueRequiredAndExistsByKind(jou.ORIG_FLAG, "Флаг оригинала", "Журнал передачи документа", true, false, jou.REC_TYPE,
 					1, 2, 3);
 
 				// Обнуляем номер оригинала, если значние не указано в реквизите.

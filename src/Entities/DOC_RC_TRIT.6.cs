@@ -68,13 +68,14 @@ namespace Briraria.Delo96.Api.Entities
 
             foreach (var rf in Doc.REF_FILE_List)
             {
-                // The kind is checked before the default is set, so a missing kind on an existing
-                // file fails instead of being silently filled in.
-                ValidateChildKindDoc(rf, "KIND_DOC", "Файлы");
-
                 // When the card's kind changes on an existing card, the file's kind is overwritten
                 // to follow it.
-                SetDefaultVal(rf, "KIND_DOC", Doc.KIND_DOC, ((Doc._State == EntityStateEnum.Modified) && (Doc.KIND_DOC != DocOrig.KIND_DOC)));
+                if ((Doc._State == EntityStateEnum.Modified) && (Doc.KIND_DOC != DocOrig.KIND_DOC))
+                    SetDefaultVal(rf, "KIND_DOC", Doc.KIND_DOC, true);
+
+                // Otherwise the kind is checked without a default being set, so a missing kind on
+                // an existing file fails instead of being silently filled in.
+                ValidateChildKindDoc(rf, "KIND_DOC", "Файлы");
             
                 ValidateChildKeys(Doc, rf, "Файлы", "ISN_REF_FILE", "ISN_REF_DOC");
 

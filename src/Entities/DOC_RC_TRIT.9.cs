@@ -144,8 +144,11 @@ namespace Briraria.Delo96.Api.Entities
 										WorkContext.Current.Head.Execute($"{nameof(AR_RUBRIC_VALUE_Entity)}${(relRubValue._State == EntityStateEnum.Added ? "Added" : "Modified")}", CommandArgsFromEntity(relRubValue));
 
 										var decisionHist = SstuHelper.GetSstuShot(relRub, relRubValue);
-										decisionHist.UPD_WHO = ContextUser.ISN_LCLASSIF;
-										WorkContext.Current.Head.Execute($"{nameof(SSTU_DECISION_HISTORY_Entity)}${(decisionHist._State == EntityStateEnum.Added ? "Added" : "Modified")}", CommandArgsFromEntity(decisionHist));
+										if (decisionHist._State != EntityStateEnum.Undefined)
+										{
+											decisionHist.UPD_WHO = ContextUser.ISN_LCLASSIF;
+											WorkContext.Current.Head.Execute($"{nameof(SSTU_DECISION_HISTORY_Entity)}${(decisionHist._State == EntityStateEnum.Added ? "Added" : "Modified")}", CommandArgsFromEntity(decisionHist));
+										}
 										ProjectsSaved.Add((rfRef.ISN_DOC, (int)((REF_RUBRIC_Entity)relRub).KIND_DOC));
 									}
 								}

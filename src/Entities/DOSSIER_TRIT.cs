@@ -93,6 +93,8 @@ namespace Briraria.Delo96.Api.Entities
             // new one.
             if (!ContextUserRights.HasWorkWithDossierFor(DosOrig.DUE_OWNER))
               throw LogicTrace.Err("Нет права \"Редактирование досье\" за владельца досье.");
+            if (Dossier._State != EntityStateEnum.Deleted && !ContextUserRights.HasWorkWithDossierFor(Dossier.DUE_OWNER))
+              throw LogicTrace.Err("Нет права \"Редактирование досье\" за владельца досье.");
           }
           if (Dossier.IsState(EntityStateEnum.Modified, EntityStateEnum.Deleted) || HasChanged(Dossier.DOS_RUBRIC_List) || HasChanged(Dossier.DOS_JOURNAL_List))
           {

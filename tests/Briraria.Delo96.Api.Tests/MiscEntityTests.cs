@@ -89,6 +89,30 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Dossier_is_not_given_to_an_owner_the_user_has_no_dossier_right_for()
+        {
+            DOSSIER_Entity dossier;
+            string personB;
+            using (var ctx = _fixture.Open())
+            {
+                dossier = DossierOfTwo(ctx, 6500, "Д6", 0, out _);
+                ctx.Changes.Save();
+                personB = Department(6600, "Д7");
+                // User 6700 edits dossiers only of the department 0.6500.
+                Sql("INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, PROTECTED, DELETED, USERTYPE, DELO_RIGHTS) VALUES (6700, 'DOS6700', 0, 0, 0, repeat('1', 52))");
+                Sql("INSERT INTO USERDEP (ISN_LCLASSIF, DUE, FUNC_NUM, DEEP, ALLOWED) VALUES (6700, '0.6500.', 13, 1, 1), (6700, '0.6500.', 14, 1, 1)");
+            }
+            using (var ctx = _fixture.Open(6700))
+            {
+                var loaded = EntityHelper.LoadForEdit<DOSSIER_Entity>(new DOSSIER_Ref(dossier.ISN_DOSSIER));
+                loaded.DUE_OWNER = personB;
+                ctx.Changes = new Changes();
+                ctx.Changes.Put(loaded);
+                Assert.Contains("за владельца досье", Assert.ThrowsAny<LogicException>(() => ctx.Changes.Save()).Message);
+            }
+        }
+
+        [Fact]
         public void Dossier_number_given_back_is_reserved_again_and_moving_owner_renumbers()
         {
             using var ctx = _fixture.Open();

@@ -544,6 +544,24 @@ INSERT INTO USER_CARD_DOCGROUP (ISN_LCLASSIF, DUE_CARD, DUE, FUNC_NUM, ALLOWED) 
         }
 
         [Fact]
+        public void Approved_project_without_a_signature_is_refused_auto_registration()
+        {
+            using var ctx = _fixture.Open();
+            ctx.ViewContext().CURRENT_CARD = "0.";
+            var prj = EntityHelper.LoadForEdit<PRJ_RC_Entity>(SaveProject(ctx, "0.PRJ1.").Ref);
+            prj.PRJ_STAGE = PrjStage.Approved;
+            ctx.Changes = new Changes();
+            ctx.Changes.Put(prj);
+            ctx.Changes.Save();
+
+            // Refused cleanly: nothing is registered and the reason goes to the protocol of the project.
+            ctx.Changes = new Changes();
+            Assert.Equal(0L, DOC_RC_Builder.AutoRegFromPrj(ctx, prj.ISN_PRJ));
+            Assert.Equal(PrjStage.Approved, EntityHelper.Load<PRJ_RC_Entity>(prj.Ref, LoadOptions.Reload).PRJ_STAGE);
+            Assert.Contains("должен быть подписывающий", NamedSql.Scalar<string>("SELECT OPER_COMMENT FROM PROT WHERE TABLE_ID = 'P' AND REF_ISN = @p", ("p", prj.ISN_PRJ)));
+        }
+
+        [Fact]
         public void Project_of_a_group_with_unique_numbers_is_refused_a_number_another_project_has()
         {
             using var ctx = _fixture.Open();

@@ -474,7 +474,8 @@ public static class DOC_RC_Builder
 
                                 string api_name = "BRIRARIA_IR_E_MAIL";
 
-                                if (descriptList.Count(x => x.API_NAME.Equals(api_name, StringComparison.OrdinalIgnoreCase)) > 0)
+                                if (descriptList.Count(x => x.API_NAME.Equals(api_name, StringComparison.OrdinalIgnoreCase)) > 0
+                                    && linkedRc.AR_RC_VALUE_List.Count > 0)
                                 {
                                     linkedRc.AR_RC_VALUE_List[0].TryGetValue(api_name, out Object? objectValue);
                                     if (!string.IsNullOrWhiteSpace((string?)objectValue))
@@ -1080,6 +1081,11 @@ public static class DOC_RC_Builder
                     .Where(vs => vs.KIND == 1 && vs.SIGN_TYPE.GetValueOrDefault() == 1)
                     .OrderByDescending(vs => vs.REP_DATE)
                     .FirstOrDefault();
+
+                if (endorsingSign == null && (vrs || string.IsNullOrEmpty(context.ViewContext().CURRENT_CARD)))
+                {
+                    throw new LogicException("Для выполнения автоматической регистрации РК из РКПД в проекте должен быть подписывающий.");
+                }
 
                 if (vrs)
                 {

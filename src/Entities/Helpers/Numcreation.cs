@@ -324,7 +324,7 @@ public class Numcreation : NumcreationBase
             if (linkedDoc != null)
             {
                 var linkedDG = linkedDoc.DOCGROUP_Ref.Entity;
-                if (linkedDG != null && elems.Any(elem => linkedDG.SHABLON.Contains(elem)))
+                if (linkedDG != null && linkedDG.SHABLON != null && elems.Any(elem => linkedDG.SHABLON.Contains(elem)))
                 {
                     foundLink = link;
                     foundDoc = linkedDoc;

@@ -237,6 +237,17 @@ VALUES ('0.D5.', 92005, 0, '0.', 1, 'Партнёров Д.Д.', 0, 0, 5, '0.', 
         }
 
         [Fact]
+        public void Project_of_a_group_without_a_project_template_is_built_with_an_empty_number()
+        {
+            using var ctx = _fixture.Open();
+            Sql(@"INSERT INTO DOCGROUP_CL (DUE, ISN_NODE, ISN_HIGH_NODE, PARENT_DUE, IS_NODE, CLASSIF_NAME, DELETED, PROTECTED, WEIGHT, RC_TYPE, DOCGROUP_INDEX,
+    PRJ_NUM_FLAG, PRJ_SHABLON, SHABLON, E_DOCUMENT, PRJ_AUTO_REG, PRJ_DEL_AFTER_REG, PRJ_APPLY_EDS, PRJ_APPLY2_EDS, PRJ_APPLY_EXEC_EDS)
+VALUES ('0.PRJ5.', 91005, 0, '0.', 1, 'Без шаблона проектов', 0, 0, 5, 3, 'БШ', 1, NULL, '{1}-{2}', 0, 0, 0, 0, 0, 0)");
+            ctx.Changes = new Changes();
+            Assert.Equal("", PRJ_RC_Builder.Create(ctx, Reg("0.PRJ5."), null).FREE_NUM ?? "");
+        }
+
+        [Fact]
         public void Deleted_project_takes_its_batch_along_and_gives_its_number_back()
         {
             using var ctx = _fixture.Open();

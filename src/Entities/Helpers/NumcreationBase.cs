@@ -44,6 +44,8 @@ namespace Briraria.Delo96.Api.Entities.Helpers
         public string CalcFreeNum()
         {
             Unresolved.Clear();
+            if (Template == null)
+                return "";
             // The capturing group keeps each "{...}" item when the template is split; "A-{2}"
             // gives "A-" and "{2}", each resolved in turn. Asterisks are removed first.
             return string.Join("", PARSE_TEMPLATE.Split(Template.Replace("*", "")).Select(item => CalcTemplateItem(item)));

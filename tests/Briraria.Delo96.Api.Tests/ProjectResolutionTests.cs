@@ -205,6 +205,19 @@ VALUES ('0.D5.', 92005, 0, '0.', 1, 'Партнёров Д.Д.', 0, 0, 5, '0.', 
         }
 
         [Fact]
+        public void Values_from_a_card_make_the_users_department_already_executing_the_project_its_author()
+        {
+            using var ctx = _fixture.Open();
+            ctx.Changes = new Changes();
+            var prj = PRJ_RC_Builder.Create(ctx, Reg("0.PRJ1."), null);
+            var exec = prj.PRJ_EXEC_List.Single(e => e.DUE_PERSON == "0.D1.");
+            (exec.ADDINFO, exec.CAN_MANAGE_EXEC) = (null, 0);
+
+            new PRJ_RC_Helper(ctx, prj).ValuesFromRc(EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95002)), null, "10000000000000");
+            Assert.Equal(("Автор", 1), (prj.PRJ_EXEC_List.Single(e => e.DUE_PERSON == "0.D1.").ADDINFO, exec.CAN_MANAGE_EXEC));
+        }
+
+        [Fact]
         public void Project_built_by_the_operation_from_a_resolution_takes_its_executors_without_rights()
         {
             using var ctx = _fixture.Open();

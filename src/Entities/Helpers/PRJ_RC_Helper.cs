@@ -1336,8 +1336,10 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			if (mainExec != null)
 			{
 				// Append_PRJ_EXEC returns null when this person is already an executor. The
-				// assignments below need the person to be new.
-				var rc_curExec = Append_PRJ_EXEC((DEPARTMENT_Ref)mainExec.Ref);
+				// existing executor row is then used for the assignments below.
+				var rc_curExec = Append_PRJ_EXEC((DEPARTMENT_Ref)mainExec.Ref)
+				                 ?? PrjRc.PRJ_EXEC_List.First(r => r._State != EntityStateEnum.Deleted &&
+				                                                   r.DUE_PERSON == mainExec.DUE);
 
 				//Это исполнямые сойства заполняются по-умолчанию у Главного.
 				rc_curExec.ADDINFO = "Автор";

@@ -486,6 +486,16 @@ INSERT INTO USER_CARD_DOCGROUP (ISN_LCLASSIF, DUE_CARD, DUE, FUNC_NUM, ALLOWED) 
         }
 
         [Fact]
+        public void Author_comment_file_order_of_a_resolution_is_checked_by_the_authors_rights()
+        {
+            using var ctx = _fixture.Open();
+            var res = OutgoingCardResolution(ctx, "С комментарием автора");
+            Assert.True(res.CanEditFileWeight(null));
+            Assert.True(res.CanEditFileWeight("Comments_Ass"));
+            ctx.Changes = null;
+        }
+
+        [Fact]
         public void Resolution_file_with_an_access_list_saves_with_its_row_and_is_refused_without_one()
         {
             using var ctx = _fixture.Open();
@@ -531,6 +541,19 @@ INSERT INTO USER_CARD_DOCGROUP (ISN_LCLASSIF, DUE_CARD, DUE, FUNC_NUM, ALLOWED) 
             Assert.Equal(95201L, Assert.Single(docHelper.DocRc.REF_SEND_List).ISN_CONTACT);
             // The contact is an unsent addressee now: nothing more is added.
             Assert.False(helper.UpdateRcAddressee());
+            ctx.Changes = null;
+        }
+
+        [Fact]
+        public void A_department_already_an_executor_of_the_resolution_is_refused_a_second_time()
+        {
+            using var ctx = _fixture.Open();
+            ctx.Changes = new Changes();
+            var docHelper = new DOC_RC_Helper(ctx, EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95001)));
+            var helper = docHelper.CreateResolutionHelper(NewResolution(docHelper, null, "Исполнить один раз"));
+            helper.Append_REPLY_Department(new DEPARTMENT_Ref("0.D2."));
+            Assert.Contains("Дублирование исполнителей", Assert.ThrowsAny<AppException>(() => helper.Append_REPLY_Department(new DEPARTMENT_Ref("0.D2."))).Message);
+            Assert.Single(helper.Res.REPLY_List);
             ctx.Changes = null;
         }
 

@@ -146,14 +146,19 @@ namespace Briraria.Delo96.Api.Entities.Helpers
         }
 
         /// <summary>
-        /// Executors whose person is deleted or unresolvable are skipped. Append_REPLY throws on a
-        /// duplicate DUE, so a template with repeated executors fails part way through.
+        /// Executors whose person is deleted or unresolvable are skipped. A duplicate DUE throws,
+        /// so a template with repeated executors fails part way through.
         /// </summary>
         public void ApplyTemplate(RESOLUTION_Entity resTemplate, bool isResolutionProject)
         {
             foreach (var repTemplate in resTemplate.REPLY_List
                 .Where(r => !IsDeleted(r.PERSON_Ref.Entity)))
             {
+                if (Res.REPLY_List.Any(r => r.DUE == repTemplate.DUE))
+                {
+                    throw AppTrace.Err("Дублирование исполнителей недопустимо");
+                }
+
                 var rep = Append_REPLY();
                 rep.DUE = repTemplate.DUE;
                 rep.MAIN_FLAG = repTemplate.MAIN_FLAG;
@@ -490,8 +495,8 @@ namespace Briraria.Delo96.Api.Entities.Helpers
         {
             var rep = EntityUpdateHelper.CreateEmpty<REPLY_Entity>();
 
-            // The new reply's DUE is compared before it is set, so this check sees only the
-            // freshly created value; the real DUE is assigned afterwards by the caller.
+            // The new reply's DUE is not set yet, so the callers that set it check it for a
+            // duplicate before calling.
             if (Res.REPLY_List.Any(r => r.DUE == rep.DUE))
             {
                 throw AppTrace.Err("Дублирование исполнителей недопустимо");
@@ -519,6 +524,11 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 
         public REPLY_Entity Append_REPLY_Department(DEPARTMENT_Ref clRef)
         {
+            if (Res.REPLY_List.Any(r => r.DUE == clRef.DUE))
+            {
+                throw AppTrace.Err("Дублирование исполнителей недопустимо");
+            }
+
             var result = Append_REPLY();
 
             result.DUE = clRef.DUE;
@@ -1205,7 +1215,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
         {
             var result = false;
 
-            if (category == null)
+            if (category == null || category == "Comments_Ass")
             {
                 result = CanAuthor() && IsEditAvailable();
             }

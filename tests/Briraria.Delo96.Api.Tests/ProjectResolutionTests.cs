@@ -440,6 +440,40 @@ VALUES ('0.PRJ5.', 91005, 0, '0.', 1, 'Без шаблона проектов', 
         }
 
         [Fact]
+        public void Resolutions_under_a_parent_are_numbered_under_its_number_without_the_children_of_a_sibling_of_equal_weight()
+        {
+            using var ctx = _fixture.Open();
+            Sql(@"INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, DUE_DOCGROUP, DOC_DATE, DOC_YEAR, SECURLEVEL, FREE_NUM, ORDER_NUM, DUE_CARD_REG, ISN_CARD_REG,
+    ACCESS_MODE, DELETED, E_DOCUMENT, ANNOTAT)
+VALUES (95003, 1, '0.INP1.', '2026-03-02', 2026, 1, 'ВХ-3', 3, '0.', 0, 0, 0, 0, 'Письмо о сроках') ON CONFLICT DO NOTHING;
+INSERT INTO REF_ACCESS_CARD (ISN_REF_DOC, DUE, KIND_DOC) VALUES (95003, '0.', 1) ON CONFLICT DO NOTHING;");
+            var changes = ctx.Changes = new Changes();
+            var docHelper = new DOC_RC_Helper(ctx, EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95003)));
+            RESOLUTION_Entity Res(RESOLUTION_Entity parent, string text, long weight)
+            {
+                var res = NewResolution(docHelper, parent, text);
+                res.WEIGHT = weight;
+                return res;
+            }
+            // The second and the third top-level resolution have the same weight.
+            var first = Res(null, "Рассмотреть", 1);
+            var second = Res(null, "Подготовить ответ", 2);
+            var third = Res(null, "Проверить сроки", 2);
+            var children = new[] { Res(second, "Собрать сведения", 1), Res(second, "Согласовать", 2) };
+            Res(third, "Уточнить даты", 1);
+            changes.Save();
+            ctx.Changes = null;
+
+            var tree = new DOC_RC_Helper(ctx, EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95003), LoadOptions.Reload)).ResolutionTreeHelper;
+            Assert.Equal(children.Select(r => r.ISN_RESOLUTION), tree.GetItems(ResolutionKind.ProjectAndSent, ResolutionFilter.None, (RESOLUTION_Ref)second.Ref).Select(r => r.ISN_RESOLUTION));
+            var under = tree.GetNumberedItems(ResolutionKind.ProjectAndSent, ResolutionFilter.None, (RESOLUTION_Ref)second.Ref).ToList();
+            var all = tree.GetNumberedItems(ResolutionKind.ProjectAndSent, ResolutionFilter.None, null).ToDictionary(kv => kv.Key.ISN_RESOLUTION, kv => kv.Value);
+            Assert.Equal("1", all[first.ISN_RESOLUTION]);
+            Assert.Equal(new[] { all[second.ISN_RESOLUTION] + ".1", all[second.ISN_RESOLUTION] + ".2" }, under.Select(kv => kv.Value));
+            Assert.Equal(children.Select(r => r.ISN_RESOLUTION), under.Select(kv => kv.Key.ISN_RESOLUTION));
+        }
+
+        [Fact]
         public void Final_delete_of_a_deleted_card_removes_it_with_its_resolution_and_the_resolutions_reply()
         {
             using var ctx = _fixture.Open();

@@ -186,9 +186,10 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 		public IEnumerable<KeyValuePair<RESOLUTION_Entity, string>> GetNumberedItems(ResolutionKind resolutionKind, ResolutionFilter filter, RESOLUTION_Ref parentRef)
 		{
 			CalcGrantedAndInterim();
-			// Everything under the parent is numbered before filtering, so hidden resolutions
-			// still use up numbers and visible ones keep stable numbers.
-			var resolutions = GetItems(ResolutionKind.ProjectAndSent, ResolutionFilter.None, parentRef).Select(r => r.Ref).ToArray();
+			// Every resolution of the document is numbered in tree order before filtering, so a
+			// parent is numbered before its children, hidden resolutions still use up numbers and
+			// visible ones keep stable numbers.
+			var resolutions = GetItems(ResolutionKind.ProjectAndSent, ResolutionFilter.None, null).Select(r => r.Ref).ToArray();
 			var reloadedResolutions = EntityHelper.Load<RESOLUTION_Entity>(resolutions, LoadOptions.Reload).ToArray();
 			return reloadedResolutions.Select(res => new KeyValuePair<RESOLUTION_Entity, string> (res, GetResNumber(res)))
 				.Where(res => FilterResolution(res.Key, resolutionKind, filter, parentRef))
@@ -261,9 +262,15 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			if (res.ISN_PARENT_RESOLUTION == parent.ISN_RESOLUTION)
 				return true;
 
-			// A descendant's sort key begins with every ancestor's key, because each level appends
-			// a fixed-width segment.
-			return WeightDue(res).StartsWith(WeightDue(parent));
+			// The chain of parents is walked upward until the given resolution or the top level.
+			RESOLUTION_Entity current = GetResolution(res.PARENT_RESOLUTION_Ref);
+			while (current != null && current.ISN_PARENT_RESOLUTION.HasValue)
+			{
+				if (current.ISN_PARENT_RESOLUTION == parent.ISN_RESOLUTION)
+					return true;
+				current = GetResolution(current.PARENT_RESOLUTION_Ref);
+			}
+			return false;
 		}
 
 		public void DeleteResolution(RESOLUTION_Entity resolution, bool withChildren)

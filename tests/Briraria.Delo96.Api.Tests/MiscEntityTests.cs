@@ -288,6 +288,26 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Search_index_kind_stored_without_a_value_reads_as_its_default()
+        {
+            using var ctx = _fixture.Open();
+            Sql("UPDATE USER_PARMS SET PARM_VALUE = NULL WHERE PARM_NAME = 'INDEXKIND' AND ISN_USER_OWNER IN (-99, 0)");
+            try
+            {
+                Assert.Equal("lucene", EntityHelper.Load<SYS_PARMS_Entity>(new SYS_PARMS_Ref(), LoadOptions.Reload).SystemParms.INDEXKIND);
+#pragma warning disable CS0618
+                Assert.Equal("lucene", EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(0), LoadOptions.Reload).Parms.IndexKind);
+#pragma warning restore CS0618
+            }
+            finally
+            {
+                Sql("UPDATE USER_PARMS SET PARM_VALUE = 'lucene' WHERE PARM_NAME = 'INDEXKIND' AND ISN_USER_OWNER IN (-99, 0)");
+                EntityHelper.RegisterChanged(new SYS_PARMS_Ref());
+                EntityHelper.RegisterChanged(new USER_CL_Ref(0));
+            }
+        }
+
+        [Fact]
         public void Sev_collision_changes_only_its_way_of_resolving_to_an_allowed_one()
         {
             using var ctx = _fixture.Open();

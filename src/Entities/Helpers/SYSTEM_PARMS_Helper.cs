@@ -218,7 +218,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 
 		// Тип поискового индекса.
 		// Допустимые значения: lucene (по умолчанию), es (elastic + microsoft query language)
-		public string INDEXKIND { get { return ParmAs<string>( "INDEXKIND" ).ToLower(); } }
+		public string INDEXKIND { get { return ( ParmAs<string>( "INDEXKIND" ) ?? "lucene" ).ToLower(); } }
 
 		/// <summary>
 		/// Nullable, so callers must choose their own timeout when it is null.

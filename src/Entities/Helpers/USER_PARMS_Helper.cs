@@ -60,8 +60,8 @@ namespace Briraria.Delo96.Api.Entities.Helpers
         public string IndexKind
         {
             // The value is lower-cased before it is returned, so callers compare it in lower case
-            // only; a missing value makes ToLower throw here, not return null.
-            get { return ParmAs<string>("INDEXKIND").ToLower(); }
+            // only; a missing value gives the default, lucene.
+            get { return (ParmAs<string>("INDEXKIND") ?? "lucene").ToLower(); }
         }
 
         [Obsolete("Нужно использовать SYSTEM_PARMS_Helper.INDEX_URL")]

@@ -408,6 +408,29 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Unsent_documents_are_listed_by_each_users_own_rights()
+        {
+            using (_fixture.Open())
+            {
+                Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED, EXPEDITION_FLAG) VALUES ('0.7790.', 7790, 0, '0.', 'Экспедиция отправителя', 0, 1)");
+                Sql("INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE, DELO_RIGHTS) VALUES " +
+                    "(7791, 'SENDER', 'Отправитель', 0, 0, 0, '001'), (7792, 'NOSEND', 'Без прав отправки', 0, 0, 0, NULL)");
+                Sql("INSERT INTO USERDEP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (7791, '0.7790.', 3, 1)");
+                Doc(7793, "7/3");
+                Sql("INSERT INTO REF_SEND (ISN_REF_SEND, ISN_REF_DOC, ISN_REESTR, SENDING_TYPE, DUE_SENDING_DEP) VALUES (7794, 7793, 0, 1, '0.7790.'), (7795, 7793, 0, 2, '0.7790.')");
+            }
+            using (_fixture.Open(7791))
+                Assert.Equal(new[] { "0.7790." }, SendDocs_Helper.ExpDepListC.Select(d => d.DUE));
+            using (_fixture.Open(7792))
+            {
+                // Without the send registry right, nor MARKSEND on a card, no department and no send is listed.
+                Assert.Empty(SendDocs_Helper.ExpDepListC);
+                Assert.Empty(SendDocs_Helper.GetNotSendedSndC());
+                Assert.Empty(SendDocs_Helper.GetNotSendedSndD());
+            }
+        }
+
+        [Fact]
         public void Registry_type_of_the_senders_expedition_is_found_for_an_addressee_of_its_category_who_is_included()
         {
             using (var ctx = _fixture.Open())

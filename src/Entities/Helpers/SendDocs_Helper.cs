@@ -7,43 +7,32 @@ using System.Linq;
 namespace Briraria.Delo96.Api.Entities.Helpers
 {
   /// <summary>
-  /// Cached department lists are held in static fields, so the first caller's user and current card
-  /// fix the result for every later caller in the process until it restarts.
+  /// The obsolete department list is held in a static field, so the first caller's user and current card
+  /// fix its result for every later caller in the process until it restarts.
   /// </summary>
   public static class SendDocs_Helper
   {
-      private static List<DEPARTMENT_Entity> _dep_list_cb;
-
       /// <summary>
-      /// Departments the current user may dispatch through the send registry, loaded once; empty
+      /// Departments the current user may dispatch through the send registry, loaded on each read; empty
       /// when the user lacks the registry right.
       /// </summary>
       public static List<DEPARTMENT_Entity> ExpDepListC
       {
           get
           {
-              if (_dep_list_cb == null)
-              {
-                  _dep_list_cb = getList_cb();
-              }
-              return _dep_list_cb;
+              return getList_cb();
           }
       }
-      private static List<DEPARTMENT_Entity> _deplist_card;
 
       /// <summary>
-      /// Non-node, non-deleted expedition departments of the current card, loaded once; empty
+      /// Non-node, non-deleted expedition departments of the current card, loaded on each read; empty
       /// without the MARKSEND right on that card.
       /// </summary>
       public static List<DEPARTMENT_Entity> ExpDepList_card
       {
           get
           {
-              if (_deplist_card == null)
-              {
-                  _deplist_card = getList_card();
-              }
-              return _deplist_card;
+              return getList_card();
           }
       }
 
@@ -144,8 +133,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 
       /// <summary>
       /// Outgoing sends not yet in a registry and with no due_dep set, limited to the cached
-      /// registry departments. Without the registry right no criteria are set, so the search runs
-      /// unfiltered.
+      /// registry departments. Without the registry right an empty list is returned.
       /// </summary>
       public static List<REF_SEND_Entity> GetNotSendedSndC()
       {
@@ -163,6 +151,10 @@ namespace Briraria.Delo96.Api.Entities.Helpers
               // "0.1." and "0.2." give "0.1.|0.2.". An empty list gives an empty string.
               query.SA.Criteria["ref_send.due_sending_dep"] = string.Join("|", ExpDepListC.Select(r => r.DUE).ToList());
           }
+          else
+          {
+              return new List<REF_SEND_Entity>();
+          }
           var snd = EntityHelper.Search(query);
           return snd;
       }
@@ -173,8 +165,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
           Context_Entity context = WorkContext.Current.ViewContext();
           bool cb_sending = SysContext.Current.SYS_PARMS.IsOptionAvailable("CB_FUNCTIONS");
           var query = new Query<REF_SEND_Entity>();
-          // Without MARKSEND on the current card no criteria are set and the search is not
-          // narrowed.
+          // Without MARKSEND on the current card an empty list is returned.
           if (user.Rights.HasCardRight(CardRight.MARKSEND, context.CURRENT_CARD))
           {
               query.SA.Criteria["ref_send.isn_reestr"] = "0";
@@ -191,6 +182,10 @@ namespace Briraria.Delo96.Api.Entities.Helpers
                   query.SA.Criteria["ref_send.doc.ref_access_card.due"] = context.CURRENT_CARD;
               }
               query.SA.Criteria["ref_send.doc.UserCanRead"] = user.ISN_LCLASSIF.ToString();
+          }
+          else
+          {
+              return new List<REF_SEND_Entity>();
           }
 
           var snd = EntityHelper.Search(query);

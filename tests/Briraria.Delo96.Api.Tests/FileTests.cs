@@ -426,6 +426,22 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Files_of_a_temporary_card_are_given_by_category_and_a_signature_needs_one_of_them()
+        {
+            using var ctx = _fixture.Open();
+            ctx.Changes = new Changes();
+            var hlp = new TEMP_RC_Helper(ctx);
+            hlp.Create();
+            var report = hlp.Append_REF_FILE("отчёт.txt", "A");
+            hlp.Append_REF_FILE("смета.txt", "B");
+            Assert.Equal(new[] { report }, hlp.GetFiles(false, "A"));
+            Assert.Equal(2, hlp.GetFiles(false).Count());
+            Assert.Contains("Не найдена запись о прикрепленном файле", Assert.ThrowsAny<AppException>(() => hlp.Append_REF_FILE_EDS(new REF_FILE_Ref(-1))).Message);
+            Assert.Contains("Не найдена запись о прикрепленном файле", Assert.ThrowsAny<AppException>(() => hlp.Append_REF_FILE_ACCESS(new REF_FILE_Ref(-1), new DEPARTMENT_Ref("0."))).Message);
+            ctx.Changes = null;
+        }
+
+        [Fact]
         public void Signatures_are_kept_in_the_database_copied_and_read_by_GET_FILE_EDS_WF()
         {
             using var ctx = _fixture.Open();

@@ -233,10 +233,8 @@ namespace Briraria.Delo96.Api.Entities.Helpers
     public REF_FILE_EDS_Entity Append_REF_FILE_EDS(REF_FILE_Ref fileRef)
     {
       var refFileEntity = Entity.REF_FILE_List.FirstOrDefault(rf => fileRef.SameAs(rf));
-      // AppTrace.Err is only called here, not thrown, so a missing file goes on to AppendChild
-      // with null.
       if (refFileEntity == null)
-        AppTrace.Err("Не найдена запись о прикрепленном файле.");
+        throw AppTrace.Err("Не найдена запись о прикрепленном файле.");
       var result = EntityUpdateHelper.AppendChild<REF_FILE_EDS_Entity>(refFileEntity);
       result.ISN_REF_FILE = fileRef.ISN_REF_FILE;
       result.ISN_REF_FILE_EDS = this.CreateISN("SEQ_REF_FILE_EDS");

@@ -1857,9 +1857,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			REF_FILE_Entity rf = (REF_FILE_Entity)DocRc.REF_FILE_List.FirstOrDefault(f => fileRef.SameAs(f));
 			if (rf == null)
 			{
-				// The error is built but not thrown, so a missing file leads to AppendChild
-				// getting null.
-				AppTrace.Err("Не найдена запись о прикрепленном файле.");
+				throw AppTrace.Err("Не найдена запись о прикрепленном файле.");
 			}
 			REF_FILE_EDS_Entity rfe = EntityUpdateHelper.AppendChild<REF_FILE_EDS_Entity>(rf);
 			rfe.ISN_REF_FILE = fileRef.ISN_REF_FILE;
@@ -1876,7 +1874,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			REF_FILE_Entity rf = (REF_FILE_Entity)DocRc.REF_FILE_List.FirstOrDefault(f => fileRef.SameAs(f));
 			if (rf == null)
 			{
-				AppTrace.Err("Не найдена запись о прикрепленном файле.");
+				throw AppTrace.Err("Не найдена запись о прикрепленном файле.");
 			}
 			REF_FILE_ACCESS_Entity rfa = EntityUpdateHelper.AppendChild<REF_FILE_ACCESS_Entity>(rf);
 			rfa.ISN_REF_FILE = fileRef.ISN_REF_FILE;

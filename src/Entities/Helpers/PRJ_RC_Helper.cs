@@ -265,9 +265,8 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 		public REF_FILE_EDS_Entity Append_REF_FILE_EDS(REF_FILE_Ref fileRef)
 		{
 			var rf = PrjRc.REF_FILE_List.FirstOrDefault(rf=>fileRef.SameAs(rf));
-			// A missing file is only logged. The next line then gets null as the parent.
 			if (rf == null)
-				AppTrace.Err("Не найдена запись о прикрепленном файле.");
+				throw AppTrace.Err("Не найдена запись о прикрепленном файле.");
 			var result = EntityUpdateHelper.AppendChild<REF_FILE_EDS_Entity>(rf);
 			result.ISN_REF_FILE = fileRef.ISN_REF_FILE;
 			result.ISN_REF_FILE_EDS = CreateISN("SEQ_REF_FILE_EDS");
@@ -279,7 +278,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 		{
 			var rf = PrjRc.REF_FILE_List.FirstOrDefault(rf=>fileRef.SameAs(rf));
 			if (rf == null)
-				AppTrace.Err("Не найдена запись о прикрепленном файле.");
+				throw AppTrace.Err("Не найдена запись о прикрепленном файле.");
 			var result = EntityUpdateHelper.AppendChild<REF_FILE_ACCESS_Entity>(rf);
 			result.ISN_REF_FILE = fileRef.ISN_REF_FILE;
 			result.ISN_REF_FILE_ACCESS = CreateISN("SEQ_REF_FILE_ACCESS");

@@ -86,10 +86,9 @@ namespace Briraria.Delo96.Api.Entities.Helpers
             REF_FILE_Entity fileEntity = Entity.REF_FILE_List.FirstOrDefault(rf => fileRef.SameAs(rf));
             if (fileEntity == null)
             {
-                AppTrace.Err("Не найдена запись о прикрепленном файле.");
+                throw AppTrace.Err("Не найдена запись о прикрепленном файле.");
             }
-            // The error about a missing file record is only written to the trace; execution goes
-            // on and fileEntity stays null.
+            // A missing file record raises an error, so fileEntity is set from here on.
             REF_FILE_EDS_Entity result = EntityUpdateHelper.AppendChild<REF_FILE_EDS_Entity>(fileEntity);
             result.ISN_REF_FILE = fileRef.ISN_REF_FILE;
             result.ISN_REF_FILE_EDS = CreateISN("SEQ_REF_FILE_EDS");
@@ -102,7 +101,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
             REF_FILE_Entity fileEntity = Entity.REF_FILE_List.FirstOrDefault(rf => fileRef.SameAs(rf));
             if (fileEntity == null)
             {
-                AppTrace.Err("Не найдена запись о прикрепленном файле.");
+                throw AppTrace.Err("Не найдена запись о прикрепленном файле.");
             }
             REF_FILE_ACCESS_Entity result = EntityUpdateHelper.AppendChild<REF_FILE_ACCESS_Entity>(fileEntity);
             result.ISN_REF_FILE = fileRef.ISN_REF_FILE;
@@ -192,6 +191,8 @@ namespace Briraria.Delo96.Api.Entities.Helpers
         {
             var result = Entity.REF_FILE_List
                 .Where(f => f._State != EntityStateEnum.Remove);
+            if (categories != null && categories.Length > 0)
+                result = result.Where(f => categories.Contains(f.CATEGORY));
             if (!visibleOnly)
                 return result;
 

@@ -77,6 +77,8 @@ namespace Briraria.Delo96.Api.Entities.Helpers
         {
             var result = Entity.REF_FILE_List
                 .Where(f => f._State != EntityStateEnum.Remove);
+            if (categories != null && categories.Length > 0)
+                result = result.Where(f => categories.Contains(f.CATEGORY));
             if (!visibleOnly)
                 return result;
 

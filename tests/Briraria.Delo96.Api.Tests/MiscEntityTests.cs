@@ -390,6 +390,18 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void A_long_user_setting_is_written_through_the_parms_helper()
+        {
+            using var ctx = _fixture.Open();
+            var user = EntityUpdateHelper.CreateEmpty<USER_CL_Entity>();
+            var parm = EntityUpdateHelper.AppendChild<USER_PARMS_Entity>(user);
+            (parm.PARM_NAME, parm.PARM_GROUP, parm.PARM_VALUE) = ("RS_OUTER_DEFAULT_DELIVERY", 1, "1");
+            user.Parms.RS_OUTER_DEFAULT_DELIVERY = 5;
+            Assert.Equal("5", parm.PARM_VALUE);
+            Assert.Equal(5L, user.Parms.RS_OUTER_DEFAULT_DELIVERY);
+        }
+
+        [Fact]
         public void Unsent_documents_of_the_users_expedition_departments_are_listed()
         {
             using var ctx = _fixture.Open();

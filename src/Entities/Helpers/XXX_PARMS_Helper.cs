@@ -66,7 +66,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			USER_PARMS_Entity userParm = (from up in _parms where up.PARM_NAME == parmName select up).FirstOrDefault();
 			TestUserParmForWrite(userParm, parmName);
 
-			if (typeof(T) == typeof(int) || typeof(T) == typeof(int?))
+			if (typeof(T) == typeof(int) || typeof(T) == typeof(int?) || typeof(T) == typeof(long) || typeof(T) == typeof(long?))
 			{
 				userParm.PARM_VALUE = Convert.ToString(val);
 			}

@@ -39,8 +39,8 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public override void BeforeSave()
     {
-      if (Entity._State != EntityStateEnum.Ready)
-        AppTrace.Err("Нельзя менять объект \"Библиотека хранения\"");
+      if (Entity._State == EntityStateEnum.Modified)
+        throw AppTrace.Err("Нельзя менять объект \"Библиотека хранения\"");
       
       base.BeforeSave();
 

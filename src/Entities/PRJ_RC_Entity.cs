@@ -103,7 +103,7 @@ namespace Briraria.Delo96.Api.Entities
             /// Linked lists pair LinkColumn on this card with LinkProperty on the linked row, for
             /// example ISN_PRJ here to ISN_REF_DOC on REF_LINK.
             /// </summary>
-            [DataType(typeof(List<REF_LINK_Entity>), true, LinkedEntity = typeof(REF_LINK_Entity), LinkProperty = "ISN_REF_DOC", LinkColumn = "ISN_REF_DOC")]
+            [DataType(typeof(List<REF_LINK_Entity>), true, LinkedEntity = typeof(REF_LINK_Entity), LinkProperty = "ISN_REF_DOC", LinkColumn = "ISN_PRJ")]
             REF_LINK_List,
             [DataType(typeof(List<PRJ_VISA_SIGN_Entity>), true, LinkedEntity = typeof(PRJ_VISA_SIGN_Entity), LinkProperty = "ISN_PRJ", LinkColumn = "ISN_PRJ")]
             PRJ_VISA_SIGN_List,

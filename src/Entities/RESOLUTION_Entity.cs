@@ -1152,9 +1152,8 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public int CONFIDENTIONAL
     {
-      // Unboxes to int although CONFIDENTIONAL is flagged Nullable, so a null stored value throws
-      // NullReferenceException.
-      get { return (int)((object[])_values)[13]; }
+      // CONFIDENTIONAL is flagged Nullable; a null stored value reads as 0.
+      get { return ((int?)((object[])_values)[13]).GetValueOrDefault(); }
       set { SetVal((int)Fld.CONFIDENTIONAL, value); }
     }
 

@@ -81,7 +81,7 @@ namespace Briraria.Delo96.Api.Entities
                     // [Т513] api_validate_empty.REF_FILE.ISN_USER_LOCK
                     if (rf.LOCK_FLAG == 0)
                         rf.SetVal("ISN_USER_LOCK", null);
-                    else
+                    else if (rf.IsState(EntityStateEnum.Add) || rf.IsDirty("LOCK_FLAG"))
                         rf.SetVal("ISN_USER_LOCK",
                                   Context.User().ISN_LCLASSIF);
 

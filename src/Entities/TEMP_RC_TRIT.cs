@@ -137,7 +137,7 @@ namespace Briraria.Delo96.Api.Entities
 							rf.SetVal("ISN_USER_LOCK", null);
 							rf.LOCK_DATE = null;
 						}
-						else
+						else if (rf.IsState(EntityStateEnum.Added) || rf.IsDirty(REF_FILE_Entity.Names.LOCK_FLAG))
 						{
 							rf.SetVal("ISN_USER_LOCK", ContextUser.ISN_LCLASSIF); //sic!
 							rf.LOCK_DATE = DbDateTime.Now; //sic!

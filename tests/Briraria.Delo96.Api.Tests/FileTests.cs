@@ -442,6 +442,26 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void A_temporary_card_file_keeps_its_lock_when_another_user_edits_its_description()
+        {
+            long other;
+            using (var admin = _fixture.Open())
+            {
+                other = UserOperationsHelper.CreateUserCl(admin, "file_editor", null, null, 0, null, null, 3);
+                Sql("INSERT INTO TEMP_RC (ISN_TEMP_RC, ISL_SID) VALUES (9811, 1);" +
+                    "INSERT INTO REF_FILE (ISN_REF_FILE, ISN_REF_DOC, KIND_DOC, NAME, DESCRIPTION, SECURLEVEL, LOCK_FLAG, ISN_USER_LOCK, LOCK_DATE, DONTDEL_FLAG) " +
+                    "VALUES (9812, 9811, 701, 'a.txt', 'a.txt', 1, 1, 0, '2020-01-02', 0)");
+            }
+            using var ctx = _fixture.Open(other);
+            var temp = EntityHelper.LoadForEdit<TEMP_RC_Entity>(new TEMP_RC_Ref(9811));
+            Assert.Single(temp.REF_FILE_List).DESCRIPTION = "описание";
+            var changes = new Changes();
+            changes.Put(temp);
+            changes.Save();
+            Assert.Equal("0 2020-01-02", NamedSql.Scalar<string>("SELECT ISN_USER_LOCK || ' ' || to_char(LOCK_DATE, 'YYYY-MM-DD') FROM REF_FILE WHERE ISN_REF_FILE = 9812"));
+        }
+
+        [Fact]
         public void Signatures_are_kept_in_the_database_copied_and_read_by_GET_FILE_EDS_WF()
         {
             using var ctx = _fixture.Open();

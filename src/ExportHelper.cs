@@ -40,6 +40,7 @@ namespace Briraria.Delo96.Api
             {
                 if ((name + version + ext).Length > 128)
                 {
+                    namelength = name.Length > 20 ? 20 : name.Length;
                     if (ext.Length <= 128 - version.Length - namelength)
                     {
                         namelength = 128 - (version + ext).Length;

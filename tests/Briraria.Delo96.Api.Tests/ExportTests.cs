@@ -120,6 +120,16 @@ namespace Briraria.Delo96.Api.Tests
             Directory.Delete(dir2, true);
         }
 
+        [Fact]
+        public void A_long_file_name_taken_by_a_file_is_cut_before_its_extension()
+        {
+            string dir = NewDir();
+            string name = new string('д', 130);
+            File.WriteAllText(Path.Combine(dir, name.Substring(0, 124) + ".pdf"), "");
+            Assert.Equal(name.Substring(0, 122) + "_1.pdf", ExportHelper.CheckFileExists(dir, name, ".pdf"));
+            Directory.Delete(dir, true);
+        }
+
         /// <summary>A user with the given rights: DELO_RIGHTS, and the common security level for cards and files.</summary>
         private static long User(long isn, string deloRights, bool cards, bool files)
         {

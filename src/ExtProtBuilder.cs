@@ -111,7 +111,7 @@ namespace Briraria.Delo96.Api
             var resOwn = GetHead<RESOLUTION_Entity>(buffer.Changes, rep.RESOLUTION_Ref);
             var rcOwn = GetHead<DOC_RC_Entity>(buffer.Changes, resOwn.DOC_Ref);
 
-            return $"{buffer.Describe(rcOwn, Desc)} на РК {buffer.Describe(resOwn, Desc)}";
+            return $"{buffer.Describe(resOwn, Desc)} на РК {buffer.Describe(rcOwn, Desc)}";
         }
 
         /// <summary>

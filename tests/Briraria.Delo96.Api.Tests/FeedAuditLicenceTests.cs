@@ -240,6 +240,20 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Report_audit_record_describes_its_resolution_on_its_card()
+        {
+            using var ctx = _fixture.Open();
+            ExtProtBuffer.Register((ExtProtInfoBuilder)Activator.CreateInstance(
+                typeof(Startup).Assembly.GetType("Briraria.Delo96.Api.ExtProtBuilder"), true));
+            ctx.Head.NonQuery("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, FREE_NUM, DOC_DATE, DUE_DOCGROUP) VALUES (90011, 1, '77/1', '2024-03-05', '0.');"
+                + "INSERT INTO RESOLUTION (ISN_RESOLUTION, ISN_REF_DOC, ITEM_NUMBER) VALUES (90012, 90011, '3');"
+                + "INSERT INTO REPLY (ISN_REPLY, ISN_RESOLUTION) VALUES (90013, 90012)", null);
+
+            var info = new ExtProtBuffer().Add(EntityHelper.Load<REPLY_Entity>(new REPLY_Ref(90013)), ExtProtOperation.Create);
+            Assert.StartsWith("пункт 3 на РК 77/1 от 05.03.2024", info.parentObjDesc);
+        }
+
+        [Fact]
         public void Resolvers_give_the_parent_of_a_saved_child()
         {
             using var ctx = _fixture.Open();

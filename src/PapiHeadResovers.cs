@@ -48,7 +48,7 @@ namespace Briraria.Delo96.Api
                         return null;
                     // The parent of a category is the descriptor it belongs to, so this returns an
                     // AR_DESCRIPT ref built from IsnArDescript rather than a category ref.
-                    return new AR_CATEGORY_Ref(item.IsnArDescript!.Value);
+                    return new AR_DESCRIPT_Ref(item.IsnArDescript!.Value);
 
                 });
 

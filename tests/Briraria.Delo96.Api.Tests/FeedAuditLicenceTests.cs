@@ -286,6 +286,15 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Equal("0.91001.", KeyedRow.Column(Assert.Single(PapiHeadResover.ResolvePapiAsync("ADDRESS", orgAddr).Result), "DUE"));
         }
 
+        [Fact]
+        public void Resolver_gives_the_descriptor_as_the_parent_of_an_attribute_category()
+        {
+            using var ctx = _fixture.Open();
+            ctx.Head.NonQuery("INSERT INTO AR_CATEGORY (ISN_NODE, DUE, CLASSIF_NAME, ISN_AR_DESCRIPT) VALUES (91101, '0.91101.', 'Категория', 91102)", null);
+            var category = DataContextHelperServiceRow<IArCategory>("AR_CATEGORY", "ISN_NODE", 91101L);
+            Assert.Equal(new EntityBaseRef[] { new AR_DESCRIPT_Ref(91102) }, PapiHeadResover.ResolveDapi("AR_CATEGORY", category));
+        }
+
         private static T DataContextHelperServiceRow<T>(string table, string key, object value) where T : class, IKeyedEntity =>
             (T)Briraria.Delo.Platform.Storage.Services.DataContextHelperService.LoadRow(typeof(T), key, value);
     }

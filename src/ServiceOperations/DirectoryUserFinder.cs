@@ -14,6 +14,10 @@ namespace Briraria.Delo96.Api.ServiceOperations
         public static string Find(string userName)
         {
             (string accountName, string fqdn) = SplitUserNameAndFQDN(userName);
+            if (fqdn == null)
+            {
+                return null;
+            }
 
             //Пробуем запрос по sAMAccountName
             var userEntry = SearchByAccountName(accountName, fqdn);

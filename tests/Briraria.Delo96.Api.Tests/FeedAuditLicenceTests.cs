@@ -151,6 +151,12 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Directory_user_of_an_unknown_domain_is_not_found_in_the_default_one()
+        {
+            Assert.Null(DirectoryUserFinder.Find("OTHER\\jdoe"));
+        }
+
+        [Fact]
         public void Licence_refused_every_subsystem_is_unavailable_with_the_error_text()
         {
             using var ctx = _fixture.Open();

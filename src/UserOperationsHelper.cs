@@ -228,7 +228,7 @@ namespace Briraria.Delo96.Api
             if (!string.IsNullOrEmpty(user.DUE_DEP))
             {
                 // Если пользователь уже записан в подразделение, но не выдали прав, подразделению то мы через роль дадим права!
-                AdjustDLRights(context, uisn, isn_copyfrom);
+                AdjustDLRights(context, uisn, isn_copyfrom, copy_mask);
             }
         }
         /// <summary>
@@ -444,7 +444,7 @@ namespace Briraria.Delo96.Api
                             // Копируем кабинеты и параметры
                             foreach (USER_CABINET_Entity ucab in ucard.USER_CABINET_List)
                             {
-                                if (!toUSERCARD.USER_CABINET_List.Exists(c => c.DEPARTMENT_DUE == toUSERCARD.DUE && c.ISN_LCLASSIF == user.ISN_LCLASSIF))
+                                if (!toUSERCARD.USER_CABINET_List.Exists(c => c.DEPARTMENT_DUE == toUSERCARD.DUE && c.ISN_LCLASSIF == user.ISN_LCLASSIF && c.ISN_CABINET == ucab.ISN_CABINET))
                                 {
                                     var ucab2 = helper.Append_USERCAB(toUSERCARD, new CABINET_Ref(ucab.ISN_CABINET));
                                     ucab2.HOME_CABINET = 0;
@@ -1098,6 +1098,8 @@ namespace Briraria.Delo96.Api
                 return;
 
             USER_PARMS_Entity up_from = user_from.USER_PARMS_List.FirstOrDefault(p => p.PARM_NAME == "CATEGORY");//Получаем должность роли
+            if (up_from == null)
+                return;
             USER_PARMS_Entity user_parm = user.USER_PARMS_List.FirstOrDefault(p => p.PARM_NAME == "CATEGORY");
             if (user_parm == null)// Не создана должность, то добавляем новую строку для записи в такой файл
             {

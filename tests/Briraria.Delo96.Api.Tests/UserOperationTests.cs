@@ -83,6 +83,53 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void User_filled_without_the_cards_digit_gets_no_card_of_the_donor()
+        {
+            using var ctx = _fixture.Open();
+            NewOfficial("0.96.", "0.96.1.", "Картов К.К.");
+            NewOfficial("0.97.", "0.97.1.", "Чужов Ч.Ч.");
+            long donor = UserOperationsHelper.CreateUserCl(ctx, "op_donor2", "0.96.1.", "Донор", 0, null, null);
+            Sql("INSERT INTO USERCARD (ISN_LCLASSIF, DUE, HOME_CARD, FUNCLIST) VALUES (@u, '0.97.', 0, '010000000000000000')", ("u", donor));
+            long isn = UserOperationsHelper.CreateUserCl(ctx, "op_masked", null, null, 0, "0.96.", null, 3);
+            Sql("UPDATE USER_CL SET DUE_DEP = '0.96.1.' WHERE ISN_LCLASSIF = @u", ("u", isn));
+
+            Assert.Equal(0, UserOperationsHelper.FillUserCl(ctx, isn, "Исполнитель", donor, "3"));
+            Assert.Equal("0.96.", Assert.Single(Reload(isn).USERCARD_List).DUE);
+        }
+
+        [Fact]
+        public void User_filled_from_a_donor_gets_every_cabinet_of_its_card()
+        {
+            using var ctx = _fixture.Open();
+            NewOfficial("0.98.", "0.98.1.", "Кабинетов К.К.");
+            long donor = UserOperationsHelper.CreateUserCl(ctx, "op_donor3", "0.98.1.", "Донор", 0, null, null);
+            Sql("INSERT INTO CABINET (ISN_CABINET, DUE, CABINET_NAME) VALUES (98001, '0.98.', 'Первый'), (98002, '0.98.', 'Второй');" +
+                "INSERT INTO USER_CABINET (ISN_CABINET, ISN_LCLASSIF, FOLDERS_AVAILABLE, HOME_CABINET, DEPARTMENT_DUE) " +
+                "VALUES (98001, @u, '123456789A', 0, '0.98.'), (98002, @u, '123456789A', 0, '0.98.')", ("u", donor));
+            long isn = UserOperationsHelper.CreateUserCl(ctx, "op_cabinets", null, null, 0, "0.98.", null, 3);
+            Sql("UPDATE USER_CL SET DUE_DEP = '0.98.1.' WHERE ISN_LCLASSIF = @u", ("u", isn));
+
+            Assert.Equal(0, UserOperationsHelper.FillUserCl(ctx, isn, "Исполнитель", donor, "2"));
+            var cabinets = Assert.Single(Reload(isn).USERCARD_List).USER_CABINET_List.Select(c => c.ISN_CABINET).ToList();
+            Assert.Contains(98001L, cabinets);
+            Assert.Contains(98002L, cabinets);
+        }
+
+        [Fact]
+        public void User_filled_from_a_donor_without_a_role_keeps_the_role_given()
+        {
+            using var ctx = _fixture.Open();
+            NewOfficial("0.99.", "0.99.1.", "Безролев Б.Б.");
+            long donor = UserOperationsHelper.CreateUserCl(ctx, "op_norole", null, null, 0, "0.99.", null, 3);
+            long isn = UserOperationsHelper.CreateUserCl(ctx, "op_roled", null, null, 0, "0.99.", null, 3);
+            Sql("UPDATE USER_CL SET DUE_DEP = '0.99.1.' WHERE ISN_LCLASSIF = @u", ("u", isn));
+            Sql("DELETE FROM USER_PARMS WHERE PARM_NAME = 'CATEGORY' AND ISN_USER_OWNER = @d", ("d", donor));
+
+            Assert.Equal(0, UserOperationsHelper.FillUserCl(ctx, isn, "Исполнитель", donor, "1"));
+            Assert.Equal("Исполнитель", Reload(isn).Parms.CATEGORY);
+        }
+
+        [Fact]
         public void Os_login_is_checked_among_the_accounts_of_this_machine()
         {
             using var ctx = _fixture.Open();

@@ -151,6 +151,12 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Directory_user_of_an_unknown_domain_is_not_found_in_the_default_one()
+        {
+            Assert.Null(DirectoryUserFinder.Find("OTHER\\jdoe"));
+        }
+
+        [Fact]
         public void Licence_refused_every_subsystem_is_unavailable_with_the_error_text()
         {
             using var ctx = _fixture.Open();
@@ -240,6 +246,20 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Report_audit_record_describes_its_resolution_on_its_card()
+        {
+            using var ctx = _fixture.Open();
+            ExtProtBuffer.Register((ExtProtInfoBuilder)Activator.CreateInstance(
+                typeof(Startup).Assembly.GetType("Briraria.Delo96.Api.ExtProtBuilder"), true));
+            ctx.Head.NonQuery("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, FREE_NUM, DOC_DATE, DUE_DOCGROUP) VALUES (90011, 1, '77/1', '2024-03-05', '0.');"
+                + "INSERT INTO RESOLUTION (ISN_RESOLUTION, ISN_REF_DOC, ITEM_NUMBER) VALUES (90012, 90011, '3');"
+                + "INSERT INTO REPLY (ISN_REPLY, ISN_RESOLUTION) VALUES (90013, 90012)", null);
+
+            var info = new ExtProtBuffer().Add(EntityHelper.Load<REPLY_Entity>(new REPLY_Ref(90013)), ExtProtOperation.Create);
+            Assert.StartsWith("пункт 3 на РК 77/1 от 05.03.2024", info.parentObjDesc);
+        }
+
+        [Fact]
         public void Resolvers_give_the_parent_of_a_saved_child()
         {
             using var ctx = _fixture.Open();
@@ -270,6 +290,15 @@ namespace Briraria.Delo96.Api.Tests
             var orgAddr = DataContextHelperServiceRow<IAddress>("ADDRESS", "ISN_ADDRESS", 91003L);
             Assert.Empty(PapiHeadResover.ResolveDapi("ADDRESS", orgAddr));
             Assert.Equal("0.91001.", KeyedRow.Column(Assert.Single(PapiHeadResover.ResolvePapiAsync("ADDRESS", orgAddr).Result), "DUE"));
+        }
+
+        [Fact]
+        public void Resolver_gives_the_descriptor_as_the_parent_of_an_attribute_category()
+        {
+            using var ctx = _fixture.Open();
+            ctx.Head.NonQuery("INSERT INTO AR_CATEGORY (ISN_NODE, DUE, CLASSIF_NAME, ISN_AR_DESCRIPT) VALUES (91101, '0.91101.', 'Категория', 91102)", null);
+            var category = DataContextHelperServiceRow<IArCategory>("AR_CATEGORY", "ISN_NODE", 91101L);
+            Assert.Equal(new EntityBaseRef[] { new AR_DESCRIPT_Ref(91102) }, PapiHeadResover.ResolveDapi("AR_CATEGORY", category));
         }
 
         private static T DataContextHelperServiceRow<T>(string table, string key, object value) where T : class, IKeyedEntity =>

@@ -426,6 +426,42 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Files_of_a_temporary_card_are_given_by_category_and_a_signature_needs_one_of_them()
+        {
+            using var ctx = _fixture.Open();
+            ctx.Changes = new Changes();
+            var hlp = new TEMP_RC_Helper(ctx);
+            hlp.Create();
+            var report = hlp.Append_REF_FILE("отчёт.txt", "A");
+            hlp.Append_REF_FILE("смета.txt", "B");
+            Assert.Equal(new[] { report }, hlp.GetFiles(false, "A"));
+            Assert.Equal(2, hlp.GetFiles(false).Count());
+            Assert.Contains("Не найдена запись о прикрепленном файле", Assert.ThrowsAny<AppException>(() => hlp.Append_REF_FILE_EDS(new REF_FILE_Ref(-1))).Message);
+            Assert.Contains("Не найдена запись о прикрепленном файле", Assert.ThrowsAny<AppException>(() => hlp.Append_REF_FILE_ACCESS(new REF_FILE_Ref(-1), new DEPARTMENT_Ref("0."))).Message);
+            ctx.Changes = null;
+        }
+
+        [Fact]
+        public void A_temporary_card_file_keeps_its_lock_when_another_user_edits_its_description()
+        {
+            long other;
+            using (var admin = _fixture.Open())
+            {
+                other = UserOperationsHelper.CreateUserCl(admin, "file_editor", null, null, 0, null, null, 3);
+                Sql("INSERT INTO TEMP_RC (ISN_TEMP_RC, ISL_SID) VALUES (9811, 1);" +
+                    "INSERT INTO REF_FILE (ISN_REF_FILE, ISN_REF_DOC, KIND_DOC, NAME, DESCRIPTION, SECURLEVEL, LOCK_FLAG, ISN_USER_LOCK, LOCK_DATE, DONTDEL_FLAG) " +
+                    "VALUES (9812, 9811, 701, 'a.txt', 'a.txt', 1, 1, 0, '2020-01-02', 0)");
+            }
+            using var ctx = _fixture.Open(other);
+            var temp = EntityHelper.LoadForEdit<TEMP_RC_Entity>(new TEMP_RC_Ref(9811));
+            Assert.Single(temp.REF_FILE_List).DESCRIPTION = "описание";
+            var changes = new Changes();
+            changes.Put(temp);
+            changes.Save();
+            Assert.Equal("0 2020-01-02", NamedSql.Scalar<string>("SELECT ISN_USER_LOCK || ' ' || to_char(LOCK_DATE, 'YYYY-MM-DD') FROM REF_FILE WHERE ISN_REF_FILE = 9812"));
+        }
+
+        [Fact]
         public void Signatures_are_kept_in_the_database_copied_and_read_by_GET_FILE_EDS_WF()
         {
             using var ctx = _fixture.Open();
@@ -462,6 +498,31 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Equal(cert.Subject, CertInfoHelper.LoadCertInfo(target).Subject);
             var e = Assert.ThrowsAny<Exception>(() => ctx.Head.Execute("GET_FILE_EDS_WF", 999999, TempPath("none.p7s")));
             Assert.Contains("В БД отсутствует ЭЦП для заданного идентификатора: 999999", e.Message);
+        }
+
+        [Fact]
+        public void An_expired_certificate_read_from_a_stored_signature_is_not_given_when_validity_is_asked()
+        {
+            using var ctx = _fixture.Open();
+            CardAccess(0);
+            long card = RegisteredCard(ctx);
+            long isn = SaveFile(card, "просрочен.txt", "Текст", (int)KIND_DOC.OUT);
+            using var key = RSA.Create(2048);
+            using var cert = new CertificateRequest("CN=Просроченный", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+                .CreateSelfSigned(DateTimeOffset.Now.AddDays(-30), DateTimeOffset.Now.AddDays(-1));
+            var cms = new SignedCms(new ContentInfo(Encoding.UTF8.GetBytes("Текст")), false);
+            cms.ComputeSignature(new CmsSigner(cert));
+            var eds = Edit(ctx, card).Append_REF_FILE_EDS(new REF_FILE_Ref(isn));
+            eds.ID_CERTIFICATE = "#SES";
+            Op("REF_FILE_EDS_SetDataContents").Invoke(ctx, Convert.ToBase64String(cms.Encode()), eds.ISN_REF_FILE_EDS);
+            ctx.Changes.Save();
+            Assert.Equal(cert.Subject, CertInfoHelper.LoadCertInfo(eds).Subject);
+
+            string folder = TempPath("certs");
+            Directory.CreateDirectory(folder);
+            File.WriteAllBytes(Path.Combine(folder, "expired.cer"), cert.Export(X509ContentType.Cert));
+            _fixture.Configuration["Briraria:CertFolder"] = folder;
+            Assert.Null(CertInfoHelper.GetCertInfo(cert.Thumbprint, true));
         }
 
         [Fact]

@@ -89,6 +89,30 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Dossier_is_not_given_to_an_owner_the_user_has_no_dossier_right_for()
+        {
+            DOSSIER_Entity dossier;
+            string personB;
+            using (var ctx = _fixture.Open())
+            {
+                dossier = DossierOfTwo(ctx, 6500, "Д6", 0, out _);
+                ctx.Changes.Save();
+                personB = Department(6600, "Д7");
+                // User 6700 edits dossiers only of the department 0.6500.
+                Sql("INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, PROTECTED, DELETED, USERTYPE, DELO_RIGHTS) VALUES (6700, 'DOS6700', 0, 0, 0, repeat('1', 52))");
+                Sql("INSERT INTO USERDEP (ISN_LCLASSIF, DUE, FUNC_NUM, DEEP, ALLOWED) VALUES (6700, '0.6500.', 13, 1, 1), (6700, '0.6500.', 14, 1, 1)");
+            }
+            using (var ctx = _fixture.Open(6700))
+            {
+                var loaded = EntityHelper.LoadForEdit<DOSSIER_Entity>(new DOSSIER_Ref(dossier.ISN_DOSSIER));
+                loaded.DUE_OWNER = personB;
+                ctx.Changes = new Changes();
+                ctx.Changes.Put(loaded);
+                Assert.Contains("за владельца досье", Assert.ThrowsAny<LogicException>(() => ctx.Changes.Save()).Message);
+            }
+        }
+
+        [Fact]
         public void Dossier_number_given_back_is_reserved_again_and_moving_owner_renumbers()
         {
             using var ctx = _fixture.Open();
@@ -264,6 +288,26 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Search_index_kind_stored_without_a_value_reads_as_its_default()
+        {
+            using var ctx = _fixture.Open();
+            Sql("UPDATE USER_PARMS SET PARM_VALUE = NULL WHERE PARM_NAME = 'INDEXKIND' AND ISN_USER_OWNER IN (-99, 0)");
+            try
+            {
+                Assert.Equal("lucene", EntityHelper.Load<SYS_PARMS_Entity>(new SYS_PARMS_Ref(), LoadOptions.Reload).SystemParms.INDEXKIND);
+#pragma warning disable CS0618
+                Assert.Equal("lucene", EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(0), LoadOptions.Reload).Parms.IndexKind);
+#pragma warning restore CS0618
+            }
+            finally
+            {
+                Sql("UPDATE USER_PARMS SET PARM_VALUE = 'lucene' WHERE PARM_NAME = 'INDEXKIND' AND ISN_USER_OWNER IN (-99, 0)");
+                EntityHelper.RegisterChanged(new SYS_PARMS_Ref());
+                EntityHelper.RegisterChanged(new USER_CL_Ref(0));
+            }
+        }
+
+        [Fact]
         public void Sev_collision_changes_only_its_way_of_resolving_to_an_allowed_one()
         {
             using var ctx = _fixture.Open();
@@ -346,6 +390,18 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void A_long_user_setting_is_written_through_the_parms_helper()
+        {
+            using var ctx = _fixture.Open();
+            var user = EntityUpdateHelper.CreateEmpty<USER_CL_Entity>();
+            var parm = EntityUpdateHelper.AppendChild<USER_PARMS_Entity>(user);
+            (parm.PARM_NAME, parm.PARM_GROUP, parm.PARM_VALUE) = ("RS_OUTER_DEFAULT_DELIVERY", 1, "1");
+            user.Parms.RS_OUTER_DEFAULT_DELIVERY = 5;
+            Assert.Equal("5", parm.PARM_VALUE);
+            Assert.Equal(5L, user.Parms.RS_OUTER_DEFAULT_DELIVERY);
+        }
+
+        [Fact]
         public void Unsent_documents_of_the_users_expedition_departments_are_listed()
         {
             using var ctx = _fixture.Open();
@@ -361,6 +417,29 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Equal(new[] { "0.7700." }, SendDocs_Helper.ExpDepListC.Select(d => d.DUE));
             var unsent = SendDocs_Helper.GetNotSendedSndC();
             Assert.Equal(new long[] { 7711 }, unsent.Select(s => s.ISN_REF_SEND));
+        }
+
+        [Fact]
+        public void Unsent_documents_are_listed_by_each_users_own_rights()
+        {
+            using (_fixture.Open())
+            {
+                Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED, EXPEDITION_FLAG) VALUES ('0.7790.', 7790, 0, '0.', 'Экспедиция отправителя', 0, 1)");
+                Sql("INSERT INTO USER_CL (ISN_LCLASSIF, CLASSIF_NAME, SURNAME_PATRON, PROTECTED, DELETED, USERTYPE, DELO_RIGHTS) VALUES " +
+                    "(7791, 'SENDER', 'Отправитель', 0, 0, 0, '001'), (7792, 'NOSEND', 'Без прав отправки', 0, 0, 0, NULL)");
+                Sql("INSERT INTO USERDEP (ISN_LCLASSIF, DUE, FUNC_NUM, ALLOWED) VALUES (7791, '0.7790.', 3, 1)");
+                Doc(7793, "7/3");
+                Sql("INSERT INTO REF_SEND (ISN_REF_SEND, ISN_REF_DOC, ISN_REESTR, SENDING_TYPE, DUE_SENDING_DEP) VALUES (7794, 7793, 0, 1, '0.7790.'), (7795, 7793, 0, 2, '0.7790.')");
+            }
+            using (_fixture.Open(7791))
+                Assert.Equal(new[] { "0.7790." }, SendDocs_Helper.ExpDepListC.Select(d => d.DUE));
+            using (_fixture.Open(7792))
+            {
+                // Without the send registry right, nor MARKSEND on a card, no department and no send is listed.
+                Assert.Empty(SendDocs_Helper.ExpDepListC);
+                Assert.Empty(SendDocs_Helper.GetNotSendedSndC());
+                Assert.Empty(SendDocs_Helper.GetNotSendedSndD());
+            }
         }
 
         [Fact]

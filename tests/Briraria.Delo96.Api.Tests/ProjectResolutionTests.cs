@@ -205,6 +205,19 @@ VALUES ('0.D5.', 92005, 0, '0.', 1, 'Партнёров Д.Д.', 0, 0, 5, '0.', 
         }
 
         [Fact]
+        public void Values_from_a_card_make_the_users_department_already_executing_the_project_its_author()
+        {
+            using var ctx = _fixture.Open();
+            ctx.Changes = new Changes();
+            var prj = PRJ_RC_Builder.Create(ctx, Reg("0.PRJ1."), null);
+            var exec = prj.PRJ_EXEC_List.Single(e => e.DUE_PERSON == "0.D1.");
+            (exec.ADDINFO, exec.CAN_MANAGE_EXEC) = (null, 0);
+
+            new PRJ_RC_Helper(ctx, prj).ValuesFromRc(EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95002)), null, "10000000000000");
+            Assert.Equal(("Автор", 1), (prj.PRJ_EXEC_List.Single(e => e.DUE_PERSON == "0.D1.").ADDINFO, exec.CAN_MANAGE_EXEC));
+        }
+
+        [Fact]
         public void Project_built_by_the_operation_from_a_resolution_takes_its_executors_without_rights()
         {
             using var ctx = _fixture.Open();
@@ -234,6 +247,17 @@ VALUES ('0.D5.', 92005, 0, '0.', 1, 'Партнёров Д.Д.', 0, 0, 5, '0.', 
             var prj = PRJ_RC_Builder.Create(ctx, Reg("0.PRJ2."), null);
             Assert.Contains(message, Assert.ThrowsAny<AppException>(() => changes.Save()).Message);
             Assert.Null(EntityHelper.Load<PRJ_RC_Entity>(new PRJ_RC_Ref(prj.ISN_PRJ), LoadOptions.Reload));
+        }
+
+        [Fact]
+        public void Project_of_a_group_without_a_project_template_is_built_with_an_empty_number()
+        {
+            using var ctx = _fixture.Open();
+            Sql(@"INSERT INTO DOCGROUP_CL (DUE, ISN_NODE, ISN_HIGH_NODE, PARENT_DUE, IS_NODE, CLASSIF_NAME, DELETED, PROTECTED, WEIGHT, RC_TYPE, DOCGROUP_INDEX,
+    PRJ_NUM_FLAG, PRJ_SHABLON, SHABLON, E_DOCUMENT, PRJ_AUTO_REG, PRJ_DEL_AFTER_REG, PRJ_APPLY_EDS, PRJ_APPLY2_EDS, PRJ_APPLY_EXEC_EDS)
+VALUES ('0.PRJ5.', 91005, 0, '0.', 1, 'Без шаблона проектов', 0, 0, 5, 3, 'БШ', 1, NULL, '{1}-{2}', 0, 0, 0, 0, 0, 0)");
+            ctx.Changes = new Changes();
+            Assert.Equal("", PRJ_RC_Builder.Create(ctx, Reg("0.PRJ5."), null).FREE_NUM ?? "");
         }
 
         [Fact]
@@ -416,6 +440,40 @@ VALUES ('0.D5.', 92005, 0, '0.', 1, 'Партнёров Д.Д.', 0, 0, 5, '0.', 
         }
 
         [Fact]
+        public void Resolutions_under_a_parent_are_numbered_under_its_number_without_the_children_of_a_sibling_of_equal_weight()
+        {
+            using var ctx = _fixture.Open();
+            Sql(@"INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, DUE_DOCGROUP, DOC_DATE, DOC_YEAR, SECURLEVEL, FREE_NUM, ORDER_NUM, DUE_CARD_REG, ISN_CARD_REG,
+    ACCESS_MODE, DELETED, E_DOCUMENT, ANNOTAT)
+VALUES (95003, 1, '0.INP1.', '2026-03-02', 2026, 1, 'ВХ-3', 3, '0.', 0, 0, 0, 0, 'Письмо о сроках') ON CONFLICT DO NOTHING;
+INSERT INTO REF_ACCESS_CARD (ISN_REF_DOC, DUE, KIND_DOC) VALUES (95003, '0.', 1) ON CONFLICT DO NOTHING;");
+            var changes = ctx.Changes = new Changes();
+            var docHelper = new DOC_RC_Helper(ctx, EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95003)));
+            RESOLUTION_Entity Res(RESOLUTION_Entity parent, string text, long weight)
+            {
+                var res = NewResolution(docHelper, parent, text);
+                res.WEIGHT = weight;
+                return res;
+            }
+            // The second and the third top-level resolution have the same weight.
+            var first = Res(null, "Рассмотреть", 1);
+            var second = Res(null, "Подготовить ответ", 2);
+            var third = Res(null, "Проверить сроки", 2);
+            var children = new[] { Res(second, "Собрать сведения", 1), Res(second, "Согласовать", 2) };
+            Res(third, "Уточнить даты", 1);
+            changes.Save();
+            ctx.Changes = null;
+
+            var tree = new DOC_RC_Helper(ctx, EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95003), LoadOptions.Reload)).ResolutionTreeHelper;
+            Assert.Equal(children.Select(r => r.ISN_RESOLUTION), tree.GetItems(ResolutionKind.ProjectAndSent, ResolutionFilter.None, (RESOLUTION_Ref)second.Ref).Select(r => r.ISN_RESOLUTION));
+            var under = tree.GetNumberedItems(ResolutionKind.ProjectAndSent, ResolutionFilter.None, (RESOLUTION_Ref)second.Ref).ToList();
+            var all = tree.GetNumberedItems(ResolutionKind.ProjectAndSent, ResolutionFilter.None, null).ToDictionary(kv => kv.Key.ISN_RESOLUTION, kv => kv.Value);
+            Assert.Equal("1", all[first.ISN_RESOLUTION]);
+            Assert.Equal(new[] { all[second.ISN_RESOLUTION] + ".1", all[second.ISN_RESOLUTION] + ".2" }, under.Select(kv => kv.Value));
+            Assert.Equal(children.Select(r => r.ISN_RESOLUTION), under.Select(kv => kv.Key.ISN_RESOLUTION));
+        }
+
+        [Fact]
         public void Final_delete_of_a_deleted_card_removes_it_with_its_resolution_and_the_resolutions_reply()
         {
             using var ctx = _fixture.Open();
@@ -459,6 +517,16 @@ INSERT INTO USER_CARD_DOCGROUP (ISN_LCLASSIF, DUE_CARD, DUE, FUNC_NUM, ALLOWED) 
             var rf = NewFile(res, "приложение.txt", KIND_ACCESS_Values.FULL);
             ctx.Changes.Save();
             Assert.Equal(res.Res.ISN_RESOLUTION, EntityHelper.Load<REF_FILE_Entity>(rf.Ref, LoadOptions.Reload).ISN_REF_DOC);
+        }
+
+        [Fact]
+        public void Author_comment_file_order_of_a_resolution_is_checked_by_the_authors_rights()
+        {
+            using var ctx = _fixture.Open();
+            var res = OutgoingCardResolution(ctx, "С комментарием автора");
+            Assert.True(res.CanEditFileWeight(null));
+            Assert.True(res.CanEditFileWeight("Comments_Ass"));
+            ctx.Changes = null;
         }
 
         [Fact]
@@ -511,6 +579,19 @@ INSERT INTO USER_CARD_DOCGROUP (ISN_LCLASSIF, DUE_CARD, DUE, FUNC_NUM, ALLOWED) 
         }
 
         [Fact]
+        public void A_department_already_an_executor_of_the_resolution_is_refused_a_second_time()
+        {
+            using var ctx = _fixture.Open();
+            ctx.Changes = new Changes();
+            var docHelper = new DOC_RC_Helper(ctx, EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(95001)));
+            var helper = docHelper.CreateResolutionHelper(NewResolution(docHelper, null, "Исполнить один раз"));
+            helper.Append_REPLY_Department(new DEPARTMENT_Ref("0.D2."));
+            Assert.Contains("Дублирование исполнителей", Assert.ThrowsAny<AppException>(() => helper.Append_REPLY_Department(new DEPARTMENT_Ref("0.D2."))).Message);
+            Assert.Single(helper.Res.REPLY_List);
+            ctx.Changes = null;
+        }
+
+        [Fact]
         public void Signed_project_is_registered_as_a_card_once_and_its_queued_notifications_follow_the_card()
         {
             using var ctx = _fixture.Open();
@@ -541,6 +622,24 @@ INSERT INTO USER_CARD_DOCGROUP (ISN_LCLASSIF, DUE_CARD, DUE, FUNC_NUM, ALLOWED) 
             var again = new DOC_RC_Builder.RegParams { DUE_DOCGROUP = "0.PRJ1.", DOC_DATE = DateTime.Today, regfromprj = 1, isn_prj = prj.ISN_PRJ };
             Assert.Equal("Проект, из которого регистрируется РК, уже зарегистрирован",
                 Assert.ThrowsAny<LogicException>(() => Program.InvokeOperation("API_Build_DOC_RC", JsonConverter.Serialize(again), "0.K9.")).Message);
+        }
+
+        [Fact]
+        public void Approved_project_without_a_signature_is_refused_auto_registration()
+        {
+            using var ctx = _fixture.Open();
+            ctx.ViewContext().CURRENT_CARD = "0.";
+            var prj = EntityHelper.LoadForEdit<PRJ_RC_Entity>(SaveProject(ctx, "0.PRJ1.").Ref);
+            prj.PRJ_STAGE = PrjStage.Approved;
+            ctx.Changes = new Changes();
+            ctx.Changes.Put(prj);
+            ctx.Changes.Save();
+
+            // Refused cleanly: nothing is registered and the reason goes to the protocol of the project.
+            ctx.Changes = new Changes();
+            Assert.Equal(0L, DOC_RC_Builder.AutoRegFromPrj(ctx, prj.ISN_PRJ));
+            Assert.Equal(PrjStage.Approved, EntityHelper.Load<PRJ_RC_Entity>(prj.Ref, LoadOptions.Reload).PRJ_STAGE);
+            Assert.Contains("должен быть подписывающий", NamedSql.Scalar<string>("SELECT OPER_COMMENT FROM PROT WHERE TABLE_ID = 'P' AND REF_ISN = @p", ("p", prj.ISN_PRJ)));
         }
 
         [Fact]

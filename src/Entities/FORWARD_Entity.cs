@@ -105,49 +105,49 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public long ISN_FORWARD
         {
-            get => (long)((object[])this._values)[2];
+            get => (long)this._values[2];
             set => this.SetVal(2, (object)value);
         }
 
         public long? ISN_DOC
         {
-            get => (long?)((object[])this._values)[3];
+            get => (long?)this._values[3];
             set => this.SetVal(3, (object)value);
         }
 
         public KIND_DOC KIND_DOC
         {
-            get => (KIND_DOC)((object[])this._values)[4];
+            get => (KIND_DOC)this._values[4];
             set => this.SetVal(4, (object)value);
         }
 
         public long? ISN_USER
         {
-            get => (long?)((object[])this._values)[5];
+            get => (long?)this._values[5];
             set => this.SetVal(5, (object)value);
         }
 
         public string DUE_CORRESP
         {
-            get => (string)((object[])this._values)[6];
+            get => (string)this._values[6];
             set => this.SetVal(6, (object)value);
         }
 
         public long? ISN_CABINET
         {
-            get => (long?)((object[])this._values)[7];
+            get => (long?)this._values[7];
             set => this.SetVal(7, (object)value);
         }
 
         public string DUE_ADRESAT
         {
-            get => (string)((object[])this._values)[8];
+            get => (string)this._values[8];
             set => this.SetVal(8, (object)value);
         }
 
         public DateTime? SEND_DATE
         {
-            get => (DateTime?)((object[])this._values)[9];
+            get => (DateTime?)this._values[9];
             set => this.SetVal(9, (object)value);
         }
 
@@ -156,7 +156,7 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public int SEND_CARD_ONLY
         {
-            get => (int)((object[])this._values)[10];
+            get => (int)this._values[10];
             set => this.SetVal(10, (object)value);
         }
 

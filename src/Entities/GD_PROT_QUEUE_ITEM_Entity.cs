@@ -51,7 +51,7 @@ namespace Briraria.Delo96.Api.Entities
             {
                 // Unboxing to long throws if the slot holds null or another numeric type, so
                 // ISN_EVENT must be set before it is read.
-                return (long)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.ISN_EVENT];
+                return (long)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.ISN_EVENT];
             }
             set
             {
@@ -64,7 +64,7 @@ namespace Briraria.Delo96.Api.Entities
             get
             {
                 // A direct cast, so a null slot comes back as null rather than failing.
-                return (string)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.OBJECT_ID];
+                return (string)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.OBJECT_ID];
             }
             set
             {
@@ -76,7 +76,7 @@ namespace Briraria.Delo96.Api.Entities
         {
             get
             {
-                return (string)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.SURNAME];
+                return (string)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.SURNAME];
             }
             set
             {
@@ -88,7 +88,7 @@ namespace Briraria.Delo96.Api.Entities
         {
             get
             {
-                return (string)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.SYSTEM];
+                return (string)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.SYSTEM];
             }
             set
             {
@@ -100,7 +100,7 @@ namespace Briraria.Delo96.Api.Entities
         {
             get
             {
-                return (string)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.OBJECT_TYPE];
+                return (string)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.OBJECT_TYPE];
             }
             set
             {
@@ -112,7 +112,7 @@ namespace Briraria.Delo96.Api.Entities
         {
             get
             {
-                return (string)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.RESULT_TYPE];
+                return (string)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.RESULT_TYPE];
             }
             set
             {
@@ -124,7 +124,7 @@ namespace Briraria.Delo96.Api.Entities
         {
             get
             {
-                return (string)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.RESULT];
+                return (string)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.RESULT];
             }
             set
             {
@@ -136,7 +136,7 @@ namespace Briraria.Delo96.Api.Entities
         {
             get
             {
-                return (string)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.OPERATION];
+                return (string)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.OPERATION];
             }
             set
             {
@@ -153,7 +153,7 @@ namespace Briraria.Delo96.Api.Entities
             get
             {
                 // Nullable cast, so an unset slot yields null instead of throwing.
-                return (System.Nullable<System.DateTime>)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.INS_DATE];
+                return (System.Nullable<System.DateTime>)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.INS_DATE];
             }
         }
 

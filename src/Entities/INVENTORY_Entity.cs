@@ -56,13 +56,13 @@ namespace Briraria.Delo96.Api.Entities
 
         public long ISN_INVENTORY
         {
-            get => (long)((object[])this._values)[2];
+            get => (long)this._values[2];
             set => this.SetVal(2, (object)value);
         }
 
         public string DUE
         {
-            get => (string)((object[])this._values)[3];
+            get => (string)this._values[3];
             set => this.SetVal(3, (object)value);
         }
 
@@ -71,19 +71,19 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public long ISN_DOC_RC
         {
-            get => (long)((object[])this._values)[4];
+            get => (long)this._values[4];
             set => this.SetVal(4, (object)value);
         }
 
         public KIND_DOC KIND_DOC
         {
-            get => (KIND_DOC)((object[])this._values)[5];
+            get => (KIND_DOC)this._values[5];
             set => this.SetVal(5, (object)value);
         }
 
         public string NOTE
         {
-            get => (string)((object[])this._values)[6];
+            get => (string)this._values[6];
             set => this.SetVal(6, (object)value);
         }
 
@@ -92,19 +92,19 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public bool DATA_SENT
         {
-            get => (bool)((object[])this._values)[7];
+            get => (bool)this._values[7];
             set => this.SetVal(7, (object)value);
         }
 
         public DateTime? DATE_DATA_SENT
         {
-            get => (DateTime?)((object[])this._values)[8];
+            get => (DateTime?)this._values[8];
             set => this.SetVal(8, (object)value);
         }
 
         public string ID_INVENTORY_EXTERNAL
         {
-            get => (string)((object[])this._values)[9];
+            get => (string)this._values[9];
             set => this.SetVal(9, (object)value);
         }
 

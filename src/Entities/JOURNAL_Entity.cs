@@ -91,121 +91,121 @@ namespace Briraria.Delo96.Api.Entities
 
         public long ISN_JOURNAL
         {
-            get => (long)((object[])this._values)[2];
+            get => (long)this._values[2];
             set => this.SetVal(2, (object)value);
         }
 
         public long ISN_DOC
         {
-            get => (long)((object[])this._values)[3];
+            get => (long)this._values[3];
             set => this.SetVal(3, (object)value);
         }
 
         public KIND_DOC KIND_DOC
         {
-            get => (KIND_DOC)((object[])this._values)[4];
+            get => (KIND_DOC)this._values[4];
             set => this.SetVal(4, (object)value);
         }
 
         public int REC_TYPE
         {
-            get => (int)((object[])this._values)[5];
+            get => (int)this._values[5];
             set => this.SetVal(5, (object)value);
         }
 
         public string DUE_CORRESP
         {
-            get => (string)((object[])this._values)[6];
+            get => (string)this._values[6];
             set => this.SetVal(6, (object)value);
         }
 
         public long? ISN_CABINET
         {
-            get => (long?)((object[])this._values)[7];
+            get => (long?)this._values[7];
             set => this.SetVal(7, (object)value);
         }
 
         public string DUE_ADRESAT
         {
-            get => (string)((object[])this._values)[8];
+            get => (string)this._values[8];
             set => this.SetVal(8, (object)value);
         }
 
         public int? ORIGINAL_NUM
         {
-            get => (int?)((object[])this._values)[9];
+            get => (int?)this._values[9];
             set => this.SetVal(9, (object)value);
         }
 
         public string COPY_NAME
         {
-            get => (string)((object[])this._values)[10];
+            get => (string)this._values[10];
             set => this.SetVal(10, (object)value);
         }
 
         public int OWNER_FLAG
         {
-            get => (int)((object[])this._values)[11];
+            get => (int)this._values[11];
             set => this.SetVal(11, (object)value);
         }
 
         public DateTime? SEND_DATE
         {
-            get => (DateTime?)((object[])this._values)[12];
+            get => (DateTime?)this._values[12];
             set => this.SetVal(12, (object)value);
         }
 
         public DateTime? REESTR_DATE
         {
-            get => (DateTime?)((object[])this._values)[13];
+            get => (DateTime?)this._values[13];
             set => this.SetVal(13, (object)value);
         }
 
         public DateTime? EXPORT_DATE
         {
-            get => (DateTime?)((object[])this._values)[14];
+            get => (DateTime?)this._values[14];
             set => this.SetVal(14, (object)value);
         }
 
         public int REESTR_NUM
         {
-            get => (int)((object[])this._values)[15];
+            get => (int)this._values[15];
             set => this.SetVal(15, (object)value);
         }
 
         public long ISN_NOMENC
         {
-            get => (long)((object[])this._values)[16];
+            get => (long)this._values[16];
             set => this.SetVal(16, (object)value);
         }
 
         public string NOTES
         {
-            get => (string)((object[])this._values)[17];
+            get => (string)this._values[17];
             set => this.SetVal(17, (object)value);
         }
 
         public int ORIG_FLAG
         {
-            get => (int)((object[])this._values)[18];
+            get => (int)this._values[18];
             set => this.SetVal(18, (object)value);
         }
 
         public int? VOL_NUM
         {
-            get => (int?)((object[])this._values)[19];
+            get => (int?)this._values[19];
             set => this.SetVal(19, (object)value);
         }
 
         public int? VOL_STR
         {
-            get => (int?)((object[])this._values)[20];
+            get => (int?)this._values[20];
             set => this.SetVal(20, (object)value);
         }
 
         public int? STR_DOC
         {
-            get => (int?)((object[])this._values)[21];
+            get => (int?)this._values[21];
             set => this.SetVal(21, (object)value);
         }
 
@@ -213,13 +213,13 @@ namespace Briraria.Delo96.Api.Entities
         /// INS_DATE, UPD_DATE, INS_WHO and UPD_WHO are read-only here; their values come only from
         /// what is loaded into slots 22 to 25.
         /// </summary>
-        public DateTime? INS_DATE => (DateTime?)((object[])this._values)[22];
+        public DateTime? INS_DATE => (DateTime?)this._values[22];
 
-        public DateTime? UPD_DATE => (DateTime?)((object[])this._values)[23];
+        public DateTime? UPD_DATE => (DateTime?)this._values[23];
 
-        public long? INS_WHO => (long?)((object[])this._values)[24];
+        public long? INS_WHO => (long?)this._values[24];
 
-        public long? UPD_WHO => (long?)((object[])this._values)[25];
+        public long? UPD_WHO => (long?)this._values[25];
 
         /// <summary>
         /// ISN_NOMENC is a plain long, so 0 stands for "no nomenclature item" and gives no

@@ -52,31 +52,31 @@ namespace Briraria.Delo96.Api.Entities
 
         public long ISN_FILELINK
         {
-            get => (long)((object[])this._values)[2];
+            get => (long)this._values[2];
             set => this.SetVal(2, (object)value);
         }
 
         public long ISN_LIBRARY
         {
-            get => (long)((object[])this._values)[3];
+            get => (long)this._values[3];
             set => this.SetVal(3, (object)value);
         }
 
         public string PATH
         {
-            get => (string)((object[])this._values)[4];
+            get => (string)this._values[4];
             set => this.SetVal(4, (object)value);
         }
 
         public string ID
         {
-            get => (string)((object[])this._values)[5];
+            get => (string)this._values[5];
             set => this.SetVal(5, (object)value);
         }
 
         public string FILE_EXTENSION
         {
-            get => (string)((object[])this._values)[6];
+            get => (string)this._values[6];
             set => this.SetVal(6, (object)value);
         }
 

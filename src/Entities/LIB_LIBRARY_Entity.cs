@@ -41,19 +41,19 @@ namespace Briraria.Delo96.Api.Entities
 
         public long ISN_LIBRARY
         {
-            get => (long)((object[])this._values)[2];
+            get => (long)this._values[2];
             set => this.SetVal(2, (object)value);
         }
 
         public string NAME
         {
-            get => (string)((object[])this._values)[3];
+            get => (string)this._values[3];
             set => this.SetVal(3, (object)value);
         }
 
         public string DESCRIPTION
         {
-            get => (string)((object[])this._values)[4];
+            get => (string)this._values[4];
             set => this.SetVal(4, (object)value);
         }
 

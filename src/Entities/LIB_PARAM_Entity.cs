@@ -52,7 +52,7 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public long ISN_LIB_PARAM
         {
-            get => (long)((object[])this._values)[2];
+            get => (long)this._values[2];
             private set
             {
             }
@@ -60,19 +60,19 @@ namespace Briraria.Delo96.Api.Entities
 
         public long ISN_LIBRARY
         {
-            get => (long)((object[])this._values)[3];
+            get => (long)this._values[3];
             set => this.SetVal(3, (object)value);
         }
 
         public string PARAM_NAME
         {
-            get => (string)((object[])this._values)[4];
+            get => (string)this._values[4];
             set => this.SetVal(4, (object)value);
         }
 
         public string PARAM_VALUE
         {
-            get => (string)((object[])this._values)[5];
+            get => (string)this._values[5];
             set => this.SetVal(5, (object)value);
         }
 

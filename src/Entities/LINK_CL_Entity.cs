@@ -52,37 +52,37 @@ namespace Briraria.Delo96.Api.Entities
 
         public int? LINK_TYPE
         {
-            get => (int?)((object[])this._values)[8];
+            get => (int?)this._values[8];
             set => this.SetVal(8, (object)value);
         }
 
         public int? LINK_DIR
         {
-            get => (int?)((object[])this._values)[9];
+            get => (int?)this._values[9];
             set => this.SetVal(9, (object)value);
         }
 
         public string LINK_INDEX
         {
-            get => (string)((object[])this._values)[10];
+            get => (string)this._values[10];
             set => this.SetVal(10, (object)value);
         }
 
         public long ISN_PARE_LINK
         {
-            get => (long)((object[])this._values)[11];
+            get => (long)this._values[11];
             set => this.SetVal(11, (object)value);
         }
 
         public int TRANSPARENT
         {
-            get => (int)((object[])this._values)[12];
+            get => (int)this._values[12];
             set => this.SetVal(12, (object)value);
         }
 
         public string MEDO_ID
         {
-            get => (string)((object[])this._values)[13];
+            get => (string)this._values[13];
             set => this.SetVal(13, (object)value);
         }
 

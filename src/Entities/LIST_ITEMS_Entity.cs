@@ -82,13 +82,13 @@ namespace Briraria.Delo96.Api.Entities
 
         public long ISN_LIST
         {
-            get => (long)((object[])this._values)[2];
+            get => (long)this._values[2];
             set => this.SetVal(2, (object)value);
         }
 
         public long REF_ISN
         {
-            get => (long)((object[])this._values)[3];
+            get => (long)this._values[3];
             set => this.SetVal(3, (object)value);
         }
 
@@ -97,13 +97,13 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public long? WEIGHT
         {
-            get => (long?)((object[])this._values)[4];
+            get => (long?)this._values[4];
             set => this.SetVal(4, (object)value);
         }
 
         public string NOTE
         {
-            get => (string)((object[])this._values)[5];
+            get => (string)this._values[5];
             set => this.SetVal(5, (object)value);
         }
 

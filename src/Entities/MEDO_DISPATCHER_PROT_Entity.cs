@@ -59,31 +59,31 @@ namespace Briraria.Delo96.Api.Entities
 
         public long ISN_MEDO_DISPATCHER_PROT
         {
-            get => (long)((object[])this._values)[2];
+            get => (long)this._values[2];
             set => this.SetVal(2, (object)value);
         }
 
         public string ID_MSG
         {
-            get => (string)((object[])this._values)[3];
+            get => (string)this._values[3];
             set => this.SetVal(3, (object)value);
         }
 
         public string ID_DOC
         {
-            get => (string)((object[])this._values)[4];
+            get => (string)this._values[4];
             set => this.SetVal(4, (object)value);
         }
 
         public int? DOC_TYPE
         {
-            get => (int?)((object[])this._values)[5];
+            get => (int?)this._values[5];
             set => this.SetVal(5, (object)value);
         }
 
         public string FORMAT
         {
-            get => (string)((object[])this._values)[6];
+            get => (string)this._values[6];
             set => this.SetVal(6, (object)value);
         }
 
@@ -93,7 +93,7 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public int MSG_DIRECTION
         {
-            get => (int)((object[])this._values)[7];
+            get => (int)this._values[7];
             set => this.SetVal(7, (object)value);
         }
 
@@ -102,73 +102,73 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public int? IS_DSP
         {
-            get => (int?)((object[])this._values)[8];
+            get => (int?)this._values[8];
             set => this.SetVal(8, (object)value);
         }
 
         public int RESULT_STATUS
         {
-            get => (int)((object[])this._values)[9];
+            get => (int)this._values[9];
             set => this.SetVal(9, (object)value);
         }
 
         public DateTime? GATE_CONTACT_DATE
         {
-            get => (DateTime?)((object[])this._values)[10];
+            get => (DateTime?)this._values[10];
             set => this.SetVal(10, (object)value);
         }
 
         public DateTime? NODE_CONTACT_DATE
         {
-            get => (DateTime?)((object[])this._values)[11];
+            get => (DateTime?)this._values[11];
             set => this.SetVal(11, (object)value);
         }
 
         public string SENDER_GATE_ID
         {
-            get => (string)((object[])this._values)[12];
+            get => (string)this._values[12];
             set => this.SetVal(12, (object)value);
         }
 
         public string SENDER_ORGANIZ_ID
         {
-            get => (string)((object[])this._values)[13];
+            get => (string)this._values[13];
             set => this.SetVal(13, (object)value);
         }
 
         public string SENDER_ORGANIZ_NAME
         {
-            get => (string)((object[])this._values)[14];
+            get => (string)this._values[14];
             set => this.SetVal(14, (object)value);
         }
 
         public string RECEIVER_ORGANIZ_ID
         {
-            get => (string)((object[])this._values)[15];
+            get => (string)this._values[15];
             set => this.SetVal(15, (object)value);
         }
 
         public string RECEIVER_ORGANIZ_NAME
         {
-            get => (string)((object[])this._values)[16];
+            get => (string)this._values[16];
             set => this.SetVal(16, (object)value);
         }
 
         public string LOCAL_FOLDER
         {
-            get => (string)((object[])this._values)[17];
+            get => (string)this._values[17];
             set => this.SetVal(17, (object)value);
         }
 
         public string PROT_COMMENT
         {
-            get => (string)((object[])this._values)[18];
+            get => (string)this._values[18];
             set => this.SetVal(18, (object)value);
         }
 
         public long? ISN_MEDO_NODE
         {
-            get => (long?)((object[])this._values)[19];
+            get => (long?)this._values[19];
             set => this.SetVal(19, (object)value);
         }
 

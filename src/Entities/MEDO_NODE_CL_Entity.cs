@@ -40,13 +40,13 @@ namespace Briraria.Delo96.Api.Entities
 
         public string NAME
         {
-            get => (string)((object[])this._values)[8];
+            get => (string)this._values[8];
             set => this.SetVal(8, (object)value);
         }
 
         public string DIRECTORY
         {
-            get => (string)((object[])this._values)[9];
+            get => (string)this._values[9];
             set => this.SetVal(9, (object)value);
         }
 
@@ -55,27 +55,27 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public string PASSWORD
         {
-            get => (string)((object[])this._values)[10];
+            get => (string)this._values[10];
         }
 
         public DateTime? INS_DATE
         {
-            get => (DateTime?)((object[])this._values)[11];
+            get => (DateTime?)this._values[11];
         }
 
         public DateTime? UPD_DATE
         {
-            get => (DateTime?)((object[])this._values)[12];
+            get => (DateTime?)this._values[12];
         }
 
         public long? INS_WHO
         {
-            get => (long?)((object[])this._values)[13];
+            get => (long?)this._values[13];
         }
 
         public long? UPD_WHO
         {
-            get => (long?)((object[])this._values)[14];
+            get => (long?)this._values[14];
         }
 
         /// <summary>

@@ -106,49 +106,49 @@ namespace Briraria.Delo96.Api.Entities
         public long ISN_FORWARD
         {
             get => (long)this._values[2];
-            set => this.SetVal(2, (object)value);
+            set => this.SetVal(2, value);
         }
 
         public long? ISN_DOC
         {
             get => (long?)this._values[3];
-            set => this.SetVal(3, (object)value);
+            set => this.SetVal(3, value);
         }
 
         public KIND_DOC KIND_DOC
         {
             get => (KIND_DOC)this._values[4];
-            set => this.SetVal(4, (object)value);
+            set => this.SetVal(4, value);
         }
 
         public long? ISN_USER
         {
             get => (long?)this._values[5];
-            set => this.SetVal(5, (object)value);
+            set => this.SetVal(5, value);
         }
 
         public string DUE_CORRESP
         {
             get => (string)this._values[6];
-            set => this.SetVal(6, (object)value);
+            set => this.SetVal(6, value);
         }
 
         public long? ISN_CABINET
         {
             get => (long?)this._values[7];
-            set => this.SetVal(7, (object)value);
+            set => this.SetVal(7, value);
         }
 
         public string DUE_ADRESAT
         {
             get => (string)this._values[8];
-            set => this.SetVal(8, (object)value);
+            set => this.SetVal(8, value);
         }
 
         public DateTime? SEND_DATE
         {
             get => (DateTime?)this._values[9];
-            set => this.SetVal(9, (object)value);
+            set => this.SetVal(9, value);
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace Briraria.Delo96.Api.Entities
         public int SEND_CARD_ONLY
         {
             get => (int)this._values[10];
-            set => this.SetVal(10, (object)value);
+            set => this.SetVal(10, value);
         }
 
         /// <summary>

@@ -55,7 +55,7 @@ namespace Briraria.Delo96.Api.Entities
             }
             set
             {
-                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.ISN_EVENT, (object)value);
+                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.ISN_EVENT, value);
             }
         }
 
@@ -68,7 +68,7 @@ namespace Briraria.Delo96.Api.Entities
             }
             set
             {
-                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.OBJECT_ID, (object)value);
+                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.OBJECT_ID, value);
             }
         }
 
@@ -80,7 +80,7 @@ namespace Briraria.Delo96.Api.Entities
             }
             set
             {
-                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.SURNAME, (object)value);
+                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.SURNAME, value);
             }
         }
 
@@ -92,7 +92,7 @@ namespace Briraria.Delo96.Api.Entities
             }
             set
             {
-                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.SYSTEM, (object)value);
+                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.SYSTEM, value);
             }
         }
 
@@ -104,7 +104,7 @@ namespace Briraria.Delo96.Api.Entities
             }
             set
             {
-                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.OBJECT_TYPE, (object)value);
+                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.OBJECT_TYPE, value);
             }
         }
 
@@ -116,7 +116,7 @@ namespace Briraria.Delo96.Api.Entities
             }
             set
             {
-                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.RESULT_TYPE, (object)value);
+                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.RESULT_TYPE, value);
             }
         }
 
@@ -128,7 +128,7 @@ namespace Briraria.Delo96.Api.Entities
             }
             set
             {
-                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.RESULT, (object)value);
+                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.RESULT, value);
             }
         }
 
@@ -140,7 +140,7 @@ namespace Briraria.Delo96.Api.Entities
             }
             set
             {
-                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.OPERATION, (object)value);
+                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.OPERATION, value);
             }
         }
 

@@ -57,13 +57,13 @@ namespace Briraria.Delo96.Api.Entities
         public long ISN_INVENTORY
         {
             get => (long)this._values[2];
-            set => this.SetVal(2, (object)value);
+            set => this.SetVal(2, value);
         }
 
         public string DUE
         {
             get => (string)this._values[3];
-            set => this.SetVal(3, (object)value);
+            set => this.SetVal(3, value);
         }
 
         /// <summary>
@@ -72,19 +72,19 @@ namespace Briraria.Delo96.Api.Entities
         public long ISN_DOC_RC
         {
             get => (long)this._values[4];
-            set => this.SetVal(4, (object)value);
+            set => this.SetVal(4, value);
         }
 
         public KIND_DOC KIND_DOC
         {
             get => (KIND_DOC)this._values[5];
-            set => this.SetVal(5, (object)value);
+            set => this.SetVal(5, value);
         }
 
         public string NOTE
         {
             get => (string)this._values[6];
-            set => this.SetVal(6, (object)value);
+            set => this.SetVal(6, value);
         }
 
         /// <summary>
@@ -93,19 +93,19 @@ namespace Briraria.Delo96.Api.Entities
         public bool DATA_SENT
         {
             get => (bool)this._values[7];
-            set => this.SetVal(7, (object)value);
+            set => this.SetVal(7, value);
         }
 
         public DateTime? DATE_DATA_SENT
         {
             get => (DateTime?)this._values[8];
-            set => this.SetVal(8, (object)value);
+            set => this.SetVal(8, value);
         }
 
         public string ID_INVENTORY_EXTERNAL
         {
             get => (string)this._values[9];
-            set => this.SetVal(9, (object)value);
+            set => this.SetVal(9, value);
         }
 
         /// <summary>

@@ -92,121 +92,121 @@ namespace Briraria.Delo96.Api.Entities
         public long ISN_JOURNAL
         {
             get => (long)this._values[2];
-            set => this.SetVal(2, (object)value);
+            set => this.SetVal(2, value);
         }
 
         public long ISN_DOC
         {
             get => (long)this._values[3];
-            set => this.SetVal(3, (object)value);
+            set => this.SetVal(3, value);
         }
 
         public KIND_DOC KIND_DOC
         {
             get => (KIND_DOC)this._values[4];
-            set => this.SetVal(4, (object)value);
+            set => this.SetVal(4, value);
         }
 
         public int REC_TYPE
         {
             get => (int)this._values[5];
-            set => this.SetVal(5, (object)value);
+            set => this.SetVal(5, value);
         }
 
         public string DUE_CORRESP
         {
             get => (string)this._values[6];
-            set => this.SetVal(6, (object)value);
+            set => this.SetVal(6, value);
         }
 
         public long? ISN_CABINET
         {
             get => (long?)this._values[7];
-            set => this.SetVal(7, (object)value);
+            set => this.SetVal(7, value);
         }
 
         public string DUE_ADRESAT
         {
             get => (string)this._values[8];
-            set => this.SetVal(8, (object)value);
+            set => this.SetVal(8, value);
         }
 
         public int? ORIGINAL_NUM
         {
             get => (int?)this._values[9];
-            set => this.SetVal(9, (object)value);
+            set => this.SetVal(9, value);
         }
 
         public string COPY_NAME
         {
             get => (string)this._values[10];
-            set => this.SetVal(10, (object)value);
+            set => this.SetVal(10, value);
         }
 
         public int OWNER_FLAG
         {
             get => (int)this._values[11];
-            set => this.SetVal(11, (object)value);
+            set => this.SetVal(11, value);
         }
 
         public DateTime? SEND_DATE
         {
             get => (DateTime?)this._values[12];
-            set => this.SetVal(12, (object)value);
+            set => this.SetVal(12, value);
         }
 
         public DateTime? REESTR_DATE
         {
             get => (DateTime?)this._values[13];
-            set => this.SetVal(13, (object)value);
+            set => this.SetVal(13, value);
         }
 
         public DateTime? EXPORT_DATE
         {
             get => (DateTime?)this._values[14];
-            set => this.SetVal(14, (object)value);
+            set => this.SetVal(14, value);
         }
 
         public int REESTR_NUM
         {
             get => (int)this._values[15];
-            set => this.SetVal(15, (object)value);
+            set => this.SetVal(15, value);
         }
 
         public long ISN_NOMENC
         {
             get => (long)this._values[16];
-            set => this.SetVal(16, (object)value);
+            set => this.SetVal(16, value);
         }
 
         public string NOTES
         {
             get => (string)this._values[17];
-            set => this.SetVal(17, (object)value);
+            set => this.SetVal(17, value);
         }
 
         public int ORIG_FLAG
         {
             get => (int)this._values[18];
-            set => this.SetVal(18, (object)value);
+            set => this.SetVal(18, value);
         }
 
         public int? VOL_NUM
         {
             get => (int?)this._values[19];
-            set => this.SetVal(19, (object)value);
+            set => this.SetVal(19, value);
         }
 
         public int? VOL_STR
         {
             get => (int?)this._values[20];
-            set => this.SetVal(20, (object)value);
+            set => this.SetVal(20, value);
         }
 
         public int? STR_DOC
         {
             get => (int?)this._values[21];
-            set => this.SetVal(21, (object)value);
+            set => this.SetVal(21, value);
         }
 
         /// <summary>

@@ -53,31 +53,31 @@ namespace Briraria.Delo96.Api.Entities
         public long ISN_FILELINK
         {
             get => (long)this._values[2];
-            set => this.SetVal(2, (object)value);
+            set => this.SetVal(2, value);
         }
 
         public long ISN_LIBRARY
         {
             get => (long)this._values[3];
-            set => this.SetVal(3, (object)value);
+            set => this.SetVal(3, value);
         }
 
         public string PATH
         {
             get => (string)this._values[4];
-            set => this.SetVal(4, (object)value);
+            set => this.SetVal(4, value);
         }
 
         public string ID
         {
             get => (string)this._values[5];
-            set => this.SetVal(5, (object)value);
+            set => this.SetVal(5, value);
         }
 
         public string FILE_EXTENSION
         {
             get => (string)this._values[6];
-            set => this.SetVal(6, (object)value);
+            set => this.SetVal(6, value);
         }
 
         /// <summary>

@@ -42,19 +42,19 @@ namespace Briraria.Delo96.Api.Entities
         public long ISN_LIBRARY
         {
             get => (long)this._values[2];
-            set => this.SetVal(2, (object)value);
+            set => this.SetVal(2, value);
         }
 
         public string NAME
         {
             get => (string)this._values[3];
-            set => this.SetVal(3, (object)value);
+            set => this.SetVal(3, value);
         }
 
         public string DESCRIPTION
         {
             get => (string)this._values[4];
-            set => this.SetVal(4, (object)value);
+            set => this.SetVal(4, value);
         }
 
         /// <summary>

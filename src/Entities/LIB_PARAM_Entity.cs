@@ -61,19 +61,19 @@ namespace Briraria.Delo96.Api.Entities
         public long ISN_LIBRARY
         {
             get => (long)this._values[3];
-            set => this.SetVal(3, (object)value);
+            set => this.SetVal(3, value);
         }
 
         public string PARAM_NAME
         {
             get => (string)this._values[4];
-            set => this.SetVal(4, (object)value);
+            set => this.SetVal(4, value);
         }
 
         public string PARAM_VALUE
         {
             get => (string)this._values[5];
-            set => this.SetVal(5, (object)value);
+            set => this.SetVal(5, value);
         }
 
         /// <summary>

@@ -53,37 +53,37 @@ namespace Briraria.Delo96.Api.Entities
         public int? LINK_TYPE
         {
             get => (int?)this._values[8];
-            set => this.SetVal(8, (object)value);
+            set => this.SetVal(8, value);
         }
 
         public int? LINK_DIR
         {
             get => (int?)this._values[9];
-            set => this.SetVal(9, (object)value);
+            set => this.SetVal(9, value);
         }
 
         public string LINK_INDEX
         {
             get => (string)this._values[10];
-            set => this.SetVal(10, (object)value);
+            set => this.SetVal(10, value);
         }
 
         public long ISN_PARE_LINK
         {
             get => (long)this._values[11];
-            set => this.SetVal(11, (object)value);
+            set => this.SetVal(11, value);
         }
 
         public int TRANSPARENT
         {
             get => (int)this._values[12];
-            set => this.SetVal(12, (object)value);
+            set => this.SetVal(12, value);
         }
 
         public string MEDO_ID
         {
             get => (string)this._values[13];
-            set => this.SetVal(13, (object)value);
+            set => this.SetVal(13, value);
         }
 
         /// <summary>

@@ -15,8 +15,8 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public LIST_ITEMS_Ref(long ISN_LIST, long REF_ISN)
         {
-            this["ISN_LIST"] = (object)ISN_LIST;
-            this["REF_ISN"] = (object)REF_ISN;
+            this["ISN_LIST"] = ISN_LIST;
+            this["REF_ISN"] = REF_ISN;
         }
 
         public long ISN_LIST
@@ -83,13 +83,13 @@ namespace Briraria.Delo96.Api.Entities
         public long ISN_LIST
         {
             get => (long)this._values[2];
-            set => this.SetVal(2, (object)value);
+            set => this.SetVal(2, value);
         }
 
         public long REF_ISN
         {
             get => (long)this._values[3];
-            set => this.SetVal(3, (object)value);
+            set => this.SetVal(3, value);
         }
 
         /// <summary>
@@ -98,13 +98,13 @@ namespace Briraria.Delo96.Api.Entities
         public long? WEIGHT
         {
             get => (long?)this._values[4];
-            set => this.SetVal(4, (object)value);
+            set => this.SetVal(4, value);
         }
 
         public string NOTE
         {
             get => (string)this._values[5];
-            set => this.SetVal(5, (object)value);
+            set => this.SetVal(5, value);
         }
 
         private enum Fld

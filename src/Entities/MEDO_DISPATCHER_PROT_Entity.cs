@@ -60,31 +60,31 @@ namespace Briraria.Delo96.Api.Entities
         public long ISN_MEDO_DISPATCHER_PROT
         {
             get => (long)this._values[2];
-            set => this.SetVal(2, (object)value);
+            set => this.SetVal(2, value);
         }
 
         public string ID_MSG
         {
             get => (string)this._values[3];
-            set => this.SetVal(3, (object)value);
+            set => this.SetVal(3, value);
         }
 
         public string ID_DOC
         {
             get => (string)this._values[4];
-            set => this.SetVal(4, (object)value);
+            set => this.SetVal(4, value);
         }
 
         public int? DOC_TYPE
         {
             get => (int?)this._values[5];
-            set => this.SetVal(5, (object)value);
+            set => this.SetVal(5, value);
         }
 
         public string FORMAT
         {
             get => (string)this._values[6];
-            set => this.SetVal(6, (object)value);
+            set => this.SetVal(6, value);
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace Briraria.Delo96.Api.Entities
         public int MSG_DIRECTION
         {
             get => (int)this._values[7];
-            set => this.SetVal(7, (object)value);
+            set => this.SetVal(7, value);
         }
 
         /// <summary>
@@ -103,73 +103,73 @@ namespace Briraria.Delo96.Api.Entities
         public int? IS_DSP
         {
             get => (int?)this._values[8];
-            set => this.SetVal(8, (object)value);
+            set => this.SetVal(8, value);
         }
 
         public int RESULT_STATUS
         {
             get => (int)this._values[9];
-            set => this.SetVal(9, (object)value);
+            set => this.SetVal(9, value);
         }
 
         public DateTime? GATE_CONTACT_DATE
         {
             get => (DateTime?)this._values[10];
-            set => this.SetVal(10, (object)value);
+            set => this.SetVal(10, value);
         }
 
         public DateTime? NODE_CONTACT_DATE
         {
             get => (DateTime?)this._values[11];
-            set => this.SetVal(11, (object)value);
+            set => this.SetVal(11, value);
         }
 
         public string SENDER_GATE_ID
         {
             get => (string)this._values[12];
-            set => this.SetVal(12, (object)value);
+            set => this.SetVal(12, value);
         }
 
         public string SENDER_ORGANIZ_ID
         {
             get => (string)this._values[13];
-            set => this.SetVal(13, (object)value);
+            set => this.SetVal(13, value);
         }
 
         public string SENDER_ORGANIZ_NAME
         {
             get => (string)this._values[14];
-            set => this.SetVal(14, (object)value);
+            set => this.SetVal(14, value);
         }
 
         public string RECEIVER_ORGANIZ_ID
         {
             get => (string)this._values[15];
-            set => this.SetVal(15, (object)value);
+            set => this.SetVal(15, value);
         }
 
         public string RECEIVER_ORGANIZ_NAME
         {
             get => (string)this._values[16];
-            set => this.SetVal(16, (object)value);
+            set => this.SetVal(16, value);
         }
 
         public string LOCAL_FOLDER
         {
             get => (string)this._values[17];
-            set => this.SetVal(17, (object)value);
+            set => this.SetVal(17, value);
         }
 
         public string PROT_COMMENT
         {
             get => (string)this._values[18];
-            set => this.SetVal(18, (object)value);
+            set => this.SetVal(18, value);
         }
 
         public long? ISN_MEDO_NODE
         {
             get => (long?)this._values[19];
-            set => this.SetVal(19, (object)value);
+            set => this.SetVal(19, value);
         }
 
         /// <summary>

@@ -41,13 +41,13 @@ namespace Briraria.Delo96.Api.Entities
         public string NAME
         {
             get => (string)this._values[8];
-            set => this.SetVal(8, (object)value);
+            set => this.SetVal(8, value);
         }
 
         public string DIRECTORY
         {
             get => (string)this._values[9];
-            set => this.SetVal(9, (object)value);
+            set => this.SetVal(9, value);
         }
 
         /// <summary>

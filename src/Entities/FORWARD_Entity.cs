@@ -105,50 +105,50 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public long ISN_FORWARD
         {
-            get => (long)this._values[2];
-            set => this.SetVal(2, value);
+            get => (long)this._values[(int)Fld.ISN_FORWARD];
+            set => this.SetVal((int)Fld.ISN_FORWARD, value);
         }
 
         public long? ISN_DOC
         {
-            get => (long?)this._values[3];
-            set => this.SetVal(3, value);
+            get => (long?)this._values[(int)Fld.ISN_DOC];
+            set => this.SetVal((int)Fld.ISN_DOC, value);
         }
 
         public KIND_DOC KIND_DOC
         {
-            get => (KIND_DOC)this._values[4];
-            set => this.SetVal(4, value);
+            get => (KIND_DOC)this._values[(int)Fld.KIND_DOC];
+            set => this.SetVal((int)Fld.KIND_DOC, value);
         }
 
         public long? ISN_USER
         {
-            get => (long?)this._values[5];
-            set => this.SetVal(5, value);
+            get => (long?)this._values[(int)Fld.ISN_USER];
+            set => this.SetVal((int)Fld.ISN_USER, value);
         }
 
         public string DUE_CORRESP
         {
-            get => (string)this._values[6];
-            set => this.SetVal(6, value);
+            get => (string)this._values[(int)Fld.DUE_CORRESP];
+            set => this.SetVal((int)Fld.DUE_CORRESP, value);
         }
 
         public long? ISN_CABINET
         {
-            get => (long?)this._values[7];
-            set => this.SetVal(7, value);
+            get => (long?)this._values[(int)Fld.ISN_CABINET];
+            set => this.SetVal((int)Fld.ISN_CABINET, value);
         }
 
         public string DUE_ADRESAT
         {
-            get => (string)this._values[8];
-            set => this.SetVal(8, value);
+            get => (string)this._values[(int)Fld.DUE_ADRESAT];
+            set => this.SetVal((int)Fld.DUE_ADRESAT, value);
         }
 
         public DateTime? SEND_DATE
         {
-            get => (DateTime?)this._values[9];
-            set => this.SetVal(9, value);
+            get => (DateTime?)this._values[(int)Fld.SEND_DATE];
+            set => this.SetVal((int)Fld.SEND_DATE, value);
         }
 
         /// <summary>
@@ -156,8 +156,8 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public int SEND_CARD_ONLY
         {
-            get => (int)this._values[10];
-            set => this.SetVal(10, value);
+            get => (int)this._values[(int)Fld.SEND_CARD_ONLY];
+            set => this.SetVal((int)Fld.SEND_CARD_ONLY, value);
         }
 
         /// <summary>

@@ -56,14 +56,14 @@ namespace Briraria.Delo96.Api.Entities
 
         public long ISN_INVENTORY
         {
-            get => (long)this._values[2];
-            set => this.SetVal(2, value);
+            get => (long)this._values[(int)Fld.ISN_INVENTORY];
+            set => this.SetVal((int)Fld.ISN_INVENTORY, value);
         }
 
         public string DUE
         {
-            get => (string)this._values[3];
-            set => this.SetVal(3, value);
+            get => (string)this._values[(int)Fld.DUE];
+            set => this.SetVal((int)Fld.DUE, value);
         }
 
         /// <summary>
@@ -71,20 +71,20 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public long ISN_DOC_RC
         {
-            get => (long)this._values[4];
-            set => this.SetVal(4, value);
+            get => (long)this._values[(int)Fld.ISN_DOC_RC];
+            set => this.SetVal((int)Fld.ISN_DOC_RC, value);
         }
 
         public KIND_DOC KIND_DOC
         {
-            get => (KIND_DOC)this._values[5];
-            set => this.SetVal(5, value);
+            get => (KIND_DOC)this._values[(int)Fld.KIND_DOC];
+            set => this.SetVal((int)Fld.KIND_DOC, value);
         }
 
         public string NOTE
         {
-            get => (string)this._values[6];
-            set => this.SetVal(6, value);
+            get => (string)this._values[(int)Fld.NOTE];
+            set => this.SetVal((int)Fld.NOTE, value);
         }
 
         /// <summary>
@@ -92,20 +92,20 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public bool DATA_SENT
         {
-            get => (bool)this._values[7];
-            set => this.SetVal(7, value);
+            get => (bool)this._values[(int)Fld.DATA_SENT];
+            set => this.SetVal((int)Fld.DATA_SENT, value);
         }
 
         public DateTime? DATE_DATA_SENT
         {
-            get => (DateTime?)this._values[8];
-            set => this.SetVal(8, value);
+            get => (DateTime?)this._values[(int)Fld.DATE_DATA_SENT];
+            set => this.SetVal((int)Fld.DATE_DATA_SENT, value);
         }
 
         public string ID_INVENTORY_EXTERNAL
         {
-            get => (string)this._values[9];
-            set => this.SetVal(9, value);
+            get => (string)this._values[(int)Fld.ID_INVENTORY_EXTERNAL];
+            set => this.SetVal((int)Fld.ID_INVENTORY_EXTERNAL, value);
         }
 
         /// <summary>

@@ -91,135 +91,135 @@ namespace Briraria.Delo96.Api.Entities
 
         public long ISN_JOURNAL
         {
-            get => (long)this._values[2];
-            set => this.SetVal(2, value);
+            get => (long)this._values[(int)Fld.ISN_JOURNAL];
+            set => this.SetVal((int)Fld.ISN_JOURNAL, value);
         }
 
         public long ISN_DOC
         {
-            get => (long)this._values[3];
-            set => this.SetVal(3, value);
+            get => (long)this._values[(int)Fld.ISN_DOC];
+            set => this.SetVal((int)Fld.ISN_DOC, value);
         }
 
         public KIND_DOC KIND_DOC
         {
-            get => (KIND_DOC)this._values[4];
-            set => this.SetVal(4, value);
+            get => (KIND_DOC)this._values[(int)Fld.KIND_DOC];
+            set => this.SetVal((int)Fld.KIND_DOC, value);
         }
 
         public int REC_TYPE
         {
-            get => (int)this._values[5];
-            set => this.SetVal(5, value);
+            get => (int)this._values[(int)Fld.REC_TYPE];
+            set => this.SetVal((int)Fld.REC_TYPE, value);
         }
 
         public string DUE_CORRESP
         {
-            get => (string)this._values[6];
-            set => this.SetVal(6, value);
+            get => (string)this._values[(int)Fld.DUE_CORRESP];
+            set => this.SetVal((int)Fld.DUE_CORRESP, value);
         }
 
         public long? ISN_CABINET
         {
-            get => (long?)this._values[7];
-            set => this.SetVal(7, value);
+            get => (long?)this._values[(int)Fld.ISN_CABINET];
+            set => this.SetVal((int)Fld.ISN_CABINET, value);
         }
 
         public string DUE_ADRESAT
         {
-            get => (string)this._values[8];
-            set => this.SetVal(8, value);
+            get => (string)this._values[(int)Fld.DUE_ADRESAT];
+            set => this.SetVal((int)Fld.DUE_ADRESAT, value);
         }
 
         public int? ORIGINAL_NUM
         {
-            get => (int?)this._values[9];
-            set => this.SetVal(9, value);
+            get => (int?)this._values[(int)Fld.ORIGINAL_NUM];
+            set => this.SetVal((int)Fld.ORIGINAL_NUM, value);
         }
 
         public string COPY_NAME
         {
-            get => (string)this._values[10];
-            set => this.SetVal(10, value);
+            get => (string)this._values[(int)Fld.COPY_NAME];
+            set => this.SetVal((int)Fld.COPY_NAME, value);
         }
 
         public int OWNER_FLAG
         {
-            get => (int)this._values[11];
-            set => this.SetVal(11, value);
+            get => (int)this._values[(int)Fld.OWNER_FLAG];
+            set => this.SetVal((int)Fld.OWNER_FLAG, value);
         }
 
         public DateTime? SEND_DATE
         {
-            get => (DateTime?)this._values[12];
-            set => this.SetVal(12, value);
+            get => (DateTime?)this._values[(int)Fld.SEND_DATE];
+            set => this.SetVal((int)Fld.SEND_DATE, value);
         }
 
         public DateTime? REESTR_DATE
         {
-            get => (DateTime?)this._values[13];
-            set => this.SetVal(13, value);
+            get => (DateTime?)this._values[(int)Fld.REESTR_DATE];
+            set => this.SetVal((int)Fld.REESTR_DATE, value);
         }
 
         public DateTime? EXPORT_DATE
         {
-            get => (DateTime?)this._values[14];
-            set => this.SetVal(14, value);
+            get => (DateTime?)this._values[(int)Fld.EXPORT_DATE];
+            set => this.SetVal((int)Fld.EXPORT_DATE, value);
         }
 
         public int REESTR_NUM
         {
-            get => (int)this._values[15];
-            set => this.SetVal(15, value);
+            get => (int)this._values[(int)Fld.REESTR_NUM];
+            set => this.SetVal((int)Fld.REESTR_NUM, value);
         }
 
         public long ISN_NOMENC
         {
-            get => (long)this._values[16];
-            set => this.SetVal(16, value);
+            get => (long)this._values[(int)Fld.ISN_NOMENC];
+            set => this.SetVal((int)Fld.ISN_NOMENC, value);
         }
 
         public string NOTES
         {
-            get => (string)this._values[17];
-            set => this.SetVal(17, value);
+            get => (string)this._values[(int)Fld.NOTES];
+            set => this.SetVal((int)Fld.NOTES, value);
         }
 
         public int ORIG_FLAG
         {
-            get => (int)this._values[18];
-            set => this.SetVal(18, value);
+            get => (int)this._values[(int)Fld.ORIG_FLAG];
+            set => this.SetVal((int)Fld.ORIG_FLAG, value);
         }
 
         public int? VOL_NUM
         {
-            get => (int?)this._values[19];
-            set => this.SetVal(19, value);
+            get => (int?)this._values[(int)Fld.VOL_NUM];
+            set => this.SetVal((int)Fld.VOL_NUM, value);
         }
 
         public int? VOL_STR
         {
-            get => (int?)this._values[20];
-            set => this.SetVal(20, value);
+            get => (int?)this._values[(int)Fld.VOL_STR];
+            set => this.SetVal((int)Fld.VOL_STR, value);
         }
 
         public int? STR_DOC
         {
-            get => (int?)this._values[21];
-            set => this.SetVal(21, value);
+            get => (int?)this._values[(int)Fld.STR_DOC];
+            set => this.SetVal((int)Fld.STR_DOC, value);
         }
 
         /// <summary>
         /// INS_DATE, UPD_DATE, INS_WHO and UPD_WHO are read-only here; their values come only from
         /// what is loaded into slots 22 to 25.
         /// </summary>
-        public DateTime? INS_DATE => (DateTime?)this._values[22];
+        public DateTime? INS_DATE => (DateTime?)this._values[(int)Fld.INS_DATE];
 
-        public DateTime? UPD_DATE => (DateTime?)this._values[23];
+        public DateTime? UPD_DATE => (DateTime?)this._values[(int)Fld.UPD_DATE];
 
-        public long? INS_WHO => (long?)this._values[24];
+        public long? INS_WHO => (long?)this._values[(int)Fld.INS_WHO];
 
-        public long? UPD_WHO => (long?)this._values[25];
+        public long? UPD_WHO => (long?)this._values[(int)Fld.UPD_WHO];
 
         /// <summary>
         /// ISN_NOMENC is a plain long, so 0 stands for "no nomenclature item" and gives no

@@ -52,32 +52,32 @@ namespace Briraria.Delo96.Api.Entities
 
         public long ISN_FILELINK
         {
-            get => (long)this._values[2];
-            set => this.SetVal(2, value);
+            get => (long)this._values[(int)Fld.ISN_FILELINK];
+            set => this.SetVal((int)Fld.ISN_FILELINK, value);
         }
 
         public long ISN_LIBRARY
         {
-            get => (long)this._values[3];
-            set => this.SetVal(3, value);
+            get => (long)this._values[(int)Fld.ISN_LIBRARY];
+            set => this.SetVal((int)Fld.ISN_LIBRARY, value);
         }
 
         public string PATH
         {
-            get => (string)this._values[4];
-            set => this.SetVal(4, value);
+            get => (string)this._values[(int)Fld.PATH];
+            set => this.SetVal((int)Fld.PATH, value);
         }
 
         public string ID
         {
-            get => (string)this._values[5];
-            set => this.SetVal(5, value);
+            get => (string)this._values[(int)Fld.ID];
+            set => this.SetVal((int)Fld.ID, value);
         }
 
         public string FILE_EXTENSION
         {
-            get => (string)this._values[6];
-            set => this.SetVal(6, value);
+            get => (string)this._values[(int)Fld.FILE_EXTENSION];
+            set => this.SetVal((int)Fld.FILE_EXTENSION, value);
         }
 
         /// <summary>

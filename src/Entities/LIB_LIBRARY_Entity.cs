@@ -41,20 +41,20 @@ namespace Briraria.Delo96.Api.Entities
 
         public long ISN_LIBRARY
         {
-            get => (long)this._values[2];
-            set => this.SetVal(2, value);
+            get => (long)this._values[(int)Fld.ISN_LIBRARY];
+            set => this.SetVal((int)Fld.ISN_LIBRARY, value);
         }
 
         public string NAME
         {
-            get => (string)this._values[3];
-            set => this.SetVal(3, value);
+            get => (string)this._values[(int)Fld.NAME];
+            set => this.SetVal((int)Fld.NAME, value);
         }
 
         public string DESCRIPTION
         {
-            get => (string)this._values[4];
-            set => this.SetVal(4, value);
+            get => (string)this._values[(int)Fld.DESCRIPTION];
+            set => this.SetVal((int)Fld.DESCRIPTION, value);
         }
 
         /// <summary>

@@ -52,7 +52,7 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public long ISN_LIB_PARAM
         {
-            get => (long)this._values[2];
+            get => (long)this._values[(int)Fld.ISN_LIB_PARAM];
             private set
             {
             }
@@ -60,20 +60,20 @@ namespace Briraria.Delo96.Api.Entities
 
         public long ISN_LIBRARY
         {
-            get => (long)this._values[3];
-            set => this.SetVal(3, value);
+            get => (long)this._values[(int)Fld.ISN_LIBRARY];
+            set => this.SetVal((int)Fld.ISN_LIBRARY, value);
         }
 
         public string PARAM_NAME
         {
-            get => (string)this._values[4];
-            set => this.SetVal(4, value);
+            get => (string)this._values[(int)Fld.PARAM_NAME];
+            set => this.SetVal((int)Fld.PARAM_NAME, value);
         }
 
         public string PARAM_VALUE
         {
-            get => (string)this._values[5];
-            set => this.SetVal(5, value);
+            get => (string)this._values[(int)Fld.PARAM_VALUE];
+            set => this.SetVal((int)Fld.PARAM_VALUE, value);
         }
 
         /// <summary>

@@ -52,38 +52,38 @@ namespace Briraria.Delo96.Api.Entities
 
         public int? LINK_TYPE
         {
-            get => (int?)this._values[8];
-            set => this.SetVal(8, value);
+            get => (int?)this._values[(int)Fld.LINK_TYPE];
+            set => this.SetVal((int)Fld.LINK_TYPE, value);
         }
 
         public int? LINK_DIR
         {
-            get => (int?)this._values[9];
-            set => this.SetVal(9, value);
+            get => (int?)this._values[(int)Fld.LINK_DIR];
+            set => this.SetVal((int)Fld.LINK_DIR, value);
         }
 
         public string LINK_INDEX
         {
-            get => (string)this._values[10];
-            set => this.SetVal(10, value);
+            get => (string)this._values[(int)Fld.LINK_INDEX];
+            set => this.SetVal((int)Fld.LINK_INDEX, value);
         }
 
         public long ISN_PARE_LINK
         {
-            get => (long)this._values[11];
-            set => this.SetVal(11, value);
+            get => (long)this._values[(int)Fld.ISN_PARE_LINK];
+            set => this.SetVal((int)Fld.ISN_PARE_LINK, value);
         }
 
         public int TRANSPARENT
         {
-            get => (int)this._values[12];
-            set => this.SetVal(12, value);
+            get => (int)this._values[(int)Fld.TRANSPARENT];
+            set => this.SetVal((int)Fld.TRANSPARENT, value);
         }
 
         public string MEDO_ID
         {
-            get => (string)this._values[13];
-            set => this.SetVal(13, value);
+            get => (string)this._values[(int)Fld.MEDO_ID];
+            set => this.SetVal((int)Fld.MEDO_ID, value);
         }
 
         /// <summary>

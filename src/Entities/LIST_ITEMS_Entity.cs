@@ -82,14 +82,14 @@ namespace Briraria.Delo96.Api.Entities
 
         public long ISN_LIST
         {
-            get => (long)this._values[2];
-            set => this.SetVal(2, value);
+            get => (long)this._values[(int)Fld.ISN_LIST];
+            set => this.SetVal((int)Fld.ISN_LIST, value);
         }
 
         public long REF_ISN
         {
-            get => (long)this._values[3];
-            set => this.SetVal(3, value);
+            get => (long)this._values[(int)Fld.REF_ISN];
+            set => this.SetVal((int)Fld.REF_ISN, value);
         }
 
         /// <summary>
@@ -97,14 +97,14 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public long? WEIGHT
         {
-            get => (long?)this._values[4];
-            set => this.SetVal(4, value);
+            get => (long?)this._values[(int)Fld.WEIGHT];
+            set => this.SetVal((int)Fld.WEIGHT, value);
         }
 
         public string NOTE
         {
-            get => (string)this._values[5];
-            set => this.SetVal(5, value);
+            get => (string)this._values[(int)Fld.NOTE];
+            set => this.SetVal((int)Fld.NOTE, value);
         }
 
         private enum Fld

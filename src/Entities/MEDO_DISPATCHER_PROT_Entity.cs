@@ -59,32 +59,32 @@ namespace Briraria.Delo96.Api.Entities
 
         public long ISN_MEDO_DISPATCHER_PROT
         {
-            get => (long)this._values[2];
-            set => this.SetVal(2, value);
+            get => (long)this._values[(int)Fld.ISN_MEDO_DISPATCHER_PROT];
+            set => this.SetVal((int)Fld.ISN_MEDO_DISPATCHER_PROT, value);
         }
 
         public string ID_MSG
         {
-            get => (string)this._values[3];
-            set => this.SetVal(3, value);
+            get => (string)this._values[(int)Fld.ID_MSG];
+            set => this.SetVal((int)Fld.ID_MSG, value);
         }
 
         public string ID_DOC
         {
-            get => (string)this._values[4];
-            set => this.SetVal(4, value);
+            get => (string)this._values[(int)Fld.ID_DOC];
+            set => this.SetVal((int)Fld.ID_DOC, value);
         }
 
         public int? DOC_TYPE
         {
-            get => (int?)this._values[5];
-            set => this.SetVal(5, value);
+            get => (int?)this._values[(int)Fld.DOC_TYPE];
+            set => this.SetVal((int)Fld.DOC_TYPE, value);
         }
 
         public string FORMAT
         {
-            get => (string)this._values[6];
-            set => this.SetVal(6, value);
+            get => (string)this._values[(int)Fld.FORMAT];
+            set => this.SetVal((int)Fld.FORMAT, value);
         }
 
         /// <summary>
@@ -93,8 +93,8 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public int MSG_DIRECTION
         {
-            get => (int)this._values[7];
-            set => this.SetVal(7, value);
+            get => (int)this._values[(int)Fld.MSG_DIRECTION];
+            set => this.SetVal((int)Fld.MSG_DIRECTION, value);
         }
 
         /// <summary>
@@ -102,74 +102,74 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public int? IS_DSP
         {
-            get => (int?)this._values[8];
-            set => this.SetVal(8, value);
+            get => (int?)this._values[(int)Fld.IS_DSP];
+            set => this.SetVal((int)Fld.IS_DSP, value);
         }
 
         public int RESULT_STATUS
         {
-            get => (int)this._values[9];
-            set => this.SetVal(9, value);
+            get => (int)this._values[(int)Fld.RESULT_STATUS];
+            set => this.SetVal((int)Fld.RESULT_STATUS, value);
         }
 
         public DateTime? GATE_CONTACT_DATE
         {
-            get => (DateTime?)this._values[10];
-            set => this.SetVal(10, value);
+            get => (DateTime?)this._values[(int)Fld.GATE_CONTACT_DATE];
+            set => this.SetVal((int)Fld.GATE_CONTACT_DATE, value);
         }
 
         public DateTime? NODE_CONTACT_DATE
         {
-            get => (DateTime?)this._values[11];
-            set => this.SetVal(11, value);
+            get => (DateTime?)this._values[(int)Fld.NODE_CONTACT_DATE];
+            set => this.SetVal((int)Fld.NODE_CONTACT_DATE, value);
         }
 
         public string SENDER_GATE_ID
         {
-            get => (string)this._values[12];
-            set => this.SetVal(12, value);
+            get => (string)this._values[(int)Fld.SENDER_GATE_ID];
+            set => this.SetVal((int)Fld.SENDER_GATE_ID, value);
         }
 
         public string SENDER_ORGANIZ_ID
         {
-            get => (string)this._values[13];
-            set => this.SetVal(13, value);
+            get => (string)this._values[(int)Fld.SENDER_ORGANIZ_ID];
+            set => this.SetVal((int)Fld.SENDER_ORGANIZ_ID, value);
         }
 
         public string SENDER_ORGANIZ_NAME
         {
-            get => (string)this._values[14];
-            set => this.SetVal(14, value);
+            get => (string)this._values[(int)Fld.SENDER_ORGANIZ_NAME];
+            set => this.SetVal((int)Fld.SENDER_ORGANIZ_NAME, value);
         }
 
         public string RECEIVER_ORGANIZ_ID
         {
-            get => (string)this._values[15];
-            set => this.SetVal(15, value);
+            get => (string)this._values[(int)Fld.RECEIVER_ORGANIZ_ID];
+            set => this.SetVal((int)Fld.RECEIVER_ORGANIZ_ID, value);
         }
 
         public string RECEIVER_ORGANIZ_NAME
         {
-            get => (string)this._values[16];
-            set => this.SetVal(16, value);
+            get => (string)this._values[(int)Fld.RECEIVER_ORGANIZ_NAME];
+            set => this.SetVal((int)Fld.RECEIVER_ORGANIZ_NAME, value);
         }
 
         public string LOCAL_FOLDER
         {
-            get => (string)this._values[17];
-            set => this.SetVal(17, value);
+            get => (string)this._values[(int)Fld.LOCAL_FOLDER];
+            set => this.SetVal((int)Fld.LOCAL_FOLDER, value);
         }
 
         public string PROT_COMMENT
         {
-            get => (string)this._values[18];
-            set => this.SetVal(18, value);
+            get => (string)this._values[(int)Fld.PROT_COMMENT];
+            set => this.SetVal((int)Fld.PROT_COMMENT, value);
         }
 
         public long? ISN_MEDO_NODE
         {
-            get => (long?)this._values[19];
-            set => this.SetVal(19, value);
+            get => (long?)this._values[(int)Fld.ISN_MEDO_NODE];
+            set => this.SetVal((int)Fld.ISN_MEDO_NODE, value);
         }
 
         /// <summary>

@@ -40,14 +40,14 @@ namespace Briraria.Delo96.Api.Entities
 
         public string NAME
         {
-            get => (string)this._values[8];
-            set => this.SetVal(8, value);
+            get => (string)this._values[(int)Fld.NAME];
+            set => this.SetVal((int)Fld.NAME, value);
         }
 
         public string DIRECTORY
         {
-            get => (string)this._values[9];
-            set => this.SetVal(9, value);
+            get => (string)this._values[(int)Fld.DIRECTORY];
+            set => this.SetVal((int)Fld.DIRECTORY, value);
         }
 
         /// <summary>
@@ -55,27 +55,27 @@ namespace Briraria.Delo96.Api.Entities
         /// </summary>
         public string PASSWORD
         {
-            get => (string)this._values[10];
+            get => (string)this._values[(int)Fld.PASSWORD];
         }
 
         public DateTime? INS_DATE
         {
-            get => (DateTime?)this._values[11];
+            get => (DateTime?)this._values[(int)Fld.INS_DATE];
         }
 
         public DateTime? UPD_DATE
         {
-            get => (DateTime?)this._values[12];
+            get => (DateTime?)this._values[(int)Fld.UPD_DATE];
         }
 
         public long? INS_WHO
         {
-            get => (long?)this._values[13];
+            get => (long?)this._values[(int)Fld.INS_WHO];
         }
 
         public long? UPD_WHO
         {
-            get => (long?)this._values[14];
+            get => (long?)this._values[(int)Fld.UPD_WHO];
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace Briraria.Delo96.Api.Entities;
 /// </summary>
 internal class PROT_STREAM_SCAN_TRIT : Delo96ApiTRIT
 {
-	private PROT_STREAM_SCAN_Entity ProtStreamScan => (PROT_STREAM_SCAN_Entity)(object)base.Entity;
+	private PROT_STREAM_SCAN_Entity ProtStreamScan => (PROT_STREAM_SCAN_Entity)base.Entity;
 
 	/// <summary>
 	/// The "Z" prefix and the protocol key together form the sort key used to order this save.
@@ -72,7 +72,7 @@ internal class PROT_STREAM_SCAN_TRIT : Delo96ApiTRIT
 		}
 		ValidateChildKeys((EntityBase)null, ProtStreamScan, "Основные сведения", "ISN_PROT");
 		// Document key, bar code user and print date must be present and cannot change once saved.
-		if (ProtStreamScan.IsState((EntityStateEnum[])(object)new EntityStateEnum[2]
+		if (ProtStreamScan.IsState(new EntityStateEnum[2]
 		{
 			EntityStateEnum.INSERTED,
 			EntityStateEnum.MODIFIED
@@ -92,7 +92,7 @@ internal class PROT_STREAM_SCAN_TRIT : Delo96ApiTRIT
 		EntityTRIT.AdjustOrdernumNull(ProtStreamScan.PROT_FILE_SSCAN_List, "NUM_PP");
 		foreach (PROT_FILE_SSCAN_Entity protFileSscanEntity in ProtStreamScan.PROT_FILE_SSCAN_List)
 		{
-			ValidateChildKeys((EntityBase)(object)ProtStreamScan, protFileSscanEntity, "Файлы протокола", "ISN_PROT", "ISN_PROT");
+			ValidateChildKeys((EntityBase)ProtStreamScan, protFileSscanEntity, "Файлы протокола", "ISN_PROT", "ISN_PROT");
 			EntityTRIT.ValidateValueRequired(protFileSscanEntity.NUM_PP, "Номер п/п файла в протоколе", "Файлы протокола", new object[0]);
 			// File status must be an integer from 1 to 10 inclusive.
 			EntityTRIT.ValidateValueEnum(protFileSscanEntity.STATUS_FILE, "Статус файла", "Файлы протокола", Enumerable.Cast<object>(Enumerable.Range(1, 10)).ToArray());

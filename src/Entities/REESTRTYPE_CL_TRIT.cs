@@ -37,7 +37,7 @@ public class REESTRTYPE_CL_TRIT : ClassifTRIT<REESTRTYPE_CL_Entity>
 			}
 		}
 		// Both flags are required and must be 0 or 1.
-		if (((EntityBase)Classif).IsState((EntityStateEnum[])(object)new EntityStateEnum[2]
+		if (((EntityBase)Classif).IsState(new EntityStateEnum[2]
 		{
 			EntityStateEnum.INSERTED,
 			EntityStateEnum.MODIFIED

@@ -13,9 +13,9 @@ public class REESTR_NEW_TRIT : Delo96ApiTRIT
 {
 	private REE_TRule _trule;
 
-	private REESTR_NEW_Entity ree => (REESTR_NEW_Entity)(object)base.Entity;
+	private REESTR_NEW_Entity ree => (REESTR_NEW_Entity)base.Entity;
 
-	private REESTR_NEW_Entity ree_orig => (REESTR_NEW_Entity)(object)base.Original;
+	private REESTR_NEW_Entity ree_orig => (REESTR_NEW_Entity)base.Original;
 
 	/// <summary>
 	/// This is set only in AfterSave, so it must not be read before that step.
@@ -36,7 +36,7 @@ public class REESTR_NEW_TRIT : Delo96ApiTRIT
 		{
 			ree.TAKE_CODES = 0;
 		}
-		if (ree.IsState((EntityStateEnum[])(object)new EntityStateEnum[2]
+		if (ree.IsState(new EntityStateEnum[2]
 		{
 			EntityStateEnum.INSERTED,
 			EntityStateEnum.MODIFIED
@@ -67,7 +67,7 @@ public class REESTR_NEW_TRIT : Delo96ApiTRIT
 			reestr_NEW_Helper2.SendReestr();
 			ree.SEND_DATE = (ree.SEND_DATE ?? DateTime.Now);
 		}
-		if (ree.IsState((EntityStateEnum[])(object)new EntityStateEnum[2]
+		if (ree.IsState(new EntityStateEnum[2]
 		{
 			EntityStateEnum.INSERTED,
 			EntityStateEnum.MODIFIED
@@ -76,7 +76,7 @@ public class REESTR_NEW_TRIT : Delo96ApiTRIT
 			EntityTRIT.ValidateValueEnum(ree.TAKE_CODES, "???", null, (object)0, (object)1);
 		}
 		// A changed number must be all digits when the registry type's numbering flag is 1.
-		if (ree.IsState((EntityStateEnum[])(object)new EntityStateEnum[1] { EntityStateEnum.MODIFIED }) && IsFieldModified((EntityBase)ree, "FREE_NUM") && ree.REESTRTYPE_Ref.Entity.FLAG_TYPE == 1 && !ree.FREE_NUM.All(char.IsDigit))
+		if (ree.IsState(new EntityStateEnum[1] { EntityStateEnum.MODIFIED }) && IsFieldModified((EntityBase)ree, "FREE_NUM") && ree.REESTRTYPE_Ref.Entity.FLAG_TYPE == 1 && !ree.FREE_NUM.All(char.IsDigit))
 		{
 			throw LogicTrace.Err("В поле \"Номер реестра\" должны быть только цифры");
 		}
@@ -109,12 +109,12 @@ public class REESTR_NEW_TRIT : Delo96ApiTRIT
 				throw AppTrace.Err("Не назначен отправитель пакета.");
 			}
 			ValidateChildKeys(ree, sp, "Конверты", "ISN_PACKAGE", "ISN_REESTR");
-			if (!sp.IsState((EntityStateEnum[])(object)new EntityStateEnum[1] { EntityStateEnum.DELETED }))
+			if (!sp.IsState(new EntityStateEnum[1] { EntityStateEnum.DELETED }))
 			{
 				Validate_PACK_ITEMS(sp);
 				// The envelope address must belong to the sender's address list; citizen addresses
 				// are checked when both sender kinds are set.
-				List<ADDRESS_Entity> aLIST = (sp.ISN_CITIZEN.HasValue ? sp.CITIZEN_Ref.Entity.ADDRESS_List : ((EntityStringRef<ORGANIZ_CL_Entity>)(object)sp.ORGANIZ_Ref).Entity.ADDRESS_List);
+				List<ADDRESS_Entity> aLIST = (sp.ISN_CITIZEN.HasValue ? sp.CITIZEN_Ref.Entity.ADDRESS_List : ((EntityStringRef<ORGANIZ_CL_Entity>)sp.ORGANIZ_Ref).Entity.ADDRESS_List);
 				if (!aLIST.Any((ADDRESS_Entity a) => a.ISN_ADDRESS == sp.ISN_ADDRESS))
 				{
 					throw AppTrace.Err("Адрес конверта не соответствует адресу отправителя.");
@@ -146,7 +146,7 @@ public class REESTR_NEW_TRIT : Delo96ApiTRIT
 		_trule = GetRule<REE_TRule>((EntityBase)ree);
 		foreach (SEND_PACKAGE_Entity sp in ree.SEND_PACKAGE_List)
 		{
-			if (!sp.IsState((EntityStateEnum[])(object)new EntityStateEnum[1] { EntityStateEnum.DELETED }))
+			if (!sp.IsState(new EntityStateEnum[1] { EntityStateEnum.DELETED }))
 			{
 				foreach (PACK_ITEMS_Entity pi in sp.PACK_ITEMS_List)
 				{
@@ -167,7 +167,7 @@ public class REESTR_NEW_TRIT : Delo96ApiTRIT
 		{
 			flag = !Trule.pi_mode.Equals("IncludeAddr");
 		}
-		if (pi.IsState((EntityStateEnum[])(object)new EntityStateEnum[1] { EntityStateEnum.INSERTED }) && pi.ISN_REF_SEND.HasValue && flag)
+		if (pi.IsState(new EntityStateEnum[1] { EntityStateEnum.INSERTED }) && pi.ISN_REF_SEND.HasValue && flag)
 		{
 			REESTR_NEW_Helper reestr_NEW_Helper = new REESTR_NEW_Helper();
 			reestr_NEW_Helper.Ree = ree;

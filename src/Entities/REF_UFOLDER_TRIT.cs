@@ -25,7 +25,7 @@ internal class REF_UFOLDER_TRIT : Delo96ApiTRIT
 	/// </summary>
 	public override void Save()
 	{
-		REF_UFOLDER_Entity _REF_UFOLDER_ETITY = (REF_UFOLDER_Entity)(object)Entity;
+		REF_UFOLDER_Entity _REF_UFOLDER_ETITY = (REF_UFOLDER_Entity)Entity;
 		// The cast assumes KIND_DOC is not null, which BeforeSave has already required.
 		switch ((int)Entity["KIND_DOC"])
 		{

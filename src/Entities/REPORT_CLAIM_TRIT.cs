@@ -5,7 +5,7 @@ namespace Briraria.Delo96.Api.Entities;
 /// </summary>
 internal class REPORT_CLAIM_TRIT : Delo96ApiTRIT
 {
-	public REPORT_CLAIM_Entity Claim => (REPORT_CLAIM_Entity)(object)Entity;
+	public REPORT_CLAIM_Entity Claim => (REPORT_CLAIM_Entity)Entity;
 
 	public REPORT_CLAIM_TRIT(REPORT_CLAIM_Entity entity, REPORT_CLAIM_Entity original)
 		: base(entity, original)

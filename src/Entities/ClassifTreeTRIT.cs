@@ -367,7 +367,7 @@ namespace Briraria.Delo96.Api.Entities
 		/// </summary>
 		protected virtual void CascadeUpdateChildrenBeforeSave()
 		{
-			// #88668 (Ошибка записи. Время факторною обработчика истекло.)
+			// (Ошибка записи. Время факторною обработчика истекло.)
 			// Бывает, что процедура вызывается несколько раз,
 			// просто Classif._State в таком случае может быть Modified
 			if (!Classif.IsState(EntityStateEnum.Created, EntityStateEnum.Modified))
@@ -395,7 +395,7 @@ namespace Briraria.Delo96.Api.Entities
 		protected virtual bool CascadeUpdateChildrenAfterSave()
 		{
 			bool result = false;
-			// #88668 (Ошибка записи. Время факторною обработчика истекло.) Аналогично
+			// (Ошибка записи. Время факторною обработчика истекло.) Аналогично
 			if (!Classif.IsState(EntityStateEnum.Created, EntityStateEnum.Modified))
 			{
 				return result;

@@ -440,7 +440,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			if (snd == null) return false;
 
 			if (SysContext.Current.SYS_PARMS.IsOptionAvailable("CB_FUNCTIONS")
-				&& snd.ISN_REESTR == 0)//#8174. Не выводим стрелочку
+				&& snd.ISN_REESTR == 0)//Не выводим стрелочку
 			{
 				// With CB_FUNCTIONS on and no registry: a registry user may unmark category 1
 				// sends; other users need mark rights in the current card index and a category
@@ -633,7 +633,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 
 			// A document kind is set only when the card has none and the group's kind is not
 			// deleted.
-			if (DocRc.ISN_DOCVID == 0) //#234481
+			if (DocRc.ISN_DOCVID == 0)
 			{
 				if (dg.ISN_DOCVID.HasValue && dg.DOCVID_Ref.Entity.DELETED == 0)
 				{
@@ -663,7 +663,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			//правило для SECURLEVEL := IIF(isnull(SECURLEVEL), if($SECURITY_MIN_TYPE == 0,0,$SECURITY_LEVEL_RULE), @SECURLEVEL);
 			if (DocRc.SECURLEVEL == 0)
 			{
-				//Нет такого элемента - обязательный не проходит проверку информационной безопасности #22162
+				//Нет такого элемента - обязательный не проходит проверку информационной безопасности
 				DocRc.SECURLEVEL = rule.SECURLEVEL.HasValue
 					? rule.SECURLEVEL.Value : ClassifHelper.UsedOrNonDeleted<SECURITY_CL_Entity>(null).First().SECURLEVEL;
 			}
@@ -681,7 +681,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 				//правило для ISN_DELIVERY := IIF(isnull(ISN_DELIVERY), if($DELIVERY_TYPE == 0, query(list, "delivery_cl"), $DELIVERY_CL_ISN_LIST), @ISN_DELIVERY);
 				if (!DocRc.ISN_DELIVERY.HasValue)
 				{
-					//Нет такого элемента - обязательный не проходит проверку ДЕЛО-96 #21334
+					//Нет такого элемента - обязательный не проходит проверку ДЕЛО-96
 					DocRc.ISN_DELIVERY = rule.ISN_DELIVERY.HasValue
 						? rule.ISN_DELIVERY.Value : ClassifHelper.UsedOrNonDeleted<DELIVERY_CL_Entity>(null).First().ISN_LCLASSIF;
 				}
@@ -878,7 +878,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 				NOMENKL_CL_Entity nom = new NOMENKL_CL_Ref(rule.JOURNAL_ISN_NOMENC.Value).Entity;
 				// A closed file (CLOSED not 0) is skipped, and the card's ISN_NOMENC stays unset
 				// in that case.
-				if (nom.CLOSED != 0)//#239265. Если дело закрыто, не применяем
+				if (nom.CLOSED != 0)//Если дело закрыто, не применяем
 					return;
 				if (!DocRc.ISN_NOMENC.HasValue)
 				{
@@ -913,7 +913,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 						if (deliveryEnt != null && deliveryEnt.DELETED != 1)
 						{
 							send.ISN_DELIVERY = rule.SEND_ISN_DELIVERY.Value;
-							// #20145 если выбрана внешняя возможность отправки , то проставляем дату отправки.
+							// если выбрана внешняя возможность отправки , то проставляем дату отправки.
 							if (rule.SEND_OUTER_MARKSEND)
 							{
 								send.SEND_DATE = DbDateTime.TruncateToMin(DbDateTime.Now); //Установка обрезанной до минут даты, т.к. SVN_DATE хранить не требуется
@@ -1029,7 +1029,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 				rf.IS_HIDDEN = 0;
 			if (!rf.IsDirty("APPLY_EDS"))
 				rf.APPLY_EDS = 1;
-			if (!rf.IsDirty("SEND_ENABLED"))//#245841
+			if (!rf.IsDirty("SEND_ENABLED"))
 				rf.SEND_ENABLED = 1;
 		}
 		#region Обязательные правила
@@ -1615,7 +1615,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 				}
 				else
 				{
-					result.SEND_DATE = DbDateTime.TruncateToMin(DbDateTime.Now); //#20145 Установка обрезанной до минут даты, т.к. SVN_DATE хранить не требуется
+					result.SEND_DATE = DbDateTime.TruncateToMin(DbDateTime.Now); //Установка обрезанной до минут даты, т.к. SVN_DATE хранить не требуется
 					result.ORIG_FLAG = (dupl.OrigFlag());
 					// ORIG_FLAG 3 marks the owner copy, so OWNER_FLAG is set.
 					if (result.ORIG_FLAG == 3)
@@ -2644,7 +2644,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 		}
 
 		/// <summary>
-		/// Признак наличия права на регистрацию вида отправки "Фрагмент" #20026
+		/// Признак наличия права на регистрацию вида отправки "Фрагмент"
 		/// </summary>
 		public bool SendingRegistryFriendly()
 		{
@@ -2908,7 +2908,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			bool result;
 			// The cache key does not include category, so the first answer is reused for every
 			// category.
-			string key = "CanAddFile"; //#220802
+			string key = "CanAddFile";
 			if (!Known(key, out result))
 			{
 				if (!this.CanView())

@@ -177,32 +177,32 @@ namespace Briraria.Delo96.Api.Entities
 				bool hasAdmin = rights.HasAdmin;
 				bool hasTechRight = rights.HasTechRight(TechRight.Citizens);
 				bool hasDeloRight = rights.HasDeloRight(AbsoluteRight.AddCitizen);
-				bool flag1 = rights.GetDeloRightFlag(AbsoluteRight.EditCitizen) == '1';
-				bool flag2 = rights.GetDeloRightFlag(AbsoluteRight.EditCitizen) == '2';
+				bool editAll = rights.GetDeloRightFlag(AbsoluteRight.EditCitizen) == '1';
+				bool editFilled = rights.GetDeloRightFlag(AbsoluteRight.EditCitizen) == '2';
 				// A user who may add citizens but lacks the full edit flag may still edit a
 				// citizen they both created and last updated.
-				if (!(hasAdmin & hasTechRight) && !flag1 && hasDeloRight)
+				if (!(hasAdmin & hasTechRight) && !editAll && hasDeloRight)
 				{
 					long? insWho = baseOwnerEntity.INS_WHO;
 					long isnLclassif = current.ISN_LCLASSIF;
-					bool flag3;
+					bool ownCitizen;
 					if (!(insWho.GetValueOrDefault() == isnLclassif & insWho.HasValue))
 					{
-						flag3 = false;
+						ownCitizen = false;
 					}
 					else
 					{
 						insWho = baseOwnerEntity.UPD_WHO;
 						long isnLclassif2 = current.ISN_LCLASSIF;
-						flag3 = insWho.GetValueOrDefault() == isnLclassif2 & insWho.HasValue;
+						ownCitizen = insWho.GetValueOrDefault() == isnLclassif2 & insWho.HasValue;
 					}
-					flag1 = flag3;
+					editAll = ownCitizen;
 				}
-				if (!(hasAdmin & hasTechRight) && !flag1 && !flag2)
+				if (!(hasAdmin & hasTechRight) && !editAll && !editFilled)
 					throw LogicTrace.Err("Для выполнения запрошенной операции необходимо право \"Редактирование граждан\" или \"Системный технолог\" с правом редактирования справочника \"Граждане\".", Array.Empty<object>());
 				// Flag 2 allows editing only limited to what TestNotEmptyChanging permits for
 				// already filled values.
-				if (!(hasAdmin & hasTechRight) && !flag1 && flag2)
+				if (!(hasAdmin & hasTechRight) && !editAll && editFilled)
 				{
 					string msgErr = "Для выполнения запрошенной операции необходимо право \"Редактирование граждан\" \"Всех реквизитов\" или \"Системный технолог\" с правом редактирования справочника \"Граждане\".";
 					CitOrgTRITHelper.TestNotEmptyChanging<CB_PRINT_INFO_Entity>(this.Info, this.InfoOrig, msgErr, (string[])null);
@@ -217,54 +217,54 @@ namespace Briraria.Delo96.Api.Entities
 				bool adm = rights.HasAdmin;
 				bool right = rights.HasTechRight(TechRight.OrganizList);
 				bool add = rights.HasDeloRight(AbsoluteRight.AddOrganization);
-				bool item1 = rights.GetDeloRightFlag(AbsoluteRight.EditOrganization) == '1';
-				bool item2 = rights.GetDeloRightFlag(AbsoluteRight.EditOrganization) == '2';
+				bool editAll = rights.GetDeloRightFlag(AbsoluteRight.EditOrganization) == '1';
+				bool editFilled = rights.GetDeloRightFlag(AbsoluteRight.EditOrganization) == '2';
 				// An administrator with the organization-list right skips all further checks.
 				if (adm && right)
 					return;
-				bool flag1;
+				bool ownOrganiz;
 				if (add)
 				{
 					if (b._State == EntityStateEnum.New)
 					{
-						flag1 = true;
+						ownOrganiz = true;
 					}
 					else
 					{
 						long? insWho;
-						int num;
+						int specContactInsertedByUser;
 						if (b.SpecContact != null)
 						{
 							insWho = b.SpecContact.INS_WHO;
 							long isnLclassif = ContextUser.ISN_LCLASSIF;
-							num = insWho.GetValueOrDefault() == isnLclassif & insWho.HasValue ? 1 : 0;
+							specContactInsertedByUser = insWho.GetValueOrDefault() == isnLclassif & insWho.HasValue ? 1 : 0;
 						}
 						else
 						{
-							num = 0;
+							specContactInsertedByUser = 0;
 						}
-						if (num == 0)
+						if (specContactInsertedByUser == 0)
 						{
-							flag1 = false;
+							ownOrganiz = false;
 						}
 						else
 						{
 							insWho = b.SpecContact.UPD_WHO;
 							long isnLclassif = ContextUser.ISN_LCLASSIF;
-							flag1 = insWho.GetValueOrDefault() == isnLclassif & insWho.HasValue;
+							ownOrganiz = insWho.GetValueOrDefault() == isnLclassif & insWho.HasValue;
 						}
 					}
 				}
 				else
 				{
-					flag1 = false;
+					ownOrganiz = false;
 				}
-				bool flag2;
+				bool ownContact;
 				if (c != null && add)
 				{
 					if (c._State == EntityStateEnum.New)
 					{
-						flag2 = true;
+						ownContact = true;
 					}
 					else
 					{
@@ -274,26 +274,26 @@ namespace Briraria.Delo96.Api.Entities
 						{
 							insWho = c.UPD_WHO;
 							long isnLclassif2 = ContextUser.ISN_LCLASSIF;
-							flag2 = insWho.GetValueOrDefault() == isnLclassif2 & insWho.HasValue;
+							ownContact = insWho.GetValueOrDefault() == isnLclassif2 & insWho.HasValue;
 						}
 						else
 						{
-							flag2 = false;
+							ownContact = false;
 						}
 					}
 				}
 				else
 				{
-					flag2 = false;
+					ownContact = false;
 				}
 				// Passes when the user created and last updated the organization's special
 				// contact, or the contact itself when one is the owner; a new organization or
 				// contact counts as passing.
-				if ((c != null || flag1) && (c == null || flag2))
+				if ((c != null || ownOrganiz) && (c == null || ownContact))
 					return;
-				if (!item1 && !item2)
+				if (!editAll && !editFilled)
 					throw LogicTrace.Err("Для выполнения запрошенной операции необходимо право \"Редактирование организаций\" или \"Системный технолог\" с правом редактирования справочника \"Список организаций\".", Array.Empty<object>());
-				if (!item1 && item2)
+				if (!editAll && editFilled)
 				{
 					string msgErr = "Для выполнения запрошенной операции необходимо право \"Редактирование организаций\" \"Всех реквизитов\" или \"Системный технолог\" с правом редактирования справочника \"Список организаций\".";
 					CitOrgTRITHelper.TestNotEmptyChanging<CB_PRINT_INFO_Entity>(this.Info, this.InfoOrig, msgErr, (string[])null);

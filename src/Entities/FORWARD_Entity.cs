@@ -95,7 +95,7 @@ namespace Briraria.Delo96.Api.Entities
         {
             get
             {
-                return (EntityBaseRef)this.DOC_Ref;
+                return this.DOC_Ref;
             }
         }
 

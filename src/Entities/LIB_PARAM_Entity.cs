@@ -42,7 +42,7 @@ namespace Briraria.Delo96.Api.Entities
         {
             get
             {
-                return (EntityBaseRef)this.LIB_LIBRARY_Ref;
+                return this.LIB_LIBRARY_Ref;
             }
         }
 

@@ -48,7 +48,7 @@ namespace Briraria.Delo.Wapi
         }
 
         /// <summary>
-        /// Задача 68568: синхронизация для пакетных заданий
+        /// Синхронизация для пакетных заданий
         /// </summary>
         /// <param name="key">Ключ для поиска в custom_storage</param>
         /// <param name="timeLimit">Через какое время снимать пользовательский процесс.
@@ -61,7 +61,7 @@ namespace Briraria.Delo.Wapi
         }
 
         /// <summary>
-        /// Задача 68568: синхронизация для пакетных заданий
+        /// Синхронизация для пакетных заданий
         /// </summary>
         /// <param name="key">Ключ для поиска в custom_storage</param>
         /// <param name="timeLimit">Через какое время снимать пользовательский процесс.

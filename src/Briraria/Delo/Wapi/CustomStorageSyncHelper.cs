@@ -75,41 +75,41 @@ namespace Briraria.Delo.Wapi
             var type = typeof(CustomStorageSyncHelper);
             // The key is prefixed with the class's full name, so one custom_storage row and one DB
             // lock stand for one job across all nodes.
-            var pattern = $"{type.FullName}.{key}";
-            bool locked = true;
+            var fullKey = $"{type.FullName}.{key}";
+            bool notLocked = true;
             
             DbTran(() =>
             {
                 // The DB lock is taken before reading, so two nodes cannot both see the record as
                 // absent or stale and both take the job.
-                GetDBLock(pattern);
-                var value = CUSTOM_STORAGE_Helper.LoadSingle(pattern);
+                GetDBLock(fullKey);
+                var value = CUSTOM_STORAGE_Helper.LoadSingle(fullKey);
                 if (value != null)
                 {
                     // если запись существует, и давно не обновлялась - считаем, что процесс был убит предыдущим экземпляром
                     if ((DbDateTime.Now - Convert.ToDateTime(value)).TotalMinutes > timeLimit)
                     {
-                        CUSTOM_STORAGE_Helper.SaveSingle(pattern, DbDateTime.Now.ToString(), ownerKind, ownerId);
+                        CUSTOM_STORAGE_Helper.SaveSingle(fullKey, DbDateTime.Now.ToString(), ownerKind, ownerId);
                         return true;
                     }
                     else
                     {
                         // A fresh record means another process holds the job: the result is false,
                         // and the rollback leaves the record unchanged.
-                        locked = false;
+                        notLocked = false;
                         return false;
                     }
                 }
                 else
                 {
                     // если запись не существует
-                    CUSTOM_STORAGE_Helper.SaveSingle(pattern, DbDateTime.Now.ToString(), ownerKind, ownerId);
+                    CUSTOM_STORAGE_Helper.SaveSingle(fullKey, DbDateTime.Now.ToString(), ownerKind, ownerId);
                     return true;
                 }
             });
 
             // Returns true when this caller now owns the job, false when it is busy.
-            return locked;
+            return notLocked;
         }
     }
 }

@@ -233,6 +233,6 @@ internal abstract partial class Lib : ILib
 
 	public abstract Stream GetStream(string path, string id);
 
-	public abstract LIB_FILELINK_Entity WriteStream(long str, Stream source);
+	public abstract LIB_FILELINK_Entity WriteStream(long id, Stream source);
 
 }

@@ -45,9 +45,7 @@ internal class LibFS : Lib
         var date = rf.UPD_DATE ?? DateTime.Now;
         var year = date.Year;
         var month = date.Month < 10 ? "0" + date.Month : date.Month.ToString();
-        var day = date.Day < 10 ? "0" + date.Day : date.Day.ToString();
-        var iDay = Convert.ToInt32(day);
-        var filter = (iDay <= 10) ? "01-10" : (iDay <= 20) ? "11-20" : "21-" + DateTime.DaysInMonth(date.Year, date.Month);
+        var filter = (date.Day <= 10) ? "01-10" : (date.Day <= 20) ? "11-20" : "21-" + DateTime.DaysInMonth(date.Year, date.Month);
         var path = "\\" + year + "\\" + month + "_" + filter + "\\";
         return path;
     }

@@ -26,8 +26,7 @@ public static class FileLink
     {
         var rflink = EntityHelper.Load<LIB_FILELINK_Entity>(new LIB_FILELINK_Ref(rf.ISN_FILELINK.Value));
         var providerLib = new Libraries().Library(rflink.ISN_LIBRARY);
-        var stream = providerLib.ReadStream(rflink.PATH + rflink.ID, rf.ISN_FILELINK.ToString(), output);
-        return stream;
+        return providerLib.ReadStream(rflink.PATH + rflink.ID, rf.ISN_FILELINK.ToString(), output);
     }
 
     public static LIB_FILELINK_Entity WriteFromStream(REF_FILE_Entity? rf, Stream? stream)

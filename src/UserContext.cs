@@ -22,7 +22,7 @@ namespace Briraria.Delo96.Api {
 			// Skipped when no user is bound; UserID is converted to Int64, so a non-numeric value
 			// throws.
 			if (WorkContext.Current.UserID != null) {
-				USER_CL_Entity uEnt = EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(Convert.ToInt64(WorkContext.Current.UserID)), LoadOptions.Reload);
+				EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(Convert.ToInt64(WorkContext.Current.UserID)), LoadOptions.Reload);
 			}
 		}
 

@@ -477,14 +477,12 @@ public class UserRightsCopy
     /// </summary>
     private void CopyAbsoluteRights()
     {
-        // Only document-group rows for function 29 are copied.
-        var docGroupToPaste = _cc.userToCopyFrom.USER_RIGHT_DOCGROUP_List.Where(dg => dg.FUNC_NUM == 29)
+        // Only document-group rows of AddProject are copied.
+        var docGroupToPaste = _cc.userToCopyFrom.USER_RIGHT_DOCGROUP_List.Where(dg => dg.FUNC_NUM == (int) AbsoluteRight.AddProject)
             .Select(e => (USER_RIGHT_DOCGROUP_Entity) e.Clone()).ToList();
         var techToPaste = _cc.userToCopyFrom.USER_TECH_List.Select(e => (USER_TECH_Entity) e.Clone()).ToList();
         var orgTypesToCopy = new List<USER_EDIT_ORG_TYPE_Entity>();
-        // FUNC_NUM 3 is compared as a raw number here, while the loop below matches these rows
-        // against AbsoluteRight.SendRegistry.
-        var sendRight = _cc.userDepRights.Where(i => i.FUNC_NUM == 3).ToList();
+        var sendRight = _cc.userDepRights.Where(i => i.FUNC_NUM == (int) AbsoluteRight.SendRegistry).ToList();
         
         // A '0' in position 1 of rights turns on the mode where department rights are re-anchored
         // to each target's own department.
@@ -498,7 +496,7 @@ public class UserRightsCopy
             for (int i = 0; i < docGroupToPaste.Count; i++)
             {
                 var dg = u.USER_RIGHT_DOCGROUP_List.FirstOrDefault(e =>
-                    e.DUE == docGroupToPaste[i].DUE && e.FUNC_NUM == 29);
+                    e.DUE == docGroupToPaste[i].DUE && e.FUNC_NUM == (int) AbsoluteRight.AddProject);
                 RevertDeletedEntity(dg);
                 if (dg != null)
                 {
@@ -571,7 +569,7 @@ public class UserRightsCopy
             {
                 // The rows kept are FUNC_NUM 38, and FUNC_NUM 3 rows for departments outside the
                 // operator's tech zone, so the operator cannot remove rights they could not grant.
-                if (e.FUNC_NUM != 38 && !(e.FUNC_NUM == 3 && !HasTechRightFor(e.DUE))) SetEntityAsDeleted(e);
+                if (e.FUNC_NUM != 38 && !(e.FUNC_NUM == (int) AbsoluteRight.SendRegistry && !HasTechRightFor(e.DUE))) SetEntityAsDeleted(e);
             });
 
             for (int i = 0; i < sendRight.Count; i++)

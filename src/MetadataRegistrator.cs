@@ -96,15 +96,15 @@ namespace Briraria.Delo96.Api
         {
             // A missing head means no open session, so one is opened for the lookup and dropped
             // right after; an existing session is reused and left open.
-            var flag = WorkContext.Current.Head == null;
-            if (flag)
+            var opensSession = WorkContext.Current.Head == null;
+            if (opensSession)
                 Facade.Open(string.Empty);
 
             // Because this is an iterator, the session open, search and drop happen on
             // enumeration, not when FromArDescript is called.
             var list = EntityHelper.Search(new Query<AR_DESCRIPT_Entity>());
 
-            if (flag)
+            if (opensSession)
                 WorkContext.DropCurrent();
 
             // The descriptor list is fetched in full once the sequence is enumerated, then

@@ -279,7 +279,7 @@ namespace Briraria.Delo96.Api
             {
                 // A null type is treated as empty and compared upper-case, so the check below is
                 // case-insensitive.
-                var origtype = ((string)args[0] ?? string.Empty); var type = origtype.ToUpper();
+                var type = ((string)args[0] ?? string.Empty).ToUpper();
 
                 var rights = context.User().Rights;
 

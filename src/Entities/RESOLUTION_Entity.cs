@@ -269,7 +269,7 @@ namespace Briraria.Delo96.Api.Entities
       // Slot indexes in _values must match the Fld enum values: Fld starts at 2, so ISN_RESOLUTION
       // is slot 2 and each following member takes the next slot. Inserting or reordering a Fld
       // member shifts every getter below.
-      get { return (long)((object[])_values)[2]; }
+      get { return (long)_values[2]; }
       set { SetVal((int)Fld.ISN_RESOLUTION, value); }
     }
 
@@ -278,7 +278,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public long? ISN_PARENT_RESOLUTION
     {
-      get { return (long?)((object[])_values)[3]; }
+      get { return (long?)_values[3]; }
       set { SetVal((int)Fld.ISN_PARENT_RESOLUTION, value); }
     }
 
@@ -287,7 +287,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public long ISN_REF_DOC
     {
-      get { return (long)((object[])_values)[4]; }
+      get { return (long)_values[4]; }
       set { SetVal((int)Fld.ISN_REF_DOC, value); }
     }
 
@@ -298,7 +298,7 @@ namespace Briraria.Delo96.Api.Entities
     {
       // Unboxing cast: the stored slot must already hold a KIND_DOC value; a raw int or null in
       // this slot throws InvalidCastException.
-      get { return (KIND_DOC)((object[])_values)[5]; }
+      get { return (KIND_DOC)_values[5]; }
       set { SetVal((int)Fld.KIND_DOC, value); }
     }
 
@@ -310,7 +310,7 @@ namespace Briraria.Delo96.Api.Entities
       // Non-nullable unboxing: a null in this slot throws NullReferenceException, so LAYER,
       // KIND_RESOLUTION, CONFIDENTIONAL, LEFT_REZOLUTION, NOTIFY_AUTHOR, CONTROL_DUTY_FLAG and
       // CASCADE_EXTENSION need a value once loaded.
-      get { return (int)((object[])_values)[6]; }
+      get { return (int)_values[6]; }
       set { SetVal((int)Fld.LAYER, value); }
     }
 
@@ -319,7 +319,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public string DUE
     {
-      get { return (string)((object[])_values)[7]; }
+      get { return (string)_values[7]; }
       set { SetVal((int)Fld.DUE, value); }
     }
 
@@ -330,7 +330,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public DateTime? RESOLUTION_DATE
     {
-      get { return (DateTime?)((object[])_values)[8]; }
+      get { return (DateTime?)_values[8]; }
       set { SetVal((int)Fld.RESOLUTION_DATE, value); }
     }
 
@@ -341,7 +341,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public DateTime? SEND_DATE
     {
-      get { return (DateTime?)((object[])_values)[9]; }
+      get { return (DateTime?)_values[9]; }
       set { SetVal((int)Fld.SEND_DATE, value); }
     }
 
@@ -352,7 +352,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public DateTime? PLAN_DATE
     {
-      get { return (DateTime?)((object[])_values)[10]; }
+      get { return (DateTime?)_values[10]; }
       set { SetVal((int)Fld.PLAN_DATE, value); }
     }
 
@@ -369,7 +369,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public DateTime? INTERIM_DATE
     {
-      get { return (DateTime?)((object[])_values)[11]; }
+      get { return (DateTime?)_values[11]; }
       set { SetVal((int)Fld.INTERIM_DATE, value); }
     }
 
@@ -380,7 +380,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public DateTime? FACT_DATE
     {
-      get { return (DateTime?)((object[])_values)[12]; }
+      get { return (DateTime?)_values[12]; }
       set { SetVal((int)Fld.FACT_DATE, value); }
     }
 
@@ -392,7 +392,7 @@ namespace Briraria.Delo96.Api.Entities
       // Read-only here: DELTA_DATE has no setter, so the day difference between PLAN_DATE and
       // FACT_DATE is never written through this entity. With PLAN_DATE on the 10th and FACT_DATE
       // on the 12th it holds a difference of 2 days.
-      get { return (int?)((object[])_values)[13]; }
+      get { return (int?)_values[13]; }
     }
 
     /// <summary>
@@ -400,7 +400,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public long? ISN_CATEGORY
     {
-      get { return (long?)((object[])_values)[14]; }
+      get { return (long?)_values[14]; }
       set { SetVal((int)Fld.ISN_CATEGORY, value); }
     }
 
@@ -412,7 +412,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public int KIND_RESOLUTION
     {
-      get { return (int)((object[])_values)[15]; }
+      get { return (int)_values[15]; }
       set { SetVal((int)Fld.KIND_RESOLUTION, value); }
     }
 
@@ -423,7 +423,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public string ITEM_NUMBER
     {
-      get { return (string)((object[])_values)[16]; }
+      get { return (string)_values[16]; }
       set { SetVal((int)Fld.ITEM_NUMBER, value); }
     }
 
@@ -432,7 +432,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public string DUE_CONTROLLER
     {
-      get { return (string)((object[])_values)[17]; }
+      get { return (string)_values[17]; }
       set { SetVal((int)Fld.DUE_CONTROLLER, value); }
     }
 
@@ -447,7 +447,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public int? ACCEPT_CONTROL
     {
-      get { return (int?)((object[])_values)[18]; }
+      get { return (int?)_values[18]; }
       set { SetVal((int)Fld.ACCEPT_CONTROL, value); }
     }
 
@@ -464,7 +464,7 @@ namespace Briraria.Delo96.Api.Entities
     {
       // Zero means not on control; a negative value marks an item taken off control, so checks for
       // "on control" must test for 1 or 2, not just for non-zero.
-      get { return (int?)((object[])_values)[19]; }
+      get { return (int?)_values[19]; }
       set { SetVal((int)Fld.CONTROL_STATE, value); }
     }
 
@@ -476,7 +476,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public int CONFIDENTIONAL
     {
-      get { return (int)((object[])_values)[20]; }
+      get { return (int)_values[20]; }
       set { SetVal((int)Fld.CONFIDENTIONAL, value); }
     }
 
@@ -487,7 +487,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public int? CASCADE_CONTROL
     {
-      get { return (int?)((object[])_values)[21]; }
+      get { return (int?)_values[21]; }
       set { SetVal((int)Fld.CASCADE_CONTROL, value); }
     }
 
@@ -497,7 +497,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public long? ISN_STATUS_EXEC
     {
-      get { return (long?)((object[])_values)[22]; }
+      get { return (long?)_values[22]; }
       set { SetVal((int)Fld.ISN_STATUS_EXEC, value); }
     }
 
@@ -506,7 +506,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public string NOTE
     {
-      get { return (string)((object[])_values)[23]; }
+      get { return (string)_values[23]; }
       set { SetVal((int)Fld.NOTE, value); }
     }
 
@@ -520,7 +520,7 @@ namespace Briraria.Delo96.Api.Entities
     public int? APPROVED
     {
       // A negative value here is a refusal date rather than a flag, so only 1 means approved.
-      get { return (int?)((object[])_values)[24]; }
+      get { return (int?)_values[24]; }
       set { SetVal((int)Fld.APPROVED, value); }
     }
 
@@ -529,7 +529,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public string RESOLUTION_TEXT
     {
-      get { return (string)((object[])_values)[25]; }
+      get { return (string)_values[25]; }
       set { SetVal((int)Fld.RESOLUTION_TEXT, value); }
     }
 
@@ -540,7 +540,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public string SUMMARY
     {
-      get { return (string)((object[])_values)[26]; }
+      get { return (string)_values[26]; }
       set { SetVal((int)Fld.SUMMARY, value); }
     }
 
@@ -551,7 +551,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public string RESUME
     {
-      get { return (string)((object[])_values)[27]; }
+      get { return (string)_values[27]; }
       set { SetVal((int)Fld.RESUME, value); }
     }
 
@@ -560,7 +560,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public long? ISN_RESPRJ_PRIORITY
     {
-      get { return (long?)((object[])_values)[28]; }
+      get { return (long?)_values[28]; }
       set { SetVal((int)Fld.ISN_RESPRJ_PRIORITY, value); }
     }
 
@@ -569,7 +569,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public long? RESPRJ_STATUS
     {
-      get { return (long?)((object[])_values)[29]; }
+      get { return (long?)_values[29]; }
       set { SetVal((int)Fld.RESPRJ_STATUS, value); }
     }
 
@@ -580,7 +580,7 @@ namespace Briraria.Delo96.Api.Entities
     {
       // INS_DATE, INS_WHO and UPD_DATE have no setters, so these audit fields are only read
       // through this entity.
-      get { return (DateTime?)((object[])_values)[30]; }
+      get { return (DateTime?)_values[30]; }
     }
 
     /// <summary>
@@ -588,7 +588,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public long? INS_WHO
     {
-      get { return (long?)((object[])_values)[31]; }
+      get { return (long?)_values[31]; }
     }
 
     /// <summary>
@@ -596,7 +596,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public DateTime? UPD_DATE
     {
-      get { return (DateTime?)((object[])_values)[32]; }
+      get { return (DateTime?)_values[32]; }
     }
 
     /// <summary>
@@ -604,7 +604,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public long? WEIGHT
     {
-      get { return (long?)((object[])_values)[33]; }
+      get { return (long?)_values[33]; }
       set { SetVal((int)Fld.WEIGHT, value); }
     }
 
@@ -613,7 +613,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public string CYCLE
     {
-      get { return (string)((object[])_values)[34]; }
+      get { return (string)_values[34]; }
       set { SetVal((int)Fld.CYCLE, value); }
     }
 
@@ -624,19 +624,19 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public int LEFT_REZOLUTION
     {
-      get { return (int)((object[])_values)[35]; }
+      get { return (int)_values[35]; }
       set { SetVal((int)Fld.LEFT_REZOLUTION, value); }
     }
 
     public int NOTIFY_AUTHOR
     {
-      get { return (int)((object[])_values)[36]; }
+      get { return (int)_values[36]; }
       set { SetVal((int)Fld.NOTIFY_AUTHOR, value); }
     }
 
     public int CONTROL_DUTY_FLAG
     {
-      get { return (int)((object[])_values)[37]; }
+      get { return (int)_values[37]; }
       set { SetVal((int)Fld.CONTROL_DUTY_FLAG, value); }
     }
 
@@ -646,7 +646,7 @@ namespace Briraria.Delo96.Api.Entities
     public long? ISN_REPEAT_RES
     {
       // Read-only here; the link to the source resolution is not set through this property.
-      get { return (long?)((object[])_values)[38]; }
+      get { return (long?)_values[38]; }
     }
 
     /// <summary>
@@ -654,7 +654,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public int CASCADE_EXTENSION
     {
-      get { return (int)((object[])_values)[39]; }
+      get { return (int)_values[39]; }
       set { SetVal((int)Fld.CASCADE_EXTENSION, value); }
     }
 
@@ -670,7 +670,7 @@ namespace Briraria.Delo96.Api.Entities
     {
       // The setter does nothing, so any value assigned is discarded and the getter keeps returning
       // what was loaded.
-      get { return (int?)((object[])_values)[40]; }
+      get { return (int?)_values[40]; }
       private set { }
     }
 
@@ -813,7 +813,7 @@ namespace Briraria.Delo96.Api.Entities
     public long ISN_RESOLUTION
     {
       // Slots 2 and 3 follow the Fld values ISN_RESOLUTION = 2 and DUE.
-      get { return (long)((object[])_values)[2]; }
+      get { return (long)_values[2]; }
       set { SetVal((int)Fld.ISN_RESOLUTION, value); }
     }
 
@@ -822,7 +822,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public string DUE
     {
-      get { return (string)((object[])_values)[3]; }
+      get { return (string)_values[3]; }
       set { SetVal((int)Fld.DUE, value); }
     }
     #endregion Свойства
@@ -875,25 +875,25 @@ namespace Briraria.Delo96.Api.Entities
     {
       // These fields are flagged Nullable, yet the getters unbox to int, so a null stored value
       // throws NullReferenceException.
-      get { return (int)((object[])_values)[8]; }
+      get { return (int)_values[8]; }
       set { SetVal((int)Fld.PLAN_COUNT_FLAG, value); }
     }
 
     public int PLAN_DAY_COUNT
     {
-      get { return (int)((object[])_values)[9]; }
+      get { return (int)_values[9]; }
       set { SetVal((int)Fld.PLAN_DAY_COUNT, value); }
     }
 
     public int PLAN_DAY_TYPE
     {
-      get { return (int)((object[])_values)[10]; }
+      get { return (int)_values[10]; }
       set { SetVal((int)Fld.PLAN_DAY_TYPE, value); }
     }
 
     public int PLAN_PROTECTED
     {
-      get { return (int)((object[])_values)[11]; }
+      get { return (int)_values[11]; }
       set { SetVal((int)Fld.PLAN_PROTECTED, value); }
     }
     #endregion Свойства
@@ -1001,19 +1001,19 @@ namespace Briraria.Delo96.Api.Entities
 
     public string RUBRIC_CODE
     {
-      get { return (string)((object[])_values)[13]; }
+      get { return (string)_values[13]; }
       set { SetVal((int)Fld.RUBRIC_CODE, value); }
     }
 
     public string CODE
     {
-      get { return (string)((object[])_values)[14]; }
+      get { return (string)_values[14]; }
       set { SetVal((int)Fld.CODE, value); }
     }
 
     public string FULLNAME
     {
-      get { return (string)((object[])_values)[15]; }
+      get { return (string)_values[15]; }
       set { SetVal((int)Fld.FULLNAME, value); }
     }
     /// <summary>
@@ -1100,7 +1100,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public long SECURLEVEL
     {
-      get { return (long)((object[])_values)[8]; }
+      get { return (long)_values[8]; }
       set { SetVal((int)Fld.SECURLEVEL, value); }
     }
     
@@ -1109,7 +1109,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public string GRIF_NAME
     {
-      get { return (string)((object[])_values)[9]; }
+      get { return (string)_values[9]; }
       set { SetVal((int)Fld.GRIF_NAME, value); }
     }
 
@@ -1122,7 +1122,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public int? EDS_FLAG
     {
-      get { return (int?)((object[])_values)[10]; }
+      get { return (int?)_values[10]; }
       set { SetVal((int)Fld.EDS_FLAG, value); }
     }
 
@@ -1131,7 +1131,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public int? ENCRYPT_FLAG
     {
-      get { return (int?)((object[])_values)[11]; }
+      get { return (int?)_values[11]; }
       set { SetVal((int)Fld.ENCRYPT_FLAG, value); }
     }
 
@@ -1140,7 +1140,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public string SEC_INDEX
     {
-      get { return (string)((object[])_values)[12]; }
+      get { return (string)_values[12]; }
       set { SetVal((int)Fld.SEC_INDEX, value); }
     }
 
@@ -1153,7 +1153,7 @@ namespace Briraria.Delo96.Api.Entities
     public int CONFIDENTIONAL
     {
       // CONFIDENTIONAL is flagged Nullable; a null stored value reads as 0.
-      get { return ((int?)((object[])_values)[13]).GetValueOrDefault(); }
+      get { return ((int?)_values[13]).GetValueOrDefault(); }
       set { SetVal((int)Fld.CONFIDENTIONAL, value); }
     }
 
@@ -1162,7 +1162,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public DateTime? INS_DATE
     {
-      get { return (DateTime?)((object[])_values)[14]; }
+      get { return (DateTime?)_values[14]; }
     }
 
     /// <summary>
@@ -1170,7 +1170,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public DateTime? UPD_DATE
     {
-      get { return (DateTime?)((object[])_values)[15]; }
+      get { return (DateTime?)_values[15]; }
     }
 
     /// <summary>
@@ -1178,7 +1178,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public long? INS_WHO
     {
-      get { return (long?)((object[])_values)[16]; }
+      get { return (long?)_values[16]; }
     }
 
     /// <summary>
@@ -1186,7 +1186,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public long? UPD_WHO
     {
-      get { return (long?)((object[])_values)[17]; }
+      get { return (long?)_values[17]; }
     }
 
     /// <summary>
@@ -1307,37 +1307,37 @@ namespace Briraria.Delo96.Api.Entities
     #region Свойства
     public long ISN_PACKAGE
     {
-      get { return (long)((object[])_values)[2]; }
+      get { return (long)_values[2]; }
       set { SetVal((int)Fld.ISN_PACKAGE, value); }
     }
 
     public long ISN_REESTR
     {
-      get { return (long)((object[])_values)[3]; }
+      get { return (long)_values[3]; }
       set { SetVal((int)Fld.ISN_REESTR, value); }
     }
 
     public int? ORDER_NUM
     {
-      get { return (int?)((object[])_values)[4]; }
+      get { return (int?)_values[4]; }
       set { SetVal((int)Fld.ORDER_NUM, value); }
     }
 
     public long? ISN_CITIZEN
     {
-      get { return (long?)((object[])_values)[5]; }
+      get { return (long?)_values[5]; }
       set { SetVal((int)Fld.ISN_CITIZEN, value); }
     }
 
     public string DUE_ORGANIZ
     {
-      get { return (string)((object[])_values)[6]; }
+      get { return (string)_values[6]; }
       set { SetVal((int)Fld.DUE_ORGANIZ, value); }
     }
 
     public string SEND_PERSON
     {
-      get { return (string)((object[])_values)[7]; }
+      get { return (string)_values[7]; }
       set { SetVal((int)Fld.SEND_PERSON, value); }
     }
 
@@ -1347,38 +1347,38 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public string IMPOTANCE
     {
-      get { return (string)((object[])_values)[8]; }
+      get { return (string)_values[8]; }
       set { SetVal((int)Fld.IMPOTANCE, value); }
     }
 
     public string EMERGENCY
     {
-      get { return (string)((object[])_values)[9]; }
+      get { return (string)_values[9]; }
       set { SetVal((int)Fld.EMERGENCY, value); }
     }
 
     public long? ISN_DOPADDR
     {
-      get { return (long?)((object[])_values)[10]; }
+      get { return (long?)_values[10]; }
       set { SetVal((int)Fld.ISN_DOPADDR, value); }
     }
 
     public string BAR_CODE
     {
-      get { return (string)((object[])_values)[11]; }
+      get { return (string)_values[11]; }
       set { SetVal((int)Fld.BAR_CODE, value); }
     }
 
     public string NOTE
     {
-      get { return (string)((object[])_values)[12]; }
+      get { return (string)_values[12]; }
       set { SetVal((int)Fld.NOTE, value); }
     }
 
     public long ISN_ADDRESS
     {
       // Non-nullable unboxing: a package with no address id throws NullReferenceException here.
-      get { return (long)((object[])_values)[13]; }
+      get { return (long)_values[13]; }
       set { SetVal((int)Fld.ISN_ADDRESS, value); }
     }
     /// <summary>
@@ -1472,7 +1472,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public string OBJECT_ID
     {
-      get { return (string)((object[])_values)[2]; }
+      get { return (string)_values[2]; }
       set { SetVal((int)Fld.OBJECT_ID, value); }
     }
     /// <summary>
@@ -1480,7 +1480,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public string OBJECT_NAME
     {
-      get { return (string)((object[])_values)[3]; }
+      get { return (string)_values[3]; }
       set { SetVal((int)Fld.OBJECT_NAME, value); }
     }
     /// <summary>
@@ -1488,7 +1488,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public string GLOBAL_ID
     {
-      get { return (string)((object[])_values)[4]; }
+      get { return (string)_values[4]; }
       set { SetVal((int)Fld.GLOBAL_ID, value); }
     }
     /// <summary>
@@ -1496,7 +1496,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public string OWNER_ID
     {
-      get { return (string)((object[])_values)[5]; }
+      get { return (string)_values[5]; }
       set { SetVal((int)Fld.OWNER_ID, value); }
     }
     /// <summary>
@@ -1504,7 +1504,7 @@ namespace Briraria.Delo96.Api.Entities
     /// </summary>
     public string SENDER_ID
     {
-      get { return (string)((object[])_values)[6]; }
+      get { return (string)_values[6]; }
       set { SetVal((int)Fld.SENDER_ID, value); }
     }
     #endregion Свойства
@@ -1560,7 +1560,7 @@ namespace Briraria.Delo96.Api.Entities
     {
       // EMAIL_PROFILE is the only channel field with a fixed slot, slot 8 after the base
       // classifier fields.
-      get { return (string)((object[])_values)[8]; }
+      get { return (string)_values[8]; }
       set { SetVal((int)Fld.EMAIL_PROFILE, value); }
     }
     public string CHANNEL_TYPE

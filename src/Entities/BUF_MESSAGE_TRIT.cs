@@ -64,13 +64,13 @@ namespace Briraria.Delo96.Api.Entities
                 if (rf.IsState(EntityStateEnum.Add, EntityStateEnum.Edit))
                 {
                     // Проверка обязательных полей
-                    // [Т512] api_validate_required.REF_FILE_Entity.NAME
+                    // api_validate_required.REF_FILE_Entity.NAME
                     EntityTRIT.ValidateValueRequired(rf.NAME, "Название файла", "Файлы");
-                    // [Т512] api_validate_required.REF_FILE_Entity.DESCRIPTION
+                    // api_validate_required.REF_FILE_Entity.DESCRIPTION
                     EntityTRIT.ValidateValueRequired(rf.DESCRIPTION, "Описание", "Файлы");
 
                     // Проверка: пустое значение
-                    // [Т513] api_validate_empty.REF_FILE.CATEGORY
+                    // api_validate_empty.REF_FILE.CATEGORY
                     if (!string.IsNullOrEmpty(rf.CATEGORY))
                     {
                         // CATEGORY must stay empty for message files.
@@ -78,14 +78,14 @@ namespace Briraria.Delo96.Api.Entities
                             "Не допустимое значение поля \"Категория\" в реквизите \"Файлы\".");
                     }
 
-                    // [Т513] api_validate_empty.REF_FILE.ISN_USER_LOCK
+                    // api_validate_empty.REF_FILE.ISN_USER_LOCK
                     if (rf.LOCK_FLAG == 0)
                         rf.SetVal("ISN_USER_LOCK", null);
                     else if (rf.IsState(EntityStateEnum.Add) || rf.IsDirty("LOCK_FLAG"))
                         rf.SetVal("ISN_USER_LOCK",
                                   Context.User().ISN_LCLASSIF);
 
-                    // [Т513] api_validate_empty.REF_FILE.IS_HIDDEN
+                    // api_validate_empty.REF_FILE.IS_HIDDEN
                     if (rf.IsDirty("IS_HIDDEN"))
                     {
                         // IS_HIDDEN, APPLY_EDS and SEND_ENABLED may only be cleared here, never
@@ -97,7 +97,7 @@ namespace Briraria.Delo96.Api.Entities
                         }
                     }
 
-                    // [Т513] api_validate_empty.REF_FILE.APPLY_EDS
+                    // api_validate_empty.REF_FILE.APPLY_EDS
                     if (rf.IsDirty("APPLY_EDS"))
                     {
 
@@ -108,7 +108,7 @@ namespace Briraria.Delo96.Api.Entities
                         }
                     }
 
-                    // [Т513] api_validate_empty.REF_FILE.SEND_ENABLED
+                    // api_validate_empty.REF_FILE.SEND_ENABLED
                     if (rf.IsDirty("SEND_ENABLED"))
                     {
                         if (rf.SEND_ENABLED != null)

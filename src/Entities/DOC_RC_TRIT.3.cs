@@ -504,7 +504,7 @@ namespace Briraria.Delo96.Api.Entities
         }
         #endregion
 
-        #region feature 14813
+        #region Адресат
         /// <summary>
         /// Flags combine, so one row can be Outer and Inner at once; comparisons with == Inner or
         /// == Outer then fail for mixed rows.

@@ -196,10 +196,9 @@ public static class DOC_RC_Builder
             hlp.ApplySecurlevelRule(Convert.ToInt64(regParams.prev_secur));
         }
 
-        // Установка значений, используя шаблоны из WF #773201
+        // Установка значений, используя шаблоны из WF
         hlp.ApplyDefaultRules();
 
-        // #396370
         // 3. Файлы, переносимые из проекта.
         // Если РКПД создавалась в режиме "с файлом" и на экран управления выведении ровно один файл то в этой карте создать файл "как в проекте на его дату регистраци "
 
@@ -643,7 +642,6 @@ public static class DOC_RC_Builder
         }
         if (c.Length > 17 && c[17] == '1')
         {
-            // #587866
             // Для OUT: Отправитель = главных адресатов
             // Для LET: Отправитель = заявителей
             // Для INP & PKL создание вложенной РК если вход не исх , то его ГАДы.
@@ -917,7 +915,6 @@ public static class DOC_RC_Builder
         }
 
         // Определение связки (лучше бы всё-таки конфигурируемо делать, но пока так - без поддержки CL_FUNCTIONS)
-        // #407554
         var linkQuery = new Query<LINK_CL_Entity>((LoadMode)1);
         linkQuery.SetCriterion(l => l.LINK_TYPE, (int)LinkConst.TYPES.DOC2PRJ);
         linkQuery.SetCriterion(l => l.LINK_DIR, (int)LinkConst.DIRS.DOC2PRJ);
@@ -1477,7 +1474,7 @@ public static class DOC_RC_Builder
 
         if (newRs.DUE_DEP != null
             && Helper.Context.User().Parms.RS_INNER_FILL_SEND_DATE
-            && (Helper.CanMarkSend() || Helper.Context.SYS_PARAMS().IsOptionAvailable(SysParams.SYS_OPTION.CB_FUNCTIONS) /*#936292*/))
+            && (Helper.CanMarkSend() || Helper.Context.SYS_PARAMS().IsOptionAvailable(SysParams.SYS_OPTION.CB_FUNCTIONS)))
         {
             newRs.SEND_DATE = DbDateTime.TruncateToMin(DbDateTime.Now);
             // Если автоматическая регистрация по проекту, то внутренний адресат становится сразу считается отправленным (если получакель не аннотация), 

@@ -51,11 +51,11 @@ namespace Briraria.Delo96.Api.Entities
             {
                 // Unboxing to long throws if the slot holds null or another numeric type, so
                 // ISN_EVENT must be set before it is read.
-                return (long)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.ISN_EVENT];
+                return (long)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.ISN_EVENT];
             }
             set
             {
-                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.ISN_EVENT, (object)value);
+                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.ISN_EVENT, value);
             }
         }
 
@@ -64,11 +64,11 @@ namespace Briraria.Delo96.Api.Entities
             get
             {
                 // A direct cast, so a null slot comes back as null rather than failing.
-                return (string)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.OBJECT_ID];
+                return (string)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.OBJECT_ID];
             }
             set
             {
-                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.OBJECT_ID, (object)value);
+                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.OBJECT_ID, value);
             }
         }
 
@@ -76,11 +76,11 @@ namespace Briraria.Delo96.Api.Entities
         {
             get
             {
-                return (string)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.SURNAME];
+                return (string)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.SURNAME];
             }
             set
             {
-                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.SURNAME, (object)value);
+                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.SURNAME, value);
             }
         }
 
@@ -88,11 +88,11 @@ namespace Briraria.Delo96.Api.Entities
         {
             get
             {
-                return (string)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.SYSTEM];
+                return (string)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.SYSTEM];
             }
             set
             {
-                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.SYSTEM, (object)value);
+                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.SYSTEM, value);
             }
         }
 
@@ -100,11 +100,11 @@ namespace Briraria.Delo96.Api.Entities
         {
             get
             {
-                return (string)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.OBJECT_TYPE];
+                return (string)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.OBJECT_TYPE];
             }
             set
             {
-                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.OBJECT_TYPE, (object)value);
+                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.OBJECT_TYPE, value);
             }
         }
 
@@ -112,11 +112,11 @@ namespace Briraria.Delo96.Api.Entities
         {
             get
             {
-                return (string)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.RESULT_TYPE];
+                return (string)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.RESULT_TYPE];
             }
             set
             {
-                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.RESULT_TYPE, (object)value);
+                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.RESULT_TYPE, value);
             }
         }
 
@@ -124,11 +124,11 @@ namespace Briraria.Delo96.Api.Entities
         {
             get
             {
-                return (string)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.RESULT];
+                return (string)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.RESULT];
             }
             set
             {
-                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.RESULT, (object)value);
+                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.RESULT, value);
             }
         }
 
@@ -136,11 +136,11 @@ namespace Briraria.Delo96.Api.Entities
         {
             get
             {
-                return (string)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.OPERATION];
+                return (string)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.OPERATION];
             }
             set
             {
-                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.OPERATION, (object)value);
+                base.SetVal((int)GD_PROT_QUEUE_ITEM_Entity.Fld.OPERATION, value);
             }
         }
 
@@ -153,7 +153,7 @@ namespace Briraria.Delo96.Api.Entities
             get
             {
                 // Nullable cast, so an unset slot yields null instead of throwing.
-                return (System.Nullable<System.DateTime>)((object[])_values)[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.INS_DATE];
+                return (System.Nullable<System.DateTime>)_values[(int)GD_PROT_QUEUE_ITEM_Entity.Fld.INS_DATE];
             }
         }
 

@@ -488,9 +488,9 @@ namespace Briraria.Delo96.Api
             helper.AppendFuncList(newUSERCARD, new CardRight[] { CardRight.SEARCH, CardRight.READFILES, CardRight.VIEWRESOL });
 
             // Если у карточки нет полного доступа к домашней папке, то добавляем их!
-            if (!newUSERCARD.USER_CARD_DOCGROUP_List.Any(udg => udg.FUNC_NUM == 14 && udg.DUE == "0." && udg.DUE_CARD == newUSERCARD.DUE))
+            if (!newUSERCARD.USER_CARD_DOCGROUP_List.Any(udg => udg.FUNC_NUM == (int)CardRight.READFILES && udg.DUE == "0." && udg.DUE_CARD == newUSERCARD.DUE))
             {
-                newUSERCARD.USER_CARD_DOCGROUP_List.Add(new USER_CARD_DOCGROUP_Entity() { DUE = "0.", ISN_LCLASSIF = newUSERCARD.ISN_LCLASSIF, DUE_CARD = newUSERCARD.DUE, FUNC_NUM = 14, ALLOWED = 1 });
+                newUSERCARD.USER_CARD_DOCGROUP_List.Add(new USER_CARD_DOCGROUP_Entity() { DUE = "0.", ISN_LCLASSIF = newUSERCARD.ISN_LCLASSIF, DUE_CARD = newUSERCARD.DUE, FUNC_NUM = (int)CardRight.READFILES, ALLOWED = 1 });
             }
 
             if (!user.USERCARD_List.Exists(c => c.HOME_CARD == 1))

@@ -107,7 +107,7 @@ namespace Briraria.Delo96.Api.Entities
 				if (!rf.IsState(EntityStateEnum.Unchanged))
 				{
 					//ВИД ДОКУМЕНТА: временная РК (701)
-					rf.KIND_DOC = (KIND_DOC)701;
+					rf.KIND_DOC = KIND_DOC.TEMP_RC;
 				}
 
 				// Keys are checked for every file, deleted ones included, before the

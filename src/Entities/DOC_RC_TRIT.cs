@@ -217,17 +217,17 @@ namespace Briraria.Delo96.Api.Entities {
           DeletePrjInDeletion = modes.Contains("DELETE_PRJ", StringComparer.OrdinalIgnoreCase);
           if (DeletePrjInDeletion || modes.Contains("RETURN_PRJ_STAGE", StringComparer.OrdinalIgnoreCase)) {
             var cLink = new Query<LINK_CL_Entity>(LoadMode.Eager);
-            cLink.SetCriterion<int?>(e => e.LINK_TYPE, 3);
-            cLink.SetCriterion<int?>(e => e.LINK_DIR, 1);
+            cLink.SetCriterion<int?>(e => e.LINK_TYPE, (int)LinkConst.TYPES.DOC2PRJ);
+            cLink.SetCriterion<int?>(e => e.LINK_DIR, (int)LinkConst.DIRS.DOC2PRJ);
             LINK_CL_Entity originLink = EntityHelper.Search<LINK_CL_Entity>(cLink).FirstOrDefault();
 
             // Selects non-initiating links of type 3, direction 1, to project cards. It takes
             // those with the origin link type that sort before this card, or any that sort after
             // it. originLink is dereferenced, so a missing LINK_CL row of that type throws.
             var refLinks = Doc.REF_LINK_List.Where(link =>
-                link.LINK_Ref.Entity.LINK_TYPE == 3
+                link.LINK_Ref.Entity.LINK_TYPE == (int)LinkConst.TYPES.DOC2PRJ
                 && link.INITIATION == 0
-                && link.LINK_Ref.Entity.LINK_DIR == 1
+                && link.LINK_Ref.Entity.LINK_DIR == (int)LinkConst.DIRS.DOC2PRJ
                 && link.Link2_Ref.Entity.KIND_DOC == (int)KIND_DOC.PRJ
                 && ((Convert.ToInt64(link.LINK_Ref.Attributes[0]["ISN_LINK"]) == originLink.ISN_LINK && link.REC_SORT < Doc.REC_SORT)
                        || (link.REC_SORT > Doc.REC_SORT)));

@@ -169,7 +169,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			result.ISN_REF_DOC = PrjRc.ISN_PRJ;
 			// Addressee rows are stored with KIND_DOC 7 and reference the project ISN. A missing
 			// sending type becomes 0.
-			result.KIND_DOC = 7;
+			result.KIND_DOC = (int)KIND_DOC.PRJ;
 			if (!result.ORDERNUM.HasValue)
 				result.ORDERNUM = EntityUpdateHelper.GetOrdernum(PrjRc.PRJ_REF_SEND_List, r => r.ORDERNUM);
 

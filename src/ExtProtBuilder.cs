@@ -157,15 +157,15 @@ namespace Briraria.Delo96.Api
             // treated as belonging to a registration card; only 4, 7 and 114 select other owners,
             // and any other kind yields no owner, which later leaves the file without an entry.
             int kind = (int)file.KIND_DOC < 4 ? (int)KIND_DOC.INP : (int)file.KIND_DOC;
-            if (kind == 1)
+            if (kind == (int)KIND_DOC.INP)
             {
                 yield return GetHead<DOC_RC_Entity>(buffer.Changes, file.DOC_Ref);
             }
-            else if (kind == 7)
+            else if (kind == (int)KIND_DOC.PRJ)
             {
                 yield return GetHead<PRJ_RC_Entity>(buffer.Changes, file.PRJ_Ref);
             }
-            else if (kind == 4 || kind == 114)
+            else if (kind == (int)KIND_DOC.RES || kind == 114)
             {
                 // For a resolution-owned file the owners are yielded outermost first: the card,
                 // then the resolution, then the report if found, so joining them gives a path from

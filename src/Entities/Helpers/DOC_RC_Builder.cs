@@ -829,7 +829,7 @@ public static class DOC_RC_Builder
         }
         if (copy_filter.Contains("SIGN"))
         {
-            var signs = sourcePrj.PRJ_VISA_SIGN_List.Where(vs => vs.KIND == 1)
+            var signs = sourcePrj.PRJ_VISA_SIGN_List.Where(vs => vs.KIND == (int)EnumReferences.KindPrjVisa.PODPISANIE)
                                                     .OrderBy(vs => vs.WEIGHT);
             foreach (var sign in signs)
             {
@@ -854,7 +854,7 @@ public static class DOC_RC_Builder
         if (copy_filter.Contains("VISA"))
         {
             // 795139
-            var visirs = sourcePrj.PRJ_VISA_SIGN_List.Where(vs => vs.KIND == 2)
+            var visirs = sourcePrj.PRJ_VISA_SIGN_List.Where(vs => vs.KIND == (int)EnumReferences.KindPrjVisa.VISIROVANIE)
                                                      .OrderBy(vs => vs.DUE_PERSON_PARENT)
                                                      .ThenBy(vs => vs.WEIGHT);
             foreach (var visir in visirs)
@@ -1075,7 +1075,7 @@ public static class DOC_RC_Builder
                 context.VerifyRights = false;
 
                 var endorsingSign = prj.PRJ_VISA_SIGN_List
-                    .Where(vs => vs.KIND == 1 && vs.SIGN_TYPE.GetValueOrDefault() == 1)
+                    .Where(vs => vs.KIND == (int)EnumReferences.KindPrjVisa.PODPISANIE && vs.SIGN_TYPE.GetValueOrDefault() == 1)
                     .OrderByDescending(vs => vs.REP_DATE)
                     .FirstOrDefault();
 

@@ -438,7 +438,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			var availableVisas = false;
 			// A visa can be sent only when it has no term set, TERM_FLAG is not positive and there
 			// is no reply date. The same holds for signs below.
-			foreach (var visa in PrjRc.PRJ_VISA_SIGN_List.Where(vs => vs.KIND == 2)) // VisaKind.VISA
+			foreach (var visa in PrjRc.PRJ_VISA_SIGN_List.Where(vs => vs.KIND == (int)EnumReferences.KindPrjVisa.VISIROVANIE))
 				if (Security.CanSendVisa(visa))
 					if (!visa.TERM.HasValue && visa.TERM_FLAG <= 0)
 						if (!visa.REP_DATE.HasValue)
@@ -452,7 +452,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 		public bool CanSendSign()
 		{
 			var availableSigns = false;
-			foreach (var sign in PrjRc.PRJ_VISA_SIGN_List.Where(vs => vs.KIND == 1)) // VisaKind.SIGN
+			foreach (var sign in PrjRc.PRJ_VISA_SIGN_List.Where(vs => vs.KIND == (int)EnumReferences.KindPrjVisa.PODPISANIE))
 				if (Security.CanSendSign(sign))
 					if (!sign.TERM.HasValue && sign.TERM_FLAG <= 0)
 						if (!sign.REP_DATE.HasValue)
@@ -466,7 +466,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 		public bool CanManageVisa()
 		{
 			var available = false;
-			foreach (var visa in PrjRc.PRJ_VISA_SIGN_List.Where(vs => vs.KIND == 2))
+			foreach (var visa in PrjRc.PRJ_VISA_SIGN_List.Where(vs => vs.KIND == (int)EnumReferences.KindPrjVisa.VISIROVANIE))
 				if (Security.CanDeleteVisa(visa))
 				{
 					available = true;
@@ -478,7 +478,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 		public bool CanManageSign()
 		{
 			var available = false;
-			foreach (var sign in PrjRc.PRJ_VISA_SIGN_List.Where(vs => vs.KIND == 1))
+			foreach (var sign in PrjRc.PRJ_VISA_SIGN_List.Where(vs => vs.KIND == (int)EnumReferences.KindPrjVisa.PODPISANIE))
 				if (Security.CanDeleteSign(sign))
 				{
 					available = true;
@@ -790,12 +790,12 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 
 		public bool Filter_PrjVisa(object entity, Arguments args)
 		{
-			return ((PRJ_VISA_SIGN_Entity)entity).KIND == 2;
+			return ((PRJ_VISA_SIGN_Entity)entity).KIND == (int)EnumReferences.KindPrjVisa.VISIROVANIE;
 		}
 
 		public bool Filter_PrjSign(object entity, Arguments args)
 		{
-			return ((PRJ_VISA_SIGN_Entity)entity).KIND == 1;
+			return ((PRJ_VISA_SIGN_Entity)entity).KIND == (int)EnumReferences.KindPrjVisa.PODPISANIE;
 		}
 
 		/// <summary>
@@ -823,7 +823,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 				var foundVS = PrjRc.PRJ_VISA_SIGN_List.FirstOrDefault(pvs => pvs.DUE_PERSON == category);
 				if (foundVS != null)
 				{
-					if (foundVS.KIND == 2)
+					if (foundVS.KIND == (int)EnumReferences.KindPrjVisa.VISIROVANIE)
 					{
 						if (Security.CanVisa(foundVS))
 							rez = true;
@@ -1061,7 +1061,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 
 		private void ApplyDefaultSignRules(PRJ_DEFAULT_VALUE_Helper rule)
 		{
-			if (PrjRc.PRJ_VISA_SIGN_List.Where(v => v.KIND == 1).Count() != 0)
+			if (PrjRc.PRJ_VISA_SIGN_List.Where(v => v.KIND == (int)EnumReferences.KindPrjVisa.PODPISANIE).Count() != 0)
 				return;
 
 			if (rule.SIGN_ISN_LIST.HasValue)
@@ -1086,7 +1086,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 
 		private void ApplyDefaultVisaRules(PRJ_DEFAULT_VALUE_Helper rule)
 		{
-			if (PrjRc.PRJ_VISA_SIGN_List.Where(v => v.KIND == 2).Count() != 0)
+			if (PrjRc.PRJ_VISA_SIGN_List.Where(v => v.KIND == (int)EnumReferences.KindPrjVisa.VISIROVANIE).Count() != 0)
 				return;
 
 			if (rule.VISA_ISN_LIST.HasValue)
@@ -1880,11 +1880,11 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 				errors.Add("Адресаты");
 
 			if (validateRules.Contains(MandatoryRule.VISA_ISN_LIST_M) && rule.VISA_ISN_LIST_M &&
-			    !PrjRc.PRJ_VISA_SIGN_List.Any(pvs => pvs._State != EntityStateEnum.Deleted && pvs.KIND == 2))
+			    !PrjRc.PRJ_VISA_SIGN_List.Any(pvs => pvs._State != EntityStateEnum.Deleted && pvs.KIND == (int)EnumReferences.KindPrjVisa.VISIROVANIE))
 				errors.Add("Визы");
 
 			if (validateRules.Contains(MandatoryRule.SIGN_ISN_LIST_M) && rule.SIGN_ISN_LIST_M &&
-			    !PrjRc.PRJ_VISA_SIGN_List.Any(pvs => pvs._State != EntityStateEnum.Deleted && pvs.KIND == 1))
+			    !PrjRc.PRJ_VISA_SIGN_List.Any(pvs => pvs._State != EntityStateEnum.Deleted && pvs.KIND == (int)EnumReferences.KindPrjVisa.PODPISANIE))
 				errors.Add("Подписи");
 
 			// Extra attributes are checked by the group's AR_MANDATORY flags, not by a flag in the

@@ -227,7 +227,7 @@ public class Numcreation : NumcreationBase
                 // For incoming records, only the first sender correspondent (CORRESP_KIND 1)
                 // supplies the outgoing number; other kinds return SENDER_NUM, or empty when it is
                 // null.
-                var refCorr = Doc.REF_CORRESP_List.Where(d => !d.IsState(EntityStateEnum.Deleted) && d.CORRESP_KIND == 1).OrderBy(d => d.ORDERNUM).FirstOrDefault();
+                var refCorr = Doc.REF_CORRESP_List.Where(d => !d.IsState(EntityStateEnum.Deleted) && d.CORRESP_KIND == (int)KindOfCorresp.Correspondent).OrderBy(d => d.ORDERNUM).FirstOrDefault();
                 if (refCorr != null && !String.IsNullOrEmpty(refCorr.CORRESP_NUM))
                 {
                     sResult = refCorr.CORRESP_NUM;

@@ -1459,7 +1459,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 				rc.REF_CORRESP_List.ForEach(cor =>
 				{
                     //cor.CORRESP_KIND == 1 - КОРРЕСПОНДЕНТЫ
-					if (cor.CONTACT_Ref != null && cor.CORRESP_KIND == 1)
+					if (cor.CONTACT_Ref != null && cor.CORRESP_KIND == (int)KindOfCorresp.Correspondent)
 					{
 						var contact = cor.CONTACT_Ref.Entity;
 						if (contact.DELETED == 1)

@@ -779,7 +779,7 @@ public static class DOC_RC_Builder
         }
 
 
-        // 782812 Переносим информацию о документе из проекта в карточку
+        // Переносим информацию о документе из проекта в карточку
         doc.E_DOCUMENT = sourcePrj.E_DOCUMENT;
 
         // копии пока не создаём
@@ -853,7 +853,6 @@ public static class DOC_RC_Builder
         }
         if (copy_filter.Contains("VISA"))
         {
-            // 795139
             var visirs = sourcePrj.PRJ_VISA_SIGN_List.Where(vs => vs.KIND == (int)EnumReferences.KindPrjVisa.VISIROVANIE)
                                                      .OrderBy(vs => vs.DUE_PERSON_PARENT)
                                                      .ThenBy(vs => vs.WEIGHT);

@@ -1701,10 +1701,9 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 
 		public bool IsFreeNumUnique()
 		{
-			var und = PrjRc;
 			// Other versions of the same project share ISN_PRJ_BATCH, so they never count as
 			// duplicates of this card's number.
-			var freenum_und = GetFreeNumDuplicate(und.FREE_NUM, und.DUE_DOCGROUP, und.PRJ_DATE.Year, und.ISN_PRJ, und.ISN_PRJ_BATCH);
+			var freenum_und = GetFreeNumDuplicate(PrjRc.FREE_NUM, PrjRc.DUE_DOCGROUP, PrjRc.PRJ_DATE.Year, PrjRc.ISN_PRJ, PrjRc.ISN_PRJ_BATCH);
 			string message =
 				freenum_und == null ? ""
 				: string.Format( "Документ с № {0} от {1:dd.MM.yyyy} уже зарегистрирован в системе.",

@@ -1703,12 +1703,12 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 		{
 			// Other versions of the same project share ISN_PRJ_BATCH, so they never count as
 			// duplicates of this card's number.
-			var freenum_und = GetFreeNumDuplicate(PrjRc.FREE_NUM, PrjRc.DUE_DOCGROUP, PrjRc.PRJ_DATE.Year, PrjRc.ISN_PRJ, PrjRc.ISN_PRJ_BATCH);
+			var duplicatePrj = GetFreeNumDuplicate(PrjRc.FREE_NUM, PrjRc.DUE_DOCGROUP, PrjRc.PRJ_DATE.Year, PrjRc.ISN_PRJ, PrjRc.ISN_PRJ_BATCH);
 			string message =
-				freenum_und == null ? ""
+				duplicatePrj == null ? ""
 				: string.Format( "Документ с № {0} от {1:dd.MM.yyyy} уже зарегистрирован в системе.",
-					 freenum_und.FREE_NUM, freenum_und.PRJ_DATE);
-			return WarnIfNot(freenum_und == null, message);
+					 duplicatePrj.FREE_NUM, duplicatePrj.PRJ_DATE);
+			return WarnIfNot(duplicatePrj == null, message);
 		}
 
 		public static string GetStatusName(int status)

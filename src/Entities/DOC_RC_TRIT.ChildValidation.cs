@@ -43,7 +43,7 @@ namespace Briraria.Delo96.Api.Entities
 				EntityTRIT.ValidateValueRequired(jou.DUE_ADRESAT, "Держатель", "Журнал передачи документа");
 				// For record types 2 and 3 the holder must be a department, that is, IS_NODE must
 				// not be 1.
-				if (jou.REC_TYPE == 2 || jou.REC_TYPE == 3)
+				if (jou.REC_TYPE == (int)JournalRecordTypeEnum.Dispatch || jou.REC_TYPE == (int)JournalRecordTypeEnum.Destruction)
 				{
 					if (jou.ADRESAT_Ref.Entity.IS_NODE == 1)
 						throw AppTrace.Err("Значение поля \"Держатель\" в реквизите \"Журнал передачи документа\" должно указывать на подразделение.");

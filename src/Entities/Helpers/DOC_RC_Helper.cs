@@ -867,7 +867,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 		{
 			//правило для номенклатуры в ЖПД
 			if (rule.JOURNAL_ISN_NOMENC.HasValue
-				&& !DocRc.JOURNAL_List.Exists(j => j.REC_TYPE == 2))
+				&& !DocRc.JOURNAL_List.Exists(j => j.REC_TYPE == (int)JournalRecordTypeEnum.Dispatch))
 			{
 				// For a plain copy with JOURNAL_NOMENC_PARM 0 no file entry is made.
 				if (String.IsNullOrEmpty(DocRc.SPECIMEN)
@@ -1608,7 +1608,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 				//Если дуплекатор InitFromArm
 				if (dupl == null)
 				{
-					if (result.REC_TYPE == 1)
+					if (result.REC_TYPE == (int)JournalRecordTypeEnum.Sending)
 					{
 						result.REC_TYPE = 0;
 					}
@@ -1735,7 +1735,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			result.KIND_DOC = DocRc.KIND_DOC;
 			result.DUE_CORRESP = ViewContext.CURRENT_CARD;
 			result.ISN_CABINET = ViewContext.CURRENT_CAB;
-			result.REC_TYPE = 1;
+			result.REC_TYPE = (int)JournalRecordTypeEnum.Sending;
 			result.DUE_ADRESAT = snd.DUE_DEP;
 			result.OWNER_FLAG = 0;
 			result.REESTR_NUM = 0;//Запись не в реестре
@@ -2379,12 +2379,12 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 
 		public bool Filter_Journal2(object entity, Arguments args)
 		{
-			return ((JOURNAL_Entity)entity).REC_TYPE == 2;
+			return ((JOURNAL_Entity)entity).REC_TYPE == (int)JournalRecordTypeEnum.Dispatch;
 		}
 
 		public bool Filter_Journal3(object entity, Arguments args)
 		{
-			return ((JOURNAL_Entity)entity).REC_TYPE == 3;
+			return ((JOURNAL_Entity)entity).REC_TYPE == (int)JournalRecordTypeEnum.Destruction;
 		}
 
 		public bool Filter_Journal123(object entity, Arguments args)

@@ -297,7 +297,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
                         newEntity.ACCESS_MODE = f.ACCESS_MODE;
                         // Access mode 1 carries no department list; any other mode copies the
                         // source's access entries.
-                        if (newEntity.ACCESS_MODE != 1)
+                        if (newEntity.ACCESS_MODE != RefFileHelper.ACCESS_MODE_COMMON)
                             CopyAccessList(hlp, f, newEntity);
                     }
                 }

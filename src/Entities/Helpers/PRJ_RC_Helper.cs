@@ -1148,8 +1148,8 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 		{
 			FileSecurityHelper.SetFileSecurity(rf, this, PrjRc.SECURLEVEL);
 
-			if (rf.ACCESS_MODE == 3 ||
-			    rf.ACCESS_MODE == 5)
+			if (rf.ACCESS_MODE == RefFileHelper.ACCESS_MODE_SELECTED_DUS ||
+			    rf.ACCESS_MODE == RefFileHelper.ACCESS_MODE_SELECTED_DUS_WITHOUT_AUTOGRANT)
 			{
 				//Если режим доступа конфиденциально или строго, то стоит обеспечить доступ к файлам исполн. 
 				var execs = PrjRc.PRJ_EXEC_List.Where(exec =>

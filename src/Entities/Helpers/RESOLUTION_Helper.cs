@@ -1034,7 +1034,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
                     {
                         // ACCESS_MODE 1 additionally requires the right to read files in all cards
                         // or in one of the document's access cards.
-                        if (file.ACCESS_MODE == 1)
+                        if (file.ACCESS_MODE == RefFileHelper.ACCESS_MODE_COMMON)
                         {
                             result =
                                 User.Rights.HasReadFileInAllCards
@@ -1071,7 +1071,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
                 // Modes 2 and 3 need the confidential-file right; 4 and 5 the strict-access right.
                 // Rights for "0." cover every department. Modes 2 and 4 may also be granted by a
                 // row from the ref_file_read_short_view query.
-                if (file.ACCESS_MODE == 3 || file.ACCESS_MODE == 2)
+                if (file.ACCESS_MODE == RefFileHelper.ACCESS_MODE_SELECTED_DUS || file.ACCESS_MODE == RefFileHelper.ACCESS_MODE_SELECTED_USERS)
                 {
                     if (!User.Rights.HasViewConfidentionalFile)
                     {
@@ -1086,14 +1086,14 @@ namespace Briraria.Delo96.Api.Entities.Helpers
                         result = file.REF_FILE_ACCESS_List.Any(rfa =>
                             User.Rights.HasViewConfidentionalFileFor(rfa.DUE_DEP));
 
-                        if (!result && file.ACCESS_MODE == 2)
+                        if (!result && file.ACCESS_MODE == RefFileHelper.ACCESS_MODE_SELECTED_USERS)
                         {
                             var scalar = WorkContext.Current.Head.FetchScalar("ref_file_read_short_view", new object[] { file.ISN_REF_FILE, User.ISN_LCLASSIF });
                             result = scalar != null && !(scalar is DBNull);
                         }
                     }
                 }
-                else if (file.ACCESS_MODE == 5 || file.ACCESS_MODE == 4)
+                else if (file.ACCESS_MODE == RefFileHelper.ACCESS_MODE_SELECTED_DUS_WITHOUT_AUTOGRANT || file.ACCESS_MODE == RefFileHelper.ACCESS_MODE_SELECTED_USERS_WITHOUT_AUTOGRANT)
                 {
                     if (!User.Rights.HasViewStrictAccessFile)
                     {
@@ -1108,7 +1108,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
                         result = file.REF_FILE_ACCESS_List.Any(rfa =>
                             User.Rights.HasViewStrictAccessFileFor(rfa.DUE_DEP));
 
-                        if (!result && file.ACCESS_MODE == 4)
+                        if (!result && file.ACCESS_MODE == RefFileHelper.ACCESS_MODE_SELECTED_USERS_WITHOUT_AUTOGRANT)
                         {
                             var scalar = WorkContext.Current.Head.FetchScalar("ref_file_read_short_view", new object[] { file.ISN_REF_FILE, User.ISN_LCLASSIF });
                             result = scalar != null && !(scalar is DBNull);

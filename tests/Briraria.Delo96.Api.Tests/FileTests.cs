@@ -152,6 +152,28 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Files_follow_the_kind_of_a_stored_card_moved_to_a_group_of_another_kind()
+        {
+            using var ctx = _fixture.Open();
+            CardAccess(0);
+            long card = RegisteredCard(ctx);
+            var hlp = Edit(ctx, card);
+            var rf = NewFile(hlp, "письмо.txt");
+            Op("REF_FILE_SetDataContents").Invoke(ctx, Convert.ToBase64String(Encoding.UTF8.GetBytes("Текст")), rf.ISN_REF_FILE);
+            ctx.Changes.Save();
+            string letters = DocumentTests.NewGroup(ctx);
+            Sql("UPDATE DOCGROUP_CL SET RC_TYPE = 2 WHERE DUE = @p0", letters);
+
+            // The outgoing card becomes a letter while its file is edited: the file takes the letter's kind.
+            var doc = Edit(ctx, card).Entity;
+            (doc.DUE_DOCGROUP, doc.ISN_DELIVERY, doc.ISCOLLECTIVE, doc.ANONIM) = (letters, 1, 0, 0);
+            Assert.Single(doc.REF_FILE_List).DESCRIPTION = "обращение.txt";
+            ctx.Changes.Save();
+
+            Assert.Equal(KIND_DOC.LET, EntityHelper.Load<REF_FILE_Entity>(new REF_FILE_Ref(rf.ISN_REF_FILE), LoadOptions.Reload).KIND_DOC);
+        }
+
+        [Fact]
         public void Object_file_keeps_its_contents()
         {
             using var ctx = _fixture.Open();

@@ -987,11 +987,11 @@ namespace Briraria.Delo96.Api
             };
             if (department != null)
             {
-                var excludingTournalDepartment = department;
+                var departmentOrPerson = department;
                 // When the department entry is a person (IS_NODE 1), its parent unit becomes the
                 // department and the person becomes the official person.
-                if (excludingTournalDepartment.IS_NODE == 1)
-                    department = ((DEPARTMENT_Ref)excludingTournalDepartment.ParentRef).Entity;
+                if (departmentOrPerson.IS_NODE == 1)
+                    department = ((DEPARTMENT_Ref)departmentOrPerson.ParentRef).Entity;
 
 
                 cont.Department = new Department
@@ -1001,16 +1001,16 @@ namespace Briraria.Delo96.Api
                     Name = department.CLASSIF_NAME,
                     Index = department.DEPARTMENT_INDEX,
                 };
-                cont.OfficialPerson = excludingTournalDepartment.IS_NODE != 1 ? null : new OfficialPerson
+                cont.OfficialPerson = departmentOrPerson.IS_NODE != 1 ? null : new OfficialPerson
                 {
-                    UID = TryGetUID(excludingTournalDepartment.DUE, "DEPARTMENT"),
-                    LID = excludingTournalDepartment.DUE,
-                    FIO = excludingTournalDepartment.SURNAME,
-                    Post = excludingTournalDepartment.DUTY,
-                    Index = excludingTournalDepartment.DEPARTMENT_INDEX,
+                    UID = TryGetUID(departmentOrPerson.DUE, "DEPARTMENT"),
+                    LID = departmentOrPerson.DUE,
+                    FIO = departmentOrPerson.SURNAME,
+                    Post = departmentOrPerson.DUTY,
+                    Index = departmentOrPerson.DEPARTMENT_INDEX,
                 };
                 // A person's own e-mail is used for a person, the unit's e-mail otherwise.
-                cont.Econtact = new List<Econtact>(CreateEcontact("e", excludingTournalDepartment.IS_NODE == 1 ? excludingTournalDepartment.E_MAIL : department.E_MAIL));
+                cont.Econtact = new List<Econtact>(CreateEcontact("e", departmentOrPerson.IS_NODE == 1 ? departmentOrPerson.E_MAIL : department.E_MAIL));
             }
 
             if (contact != null)

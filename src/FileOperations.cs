@@ -61,8 +61,8 @@ namespace Briraria.Delo96.Api
 			if (targetFile == null)
 				throw AppTrace.Err("Не найден targetFile");
 
-			var bytesStr = Convert.FromBase64String(data);
-			RefFileHelper.SetContents(targetFile, new MemoryStream(bytesStr));
+			var bytes = Convert.FromBase64String(data);
+			RefFileHelper.SetContents(targetFile, new MemoryStream(bytes));
 
 			return targetFile;
 		}
@@ -121,8 +121,8 @@ namespace Briraria.Delo96.Api
 			if (targetEds == null)
 				throw AppTrace.Err("Не найден targetEds");
 
-			var bytesStr = Convert.FromBase64String(data);
-			RefFileHelper.SetContents(targetEds, new MemoryStream(bytesStr));
+			var bytes = Convert.FromBase64String(data);
+			RefFileHelper.SetContents(targetEds, new MemoryStream(bytes));
 
 			return targetEds;
 		}

@@ -170,10 +170,10 @@ namespace Briraria.Delo96.Api
             {
                 if (stream == null)
                 {
-                    var fileId1 = attrVal as string;
-                    if (fileId1 != null && fileId1.Contains(FdulzHelper.Prefix))
+                    var fileId = attrVal as string;
+                    if (fileId != null && fileId.Contains(FdulzHelper.Prefix))
                     {
-                        stream = new FdulzHelper().PopFile(FdulzHelper.IdWithoutPrefix(fileId1), true);
+                        stream = new FdulzHelper().PopFile(FdulzHelper.IdWithoutPrefix(fileId), true);
                     }
                 }
 
@@ -604,10 +604,10 @@ namespace Briraria.Delo96.Api
 				case 750: //Файлы заседаний
                     // The meeting helper type name is built from the entity type name by replacing
                     // the namespace and class suffix, so both types must follow that naming.
-                    Type reft = EntitiesFactory.GetRefType("MTG_MEETING");
-					EntityBaseRef entRef = CtorFactory.Create<EntityBaseRef>(reft, isn);
+                    Type refType = EntitiesFactory.GetRefType("MTG_MEETING");
+					EntityBaseRef entRef = CtorFactory.Create<EntityBaseRef>(refType, isn);
 					EntityBase mtgMeeting = EntityHelper.Load<EntityBase>(entRef, o);
-                    string helperName = reft.AssemblyQualifiedName.Replace("Meetings.Api.Entities", "Meetings.Api.Entities.Helpers")
+                    string helperName = refType.AssemblyQualifiedName.Replace("Meetings.Api.Entities", "Meetings.Api.Entities.Helpers")
                         .Replace("MTG_MEETING_Ref", "MTG_MEETING_Helper");
                     return (IFileHelper) Activator.CreateInstance( Type.GetType(helperName), ctx,  mtgMeeting);
 				

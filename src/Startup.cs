@@ -21,22 +21,22 @@ namespace Briraria.Delo96.Api {
 		public static void Init() {
 		Briraria.Delo.DB.CmdDescManager.LoadFragmentRes("Briraria.Delo.Dictionary.Cmd.xml, Briraria.Delo.Common", "default", new string[] { "defsimple" });
 
-		Assembly asmbly = typeof(FacadeSpecificDelo).Assembly;
-			CmdDescManager.LoadFragmentRes(asmbly, "Dictionary.Cmd.xml", "default", new string[] { "defsimple" });
-			CmdDescManager.LoadFragmentRes(asmbly, "Dictionary.EapiCmd.xml", "default", new string[] { "defsimple" });
-			CmdDescManager.LoadFragmentRes(asmbly, "Dictionary.EapiUpdateCmd.xml", "default", new string[] { "defsimple" });
-			CmdDescManager.LoadFragmentRes(asmbly, "Dictionary.EapiProcCmd.xml", "default");
-			CmdDescManager.LoadFragmentRes(asmbly, "Dictionary.ActiveDbCmd.xml", "default");
-			CmdDescManager.LoadFragmentRes(asmbly, "Dictionary.SimpleDbCmd.xml", "defsimple");
+		Assembly assembly = typeof(FacadeSpecificDelo).Assembly;
+			CmdDescManager.LoadFragmentRes(assembly, "Dictionary.Cmd.xml", "default", new string[] { "defsimple" });
+			CmdDescManager.LoadFragmentRes(assembly, "Dictionary.EapiCmd.xml", "default", new string[] { "defsimple" });
+			CmdDescManager.LoadFragmentRes(assembly, "Dictionary.EapiUpdateCmd.xml", "default", new string[] { "defsimple" });
+			CmdDescManager.LoadFragmentRes(assembly, "Dictionary.EapiProcCmd.xml", "default");
+			CmdDescManager.LoadFragmentRes(assembly, "Dictionary.ActiveDbCmd.xml", "default");
+			CmdDescManager.LoadFragmentRes(assembly, "Dictionary.SimpleDbCmd.xml", "defsimple");
 
 			// The same dictionary file is used below for column registration.
-			CriteriesManager.LoadFragmentRes(asmbly, "Dictionary.briraria_delo_dict.v2.xml", "default");
+			CriteriesManager.LoadFragmentRes(assembly, "Dictionary.briraria_delo_dict.v2.xml", "default");
 
 			//регистрация федеральных сущностей 
-			EntitiesFactory.RegisterAll(asmbly);
+			EntitiesFactory.RegisterAll(assembly);
 
 			//загрузка способов получения колонок для формирования сложного поиска
-			EntitiesFactory.RegisterColums(asmbly, "Dictionary.briraria_delo_dict.v2.xml");
+			EntitiesFactory.RegisterColums(assembly, "Dictionary.briraria_delo_dict.v2.xml");
 
 			// Сортировка по умолчанию для некоторых таблиц
 			EntitiesFactory.RegisterDefaultOrderBy(typeof(FORWARD_Entity), "SEND_DATE|ISN_FORWARD");
@@ -60,7 +60,7 @@ namespace Briraria.Delo96.Api {
 
 			// Keyed by this assembly's full name. The handler queues changed citizens and contacts
 			// for search indexing.
-			PostChangeActions.Register(asmbly.FullName,
+			PostChangeActions.Register(assembly.FullName,
 				async (ctx, ents) =>
 				{
 					try

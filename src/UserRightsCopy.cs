@@ -412,16 +412,16 @@ public class UserRightsCopy
     /// <summary>
     /// Проверяет можно ли копировать право для добавляемого пользователя
     /// </summary>
-    /// <param name="isCreateEmptyUserRigths">Выбрана возможность добавлять новых пользователей</param>
+    /// <param name="isCreateEmptyUserRights">Выбрана возможность добавлять новых пользователей</param>
     /// <param name="userFuncNum">Номер права</param>
     /// <returns></returns>
-    private bool isCanCopyRightForAddedUser(bool isCreateEmptyUserRigths, int userFuncNum)
+    private bool isCanCopyRightForAddedUser(bool isCreateEmptyUserRights, int userFuncNum)
     {
         // True only when the adding mode is selected and the right is not one of the department
         // rights. The right number is compared as text against authRightsDep.
-        var rigths = authRightsDep.Split('|');
-        var isRigthForAdding = rigths.Contains(userFuncNum.ToString());
-        var isCanCopy = isCreateEmptyUserRigths && !isRigthForAdding;
+        var rights = authRightsDep.Split('|');
+        var isRightForAdding = rights.Contains(userFuncNum.ToString());
+        var isCanCopy = isCreateEmptyUserRights && !isRightForAdding;
         return isCanCopy;
     }
 
@@ -430,15 +430,15 @@ public class UserRightsCopy
     /// </summary>
     /// <param name="userDep">Проверяемое право</param>
     /// <param name="dueUserPaste">Подразделение пользователя на которого копируются права</param>
-    /// <param name="isCreateEmptyUserRigths">Выбрана возможность добавлять новых пользователей</param>
+    /// <param name="isCreateEmptyUserRights">Выбрана возможность добавлять новых пользователей</param>
     /// <returns></returns>
-    private bool isCanCopyFromUser(USERDEP_Entity userDep, string dueUserPaste, bool isCreateEmptyUserRigths)
+    private bool isCanCopyFromUser(USERDEP_Entity userDep, string dueUserPaste, bool isCreateEmptyUserRights)
     {
         // True when the right belongs to the donor's own department, the adding mode is selected,
         // and the target has a department.
         var isEqualDueDepUser = userDep.DUE == _cc.userToCopyFrom.DUE_DEP;
         var isHaveDueUser = !string.IsNullOrWhiteSpace(dueUserPaste);
-        var result = isEqualDueDepUser && isCreateEmptyUserRigths && isHaveDueUser;
+        var result = isEqualDueDepUser && isCreateEmptyUserRights && isHaveDueUser;
         return result;
     }
 
@@ -574,10 +574,10 @@ public class UserRightsCopy
 
             for (int i = 0; i < sendRight.Count; i++)
             {
-                bool hasTechRigth = HasTechRightFor(sendRight[i].DUE);
+                bool hasTechRight = HasTechRightFor(sendRight[i].DUE);
                 // A department outside the tech zone is still processed when it is the root "0.",
                 // but its ALLOWED is forced to 0 below.
-                if (!hasTechRigth && sendRight[i].DUE != "0.")
+                if (!hasTechRight && sendRight[i].DUE != "0.")
                     continue;
                 var isc = u.USERDEP_List.FirstOrDefault(r => r.FUNC_NUM == (int) AbsoluteRight.SendRegistry
                                                              && r.DUE == sendRight[i].DUE);
@@ -591,7 +591,7 @@ public class UserRightsCopy
                         DUE = sendRight[i].DUE,
                         WEIGHT = sendRight[i].WEIGHT,
                         DEEP = sendRight[i].DEEP,
-                        ALLOWED = !hasTechRigth ? 0 : sendRight[i].ALLOWED,
+                        ALLOWED = !hasTechRight ? 0 : sendRight[i].ALLOWED,
                         _State = EntityStateEnum.Created
                     };
                     u.USERDEP_List.Add(newSendRight);
@@ -599,7 +599,7 @@ public class UserRightsCopy
                 }
                 else
                 {
-                    isc.ALLOWED = !hasTechRigth ? 0 : sendRight[i].ALLOWED;
+                    isc.ALLOWED = !hasTechRight ? 0 : sendRight[i].ALLOWED;
                 }
             }
 
@@ -817,7 +817,7 @@ public class UserRightsCopy
             RevertDeletedEntity(uor);
             if (uor != null)
                 continue;
-            var newUser = new USER_ORGANIZ_Entity
+            var newOrgRight = new USER_ORGANIZ_Entity
             {
                 ISN_LCLASSIF = u.ISN_LCLASSIF,
                 FUNC_NUM = uo.FUNC_NUM,
@@ -825,7 +825,7 @@ public class UserRightsCopy
                 WEIGHT = uo.WEIGHT,
                 _State = EntityStateEnum.Created
             };
-            u.USER_ORGANIZ_List.Add(newUser);
+            u.USER_ORGANIZ_List.Add(newOrgRight);
         }
     }
 
@@ -1115,23 +1115,23 @@ public class UserRightsCopy
             u.USER_DOCGROUP_ACCESS_List.ForEach(e => { SetEntityAsDeleted(e); });
             for (int i = 0; i < _cc.userToCopyFrom.USER_DOCGROUP_ACCESS_List.Count; i++)
             {
-                var due = u.USER_DOCGROUP_ACCESS_List.FirstOrDefault(c =>
+                var access = u.USER_DOCGROUP_ACCESS_List.FirstOrDefault(c =>
                     c.DUE == _cc.userToCopyFrom.USER_DOCGROUP_ACCESS_List[i].DUE);
-                RevertDeletedEntity(due);
-                if (due != null)
+                RevertDeletedEntity(access);
+                if (access != null)
                 {
-                    due.ALLOWED = _cc.userToCopyFrom.USER_DOCGROUP_ACCESS_List[i].ALLOWED;
+                    access.ALLOWED = _cc.userToCopyFrom.USER_DOCGROUP_ACCESS_List[i].ALLOWED;
                     continue;
                 }
 
-                var newUser = new USER_DOCGROUP_ACCESS_Entity
+                var newAccess = new USER_DOCGROUP_ACCESS_Entity
                 {
                     ISN_LCLASSIF = u.ISN_LCLASSIF,
                     DUE = _cc.userToCopyFrom.USER_DOCGROUP_ACCESS_List[i].DUE,
                     ALLOWED = _cc.userToCopyFrom.USER_DOCGROUP_ACCESS_List[i].ALLOWED,
                     _State = EntityStateEnum.Created
                 };
-                u.USER_DOCGROUP_ACCESS_List.Add(newUser);
+                u.USER_DOCGROUP_ACCESS_List.Add(newAccess);
             }
 
             #endregion
@@ -1141,18 +1141,18 @@ public class UserRightsCopy
             u.USERSECUR_List.ForEach(e => { SetEntityAsDeleted(e); });
             for (int i = 0; i < _cc.userToCopyFrom.USERSECUR_List.Count; i++)
             {
-                var due = u.USERSECUR_List.FirstOrDefault(c =>
+                var secur = u.USERSECUR_List.FirstOrDefault(c =>
                     c.SECURLEVEL == _cc.userToCopyFrom.USERSECUR_List[i].SECURLEVEL);
-                RevertDeletedEntity(due);
-                if (due != null)
+                RevertDeletedEntity(secur);
+                if (secur != null)
                     continue;
-                var newUser = new USERSECUR_Entity
+                var newSecur = new USERSECUR_Entity
                 {
                     ISN_LCLASSIF = u.ISN_LCLASSIF,
                     SECURLEVEL = _cc.userToCopyFrom.USERSECUR_List[i].SECURLEVEL,
                     _State = EntityStateEnum.Created
                 };
-                u.USERSECUR_List.Add(newUser);
+                u.USERSECUR_List.Add(newSecur);
             }
 
             #endregion

@@ -99,14 +99,14 @@ namespace Briraria.Delo96.Api.Security
       {
         // FirstOrDefault yields null when the cabinet has no folder with this ISN_FOLDER, and
         // reading FOLDER_KIND then throws.
-        System.Int32 folderkind = pfi.CABINET_Ref.Entity.FOLDER_List.Where(fl => fl.ISN_FOLDER == pfi.ISN_FOLDER).FirstOrDefault().FOLDER_KIND;
+        int folderKind = pfi.CABINET_Ref.Entity.FOLDER_List.Where(fl => fl.ISN_FOLDER == pfi.ISN_FOLDER).FirstOrDefault().FOLDER_KIND;
         // A folder entry grants access only through a cabinet on one of the user's cards that
         // allows this folder kind and does not hide inaccessible projects.
         if (
           User.USERCARD_List.Exists(c =>
             c.USER_CABINET_List.Exists(cab =>
               cab.ISN_CABINET == pfi.CABINET_Ref.ISN_CABINET &&
-              cab.IsFolderAvailable(folderkind) &&
+              cab.IsFolderAvailable(folderKind) &&
               cab.HIDE_INACCESSIBLE_PRJ == 0
             )
           )

@@ -526,7 +526,7 @@ namespace Briraria.Delo96.Api.WF
                                 // OnAssemblyResolve; column 1 holds the binary image.
                                 string name = reader.GetString(0);
                                 byte[] assembly = ((byte[])reader.GetValue(1));
-                                byte[] syntax = null;
+                                byte[] symbols = null;
 
                                 // Проверка отладочной библиотеки
                                 // Поиск исходного файла
@@ -552,13 +552,13 @@ namespace Briraria.Delo96.Api.WF
                                     // warning is logged and the stored image loads alone.
                                     bool compareResult = assembly.SequenceEqual(fileBin);
                                     if (compareResult)
-                                        syntax = ReadFile(pdbFileName);
+                                        symbols = ReadFile(pdbFileName);
                                     else
                                         AppTrace.Warn("Версии библиотеки в отладочной папке и в БД не совпадают. Name: {0}. DebugDllDir: '{1}'.", name, debugLibraryDir);
                                 }
 
                                 // Из буффера (двоичного образа + отладочного листинга.)
-                                asm = Assembly.Load(assembly, syntax);
+                                asm = Assembly.Load(assembly, symbols);
                                 _wfAssemblies.Add(name, asm);
                             }
                         }

@@ -861,14 +861,13 @@ namespace Briraria.Delo96.Api
             resolution.REPLY_List.ForEach(reply =>
             {
                 Executor executor;
-                ExecutionStatus execStatus;
 
                 executor = new Executor { UID = TryGetUID(reply.ISN_REPLY, "REPLY"), LID = reply.ISN_REPLY.ToString(),
                     Contact = CreateContact(reply.PERSON_Ref), Responsible = reply.MAIN_FLAG == 1};
                 
                 if (reply.ISN_STATUS_REPLY != null)
                 {
-                    executor.Status = execStatus = new ExecutionStatus { UID = TryGetUID(reply.ISN_STATUS_REPLY, "STATUS_REPLY_CL"), 
+                    executor.Status = new ExecutionStatus { UID = TryGetUID(reply.ISN_STATUS_REPLY, "STATUS_REPLY_CL"), 
                         LID = reply.ISN_STATUS_REPLY.ToString(), Text = reply.STATUS_REPLY_Ref.Entity.CLASSIF_NAME };
                 }
                 executor.Text = reply.REPLY_TEXT;

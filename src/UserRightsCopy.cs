@@ -299,8 +299,7 @@ public class UserRightsCopy
             }
         }
 
-        string finalRightsStr = CharsToString(newRights);
-        return finalRightsStr;
+        return CharsToString(newRights);
     }
 
     /// <summary>
@@ -960,8 +959,7 @@ public class UserRightsCopy
     /// </summary>
     private void CopyCardPrivateRights()
     {
-        var cardsToCopy = new List<USERCARD_Entity>();
-        cardsToCopy = _cc.userToCopyFrom.USERCARD_List.Where(x => HasTechRightFor(x.DUE)).ToList();
+        var cardsToCopy = _cc.userToCopyFrom.USERCARD_List.Where(x => HasTechRightFor(x.DUE)).ToList();
         _cc.usersToPaste.ForEach(u =>
         {
             for (var i = 0; i < cardsToCopy.Count; i++)

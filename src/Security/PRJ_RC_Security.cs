@@ -31,15 +31,11 @@ namespace Briraria.Delo96.Api.Security
 
     public bool UserHasVisaProject(DEPARTMENT_Ref dep)
     {
-      var res = User.Rights.HasVisaProjectFor(dep.DUE, ClassifHelper.DueDep2DueOrganiz);
-
-      return res;
+      return User.Rights.HasVisaProjectFor(dep.DUE, ClassifHelper.DueDep2DueOrganiz);
     }
     public bool UserHasSignProject(DEPARTMENT_Ref dep)
     { 
-      var res = User.Rights.HasSignProjectFor(dep.DUE, ClassifHelper.DueDep2DueOrganiz);
-
-      return res;
+      return User.Rights.HasSignProjectFor(dep.DUE, ClassifHelper.DueDep2DueOrganiz);
     }
 
     public bool UserHasVisaSignProject(PRJ_VISA_SIGN_Entity vs)
@@ -52,9 +48,7 @@ namespace Briraria.Delo96.Api.Security
 
     public bool UserHasExecProject(DEPARTMENT_Ref dep)
     {
-      var res = User.Rights.HasExecProjectFor(dep.DUE);
-
-      return res;
+      return User.Rights.HasExecProjectFor(dep.DUE);
     }
     public bool UserHasViewProject(DEPARTMENT_Ref dep)
     {

@@ -80,8 +80,7 @@ namespace Briraria.Delo.DB
             {
                 var cmd = (IClrCmd)Activator.CreateInstance(desc.ClrType, true);
                 if (cmd is INamedClrCmd namedCmd) namedCmd.CommandName = desc.Name;
-                var result = cmd.Execute(this, named);
-                return result;
+                return cmd.Execute(this, named);
             }
             int affected = 0;
             Run(desc.Sql, named, (r, names) =>

@@ -172,11 +172,11 @@ namespace Briraria.Delo96.Api
         {
             switch (kindDoc)
             {
-                case 4: // Резолюция
+                case (int)KIND_DOC.RES: // Резолюция
                     // A non-empty category selects the answer kind: for a resolution it is REPLY,
                     // for a project PRJ_VISA_SIGN.
                     return string.IsNullOrEmpty(category) ? "RESOLUTION" : "REPLY";
-                case 7:  // Проект документа
+                case (int)KIND_DOC.PRJ:  // Проект документа
                     return string.IsNullOrEmpty(category) ? "PRJ_RC" : "PRJ_VISA_SIGN";
                 default:
                     return "DOC_RC";

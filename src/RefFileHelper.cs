@@ -581,8 +581,7 @@ namespace Briraria.Delo96.Api
 					var res = new RESOLUTION_Ref(isn) { LoadOptions = o }.Entity;
 					var doc = new DOC_RC_Helper(ctx, res?.DOC_Ref.Entity);
 					return doc.CreateResolutionHelper(res);
-				// 701 is the temporary card kind (KIND_DOC.TEMP_RC).
-				case 701:
+				case (int)KIND_DOC.TEMP_RC:
 
 					return new TEMP_RC_Helper( ctx )
 					{
@@ -595,13 +594,13 @@ namespace Briraria.Delo96.Api
 						Entity = EntityHelper.Load<BUF_MESSAGE_Entity>(new BUF_MESSAGE_Ref(isn), o),
 						User = UserContext.Current.USER_CL, ViewContext = viewContext
 					};
-				case 587://USER_AUDIT
+				case (int)KIND_DOC.USERAUDIT:
 					return new USER_AUDIT_Helper(ctx)
                     {
 						Entity = EntityHelper.Load<USER_AUDIT_Entity>(new USER_AUDIT_Ref(isn), o) 
 					};
 
-				case 750: //Файлы заседаний
+				case (int)KIND_DOC.MEETING: //Файлы заседаний
                     // The meeting helper type name is built from the entity type name by replacing
                     // the namespace and class suffix, so both types must follow that naming.
                     Type refType = EntitiesFactory.GetRefType("MTG_MEETING");
@@ -611,7 +610,7 @@ namespace Briraria.Delo96.Api
                         .Replace("MTG_MEETING_Ref", "MTG_MEETING_Helper");
                     return (IFileHelper) Activator.CreateInstance( Type.GetType(helperName), ctx,  mtgMeeting);
 				
-				case 798://REF_FILE_VERSION.KIND_DOC
+				case (int)KIND_DOC.REF_FILE_VERSION:
 				{
 					 REF_FILE_VERSION_Entity rfv = new REF_FILE_VERSION_Ref(isn) { LoadOptions = o }.Entity;
 					 // Uses the same isn for both the version and the project card.

@@ -9,11 +9,11 @@ namespace Briraria.Delo.Common
     {
         /// <summary>The entity of a typed reference (its type comes from the reference).</summary>
         public static T Load<T, TKey>(EntitySimpleRef<T, TKey> reference) where T : EntityBase =>
-            Load<T>((EntityBaseRef)reference);
+            Load<T>(reference);
 
         /// <summary>The entity of a typed reference, loaded for edit.</summary>
         public static T LoadForEdit<T, TKey>(EntitySimpleRef<T, TKey> reference) where T : EntityBase =>
-            LoadForEdit<T>((EntityBaseRef)reference);
+            LoadForEdit<T>(reference);
 
         /// <summary>The entities of the references, in their order; references with no row give nothing.</summary>
         public static List<T> Load<T>(IEnumerable<EntityBaseRef> references) where T : EntityBase =>

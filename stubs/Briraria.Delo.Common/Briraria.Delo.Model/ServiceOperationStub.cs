@@ -35,7 +35,7 @@ namespace Briraria.Delo.Model
             if (args.Length != Arguments.Count)
                 throw AppTrace.Err("Операция {0} ожидает аргументов: {1}, передано: {2}.", Name, Arguments.Count, args.Length);
             var converted = args.Select((a, i) => Convert(a, Arguments[i].Value)).ToArray();
-            return Run(context ?? WorkContext.Current as RequestContextBase, converted);
+            return Run(context ?? WorkContext.Current, converted);
         }
 
         /// <summary>Runs the operation with arguments given by name (missing ones are null).</summary>

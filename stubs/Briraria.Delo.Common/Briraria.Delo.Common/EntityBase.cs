@@ -153,7 +153,7 @@ namespace Briraria.Delo.Common
 
         /// <summary>True when the entity has a value (slot or extra) under this name.</summary>
         public bool HasValue(string name) =>
-            Meta.TryGetSlot(name, out int slot) ? this[name] != null : _extra != null && _extra.ContainsKey(name);
+            Meta.TryGetSlot(name, out _) ? this[name] != null : _extra != null && _extra.ContainsKey(name);
 
         /// <summary>Puts a value read from the database, leaving the entity unchanged.</summary>
         internal void LoadValue(string name, object value)

@@ -199,16 +199,16 @@ namespace Briraria.Delo.Common
                     string from = value.Substring(0, colon), to = value.Substring(colon + 1);
                     var conds = new List<string>();
                     if (from.Length > 0 && !from.Equals("null", StringComparison.OrdinalIgnoreCase))
-                        conds.Add($"{expr} >= {Param(Typed(from, u, false))}");
+                        conds.Add($"{expr} >= {Param(Typed(from, u))}");
                     if (to.Length > 0 && !to.Equals("null", StringComparison.OrdinalIgnoreCase))
                         conds.Add(u == typeof(DateTime) && IsDateOnly(to)
-                            ? $"{expr} < {Param(((DateTime)Typed(to, u, false)).AddDays(1))}"
-                            : $"{expr} <= {Param(Typed(to, u, false))}");
+                            ? $"{expr} < {Param(((DateTime)Typed(to, u)).AddDays(1))}"
+                            : $"{expr} <= {Param(Typed(to, u))}");
                     return conds.Count == 0 ? "TRUE" : string.Join(" AND ", conds);
                 }
                 if (value.Contains('%'))
                     return $"CAST({expr} AS text) LIKE {Param(value)}";
-                return $"{expr} = {Param(Typed(value, u, true))}";
+                return $"{expr} = {Param(Typed(value, u))}";
             }
 
             private static bool IsDateOnly(string s) => s.Trim().Length <= 10;
@@ -216,7 +216,7 @@ namespace Briraria.Delo.Common
             private static readonly string[] DateFormats = { "dd/MM/yyyy", "dd/MM/yyyy HH:mm:ss", "dd.MM.yyyy", "dd.MM.yyyy HH:mm:ss", "yyyy-MM-dd", "yyyy-MM-ddTHH:mm:ss", "o" };
 
             /// <summary>A criterion's text as a value of the column's type.</summary>
-            private static object Typed(string text, Type u, bool keepText)
+            private static object Typed(string text, Type u)
             {
                 if (u == typeof(DateTime) && DateTime.TryParseExact(text.Trim(), DateFormats, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d))
                     return d;

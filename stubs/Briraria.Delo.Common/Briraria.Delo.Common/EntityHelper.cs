@@ -109,7 +109,6 @@ namespace Briraria.Delo.Common
             var cached = FromCache(reference, type, options);
             if (cached != null)
                 return (T)cached;
-            var meta = EntityMetadata.Of(type);
             var names = reference.Keys;
             var values = reference.KeyValues;
             if (names == null || names.Length == 0 || names.Length != values.Length)

@@ -132,7 +132,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
       }
 
       /// <summary>
-      /// Outgoing sends not yet in a registry and with no due_dep set, limited to the cached
+      /// Outgoing sends not yet in a registry and with no due_dep set, limited to the user's
       /// registry departments. Without the registry right an empty list is returned.
       /// </summary>
       public static List<REF_SEND_Entity> GetNotSendedSndC()

@@ -154,13 +154,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
             foreach (var repTemplate in resTemplate.REPLY_List
                 .Where(r => !IsDeleted(r.PERSON_Ref.Entity)))
             {
-                if (Res.REPLY_List.Any(r => r.DUE == repTemplate.DUE))
-                {
-                    throw AppTrace.Err("Дублирование исполнителей недопустимо");
-                }
-
-                var rep = Append_REPLY();
-                rep.DUE = repTemplate.DUE;
+                var rep = Append_REPLY_Department(repTemplate.PERSON_Ref);
                 rep.MAIN_FLAG = repTemplate.MAIN_FLAG;
                 rep.ORDER_EXEC = repTemplate.ORDER_EXEC;
             }

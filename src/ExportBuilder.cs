@@ -533,11 +533,15 @@ namespace Briraria.Delo96.Api
                 });
                 
                 // Every linked document or project is also added to the passport as a non-main
-                // entry so the link's DocumentID can be resolved within the file.
+                // entry so the link's DocumentID can be resolved within the file. A linked
+                // document is checked with its own helper; the main one's is put back afterwards.
                 EntityBaseRef refEntity = refLinkRow.LINKED_Ref;
                 if (refEntity is DOC_RC_Ref)
                 {
+                    var mainHlpr = _currentDocHlpr;
+                    _currentDocHlpr = new DOC_RC_Helper { DocRc = refLinkRow.LINKED_DOC_Ref.Entity, User = AccessibleToWho };
                     CreateDocument(refLinkRow.LINKED_DOC_Ref.Entity, false);
+                    _currentDocHlpr = mainHlpr;
                 }
                 else if (refEntity is PRJ_RC_Ref)
                 {

@@ -185,6 +185,27 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void A_linked_card_the_user_may_not_read_keeps_only_its_identifiers()
+        {
+            using var ctx = _fixture.Open();
+            Card(63600);
+            User(63691, "0100", true, false);
+            // The card links to a second one of a security level the user lacks.
+            Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, DUE_DOCGROUP, FREE_NUM, DOC_DATE, SECURLEVEL, DOC_YEAR, ISN_CARD_REG, ADRESS_FLAG, FILE_COUNT, CITO, FILE_COUNT_VISIBLE, NOTHARDCOPY, ORDER_NUM, ACCESS_MODE, ISN_DOCVID) " +
+                "VALUES (@p0, 1, '0.E63600.', 'Секрет', @p1, 2, 2026, 0, 0, 0, 0, 0, 0, 1, 0, 0)", 63620L, new DateTime(2026, 3, 6));
+            Sql("INSERT INTO REF_LINK (ISN_REF_LINK, ISN_REF_DOC, KIND_DOC, ISN_CLLINK, LINKED_NUM, ISN_LINKED_DOC, KIND_LINKED_DOC, TRANSPARENT) VALUES (@p0, @p1, 1, @p1, 'Секрет', @p2, 1, 0)",
+                63621L, 63600L, 63620L);
+
+            string dir = NewDir();
+            ExportObjects(new List<EntityBaseRef> { new DOC_RC_Ref(63600) }, dir, false, 63691);
+            var passport = Read(dir);
+            Assert.Equal("О поставке", passport.DocumentList.Document.Single(d => d.MainDocument).Annotation);
+            Assert.Null(passport.DocumentList.Document.Single(d => d.DocumentID == "63620").RegistrationInfo);
+            Assert.Single(passport.TaskList.Task);
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
         public void Project_linked_to_a_card_and_a_resolution_are_exported_in_one_run_and_a_nested_export_is_refused()
         {
             using var ctx = _fixture.Open();

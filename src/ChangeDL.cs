@@ -157,6 +157,7 @@ namespace Briraria.Delo96.Api
                             // skipped.
                             if (result.Rows.Count == 0)
                                 continue;
+                            can.KIND = (int)new DOC_RC_Ref(isn_rc).Entity.KIND_DOC;
                             IHead head = WorkContext.Current.Head;
                             // Each folder gets its own transaction, so folders already committed
                             // stay changed when a later folder fails.

@@ -135,7 +135,7 @@ namespace Briraria.Delo96.Api
         {
             get
             {
-                return !this.getFromDG ? SysFileConstraint.EXTENSIONS : DGFileConstraint.EXTENSIONS;
+                return !this.getFromDG ? SysFileConstraint?.EXTENSIONS : DGFileConstraint.EXTENSIONS;
             }
         }
 
@@ -146,7 +146,7 @@ namespace Briraria.Delo96.Api
         {
             get
             {
-                var size = !this.getFromDG ? SysFileConstraint.MAX_SIZE : DGFileConstraint.MAX_SIZE;
+                var size = !this.getFromDG ? SysFileConstraint?.MAX_SIZE : DGFileConstraint.MAX_SIZE;
                 // Stored limits are in kilobytes and converted to bytes here, e.g. 5120 KB becomes
                 // 5242880, which is what file sizes are compared with.
                 return size == null ? (int?)null : size * 1024;
@@ -160,7 +160,7 @@ namespace Briraria.Delo96.Api
         {
             get
             {
-                return !this.getFromDG ? SysFileConstraint.ONE_FILE == 1 : DGFileConstraint.ONE_FILE == 1;
+                return !this.getFromDG ? SysFileConstraint?.ONE_FILE == 1 : DGFileConstraint.ONE_FILE == 1;
             }
         }
         #endregion

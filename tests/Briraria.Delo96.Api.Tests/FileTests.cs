@@ -361,6 +361,17 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Files_pass_when_neither_the_group_nor_the_system_has_limits_for_the_category()
+        {
+            using var ctx = _fixture.Open();
+            string dg = Group(9701, 1, "*.txt");
+            Sql("DELETE FROM DG_FILE_CONSTRAINT WHERE DUE = '0.' AND CATEGORY = 'REPLY'");
+            var cons = new DGFileConstraintHelper { Category = "REPLY", DueDocGroup = dg, SourceList = new List<FileItem>() };
+            Assert.True(cons.AppendItem(new FileItem { Isn = 1, Name = "скан.tif", Size = 8192 }));
+            Sql("INSERT INTO DG_FILE_CONSTRAINT (DUE, CATEGORY, ISN_DOCGROUP, ONE_FILE) VALUES ('0.', 'REPLY', 0, 0)");
+        }
+
+        [Fact]
         public void REF_FILE_CanView_gives_the_files_a_user_may_read()
         {
             long card, isn;

@@ -2272,7 +2272,7 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			{
 				result.SOISP_PERSON = contact.SURNAME;
 			}
-			if (result.ORDERNUM <= 1)
+			if (result.ORDERNUM == null || result.ORDERNUM <= 1)
 			{
 				result.ORDERNUM = EntityUpdateHelper.GetOrdernum<REF_SOISP_Entity, int?>(DocRc.REF_SOISP_List, r => r.ORDERNUM);
 			}

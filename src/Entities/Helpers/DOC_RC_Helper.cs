@@ -2294,8 +2294,8 @@ namespace Briraria.Delo96.Api.Entities.Helpers
 			if (result.ORDERNUM == null)
 			{
 				// Max over the list already includes the new row, whose null ORDERNUM is ignored;
-				// for an empty list Max returns null, so ORDERNUM stays null.
-				result.ORDERNUM = DocRc.REF_VISA_List.Max(r => r.ORDERNUM) + 1;
+				// with no numbered visa yet Max returns null, and the first visa gets 1.
+				result.ORDERNUM = (DocRc.REF_VISA_List.Max(r => r.ORDERNUM) ?? 0) + 1;
 			}
 			return result;
 		}

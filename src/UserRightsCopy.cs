@@ -108,8 +108,9 @@ public class UserRightsCopy
     /// <summary>
     /// Makes the target card's docgroup rights and cabinets mirror the donor's home card. Every
     /// existing row is first marked Deleted, and rows that match the donor are revived, so only
-    /// rows the donor lacks stay deleted. Revived rows go into docgroupToSave and cabinetsToSave
-    /// because they are loaded apart from the user entity and are saved on their own.
+    /// rows the donor lacks stay deleted. Revived rows, and the card's rows left deleted, go into
+    /// docgroupToSave and cabinetsToSave because they are loaded apart from the user entity and are
+    /// saved on their own.
     /// </summary>
     private void getUserCardRights(List<USER_CARD_DOCGROUP_Entity> userCardDocgroup,
         List<USER_CARD_DOCGROUP_Entity> uCardDocgroup, USERCARD_Entity card, USER_CL_Entity u,
@@ -149,6 +150,7 @@ public class UserRightsCopy
                 docgroupToSave.Add(dg);
             }
         }
+        docgroupToSave.AddRange(uCardDocgroup.Where(e => e._State == EntityStateEnum.Deleted && e.DUE_CARD == card.DUE));
 
         // Same mark-then-revive pattern as for the docgroups, keyed on ISN_CABINET.
         uCabinets.ForEach(e => SetEntityAsDeleted(e));
@@ -184,6 +186,7 @@ public class UserRightsCopy
                 cabinetsToSave.Add(cabinet);
             }
         }
+        cabinetsToSave.AddRange(uCabinets.Where(e => e._State == EntityStateEnum.Deleted && e.DEPARTMENT_DUE == card.DUE));
     }
 
     /// <summary>
@@ -861,8 +864,8 @@ public class UserRightsCopy
             var uCardDocgroup = new Query<USER_CARD_DOCGROUP_Entity>();
             uCardDocgroup.SetCriterion<long>(e => e.ISN_LCLASSIF, u.ISN_LCLASSIF);
             // The docgroups and cabinets are loaded by user id rather than through the card, so
-            // they cover all of the user's cards, and the ones that are revived are saved on their
-            // own.
+            // they cover all of the user's cards, and the ones that are revived or left deleted on
+            // the card made home are saved on their own.
             var result = EntityHelper.Search<USER_CARD_DOCGROUP_Entity>(uCardDocgroup)
                 .Select(e => EntityHelper.Reload(e, LoadOptions.ForEdit)).ToList();
 

@@ -166,6 +166,21 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void RunCopy_drops_the_docgroups_and_cabinets_the_donor_lacks_from_the_card_made_home()
+        {
+            using var ctx = _fixture.Open();
+            NewCard("0.74.", 7401, "Картотека без домашней");
+            long donor = NewUser("home_donor", new string('0', 52)), target = NewUser("home_target", new string('0', 52));
+            Sql("INSERT INTO USERCARD (ISN_LCLASSIF, DUE, HOME_CARD, FUNCLIST) VALUES (@d, '0.74.', 1, '0'), (@t, '0.74.', 0, '0')", ("d", donor), ("t", target));
+            Sql("INSERT INTO USER_CARD_DOCGROUP (ISN_LCLASSIF, DUE_CARD, DUE, FUNC_NUM, ALLOWED) VALUES (@d, '0.74.', '0.', 29, 1), (@t, '0.74.', '0.', 29, 0), (@t, '0.74.', '0.', 32, 1)", ("d", donor), ("t", target));
+            Sql("INSERT INTO USER_CABINET (ISN_CABINET, ISN_LCLASSIF, DEPARTMENT_DUE, HOME_CABINET) VALUES (7401, @d, '0.74.', 1), (7401, @t, '0.74.', 1), (7402, @t, '0.74.', 0)", ("d", donor), ("t", target));
+
+            Assert.Equal("ok", new UserRightsCopy(ctx, target.ToString(), donor, "00100000").RunCopy());
+            Assert.Equal("29=1", Scalar<string>("SELECT string_agg(FUNC_NUM || '=' || ALLOWED, ',') FROM USER_CARD_DOCGROUP WHERE ISN_LCLASSIF = @t", ("t", target)));
+            Assert.Equal("7401", Scalar<string>("SELECT string_agg(ISN_CABINET::text, ',') FROM USER_CABINET WHERE ISN_LCLASSIF = @t", ("t", target)));
+        }
+
+        [Fact]
         public void RunCopy_copies_absolute_rights_from_a_donor_whose_rights_string_ends_at_its_last_right()
         {
             using var ctx = _fixture.Open();

@@ -437,6 +437,30 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void An_unlimited_resolution_right_lets_a_user_create_a_resolution_project_on_a_card_whose_access_list_lacks_his_department()
+        {
+            using var ctx = _fixture.Open();
+            Sql("INSERT INTO DEPARTMENT (DUE, ISN_NODE, CLASSIF_NAME, PROTECTED, DELETED, IS_NODE, PARENT_DUE, CARD_FLAG, DEPARTMENT_DUE, SURNAME, WEIGHT) VALUES ('0.RA.', 8501, 'Автор', 0, 0, 1, '0.', 0, '0.RK.', 'Автор', 1)");
+            Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, DUE_DOCGROUP, DOC_DATE, FREE_NUM, DELETED) VALUES (8502, 1, '0.', now(), '1-РП', 0)");
+            Sql("INSERT INTO REF_ACCESS_CARD (ISN_REF_DOC, DUE, KIND_DOC) VALUES (8502, '0.OK.', 1)");
+            var rightsChars = new string('0', 52).ToCharArray();
+            rightsChars[(int)AbsoluteRight.AddResolution - 1] = rightsChars[(int)AbsoluteRight.AddResolutionProject - 1] = rightsChars[(int)AbsoluteRight.AddResolutionIsUnlim - 1] = '1';
+            long isn = NewUser("res_unlim", new string(rightsChars));
+            SavedRights(isn, user =>
+            {
+                foreach (var right in new[] { AbsoluteRight.AddResolution, AbsoluteRight.AddResolutionProject })
+                {
+                    var row = EntityUpdateHelper.AppendChild<USERDEP_Entity>(user);
+                    (row.DUE, row.FUNC_NUM, row.ALLOWED) = ("0.RA.", (int)right, 1);
+                }
+            });
+            var author = EntityHelper.Load<USER_CL_Entity>(new USER_CL_Ref(isn), LoadOptions.Reload);
+            var card = EntityHelper.Load<DOC_RC_Entity>(new DOC_RC_Ref(8502), LoadOptions.Reload);
+            Assert.NotEmpty(Entities.Helpers.ClassifHelper.AuthorsForResolutionProjectLim(author, card));
+            Assert.True(Entities.Helpers.ClassifHelper.UserCanCreateResProject(author, card));
+        }
+
+        [Fact]
         public void A_technologist_allowed_a_subtree_of_document_groups_has_it_and_no_other()
         {
             using var ctx = _fixture.Open();

@@ -397,7 +397,10 @@ namespace Briraria.Delo96.Api.Entities.Helpers
             // "0.1.%|0.5.%".
             q.SetCriterion(d => d.DUE, String.Join("%|", duelist.ToArray()) + "%");
 
-            if (rc != null && !user.Rights.HasAddResolutionProjectIsUnlim)
+            // An unlimited resolution right with departments of its own needs no card access list,
+            // as in AuthorsForResolutionProjectLim.
+            if (rc != null && !user.Rights.HasAddResolutionProjectIsUnlim
+                && !(user.Rights.HasAddResolutionIsUnlim && DepartmentsForRight(user, AbsoluteRight.AddResolution).Any()))
                 q.SetCriterion(d => d.DEPARTMENT_DUE, String.Join("|", rc.REF_ACCESS_CARD_List.Select(rac => rac.DUE).ToArray()));
 
             EntityHelper.Search(q);

@@ -33,8 +33,8 @@ namespace Briraria.Delo96.Api.Entities
 
 			EntityTRIT.ValidateValueRequired(this.Entity["DATE_TYPE"], "Тип даты", (string)null);
 
-			// DATE_TYPE is limited to 1, 2 or 3.
-			EntityTRIT.ValidateValueEnum(this.Calendar.DATE_TYPE, "Тип даты", (string)null, 1, 2, 3);
+			// DATE_TYPE is limited to 1 to 5.
+			EntityTRIT.ValidateValueEnum(this.Calendar.DATE_TYPE, "Тип даты", (string)null, 1, 2, 3, 4, 5);
 
 		}
 

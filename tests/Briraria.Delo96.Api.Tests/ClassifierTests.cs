@@ -567,6 +567,23 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Working_day_and_day_off_are_saved_in_the_calendar()
+        {
+            using var ctx = _fixture.Open();
+            var changes = new Changes();
+            foreach (var (date, type) in new[] { (new System.DateTime(2026, 4, 7), 4), (new System.DateTime(2026, 4, 11), 5) })
+            {
+                var day = EntityUpdateHelper.CreateEmpty<CALENDAR_CL_Entity>();
+                day.SetVal("ISN_CALENDAR", changes.CreateTempISN());
+                day.SetVal("DATE_CALENDAR", date);
+                day.SetVal("DATE_TYPE", type);
+                changes.Put(day);
+            }
+            changes.Save();
+            Assert.Equal(2, NamedSql.Scalar<int>("SELECT count(*) FROM CALENDAR_CL WHERE DATE_TYPE IN (4, 5)"));
+        }
+
+        [Fact]
         public void Document_group_saves_purges_empty_defaults_and_cascades_its_protection_down()
         {
             using var ctx = _fixture.Open();

@@ -110,7 +110,7 @@ namespace Briraria.Delo96.Api.Entities
 					Query<ORGANIZ_CL_Entity> query = new Query<ORGANIZ_CL_Entity>(LoadMode.Full);
 					if (charType == typeof(CONTACT_Entity))
 					{
-						query.SetCriterion<long>((System.Linq.Expressions.Expression<Func<ORGANIZ_CL_Entity, long>>)(e => e.ISN_NODE), (object)isn);
+						query.SetCriterion<long>((System.Linq.Expressions.Expression<Func<ORGANIZ_CL_Entity, long>>)(e => e.CONTACT_List[0].ISN_CONTACT), (object)isn);
 					}
 					else
 					{
@@ -122,9 +122,9 @@ namespace Briraria.Delo96.Api.Entities
 				{
 					if (charType == typeof(CONTACT_Entity))
 					{
-						// First rather than FirstOrDefault: an organization found by the contact's
-						// key with no such contact throws here.
-						this.OwnerEntity = this.BaseOwnerEntity.Children<CONTACT_Entity>(false).First<CONTACT_Entity>((Func<CONTACT_Entity, bool>)(e => e.ISN_CONTACT == isn));
+						// First rather than FirstOrDefault: the organization was found by this
+						// contact, so its contacts, loaded here, hold it.
+						this.OwnerEntity = this.BaseOwnerEntity.Children<CONTACT_Entity>(false, true).First<CONTACT_Entity>((Func<CONTACT_Entity, bool>)(e => e.ISN_CONTACT == isn));
 					}
 					else
 					{

@@ -241,6 +241,20 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Print_info_of_a_stored_contact_is_saved_without_its_organization()
+        {
+            using var ctx = _fixture.Open();
+            NamedSql.Sql("INSERT INTO ORGANIZ_CL (DUE, ISN_NODE, IS_NODE, PARENT_DUE, CLASSIF_NAME, DELETED) VALUES ('0.8300.', 8300, 1, '0.', 'ООО Печать', 0)");
+            NamedSql.Sql("INSERT INTO CONTACT (ISN_CONTACT, ISN_ORGANIZ, DUE, ORDERNUM, SURNAME, DELETED, IS_NODE) VALUES (8300, 8300, '0.8300.', 0, 'ООО Печать', 0, 1), (8310, 8300, '0.8300.', 1, 'Сидоров', 0, 1)");
+            var changes = new Changes();
+            var info = EntityUpdateHelper.CreateEmpty<CB_PRINT_INFO_Entity>();
+            (info.ISN_OWNER, info.OWNER_KIND, info.PRINT_SURNAME) = (8310, 630, "Сидорову");
+            changes.Put(info);
+            changes.Save();
+            Assert.Equal("Сидорову", EntityHelper.Load<CB_PRINT_INFO_Entity>(new CB_PRINT_INFO_Ref(8310, 630), LoadOptions.Reload).PRINT_SURNAME);
+        }
+
+        [Fact]
         public void Joining_an_organisation_points_its_references_at_the_kept_one_and_passes_its_contacts()
         {
             using var ctx = _fixture.Open();

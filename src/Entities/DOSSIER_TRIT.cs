@@ -273,7 +273,7 @@ namespace Briraria.Delo96.Api.Entities
       base.Save();
 
       // Runs after base.Save, once document rows are stored; only added and deleted rows are
-      // logged, both with suboperation I.
+      // logged, with suboperation I and D.
       foreach (var doc in Dossier.DOS_DOC_List)
       {
         //Заполняем протокол записи, если состав досье был добавлен или удалён
@@ -298,7 +298,7 @@ namespace Briraria.Delo96.Api.Entities
           {
             {"aTable_Id", "DOS"},
             {"aOper_Id", "U"},
-            {"aSuboper_Id", "I"},
+            {"aSuboper_Id", "D"},
             {"aOper_Describe","STV"},
             {"aRef_Isn", doc.ISN_DOSSIER},
             {"aOper_Comment", comment}

@@ -76,6 +76,23 @@ namespace Briraria.Delo96.Api.Tests
         }
 
         [Fact]
+        public void Document_removed_from_a_dossier_is_written_to_the_protocol_as_a_deletion()
+        {
+            using var ctx = _fixture.Open();
+            var dossier = DossierOfTwo(ctx, 6900, "ДП", 0, out _);
+            ctx.Changes.Save();
+            var loaded = EntityHelper.LoadForEdit<DOSSIER_Entity>(new DOSSIER_Ref(dossier.ISN_DOSSIER));
+            loaded.DOS_DOC_List.Single(d => d.ISN_DOC == 6911)._State = EntityStateEnum.Deleted;
+            ctx.Changes = new Changes();
+            ctx.Changes.Put(loaded);
+            ctx.Changes.Save();
+
+            // One addition with the dossier and one deletion.
+            Assert.Equal("DI", NamedSql.Scalar<string>("SELECT string_agg(SUBOPER_ID, '' ORDER BY SUBOPER_ID) FROM PROT WHERE TABLE_ID = 'DOS' AND REF_ISN = @p AND OPER_COMMENT = '№ П/2'",
+                ("p", dossier.ISN_DOSSIER)));
+        }
+
+        [Fact]
         public void Dossier_with_two_main_documents_is_refused_and_nothing_saved()
         {
             using var ctx = _fixture.Open();

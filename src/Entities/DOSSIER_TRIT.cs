@@ -272,8 +272,8 @@ namespace Briraria.Delo96.Api.Entities
     {
       base.Save();
 
-      // Runs after base.Save, once document rows are stored; only added and deleted rows are
-      // logged, with suboperation I and D.
+      // Runs after base.Save, once document rows are stored; only added rows (suboperation I)
+      // and deleted rows (suboperation D) are logged.
       foreach (var doc in Dossier.DOS_DOC_List)
       {
         //Заполняем протокол записи, если состав досье был добавлен или удалён

@@ -173,6 +173,7 @@ namespace Briraria.Delo96.Api
                                     // Если выбраны папки Резолюции-Исполнение-Контроль
                                     if (folders.Contains("3") || folders.Contains("4") || folders.Contains("5"))
                                     {
+                                        bool resolChanged = false;
                                         // Если операция по исполнению - квитировать ДЛ-исполнитель
                                         string due = row["due"].ToString();
                                         // Empty executor and controller values are sent to the
@@ -180,7 +181,7 @@ namespace Briraria.Delo96.Api
                                         if (due == DLfrom)
                                         {
                                             due = DLto;
-                                            ChangeResol = true;
+                                            ChangeResol = resolChanged = true;
                                             isn_cab_res = isn_cab_to;
                                         }
                                         // Если операция по контролю - квитировать ДЛ-контролер
@@ -188,10 +189,10 @@ namespace Briraria.Delo96.Api
                                         if (due_controller == DLfrom)
                                         {
                                             due_controller = DLto;
-                                            ChangeResol = true;
+                                            ChangeResol = resolChanged = true;
                                             isn_cab_res_contr = isn_cab_to;
                                         }
-                                        if (ChangeResol)
+                                        if (resolChanged)
                                         {
                                             // isn_cab_res and isn_cab_res_contr are reset for
                                             // each row; when both equal the target

@@ -246,6 +246,22 @@ namespace Briraria.Delo96.Api.Tests
             Assert.Equal("0.86.|0.86.|0", Scalar<string>("SELECT DUE || '|' || DUE_CONTROLLER || '|' || NOTIFY_AUTHOR FROM RESOLUTION WHERE ISN_RESOLUTION = 8402"));
             Assert.Equal("0.86.|1", Scalar<string>("SELECT DUE || '|' || NOTIFY_AUTHOR FROM RESOLUTION WHERE ISN_RESOLUTION = 8403"));
         }
+
+        [Fact]
+        public void ChangeDl_leaves_a_resolution_the_official_only_replied_to_as_it_was()
+        {
+            using var ctx = _fixture.Open();
+            NewCard("0.87.", 8701, "ДЛ передающее");
+            NewCard("0.88.", 8702, "ДЛ принимающее");
+            Sql("INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, DUE_DOCGROUP, DOC_DATE, FREE_NUM, DELETED) VALUES (8703, 1, '0.', now(), '3-ПД', 0)");
+            // Both resolutions go to another executor; the official only wrote their replies.
+            Sql("INSERT INTO RESOLUTION (ISN_RESOLUTION, ISN_REF_DOC, KIND_DOC, DUE, NOTIFY_AUTHOR) VALUES (8704, 8703, 1, '0.89.', 1), (8705, 8703, 1, '0.89.', 1)");
+            Sql("INSERT INTO REPLY (ISN_REPLY, ISN_RESOLUTION, DUE) VALUES (8706, 8704, '0.87.'), (8707, 8705, '0.87.')");
+
+            Assert.Equal("ok", ChangeDL.ChangeDl_RC(8703, "*13*", "*0.87.*", "*0.88.*", 0));
+
+            Assert.Equal("8704:0.89.:1:0.88. 8705:0.89.:1:0.88.", Scalar<string>("SELECT string_agg(r.ISN_RESOLUTION || ':' || r.DUE || ':' || r.NOTIFY_AUTHOR || ':' || p.DUE, ' ' ORDER BY r.ISN_RESOLUTION) FROM RESOLUTION r JOIN REPLY p ON p.ISN_RESOLUTION = r.ISN_RESOLUTION WHERE r.ISN_REF_DOC = 8703"));
+        }
     
         [Fact]
         public void Common_list_goes_to_every_user_and_its_new_name_with_it()
